@@ -1,0 +1,345 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+[Description("Player has to unload bulk in the defined area.", "")]
+public class WbConditionUnloadBulk : WbMissionCondition
+{
+  [HideInMissionEditorInspector]
+  public WbEarthLogicParent earthLogicParent;
+  [NotSerializedInMission]
+  [ShowIfTrue("notDeliverToSandbox")]
+  [WbMissionEditorOnly]
+  public WbEarthLogicParent alternativeEarthLogicParent;
+  [HideInMissionEditorInspector]
+  public bool useAlternativeEarthLogicParent;
+  [Description("Amount the player has to deliver or to move away. Amount can be negative!", "")]
+  [MissionEditorFieldName("Target Amount")]
+  [ConditionDescriptionPlaceHolder((byte) 0)]
+  public float targetAmount = 1f;
+  [Description("Vehicle Function Category to check. This makes sure the player doesn't use e.g. Excavator if he should transport bulk with halfpipe truck and vise versa.", "")]
+  [ConditionDescriptionPlaceHolder((byte) 1)]
+  [ShowOnlyEnumValues(true, new string[] {"TransportBulk", "Excavator"})]
+  [MissionEditorFieldName("Function Category")]
+  [ShowIfTrue("notDeliverToSandbox")]
+  public WbVehicleFunctionCategory functionCategory = WbVehicleFunctionCategory.TransportBulk;
+  [Description("Deliver the amount to the sandbox.", "")]
+  [ConditionDescriptionPlaceHolder((byte) 2)]
+  [MissionEditorFieldName("Deliver to Sandbox")]
+  public bool deliverToSandbox = false;
+  [Description("Don't use sandbox here if you want to deliver to sandbox. Instead use \"Deliver to Sandbox\" flag above", "")]
+  [MissionEditorFieldName("Target Location Name")]
+  [ConditionDescriptionPlaceHolder((byte) 3)]
+  public WbLocationName locationName = WbLocationName.Mission;
+  [MissionEditorFieldName("Target Location Type")]
+  [ConditionDescriptionPlaceHolder((byte) 4)]
+  public WbLocationType locationType = WbLocationType.Custom;
+  [ConditionDescriptionPlaceHolder((byte) 5)]
+  [MissionEditorFieldName("Source Location Name")]
+  public WbLocationName cargoSourceLocationName = WbLocationName.Sandbox;
+  [ConditionDescriptionPlaceHolder((byte) 6)]
+  [MissionEditorFieldName("Source Location Type")]
+  public WbLocationType cargoSourceLocationType = WbLocationType.Undefined;
+  [HideInMissionEditorInspector]
+  public float startAmount;
+  [NotSerializedInMission]
+  [HideInMissionEditorInspector]
+  public float sandboxAmountSum;
+  [HideInMissionEditorInspector]
+  public List<int> markPointIndices = new List<int>();
+  [HideInMissionEditorInspector]
+  private Vector2[] polygon = new Vector2[0];
+  [NotSerializedInMission]
+  [HideInMissionEditorInspector]
+  public bool pullPolygon;
+  [HideInMissionEditorInspector]
+  [NotSerializedInMission]
+  public bool restorePolygon;
+  private int checkCount;
+  private GameObject[] marker;
+  private bool isAreaMarked;
+  private Bounds bound;
+  private bool polygonInitialized;
+  [HideInMissionEditorInspector]
+  public string alternativeEarthLogicParentPath = string.Empty;
+  [HideInMissionEditorInspector]
+  public Vector3 alternativeEarthLogicParentPosition = Vector3.zero;
+  [HideInMissionEditorInspector]
+  public Quaternion alternativeEarthLogicParentRotation = Quaternion.identity;
+  [ShowOnlyEnumValues(true, new string[] {"OnConditionEnd", "OnSubMissionEnd", "OnMissionEnd"})]
+  [ShowIfTrue("showAlternative")]
+  public WbMissionObjectLifespan deleteAlternativeOn = WbMissionObjectLifespan.OnConditionEnd;
+  [HideInMissionEditorInspector]
+  public bool isInitialized;
+
+  public override void initCondition()
+  {
+    if (this.isInitialized)
+      return;
+    if (this.deliverToSandbox)
+    {
+      WbEventParameter p = new WbEventParameter();
+      p.addParameter("condition", (object) this);
+      WbEventManager.fireEvent("registerUnloadBulkInSandbox", p);
+    }
+    else
+    {
+      if ((Object) this.earthLogicParent != (Object) null)
+        return;
+      if ((Object) this.mission.connectedSite != (Object) null && (Object) this.earthLogicParent == (Object) null)
+      {
+        if (this.useAlternativeEarthLogicParent && this.alternativeEarthLogicParentPath != string.Empty)
+        {
+          GameObject gameObject1 = Resources.Load(this.alternativeEarthLogicParentPath) as GameObject;
+          if ((Object) gameObject1 != (Object) null)
+          {
+            GameObject gameObject2 = Object.Instantiate((Object) gameObject1, this.transform.transform.TransformPoint(this.alternativeEarthLogicParentPosition), this.alternativeEarthLogicParentRotation.getLocalRotation(this.transform.rotation)) as GameObject;
+            gameObject2.transform.parent = this.transform;
+            gameObject2.transform.localPosition = this.alternativeEarthLogicParentPosition;
+            gameObject2.transform.localRotation = this.alternativeEarthLogicParentRotation;
+            this.earthLogicParent = gameObject2.GetComponent<WbEarthLogicParent>();
+            this.earthLogicParent.restorableObjectId = this.restorableObjectId + "_altDigging";
+            this.earthLogicParent.StartSetup((WbTask) null, true);
+          }
+        }
+        else
+          this.earthLogicParent = this.mission.connectedSite.earthLogicParent;
+      }
+      if ((Object) this.earthLogicParent != (Object) null)
+      {
+        this.earthLogicParent.markPointIndices = new List<int>((IEnumerable<int>) this.markPointIndices);
+        if (this.earthLogicParent.isInitialized)
+          this.setAreaMarker();
+        else
+          this.earthLogicParent.initializedCallbacks.Add(new System.Action(this.setAreaMarker));
+      }
+      if ((Object) this.earthLogicParent == (Object) null)
+        Debug.LogError((object) "Digging Terrain for Condition not found.");
+    }
+    this.isInitialized = true;
+  }
+
+  public override void remoteInitCondition()
+  {
+    this.initCondition();
+  }
+
+  public override bool checkCondition()
+  {
+    return false;
+  }
+
+  public override void endCondition(WbMissionOperation operation)
+  {
+    if (this.useAlternativeEarthLogicParent && this.deleteAlternativeOn == WbMissionObjectLifespan.OnConditionEnd && (Object) this.earthLogicParent != (Object) null)
+      Object.Destroy((Object) this.earthLogicParent.gameObject);
+    if ((Object) this.earthLogicParent == (Object) null && (Object) this.mission.connectedSite != (Object) null && (Object) this.mission.connectedSite.earthLogicParent != (Object) null)
+      this.earthLogicParent = this.mission.connectedSite.earthLogicParent;
+    if (this.isAreaMarked)
+    {
+      for (int index = 0; index < this.marker.Length; ++index)
+        Object.Destroy((Object) this.marker[index]);
+      this.isAreaMarked = false;
+      this.marker = (GameObject[]) null;
+    }
+    if (!this.deliverToSandbox)
+      return;
+    WbEventParameter p = new WbEventParameter();
+    p.addParameter("condition", (object) this);
+    WbEventManager.fireEvent("unregisterUnloadBulkInSandbox", p);
+  }
+
+  public override void remoteEndCondition(WbMissionOperation operation)
+  {
+    this.endCondition(operation);
+  }
+
+  public override void onEndSubMission(WbMissionOperation operation)
+  {
+    if (!this.useAlternativeEarthLogicParent || this.deleteAlternativeOn != WbMissionObjectLifespan.OnSubMissionEnd || !((Object) this.earthLogicParent != (Object) null))
+      return;
+    Object.Destroy((Object) this.earthLogicParent.gameObject);
+  }
+
+  public override void remoteOnEndSubMission(WbMissionOperation operation)
+  {
+    this.onEndSubMission(operation);
+  }
+
+  public override void onEndMission(WbMissionOperation operation)
+  {
+    if (!this.useAlternativeEarthLogicParent || this.deleteAlternativeOn != WbMissionObjectLifespan.OnMissionEnd || !((Object) this.earthLogicParent != (Object) null))
+      return;
+    Object.Destroy((Object) this.earthLogicParent.gameObject);
+  }
+
+  public override void remoteOnEndMission(WbMissionOperation operation)
+  {
+    this.onEndMission(operation);
+  }
+
+  public void setAreaMarker()
+  {
+  }
+
+  public void onSandboxUnload(WbEventParameter p)
+  {
+    this.sandboxAmountSum += p.getValue<float>("amount");
+  }
+
+  public override void onRestore()
+  {
+    base.onRestore();
+    this.startAmount = this.getParameter<float>("startAmount");
+    if (this.deliverToSandbox && this.hasParameter("sandboxAmountSum"))
+      this.sandboxAmountSum = this.getParameter<float>("sandboxAmountSum");
+    if (this.state == WbMissionConditionState.Active)
+      this.initCondition();
+    else
+    {
+      if (!this.useAlternativeEarthLogicParent || this.subMission.state != WbMissionState.Active || this.state != WbMissionConditionState.Triggerd)
+        return;
+      this.initCondition();
+    }
+  }
+
+  public override void onStore()
+  {
+    base.onStore();
+    this.addParameter("startAmount", (object) this.startAmount);
+    if (!this.deliverToSandbox)
+      return;
+    this.addParameter("sandboxAmountSum", (object) this.sandboxAmountSum);
+  }
+
+  public override string getDescription()
+  {
+    string str1 = this.targetAmount.ToString("F1") + " m³";
+    if (this.deliverToSandbox)
+    {
+      string toLocationDescription = WbLocationManager.getToLocationDescription(WbLocationName.Sandbox, WbLocationType.Sandbox);
+      string text = WbTextManager.getText("deliverBulkDescriptionE", false);
+      return string.Format(text, (object) str1, (object) toLocationDescription);
+    }
+    string format = string.Empty;
+    if (this.functionCategory == WbVehicleFunctionCategory.TransportBulk && (double) this.targetAmount >= 0.0)
+    {
+      format = WbTextManager.getText("unloadBulkDescriptionWithSource", false);
+      string text = WbTextManager.getText(WbVehicleBulkType.Earth.ToString(), false);
+      string fromLocationDescription = WbLocationManager.getFromLocationDescription(this.cargoSourceLocationName, this.cargoSourceLocationType);
+      string toLocationDescription = WbLocationManager.getToLocationDescription(this.locationName, this.locationType);
+      return string.Format(format, (object) str1, (object) text, (object) fromLocationDescription, (object) toLocationDescription);
+    }
+    if (this.functionCategory == WbVehicleFunctionCategory.TransportBulk && (double) this.targetAmount < 0.0)
+      format = WbTextManager.getText("deliverBulkDescriptionB", false);
+    else if (this.functionCategory == WbVehicleFunctionCategory.Excavator && (double) this.targetAmount >= 0.0)
+      format = WbTextManager.getText("deliverBulkDescriptionC", false);
+    else
+      format = WbTextManager.getText("deliverBulkDescriptionD", false);
+    return string.Format(format, (object) str1);
+  }
+
+  public static string getDataDescription(List<string> placeholder)
+  {
+    float num = (float) WbUtility.getValue(placeholder[0], typeof (float));
+    string str1 = num.ToString("F1") + " m³";
+    if ((bool) WbUtility.getValue(placeholder[2], typeof (bool)))
+    {
+      string toLocationDescription = WbLocationManager.getToLocationDescription(WbLocationName.Sandbox, WbLocationType.Sandbox);
+      string str2 = WbTextManager.getText("deliverBulkDescriptionE", false);
+      return string.Format(str2, (object) str1, (object) toLocationDescription);
+    }
+    WbVehicleFunctionCategory functionCategory = (WbVehicleFunctionCategory) (int) WbUtility.getValue(placeholder[1], typeof (WbVehicleFunctionCategory));
+    string empty = string.Empty;
+    if (functionCategory == WbVehicleFunctionCategory.TransportBulk && (double) num >= 0.0)
+    {
+      string format = WbTextManager.getText("unloadBulkDescriptionWithSource", false);
+      string text = WbTextManager.getText(WbVehicleBulkType.Earth.ToString(), false);
+      WbLocationName sourceLocationName = (WbLocationName) (int) WbUtility.getValue(placeholder[5], typeof (WbLocationName));
+      WbLocationType sourceLocationType = (WbLocationType) (int) WbUtility.getValue(placeholder[6], typeof (WbLocationType));
+      string fromLocationDescription = WbLocationManager.getFromLocationDescription(sourceLocationName, sourceLocationType);
+      sourceLocationName = (WbLocationName) (int) WbUtility.getValue(placeholder[3], typeof (WbLocationName));
+      sourceLocationType = (WbLocationType) (int) WbUtility.getValue(placeholder[4], typeof (WbLocationType));
+      string toLocationDescription = WbLocationManager.getToLocationDescription(sourceLocationName, sourceLocationType);
+      return string.Format(format, (object) str1, (object) text, (object) fromLocationDescription, (object) toLocationDescription);
+    }
+    if (functionCategory == WbVehicleFunctionCategory.TransportBulk && (double) num < 0.0)
+      empty = WbTextManager.getText("deliverBulkDescriptionB", false);
+    else if (functionCategory == WbVehicleFunctionCategory.Excavator && (double) num >= 0.0)
+      empty = WbTextManager.getText("deliverBulkDescriptionC", false);
+    else
+      empty = WbTextManager.getText("deliverBulkDescriptionD", false);
+    return string.Format(empty, (object) str1);
+  }
+
+  public override void initOnEditorMissionCreate()
+  {
+    this.initOnEditorAddCondition();
+  }
+
+  public override void initOnEditorAddCondition()
+  {
+    this.earthLogicParent = this.mission.earthLogicParent;
+  }
+
+  public override void onEditorUpdate()
+  {
+    if ((Object) this.alternativeEarthLogicParent != (Object) null)
+    {
+      this.earthLogicParent = this.alternativeEarthLogicParent;
+      this.useAlternativeEarthLogicParent = true;
+      this.alternativeEarthLogicParent.transform.parent = this.transform;
+      this.alternativeEarthLogicParentPosition = this.alternativeEarthLogicParent.transform.localPosition;
+      this.alternativeEarthLogicParentRotation = this.alternativeEarthLogicParent.transform.localRotation;
+      this.alternativeEarthLogicParentPath = WbEditorToolsPrefabHelper.getResourcesPath((Object) this.alternativeEarthLogicParent, false, true);
+      this.alternativeEarthLogicParent = (WbEarthLogicParent) null;
+      Debug.Log((object) "Alternative Digging Terrain added.");
+    }
+    if (this.pullPolygon)
+    {
+      if ((Object) this.earthLogicParent != (Object) null)
+        this.markPointIndices = new List<int>((IEnumerable<int>) this.earthLogicParent.markPointIndices);
+      this.pullPolygon = false;
+    }
+    if (!this.restorePolygon)
+      return;
+    if ((Object) this.earthLogicParent != (Object) null)
+    {
+      this.earthLogicParent.markPointIndices = new List<int>((IEnumerable<int>) this.markPointIndices);
+      this.earthLogicParent.polyPoints.Clear();
+      using (List<int>.Enumerator enumerator = this.earthLogicParent.markPointIndices.GetEnumerator())
+      {
+        while (enumerator.MoveNext())
+        {
+          int current = enumerator.Current;
+          this.earthLogicParent.polyPoints.Add(this.earthLogicParent.EarthVertices[current].worldPosition);
+        }
+      }
+    }
+    this.restorePolygon = false;
+  }
+
+  public override void updateRequiredVehicleFuntions()
+  {
+    if (this.deliverToSandbox)
+      this.requiredVehicleFunctionCategory = WbVehicleFunctionCategory.TransportBulk;
+    else
+      this.requiredVehicleFunctionCategory = this.functionCategory;
+    this.requiredVehicleFunctionSubCategory = WbVehicleFunctionSubCategory.Any;
+    this.workingHeight = 0.0f;
+  }
+
+  public override void onEditorSave()
+  {
+    this.updateRequiredVehicleFuntions();
+  }
+
+  public bool notDeliverToSandbox()
+  {
+    return !this.deliverToSandbox;
+  }
+
+  public bool showAlternative()
+  {
+    return this.useAlternativeEarthLogicParent;
+  }
+}

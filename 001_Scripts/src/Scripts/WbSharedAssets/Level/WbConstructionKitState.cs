@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum WbConstructionKitState 
+{
+    Construction,
+    ConstructionFinal,
+    Final,
+    Off ,
+    Concrete
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public enum WbConstructionKitType
+{
+    Element,
+    Wall,
+    Window,
+    Roof,
+    Door,
+    WindowDoor
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum WbLocationEventType
+{
+    Vehicle,
+    Cargo,
+    Character,
+
+    Undefined   = 99,
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum WbLocationRetailerItemType
+{
+    Cargo,
+    Trailer,
+    Vehicle
+}

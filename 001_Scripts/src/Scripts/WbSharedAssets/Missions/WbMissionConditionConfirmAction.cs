@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum WbMissionConditionConfirmAction
+{
+    None,
+    Accept,
+    Decline
+}

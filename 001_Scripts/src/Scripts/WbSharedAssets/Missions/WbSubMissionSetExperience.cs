@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public enum WbSubMissionSetExperience
+{
+    Auto = 0,
+    Custom
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum WbTrailerType
+{
+	LowLoader,
+	Halfpipe,
+    Prop,
+	Undefined = 99
+
+}

@@ -1,0 +1,5 @@
+public interface IData
+{
+    void Read();
+    void Write();
+}

@@ -1,0 +1,497 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+
+
+public abstract class WbMissionCondition : WbRestorableObject, IEquatable<WbMissionCondition>
+{
+	[DescriptionAttribute("Name to show in Mission Editor", "")]
+	[MissionEditorFieldName("Name")]
+	public
+	string
+		name = string.Empty;
+
+	[DescriptionAttribute("If the priority is set to important, the player must fulfill this condition. If it is set to non-important, the condition is optional.", "")]
+	[MissionEditorFieldName("Priority")]
+	public
+	WbMissionConditionPriority
+		priority;
+
+	[DescriptionAttribute("If the player can see this condition in the mission overview.", "missionOverview")]
+	[MissionEditorFieldName("Show In Overview")]
+	public
+	WbMissionConditionShowInOverview
+		showInMissionOverview;
+
+	[MissionEditorFieldName("Show In Objective")]
+	[DescriptionAttribute("If the player can see this condition in the mission objective.", "missionObjective")]
+	public
+	WbMissionConditionShowInObjective
+		showInMissionObjective;
+
+	[NotSerializedInMission]
+	[HideInMissionEditorInspector]
+	public
+	WbMission
+		mission;
+
+	[HideInMissionEditorInspector]
+	[NotSerializedInMission]
+	public
+	WbSubMission
+		subMission;
+
+	[HideInMissionEditorInspector]
+	[NotSerializedInMission]
+	public
+	WbMissionConditionState
+		state;
+
+	[HideInMissionEditorInspector]
+	[NotSerializedInMission]
+	private
+	float
+		conditionProgress;
+
+	[HideInMissionEditorInspector]
+	[NotSerializedInMission]
+	public
+	List<WbMissionAction>
+		actions = new List<WbMissionAction>();
+
+	[HideInMissionEditorInspector]
+	[NotSerializedInMission]
+	public
+	List<WbMissionCondition>
+		childConditions = new List<WbMissionCondition>();
+
+	[HideInMissionEditorInspector]
+	[NotSerializedInMission]
+	public
+	string
+		conditionId = string.Empty;
+
+	[HideInMissionEditorInspector]
+	public
+	WbLocationName
+		targetLocationName = WbLocationName.Mission;
+
+	[HideInMissionEditorInspector]
+	public
+	WbLocationType
+		targetLocationType = WbLocationType.Undefined;
+
+	[HideInMissionEditorInspector]
+	public
+	Vector3
+		targetLocationPosition = Vector3.zero;
+
+	[HideInMissionEditorInspector]
+	[NotSerializedInMission]
+	public
+	bool
+		resetOnRestore = false;
+
+	protected
+	bool
+		doClientRestore = false;
+
+	private
+	float
+		conditionStartTime;
+
+	private
+	float
+		conditionPlayedTime;
+
+	[HideInMissionEditorInspector]
+	[NotSerializedInMission]
+	private
+		List<WbCargoObject>
+		connectedCargoObjects = new List<WbCargoObject>();
+
+	[HideInMissionEditorInspector]
+	public
+	WbVehicleFunctionCategory
+		requiredVehicleFunctionCategory = WbVehicleFunctionCategory.Any;
+
+	[HideInMissionEditorInspector]
+	public
+	WbVehicleFunctionSubCategory
+		requiredVehicleFunctionSubCategory = WbVehicleFunctionSubCategory.Any;
+
+	[HideInMissionEditorInspector]
+	public
+	string
+		requiredVehicle = string.Empty;
+
+	[HideInMissionEditorInspector]
+	public
+	float
+		workingHeight;
+
+	[OnValueChangedCallback("adjustWorkingHeightChanged")]
+	[MissionEditorFieldName("Adjust Working Height")]
+	public
+	WbMissionConditionWorkingHeight
+		adjustWorkingHeight;
+
+	[MissionEditorFieldName("Custom Working Height")]
+	[ShowIfTrue("showCustomWorkingHeight")]
+	public
+	float
+		customWorkingHeight;
+
+	[UnityEngine.HideInInspector]
+	[NotSerializedInMission]
+	[HideInMissionEditorInspector]
+	public
+	bool
+		isActiveInEditor = true;
+
+	[HideInMissionEditorInspector]
+	[UnityEngine.HideInInspector]
+	[NotSerializedInMission]
+	public
+	bool
+		isOpendInEditorInspector = false;
+
+	[NonSerialized]
+	[HideInMissionEditorInspector]
+	[UnityEngine.HideInInspector]
+	[NotSerializedInMission]
+	public
+	bool
+		initInEditor = false;
+
+	protected
+	WbMissionCondition()
+	{
+
+	}
+
+	public float GetConditionTime
+	{
+		get
+		{
+			return conditionPlayedTime;
+		}
+	}
+
+	public float ConditionProgress
+	{
+		get
+		{
+			switch (state)
+			{
+				case WbMissionConditionState.Inactive:
+					return 0.0f;
+				case WbMissionConditionState.Active:
+					return conditionProgress;
+				case WbMissionConditionState.Triggerd:
+					return 1.0f;
+				case WbMissionConditionState.Done:
+					return 1.0f;
+				default:
+					return 0.0f;
+			}
+		}
+		set
+		{
+
+		}
+	}
+
+	public virtual bool ShowInMissionOverviewOverride
+	{
+		get
+		{
+			return priority == WbMissionConditionPriority.Important;
+		}
+	}
+
+	public bool ShowInMissionOverview
+	{
+		get
+		{
+			if (showInMissionOverview == WbMissionConditionShowInOverview.Default)
+				return ShowInMissionOverviewOverride;
+			else if (showInMissionOverview == WbMissionConditionShowInOverview.Hide)
+				return false;
+			else
+				return true;
+		}
+	}
+
+	public virtual bool ShowInMissionObjectiveOverride
+	{
+		get
+		{
+			return priority == WbMissionConditionPriority.Important;
+		}
+	}
+
+	public bool ShowInMissionObjective
+	{
+		get
+		{
+			if (showInMissionObjective == WbMissionConditionShowInObjective.Default)
+				return ShowInMissionObjectiveOverride;
+			else if (showInMissionObjective == WbMissionConditionShowInObjective.Hide)
+				return false;
+			else
+				return true;
+		}
+	}
+
+	public float WorkingHeight
+	{
+		get
+		{
+			if (adjustWorkingHeight == WbMissionConditionWorkingHeight.Default)
+				return workingHeight;
+			return customWorkingHeight;
+		}
+	}
+
+	public static string getDataDescription(List<string> placeholders, string type)
+	{
+		Type instance = Type.GetType(type);
+		if (instance != null)
+		{
+			System.Reflection.MethodInfo getDataDescription = instance.GetMethod("getDataDescription", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public);
+			if (getDataDescription != null)
+			{
+				return (string) getDataDescription.Invoke(null, new object[] { placeholders });
+			}
+		}
+		return string.Empty;
+	}
+
+
+	public void OnDestroy()
+	{
+		unregisterObject();
+	}
+
+	public void startCondition(bool remote = false, int triggeredId = 0)
+	{
+
+	}
+
+	public void updateCondition()
+	{
+	}
+
+	void updateActionsAndConditions()
+	{
+
+	}
+
+	public void disableCondition(WbMissionOperation operation = WbMissionOperation.Abort)
+	{
+
+	}
+
+	public void endSubMission(WbMissionOperation operation = WbMissionOperation.Finish)
+	{
+
+	}
+
+	public void endMission(WbMissionOperation operation)
+	{
+
+	}
+
+	public void addConnectedCargoObject(WbCargoObject cObj, bool overrideConnectedCondition = false)
+	{
+
+	}
+
+	public void removeConnectedCargoObject(WbCargoObject cObj)
+	{
+
+	}
+
+	public void clearConnectedCargoObjects()
+	{
+		connectedCargoObjects.Clear();
+	}
+
+	public void destroyConnectedCargoObjects()
+	{
+
+	}
+
+	public virtual bool checkCondition()
+	{
+		return true;
+	}
+
+	public virtual void initCondition()
+	{
+	}
+
+	public virtual void endCondition(WbMissionOperation operation)
+	{
+	}
+
+	public virtual void onEndSubMission(WbMissionOperation operation)
+	{
+	}
+
+	public virtual void onEndMission(WbMissionOperation operation)
+	{
+	}
+
+	public virtual void remoteInitCondition()
+	{
+
+	}
+
+	public virtual void remoteEndCondition(WbMissionOperation operation)
+	{
+
+	}
+
+	public virtual void remoteOnEndSubMission(WbMissionOperation operation)
+	{
+
+	}
+
+	public virtual void remoteOnEndMission(WbMissionOperation operation)
+	{
+
+	}
+
+	public virtual List<WbCombinedCargoObject> getRequiredCombinedCargoObjects()
+	{
+		return new List<WbCombinedCargoObject>();
+	}
+
+	public virtual KeyValuePair<string, int> getRequiredCargoObjects()
+	{
+		return new KeyValuePair<string, int>("nothing", -1);
+	}
+
+	public virtual string getDescription()
+	{
+		return string.Empty;
+	}
+	public void getRequiredFunction()
+	{
+		WbVehicleFunction func = new WbVehicleFunction(requiredVehicleFunctionCategory, requiredVehicleFunctionSubCategory, workingHeight, WbDLCContent.None);
+	}
+
+	public virtual string getConditionSpriteName()
+	{
+		return string.Empty;
+	}
+
+	public override void onRestore()
+	{
+
+	}
+
+	public void onClientRestore()
+	{
+		doClientRestore = true;
+		onRestore();
+	}
+
+	public override void onStore()
+	{
+
+	}
+
+	public void onCargoManagerInit(WbEventParameter p)
+	{
+
+	}
+
+
+	#region IEquatable
+	public bool Equals(WbMissionCondition other)
+	{
+		if (other == null)
+			return false;
+
+		if (this == other)
+			return true;
+		return false;
+	}
+
+	#endregion
+#if WB_MISSION_EDITOR
+	public virtual void setNavigationTarget()
+	{
+	}
+
+	public virtual void initOnEditorMissionCreate()
+	{
+	}
+
+	public virtual void initOnEditorAddCondition()
+	{
+	}
+
+	public virtual void onEditorUpdate()
+	{
+	}
+
+	public virtual void initOnEditor()
+	{
+	}
+
+	public virtual void updateRequiredVehicleFuntions()
+	{
+	}
+
+	public void onSetActive(bool enabled)
+	{
+		isActiveInEditor = enabled;
+		onActivate(enabled);
+		foreach (var a in actions)
+		{
+			a.onSetActive(enabled);
+		}
+		foreach (var c in childConditions)
+		{
+			c.onSetActive(enabled);
+		}
+	}
+
+	public virtual void onActivate(bool enabled)
+	{
+	}
+
+	public virtual void onEditorSave()
+	{
+
+	}
+
+	public bool showCustomWorkingHeight()
+	{
+		return adjustWorkingHeight == WbMissionConditionWorkingHeight.Custom;
+	}
+
+	public void adjustWorkingHeightChanged(object value)
+	{
+		int intValue = (int)value;
+
+		if (intValue == (int)WbMissionConditionWorkingHeight.Custom)
+			customWorkingHeight = workingHeight;
+	}
+
+	public virtual int getPriceSum(ref int cargo, ref int bulk)
+	{
+		int sum = 0;
+		foreach (var child in childConditions)
+		{
+			sum += child.getPriceSum(ref cargo, ref bulk);
+		}
+		return sum;
+	}
+#endif
+}

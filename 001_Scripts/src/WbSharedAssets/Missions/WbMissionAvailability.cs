@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum WbMissionAvailability
+{
+    Unavailable,
+    Available,
+    New
+}

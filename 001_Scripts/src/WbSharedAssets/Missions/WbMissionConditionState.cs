@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum WbMissionConditionState
+{
+    Inactive,
+    Active,
+    Triggerd,
+    Done
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum WbMissionObjectLifespan
+{
+    OnConditionTriggered,
+    OnConditionEnd,
+    OnSubMissionEnd,
+    OnMissionEnd,
+    KeepAlive = 99
+}

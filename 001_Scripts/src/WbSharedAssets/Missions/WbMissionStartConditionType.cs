@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public enum WbStartConditionType
+{
+    None,
+    StartImmediately,
+    IsMissionFinished,
+    IsVehicleAvailable,
+	ExperiencePoints,
+	AreVehiclesAvailable
+}

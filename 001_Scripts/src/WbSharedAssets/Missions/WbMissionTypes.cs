@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public enum WbMissionType
+{
+    Tutorial,
+    Contract,
+    Special, 
+	Event,
+    Mod,
+    Undefined = 99
+}

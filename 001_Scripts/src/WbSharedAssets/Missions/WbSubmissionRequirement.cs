@@ -1,0 +1,5 @@
+public enum WbSubmissionRequirement
+{
+    None,
+    Excavator
+}

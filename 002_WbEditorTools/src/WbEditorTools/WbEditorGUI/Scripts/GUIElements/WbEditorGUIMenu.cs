@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEditor;
+
+public class WbEditorGUIMenu : Editor
+{
+
+}

@@ -1,0 +1,23 @@
+using System;
+using UnityEditor;
+using UnityEngine;
+
+public class WbEditorGUIVerticalBlock : IDisposable
+{
+    public WbEditorGUIVerticalBlock(params GUILayoutOption[] options)
+    {
+        GUILayout.BeginVertical(options);
+    }
+
+    public WbEditorGUIVerticalBlock(GUIStyle style, params GUILayoutOption[] options)
+    {
+        GUILayout.BeginVertical(style, options);
+        EditorGUI.indentLevel++;
+    }
+
+    public void Dispose()
+    {
+        EditorGUI.indentLevel--;
+        GUILayout.EndVertical();
+    }
+}

@@ -1,0 +1,8 @@
+public class WbTimedEvent {
+
+    public string eventName;
+    public float time;
+
+    public WbEventManager.WbOnEventTrigger trigger;
+
+}
