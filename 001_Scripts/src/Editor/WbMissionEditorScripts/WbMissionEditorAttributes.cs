@@ -120,7 +120,7 @@ public class ListDeleteAllAction : Attribute
     }
 }
 
-[AttributeUsage(AttributeTargets.Method)]
+[AttributeUsage(AttributeTargets.Class | AttributeTargets.Method)]
 public class HotkeyAction : Attribute
 {
     public string methodName;
@@ -274,7 +274,7 @@ public class InspectorButton : Attribute
 /// <summary>
 /// This attribute can be used for methods in missions, which will be called in the OnSceneGUI. This is mainly used for tools which are needed.
 /// </summary>
-[AttributeUsage(AttributeTargets.Method)]
+[AttributeUsage(AttributeTargets.Class | AttributeTargets.Method)]
 public class MissionEditorSceneGUI : Attribute
 {
     public string methodName;

@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using UnityEngine;
 using UnityEditor;
 using ProtoBuf;
-using BelvaTia.Utility.LanguageManager;
 
 namespace WbMissionEditorScripts
 {

@@ -6,26 +6,26 @@ using UnityEngine;
 
 public abstract class WbMissionCondition : WbRestorableObject, IEquatable<WbMissionCondition>
 {
-	[DescriptionAttribute("Name to show in Mission Editor", "")]
+	[Description("Name to show in Mission Editor", "")]
 	[MissionEditorFieldName("Name")]
 	public
 	string
 		name = string.Empty;
 
-	[DescriptionAttribute("If the priority is set to important, the player must fulfill this condition. If it is set to non-important, the condition is optional.", "")]
+	[Description("If the priority is set to important, the player must fulfill this condition. If it is set to non-important, the condition is optional.", "")]
 	[MissionEditorFieldName("Priority")]
 	public
 	WbMissionConditionPriority
 		priority;
 
-	[DescriptionAttribute("If the player can see this condition in the mission overview.", "missionOverview")]
+	[Description("If the player can see this condition in the mission overview.", "missionOverview")]
 	[MissionEditorFieldName("Show In Overview")]
 	public
 	WbMissionConditionShowInOverview
 		showInMissionOverview;
 
 	[MissionEditorFieldName("Show In Objective")]
-	[DescriptionAttribute("If the player can see this condition in the mission objective.", "missionObjective")]
+	[Description("If the player can see this condition in the mission objective.", "missionObjective")]
 	public
 	WbMissionConditionShowInObjective
 		showInMissionObjective;

@@ -69,8 +69,6 @@ public enum WbPublishFileResult { Undefined, Running, Success, Error }
 public enum WbMissionEditorNodeAction { Delete, AddCondition, AddAction, SelectNode, SelectConnected, SetToDone }
 public enum WbMissionEditorNodeType { Submission, Condition, Action, FinalStage }
 
-public enum SubmissionAction { None, Delete, Up, Down}
-public enum ConditionAction { None, Delete, Up, Down}
 
 
 

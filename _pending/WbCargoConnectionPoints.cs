@@ -1,0 +1,1 @@
+public class WbCargoConnectionPoints : UnityEngine.MonoBehaviour { } // TEMPORARY placeholder: replaced by the real class

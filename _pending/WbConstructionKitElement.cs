@@ -1,0 +1,1 @@
+public class WbConstructionKitElement : UnityEngine.MonoBehaviour { } // TEMPORARY placeholder: replaced by the real class

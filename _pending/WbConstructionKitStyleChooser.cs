@@ -1,0 +1,1 @@
+public class WbConstructionKitStyleChooser : UnityEngine.MonoBehaviour { } // TEMPORARY placeholder: replaced by the real class

@@ -1,0 +1,1 @@
+public class WbVehicle : UnityEngine.MonoBehaviour { } // TEMPORARY placeholder

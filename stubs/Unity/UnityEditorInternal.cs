@@ -1,0 +1,15 @@
+// Stand-in for Unity: generated skeleton of UnityEditorInternal
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+using Object = UnityEngine.Object;
+
+namespace UnityEditorInternal
+{
+public static class InternalEditorUtility {
+	public static bool HasPro() { return default(bool); }
+}
+
+}
