@@ -121,12 +121,12 @@ public class MeshCollider : Collider {
 	internal override bool raycast(Vector3 o, Vector3 d, float maxDistance, out float distance) {
 		distance = float.PositiveInfinity;
 		if (m_sharedMesh is null) return false;
+		// in the mesh's own space the ray keeps its parameter, so t stays the world distance
+		Vector3 lo = transform.InverseTransformPoint(o), ld = AssetMath.Sub(transform.InverseTransformPoint(AssetMath.Add(o, d)), lo);
 		Vector3[] v = m_sharedMesh.sharedVertices; int[] tri = m_sharedMesh.sharedTriangles;
-		var w = new Vector3[v.Length];
-		for (int i = 0; i < v.Length; i++) w[i] = transform.TransformPoint(v[i]);
 		for (int i = 0; i + 2 < tri.Length; i += 3) {
 			float t;
-			if (AssetMath.RayTriangle(o, d, w[tri[i]], w[tri[i + 1]], w[tri[i + 2]], out t) && t < distance) distance = t;
+			if (AssetMath.RayTriangle(lo, ld, v[tri[i]], v[tri[i + 1]], v[tri[i + 2]], out t) && t < distance) distance = t;
 		}
 		return distance <= maxDistance;
 	}
