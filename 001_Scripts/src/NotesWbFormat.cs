@@ -376,6 +376,13 @@ public class WbFile : IDisposable
 		{
 
 		}
+
+		public object GetData<T>()
+		{
+			FileDataChunk chunk = new FileDataChunk(file, offset);
+			chunk.Read();
+			return chunk.GetData<T>();
+		}
 	}
 	#endregion
 	#region FileDataChunk
@@ -955,6 +962,11 @@ public class WbFile : IDisposable
 			return default(T);
 		}
 
+		object IData.GetData<T>()
+		{
+			return GetData<T>();
+		}
+
 		public T GetProtoData<T>()
 		{
 
@@ -1229,6 +1241,11 @@ public class WbFile : IDisposable
 			file.dataWriter.Write(Length);
 			file.dataWriter.BaseStream.Position = (Length - 4);
 			file.dataWriter.Write(CheckSum);
+		}
+
+		public object GetData<T>()
+		{
+			return file.GetData<T>();
 		}
 
 		public override string ToString()

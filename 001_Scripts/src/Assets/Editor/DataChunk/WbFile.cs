@@ -12,14 +12,14 @@ public static class WbFileCompression
 
 	public static FileCompression Compress(DataInfo compressionInfo)
 	{
-		if ((compressionInfo & DataInfo.COMPRESSED) > 0)
+		if ((compressionInfo & DataInfo.Compressed) > 0)
 		{
-			if ((compressionInfo & DataInfo.COMPRESSED_DEFLATE) > 0)
+			if ((compressionInfo & DataInfo.Deflate) > 0)
 			{
 				return CompressDeflate;
 			}
 
-			if ((compressionInfo & DataInfo.COMPRESSED_GZIP) > 0)
+			if ((compressionInfo & DataInfo.GZip) > 0)
 			{
 				return CompressGZip;
 			}
@@ -30,14 +30,14 @@ public static class WbFileCompression
 
 	public static FileCompression DeCompress(DataInfo compressionInfo)
 	{
-		if ((compressionInfo & DataInfo.COMPRESSED) > 0)
+		if ((compressionInfo & DataInfo.Compressed) > 0)
 		{
-			if ((compressionInfo & DataInfo.COMPRESSED_DEFLATE) > 0)
+			if ((compressionInfo & DataInfo.Deflate) > 0)
 			{
 				return DecompressDeflate;
 			}
 
-			if ((compressionInfo & DataInfo.COMPRESSED_GZIP) > 0)
+			if ((compressionInfo & DataInfo.GZip) > 0)
 			{
 				return DecompressGZip;
 			}

@@ -1030,8 +1030,8 @@ public class DataFileAttr : Attribute
 {
     //---------------------------
     #region Members
-    public DataListInfo dataListInfo      = null;
-    public DataInfo dataInfo              = null;
+    public DataListInfo dataListInfo      = DataListInfo.None;
+    public DataInfo dataInfo              = DataInfo.None;
 
     public string Signature               = "Wbb";
     public int VersionMain                = 1;

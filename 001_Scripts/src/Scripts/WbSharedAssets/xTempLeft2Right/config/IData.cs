@@ -2,4 +2,5 @@ public interface IData
 {
     void Read();
     void Write();
+    object GetData<T>();
 }
