@@ -1121,7 +1121,7 @@ public class WbUtility
             initNumberFormats();
         }
 
-		if(colorMode == WbMoneyColorMode.None || value == 0) {
+		if(colorMode == WbMoneyColorMode.Disabled || value == 0) {
 			return value.ToString("C", numberFormat);
 		}
 		else {
@@ -1151,7 +1151,7 @@ public class WbUtility
             initNumberFormats();
         }
 
-        if(colorMode == WbMoneyColorMode.None || value == 0) {
+        if(colorMode == WbMoneyColorMode.Disabled || value == 0) {
             return value.ToString("C", numberFormat);
         }
         else {

@@ -159,7 +159,7 @@ public class WbTextManager
 		}
 	}
 
-	public static string getText(string textId, bool returnId = false)
+	public static string getText(string textId, bool returnId = false, bool use_all_characters = true) // use_all_characters: named by callers written for another version of this method; texts here are always returned whole
 	{
 		if (textId == string.Empty || textId == null)
 		{
@@ -512,6 +512,11 @@ public class WbEventParameter
 	public void clearParameterData ()
 	{
 		parameter.Clear ();
+	}
+	
+	public bool hasParameter (string parameterName)
+	{
+		return parameter.ContainsKey (parameterName);
 	}
 }
 

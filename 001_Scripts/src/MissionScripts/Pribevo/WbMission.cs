@@ -74,7 +74,7 @@ public class WbMission : WbRestorableObject
     public int currentSubMissionIndex = -1;
 
     [HideInMissionEditorInspector]
-    public WbConstructionSiteSize constructionSiteSize = WbConstructionSiteSize.None;
+    public WbConstructionSiteSize constructionSiteSize = WbConstructionSiteSize.Undefined;
     
     [HideInMissionEditorInspector]
     public int foremanIndex = 0;

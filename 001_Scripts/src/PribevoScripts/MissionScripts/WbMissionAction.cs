@@ -21,7 +21,7 @@ public abstract class WbMissionAction : WbRestorableObject
 
     [NotSerializedInMission]
     [HideInMissionEditorInspector]
-    public WbMissionActionState state = WbMissionActionState.Inactive;
+    public WbMissionActionState state = WbMissionActionState.Wait;
 
     [NotSerializedInMission]
     [HideInMissionEditorInspector]
@@ -29,7 +29,7 @@ public abstract class WbMissionAction : WbRestorableObject
 
     [NotSerializedInMission]
     [HideInMissionEditorInspector]
-    public WbMissionActionState resetState = WbMissionActionState.Inactive;
+    public WbMissionActionState resetState = WbMissionActionState.Wait;
 
     bool doClientRestore = false;
 

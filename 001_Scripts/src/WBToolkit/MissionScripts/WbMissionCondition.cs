@@ -114,7 +114,7 @@ public abstract class WbMissionCondition : WbRestorableObject, IEquatable<WbMiss
 	[HideInMissionEditorInspector]
 	public
 	WbVehicleFunctionCategory
-		requiredVehicleFunctionCategory = WbVehicleFunctionCategory.Any;
+		requiredVehicleFunctionCategory = WbVehicleFunctionCategory.None;
 
 	[HideInMissionEditorInspector]
 	public
@@ -215,7 +215,7 @@ public abstract class WbMissionCondition : WbRestorableObject, IEquatable<WbMiss
 	{
 		get
 		{
-			if (showInMissionOverview == WbMissionConditionShowInOverview.Default)
+			if (showInMissionOverview == WbMissionConditionShowInOverview.Auto)
 				return ShowInMissionOverviewOverride;
 			else if (showInMissionOverview == WbMissionConditionShowInOverview.Hide)
 				return false;
@@ -236,7 +236,7 @@ public abstract class WbMissionCondition : WbRestorableObject, IEquatable<WbMiss
 	{
 		get
 		{
-			if (showInMissionObjective == WbMissionConditionShowInObjective.Default)
+			if (showInMissionObjective == WbMissionConditionShowInObjective.Auto)
 				return ShowInMissionObjectiveOverride;
 			else if (showInMissionObjective == WbMissionConditionShowInObjective.Hide)
 				return false;
@@ -249,7 +249,7 @@ public abstract class WbMissionCondition : WbRestorableObject, IEquatable<WbMiss
 	{
 		get
 		{
-			if (adjustWorkingHeight == WbMissionConditionWorkingHeight.Default)
+			if (adjustWorkingHeight == WbMissionConditionWorkingHeight.Auto)
 				return workingHeight;
 			return customWorkingHeight;
 		}

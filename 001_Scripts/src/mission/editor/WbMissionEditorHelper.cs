@@ -71,7 +71,7 @@ public class WbMissionEditorHelper : MonoBehaviour {
         return str;
     }
 
-    private static string SplitCamelCase(string str) {
+    public static string SplitCamelCase(string str) {
         return Regex.Replace(
             Regex.Replace(
                 str,

@@ -14,7 +14,7 @@ public class WbMissionEditorUndoHelper : MonoBehaviour {
 #endif
 	}
 
-	public static void setTransformParent(Transform transform, Transform newParent, string recordName)
+	public static void setTransformParent(Transform transform, Transform newParent, string recordName = "Set Parent")
 	{
 		lastRecordedAction = recordName;
 #if UNITY_EDITOR

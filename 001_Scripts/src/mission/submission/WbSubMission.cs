@@ -307,7 +307,7 @@ public class WbSubMission : WbRestorableObject, System.IEquatable<WbSubMission> 
         foreach (WbMissionCondition condition in visibleConditionsAll)
         {
             //only important (priority == 0) conditions are taken into account for mission progress
-            if (condition.priority == WbMissionCondition.Priority.Important && condition.ShowInMissionObjective)
+            if (condition.priority == WbMissionConditionPriority.Important && condition.ShowInMissionObjective)
             {
                 importantConditions++;
                 this.subMissionProgress += condition.ConditionProgress;
@@ -457,16 +457,16 @@ public class WbSubMission : WbRestorableObject, System.IEquatable<WbSubMission> 
 
     //--------------------------------------EditorFields-------------------------------
     public void setCustomExperience(object value) {
-        if((int)value == (int)WbSubMissionSetExperience.CopyProfit) {
+        if((int)value == (int)WbSubMissionSetExperience.Auto) {
             this.experience = Mathf.RoundToInt(getActualProfit()* profitToExperience);
         }
-        else if ((int)value == (int)WbSubMissionSetExperience.Automatic) {
+        else if ((int)value == (int)WbSubMissionSetExperience.Auto) {
             this.experience = Mathf.RoundToInt(getActualProfit() * profitToExperience);
         }
     }
 
     public void onProfitChanged(object value) {
-        if((int)this.setExperience == (int)WbSubMissionSetExperience.Automatic) {
+        if((int)this.setExperience == (int)WbSubMissionSetExperience.Auto) {
             int cargo = 0;
             int bulk = 0;
             this.experience = Mathf.RoundToInt((((int)value) - this.getOverallPrice(ref cargo,ref bulk))*this.profitToExperience);

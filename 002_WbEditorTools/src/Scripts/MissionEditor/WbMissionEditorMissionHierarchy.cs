@@ -887,25 +887,25 @@ public class WbMissionEditorMissionHierarchy : EditorWindow
 	public void addAndSelectGroundPlane(WbMission mission, WbConstructionSiteSize missionSize)
 	{
 		string resourcesName;
-		if (missionSize == WbConstructionSiteSize.Small) {
+		if (missionSize == WbConstructionSiteSize._20X20) {
 			resourcesName = "DiggingTerrain_2x2";
 
-		} else if (missionSize == WbConstructionSiteSize.Long) {
+		} else if (missionSize == WbConstructionSiteSize._10X25) {
 			resourcesName = "DiggingTerrain_1x25";
 
-		} else if (missionSize == WbConstructionSiteSize.Medium) {
+		} else if (missionSize == WbConstructionSiteSize._20X30) {
 			resourcesName = "DiggingTerrain_3x2";
 
-		} else if (missionSize == WbConstructionSiteSize.Large) {
+		} else if (missionSize == WbConstructionSiteSize._30X50) {
 			resourcesName = "DiggingTerrain_3x5";
 
-		} else if (missionSize == WbConstructionSiteSize.ExtraLarge) {
+		} else if (missionSize == WbConstructionSiteSize._40X40) {
 			resourcesName = "DiggingTerrain_4x4";
 
 		} else if (missionSize == WbConstructionSiteSize.Steam) {
 			resourcesName = "DiggingTerrain_Steam";
 
-		} else if (missionSize == WbConstructionSiteSize.BridgeMap) {
+		} else if (missionSize == WbConstructionSiteSize.Bridge) {
 			resourcesName = "DiggingTerrain_Bridge";
 
 		} else if (missionSize == WbConstructionSiteSize.HeightMap) {
@@ -975,32 +975,32 @@ public class WbMissionEditorMissionHierarchy : EditorWindow
 			int sidePosX = 0;
 			
 			switch(mission.constructionSiteSize) {
-				case WbConstructionSiteSize.NoPlane:
+				case WbConstructionSiteSize.Empty:
 					break;
-				case WbConstructionSiteSize.Small:
+				case WbConstructionSiteSize._20X20:
 					sidePosZ = 20;
 					sidePosX = 20;
 					break;
-				case WbConstructionSiteSize.Medium:
+				case WbConstructionSiteSize._20X30:
 					sidePosZ = 20;
 					sidePosX = 30;
 					break;
-				case WbConstructionSiteSize.Large:
+				case WbConstructionSiteSize._30X50:
 					sidePosZ = 30;
 					sidePosX = 50;
 					break;
-				case WbConstructionSiteSize.ExtraLarge:
+				case WbConstructionSiteSize._40X40:
 					sidePosZ = 40;
 					sidePosX = 40;
 					break;
-				case WbConstructionSiteSize.Long:
+				case WbConstructionSiteSize._10X25:
 					sidePosZ = 10;
 					sidePosX = 25;
 					break;
 				case WbConstructionSiteSize.Steam:
 					drawSiteWay = true;
 					break;
-				case WbConstructionSiteSize.BridgeMap:
+				case WbConstructionSiteSize.Bridge:
 					drawSiteWay = true;
 					break;
 				case WbConstructionSiteSize.HeightMap:
@@ -1088,7 +1088,7 @@ public class WbMissionEditorMissionHierarchy : EditorWindow
 			mission.author = author;
 			mission.missionId = missionId;
 			
-			if(missionSize != WbConstructionSiteSize.NoPlane) {
+			if(missionSize != WbConstructionSiteSize.Empty) {
 				addAndSelectGroundPlane(mission, missionSize);
 				createSiteWays(true);
 			}
@@ -1466,7 +1466,7 @@ public class WbMissionEditorMissionHierarchy : EditorWindow
 				submission.mission.skipSubMission();
 			} else if(node.isConnectedObjectCondition()) {
 				WbMissionCondition condition = (WbMissionCondition)node.connectedObject;
-				condition.disableCondition(WbMissionOperation.DONE);
+				condition.disableCondition(WbMissionOperation.Finish);
 			}
 		}
 	}
@@ -2278,12 +2278,12 @@ public class WbMissionEditorMissionHierarchy : EditorWindow
 			return false;
 		}
 		
-		if (mission.type == WbMissionType.None) {
+		if (mission.type == WbMissionType.Undefined) {
 			EditorUtility.DisplayDialog("Mission Type not set", "Please set an Mission Type!", "OK");
 			return false;
 		}
 		
-		if (mission.constructionSiteSize != WbConstructionSiteSize.NoPlane && mission.buildingType == WbBuildingType.NotSet) {
+		if (mission.constructionSiteSize != WbConstructionSiteSize.Empty && mission.buildingType == WbBuildingType.Undefined) {
 			EditorUtility.DisplayDialog("Mission Building Type not set", "Please set an Mission Building. This is required if the mission is on a construction site!", "OK");
 			return false;
 		}
@@ -2349,7 +2349,7 @@ public class WbMissionEditorMissionHierarchy : EditorWindow
 			WbMission mission = missionGo.AddComponent<WbMission>();
 			
 			mission.constructionSiteSize = missionData.missionSize;
-			if(mission.constructionSiteSize != WbConstructionSiteSize.NoPlane) {
+			if(mission.constructionSiteSize != WbConstructionSiteSize.Empty) {
 				instance.addAndSelectGroundPlane(mission, mission.constructionSiteSize);
 			}
 			

@@ -129,7 +129,7 @@ public class WbMissionEditorNode : ScriptableObject
 			WbMissionAction action = (WbMissionAction)this.connectedObject;
 			if(!action.initInEditor)
 			{
-				action.initOnEditor ();
+				action.initOnEditor (false);
 				action.initInEditor = true;
 			}
 
@@ -406,11 +406,11 @@ public class WbMissionEditorNode : ScriptableObject
 		if(isConnectedObjectSubmission())
 		{
 			WbSubMission submission = (WbSubMission)this.connectedObject;
-			if(submission.state == WbMissionState.active)
+			if(submission.state == WbMissionState.Active)
 			{
 				WbEditorSplitter.VerticalSplitterRight(Color.yellow, rect, 2);
 			} 
-			else if(submission.state == WbMissionState.finished)
+			else if(submission.state == WbMissionState.Done)
 			{
 				WbEditorSplitter.VerticalSplitterRight(Color.green, rect, 2);
 			}
@@ -418,11 +418,11 @@ public class WbMissionEditorNode : ScriptableObject
 		else if(isConnectedObjectCondition())
 		{
 			WbMissionCondition condition = (WbMissionCondition)this.connectedObject;
-			if(condition.state == WbMissionConditionState.active)
+			if(condition.state == WbMissionConditionState.Active)
 			{
 				WbEditorSplitter.VerticalSplitterRight(Color.yellow, rect, 2);
 			} 
-			else if(condition.state == WbMissionConditionState.finished)
+			else if(condition.state == WbMissionConditionState.Done)
 			{
 				WbEditorSplitter.VerticalSplitterRight(Color.green, rect, 2);
 			}
@@ -430,7 +430,7 @@ public class WbMissionEditorNode : ScriptableObject
 		else if(isConnectedObjectAction())
 		{
 			WbMissionAction action = (WbMissionAction)this.connectedObject;
-			if(action.state == WbMissionActionState.executed)
+			if(action.state == WbMissionActionState.Ended)
 			{
 				WbEditorSplitter.VerticalSplitterRight(Color.green, rect, 2);
 			}
@@ -553,7 +553,7 @@ public class WbMissionEditorNode : ScriptableObject
 
 			int bulk = 0;
 			int cargo = 0;
-			int pricesum = ((WbSubMission)this.connectedObject).getOverallPrice (out bulk, out cargo);
+			int pricesum = ((WbSubMission)this.connectedObject).getOverallPrice (ref cargo, ref bulk);
 			string priceText = "Cargo:\t"+cargo+"\nBulk:\t"+bulk+"\n__________\nSum: "+pricesum+"\n";
 
 			GUI.Box(profitRect, "To Pay:\n"+pricesum+" "+WbMissionEditorKeyString.CURRENCY, this.infoPriceStyle);

@@ -25,5 +25,17 @@ public enum WbBuildingType
     Steam                 = 19,
     Gatekeeper_Hotel      = 20,
     Bridge                = 21,
-    WindTurbine           = 22
+    WindTurbine           = 22,
+    Gatekeeper_Home = 23,
+    Gatekeeper_Apartment = 24,
+    Gatekeeper_CouplesApartment = 25,
+    Gatekeeper_CouplesHouse = 26,
+    Gatekeeper_Office = 27,
+    Gatekeeper_Villa = 28,
+    Gathering_Base = 29,
+    Gathering_Gym = 30,
+    Date_Horizontal_2 = 31,
+    Date_Random_Construction_Site = 32,
+    Free_Roam = 33,
+    EditorTemplate = 34
 }

@@ -312,6 +312,7 @@ public enum WbVehicleFunctionCategory
 	Roller,
 	Drilling,
     Escort,
+	Forklift,
 
 }
 
@@ -328,6 +329,7 @@ public enum WbVehicleFunctionSubCategory
 	Hook_Rank3              = 12,
     Hook_Container          = 13,
 	Hook_Rank4              = 14,
+	WorkingHeightLift       = 15,
 	Any                     = 99,
 }
 

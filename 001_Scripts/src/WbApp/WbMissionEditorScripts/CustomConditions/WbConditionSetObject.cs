@@ -118,7 +118,7 @@ public class WbConditionSetObject : WbMissionCondition {
             else {
                 checkCargoSource = true;
                 resultText = WbTextManager.getText("setObjectDescription", false);
-                if (cargoSource == WbMissionConditionCargoSource.AutoDetection) {
+                if (cargoSource == WbMissionConditionCargoSource.Auto) {
                     cargoSourceLocationName = WbLocationName.Undefined;
                     cargoSourceLocationType = locationType;
                 }
@@ -162,7 +162,7 @@ public class WbConditionSetObject : WbMissionCondition {
             else {
                 checkCargoSource = true;
                 resultText = WbTextManager.getText("setObjectDescription", false);
-                if (cargoSource == WbMissionConditionCargoSource.AutoDetection) {
+                if (cargoSource == WbMissionConditionCargoSource.Auto) {
                     cargoSourceLocationName = WbLocationName.Undefined;
                     cargoSourceLocationType = locationType;
                 }

@@ -11,11 +11,11 @@ public class WbMissionEditorNewMissionWindow : EditorWindow {
 
 	bool withConnectedSite = true;
 
-	WbConstructionSiteSize constructionSiteSize = WbConstructionSiteSize.small;
+	WbConstructionSiteSize constructionSiteSize = WbConstructionSiteSize._20X20;
 
 	WbBuildingType missionBuildingType = WbBuildingType.Gatekeeper_DevelopmentArea;
 
-	WbMissionType missionType = WbMissionType.MT_DEFAULT;
+	WbMissionType missionType = WbMissionType.Undefined;
 
 	string missionId = string.Empty;
 	string author = string.Empty;
@@ -25,28 +25,28 @@ public class WbMissionEditorNewMissionWindow : EditorWindow {
 
 	public WbMissionEditorNewMissionWindow() {
 		connection = new Dictionary<WbBuildingType, List<WbConstructionSiteSize>>() {
-			{WbBuildingType.Gatekeeper_HollywoodHills, new List<WbConstructionSiteSize>() {WbConstructionSiteSize.medium, WbConstructionSiteSize.small}},
-			{WbBuildingType.School, new List<WbConstructionSiteSize>(){WbConstructionSiteSize.small}},
-			{WbBuildingType.Steam, new List<WbConstructionSiteSize>(){WbConstructionSiteSize.small, WbConstructionSiteSize.medium}},
-			{WbBuildingType.Gatekeeper_Industrial, new List<WbConstructionSiteSize>(){WbConstructionSiteSize.medium}},
-			{WbBuildingType.Gatekeeper_DevelopmentArea, new List<WbConstructionSiteSize>(){WbConstructionSiteSize.small, WbConstructionSiteSize.medium}},
-			{WbBuildingType.Gatekeeper_Hotel, new List<WbConstructionSiteSize>(){WbConstructionSiteSize.medium}},
-			{WbBuildingType.SchoolSports, new List<WbConstructionSiteSize>(){WbConstructionSiteSize.large}},
-			{WbBuildingType.Pool, new List<WbConstructionSiteSize>(){WbConstructionSiteSize.medium, WbConstructionSiteSize.huge}},
-			{WbBuildingType.Stadium, new List<WbConstructionSiteSize>(){WbConstructionSiteSize.huge}},
-			{WbBuildingType.Gatekeeper_Home, new List<WbConstructionSiteSize>(){WbConstructionSiteSize.medium}},
-			{WbBuildingType.Gatekeeper_CouplesApartment, new List<WbConstructionSiteSize>(){WbConstructionSiteSize.tiny}},
-			{WbBuildingType.Gatekeeper_Apartment, new List<WbConstructionSiteSize>(){WbConstructionSiteSize.tiny}},
-			{WbBuildingType.Gatekeeper_Villa, new List<WbConstructionSiteSize>(){WbConstructionSiteSize.tiny, WbConstructionSiteSize.huge}},
-			{WbBuildingType.Training, new List<WbConstructionSiteSize>(){WbConstructionSiteSize.small}},
-			{WbBuildingType.Gatekeeper_Office, new List<WbConstructionSiteSize>(){WbConstructionSiteSize.medium}},
-			{WbBuildingType.Gathering_Base, new List<WbConstructionSiteSize>(){WbConstructionSiteSize.invitation}},
-			{WbBuildingType.Gatekeeper_CouplesHouse, new List<WbConstructionSiteSize>(){WbConstructionSiteSize.small}},
-			{WbBuildingType.Gathering_Gym, new List<WbConstructionSiteSize>(){WbConstructionSiteSize.small}},
-			{WbBuildingType.Date_Horizontal_2, new List<WbConstructionSiteSize>(){WbConstructionSiteSize.tiny}},
-			{WbBuildingType.Free_Roam, new List<WbConstructionSiteSize>(){ WbConstructionSiteSize.default_size}},
-			{WbBuildingType.Date_Random_Construction_Site, new List<WbConstructionSiteSize>(){WbConstructionSiteSize.date}},
-			{WbBuildingType.EditorTemplate, new List<WbConstructionSiteSize>(){WbConstructionSiteSize.small}},
+			{WbBuildingType.Gatekeeper_HollywoodHills, new List<WbConstructionSiteSize>() {WbConstructionSiteSize._20X30, WbConstructionSiteSize._20X20}},
+			{WbBuildingType.School, new List<WbConstructionSiteSize>(){WbConstructionSiteSize._20X20}},
+			{WbBuildingType.Steam, new List<WbConstructionSiteSize>(){WbConstructionSiteSize._20X20, WbConstructionSiteSize._20X30}},
+			{WbBuildingType.Gatekeeper_Industrial, new List<WbConstructionSiteSize>(){WbConstructionSiteSize._20X30}},
+			{WbBuildingType.Gatekeeper_DevelopmentArea, new List<WbConstructionSiteSize>(){WbConstructionSiteSize._20X20, WbConstructionSiteSize._20X30}},
+			{WbBuildingType.Gatekeeper_Hotel, new List<WbConstructionSiteSize>(){WbConstructionSiteSize._20X30}},
+			{WbBuildingType.SchoolSports, new List<WbConstructionSiteSize>(){WbConstructionSiteSize._30X50}},
+			{WbBuildingType.Pool, new List<WbConstructionSiteSize>(){WbConstructionSiteSize._20X30, WbConstructionSiteSize._40X40}},
+			{WbBuildingType.Stadium, new List<WbConstructionSiteSize>(){WbConstructionSiteSize._40X40}},
+			{WbBuildingType.Gatekeeper_Home, new List<WbConstructionSiteSize>(){WbConstructionSiteSize._20X30}},
+			{WbBuildingType.Gatekeeper_CouplesApartment, new List<WbConstructionSiteSize>(){WbConstructionSiteSize._10X25}},
+			{WbBuildingType.Gatekeeper_Apartment, new List<WbConstructionSiteSize>(){WbConstructionSiteSize._10X25}},
+			{WbBuildingType.Gatekeeper_Villa, new List<WbConstructionSiteSize>(){WbConstructionSiteSize._10X25, WbConstructionSiteSize._40X40}},
+			{WbBuildingType.Training, new List<WbConstructionSiteSize>(){WbConstructionSiteSize._20X20}},
+			{WbBuildingType.Gatekeeper_Office, new List<WbConstructionSiteSize>(){WbConstructionSiteSize._20X30}},
+			{WbBuildingType.Gathering_Base, new List<WbConstructionSiteSize>(){WbConstructionSiteSize.Invitation}},
+			{WbBuildingType.Gatekeeper_CouplesHouse, new List<WbConstructionSiteSize>(){WbConstructionSiteSize._20X20}},
+			{WbBuildingType.Gathering_Gym, new List<WbConstructionSiteSize>(){WbConstructionSiteSize._20X20}},
+			{WbBuildingType.Date_Horizontal_2, new List<WbConstructionSiteSize>(){WbConstructionSiteSize._10X25}},
+			{WbBuildingType.Free_Roam, new List<WbConstructionSiteSize>(){ WbConstructionSiteSize.Empty}},
+			{WbBuildingType.Date_Random_Construction_Site, new List<WbConstructionSiteSize>(){WbConstructionSiteSize.Date}},
+			{WbBuildingType.EditorTemplate, new List<WbConstructionSiteSize>(){WbConstructionSiteSize._20X20}},
 		};
 	}
 
@@ -104,7 +104,7 @@ public class WbMissionEditorNewMissionWindow : EditorWindow {
 
 		if (WbMissionEditorMissionHierarchy.instance.WbEditor) {
 			missionType = (WbMissionType)EditorGUILayout.EnumPopup("Mission Type", missionType);
-			if (missionType == WbMissionType.MT_DEFAULT) {
+			if (missionType == WbMissionType.Undefined) {
 				GUI.color = Color.red;
 				EditorGUILayout.LabelField("Mission Type must be defined!");
 				GUI.color = Color.white;
@@ -113,7 +113,7 @@ public class WbMissionEditorNewMissionWindow : EditorWindow {
 
 			EditorGUILayout.Space();
 		} else {
-			missionType = WbMissionType.MT_NORMAL_ROAM_ONLY;
+			missionType = WbMissionType.Mod;
 		}
 
 		if (withConnectedSite) {
@@ -132,13 +132,13 @@ public class WbMissionEditorNewMissionWindow : EditorWindow {
 
 			EditorGUILayout.Space();
 
-			if (missionBuildingType != WbBuildingType.Undefined) {
+			if (missionBuildingType != WbBuildingType.Undefined && connection.ContainsKey(missionBuildingType)) {
 				if (!connection[missionBuildingType].Contains(constructionSiteSize)) {
 					constructionSiteSize = connection[missionBuildingType][0];
 				}
 				constructionSiteSize = (WbConstructionSiteSize)WbEditorGUI.EnumPopup("Construction Site Size", constructionSiteSize, null, null, connection[missionBuildingType].Select(x => x.ToString()).ToArray(), null);
 
-				if (constructionSiteSize == WbConstructionSiteSize.undefined) {
+				if (constructionSiteSize == WbConstructionSiteSize.Undefined) {
 					GUI.color = Color.red;
 					EditorGUILayout.LabelField("Construction Site Size must be defined!");
 					GUI.color = Color.white;

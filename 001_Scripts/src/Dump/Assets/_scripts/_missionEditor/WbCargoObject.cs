@@ -62,7 +62,7 @@ public class WbCargoObject : MonoBehaviour
 
     private WbTrailer parentTrailer = null;
 
-    public WbCargoBulkType bulkType = WbCargoBulkType.Undefined;
+    public WbCargoBulkType bulkType = WbCargoBulkType.None;
     public float fillState = 0;
     public float fillAmount = 0f;
     private float dragFactor = 1f;
@@ -70,7 +70,7 @@ public class WbCargoObject : MonoBehaviour
     private Transform _transform;
     private Rigidbody _rigidbody;
 
-    public WbDLCContent isContentOfDLC = WbDLCContent.Undefined;
+    public WbDLCContent isContentOfDLC = WbDLCContent.None;
 
     private bool objectsCached = false;
 

@@ -105,5 +105,5 @@ public class WbLocationRetailerItem
     public int itemPrice = 1000;
     public int itemStock = -1;
     public string prefabPath = string.Empty;
-    public WbDLCContent isContentOfDLC = WbDLCContent.Undefined;
+    public WbDLCContent isContentOfDLC = WbDLCContent.None;
 }

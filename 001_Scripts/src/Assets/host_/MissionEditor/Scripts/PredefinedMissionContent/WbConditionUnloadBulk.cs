@@ -98,7 +98,7 @@ public class WbConditionUnloadBulk : WbMissionCondition
             gameObject2.transform.localRotation = this.alternativeEarthLogicParentRotation;
             this.earthLogicParent = gameObject2.GetComponent<WbEarthLogicParent>();
             this.earthLogicParent.restorableObjectId = this.restorableObjectId + "_altDigging";
-            this.earthLogicParent.StartSetup((WbTask) null, true);
+            this.earthLogicParent.StartSetup((WbConstructionSite) null, true);
           }
         }
         else

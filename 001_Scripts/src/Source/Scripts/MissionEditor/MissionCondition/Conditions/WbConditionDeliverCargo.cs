@@ -174,7 +174,7 @@ public class WbConditionDeliverCargo : WbMissionCondition
             cargoSource = true;
             deliverString = WbTextManager.getText("deliverCargoDescriptionWithSource");
             
-            if (this.cargoSource == WbMissionConditionCargoSource.Default)
+            if (this.cargoSource == WbMissionConditionCargoSource.Auto)
             {
                 this.cargoSourceLocationName = WbLocationName.Undefined;
                 this.cargoSourceLocationType = WbLocationManager.getLocationTypeForCargoID(this.cargoId);
@@ -224,7 +224,7 @@ public class WbConditionDeliverCargo : WbMissionCondition
             cargoSource = true;
             deliverString = WbTextManager.getText("deliverCargoDescriptionWithSource");
             
-            if (cargoSourceBehaviour == WbMissionConditionCargoSource.Default)
+            if (cargoSourceBehaviour == WbMissionConditionCargoSource.Auto)
             {
                 cargoSourceLocationName = WbLocationName.Undefined;
                 cargoSourceLocationType = WbLocationManager.getLocationTypeForCargoID(placeholder[4]);

@@ -64,7 +64,7 @@ public class WbConditionFillState : WbMissionCondition
 
     public override string getDescription()
     {
-        string fillString = (int)direction == (int)WbConditionFillStateDirection.Up ? WbTextManager.getText("fillStateUpDescription") : WbTextManager.getText("fillStateDownDescription");
+        string fillString = (int)direction == (int)WbConditionFillStateDirection.FillUp ? WbTextManager.getText("fillStateUpDescription") : WbTextManager.getText("fillStateDownDescription");
         string vehicleFunctionString = WbVehicleFunction.getVehicleFunctionDescription(this.vehicleFunctionCategory, this.vehicleFunctionSubCategory);
 
         return string.Format(fillString, vehicleFunctionString, WbUtility.getPercentageString(this.fillState));
@@ -77,7 +77,7 @@ public class WbConditionFillState : WbMissionCondition
         WbConditionFillStateDirection fillStateDirection = (WbConditionFillStateDirection)(int)WbUtility.getValue(placeholder[2], typeof(WbConditionFillStateDirection));
         float fillState = (float)WbUtility.getValue(placeholder[3], typeof(float));
 
-        string fillString = (int)fillStateDirection == (int)WbConditionFillStateDirection.Up ? WbTextManager.getText("fillStateUpDescription") : WbTextManager.getText("fillStateDownDescription");
+        string fillString = (int)fillStateDirection == (int)WbConditionFillStateDirection.FillUp ? WbTextManager.getText("fillStateUpDescription") : WbTextManager.getText("fillStateDownDescription");
         string vehicleFunctionString = WbVehicleFunction.getVehicleFunctionDescription(vehicleFunctionCategory, vehicleFunctionSubCategory);
 
         return string.Format(fillString, vehicleFunctionString, WbUtility.getPercentageString(fillState));

@@ -1,8 +1,0 @@
-public class WbTimedEvent {
-
-    public string eventName;
-    public float time;
-
-    public WbEventManager.WbOnEventTrigger trigger;
-
-}

@@ -1,1 +1,0 @@
-public class WbTrailer : WbVehicle { } // TEMPORARY placeholder

@@ -1,1 +1,0 @@
-public class WbVehicle : UnityEngine.MonoBehaviour { } // TEMPORARY placeholder
