@@ -117,7 +117,7 @@ public class WbEarthLogicParentEditor : Editor
             }
         }
 
-        if (selectedToolMode == WbEarthLogicToolMode.General)
+        if (selectedToolMode == WbEarthLogicToolMode.Setup)
         {
             GUI.color = Color.green;
             if (GUILayout.Button("\nInit\n"))
@@ -215,7 +215,7 @@ public class WbEarthLogicParentEditor : Editor
             EditorGUILayout.Space();
         }
 
-        if ((selectedToolMode == WbEarthLogicToolMode.General))
+        if ((selectedToolMode == WbEarthLogicToolMode.Setup))
         {
             Type type = typeof(Tools);
             System.Reflection.FieldInfo fieldInfo = type.GetField("s_Hidden", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
@@ -311,7 +311,7 @@ public class WbEarthLogicParentEditor : Editor
                 EditorGUILayout.EndVertical();
             }
 
-            if (selectedEditTool == WbEarthLogicEditTool.Set)
+            if (selectedEditTool == WbEarthLogicEditTool.Polygon)
             {
                 EditorGUILayout.Space();
 
@@ -546,7 +546,7 @@ public class WbEarthLogicParentEditor : Editor
                         {
                             startForming = true;
 
-                            if (!e.alt && e.control && selectedEditTool == WbEarthLogicEditTool.Set)
+                            if (!e.alt && e.control && selectedEditTool == WbEarthLogicEditTool.Polygon)
                             {
                                 editorTarget.polyPoints.Add(point);
                                 e.Use();

@@ -13,7 +13,7 @@ public class WbEarthLogicParentNewEditor : Editor
     public static Color paintColor = Color.black;
     public static bool doSmoothing = true;
     public WbEarthLogicParent editorTarget;
-    private WbEarthLogicNewToolMode selectedToolMode = WbEarthLogicNewToolMode.Form;
+    private WbEarthLogicNewToolMode selectedToolMode = WbEarthLogicNewToolMode.Setup;
     private WbEarthLogicEditTool selectedEditTool;
     private Projector projector;
     public WbConditionDigging diggingCondition = null;
@@ -69,7 +69,7 @@ public class WbEarthLogicParentNewEditor : Editor
         Event evt = Event.current;
         selectedToolMode = (WbEarthLogicNewToolMode) WbEditorGUI.EnumToolbar(selectedToolMode, GUILayout.Height(35));
         WbEditorSplitter.Splitter(Color.white, 2f);
-        if (selectedToolMode == WbEarthLogicNewToolMode.Form)
+        if (selectedToolMode == WbEarthLogicNewToolMode.Setup)
         {
             EditorGUILayout.BeginHorizontal();
             if (GUILayout.Button("Save", GUILayout.Width(300)))
