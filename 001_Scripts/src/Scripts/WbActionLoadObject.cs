@@ -519,7 +519,7 @@ public class WbActionLoadObject : WbMissionAction
 
     public void selectAll()
     {
-        WbMissionPrefabHelper.selectAll(loadedObjects);
+        WbMissionEditorHelper.selectObjects(loadedObjects);
     }
 	
     private int doEditorCount = 0;

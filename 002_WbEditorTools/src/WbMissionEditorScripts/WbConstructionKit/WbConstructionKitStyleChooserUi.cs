@@ -28,9 +28,9 @@ public class WbConstructionKitStyleChooserUi : Editor
 
 		using (new WbEditorGUIScrollViewBlock(ref scrollPosition, GUILayout.ExpandHeight(false)))
 		{
-			switchDeco(target.gameObject, "Door", WbConstructionKitType.DOOR);
-			switchDeco(target.gameObject, "Terrace Door", WbConstructionKitType.TERRACE_DOOR);
-			switchDeco(target.gameObject, "Window", WbConstructionKitType.WINDOW);
+			switchDeco(target.gameObject, "Door", WbConstructionKitType.Door);
+			switchDeco(target.gameObject, "Terrace Door", WbConstructionKitType.WindowDoor);
+			switchDeco(target.gameObject, "Window", WbConstructionKitType.Window);
 		}
 		
 		EditorGUILayout.Space();
@@ -125,10 +125,10 @@ public class WbConstructionKitStyleChooserUi : Editor
 			{
 				doAction(root.gameObject, (element) =>
 				{
-					if (element.type == WbConstructionKitType.DEFAULT_WALL
-					    || element.type == WbConstructionKitType.DOOR
-					    || element.type == WbConstructionKitType.TERRACE_DOOR
-					    || element.type == WbConstructionKitType.WINDOW)
+					if (element.type == WbConstructionKitType.Wall
+					    || element.type == WbConstructionKitType.Door
+					    || element.type == WbConstructionKitType.WindowDoor
+					    || element.type == WbConstructionKitType.Window)
 					{
 						element.setConstructionMaterial(editorTarget.constructionWallMaterial);
 					}
@@ -148,10 +148,10 @@ public class WbConstructionKitStyleChooserUi : Editor
 			{
 				doAction(root.gameObject, (element) =>
 				{
-					if (element.type == WbConstructionKitType.DEFAULT_WALL
-					    || element.type == WbConstructionKitType.DOOR
-					    || element.type == WbConstructionKitType.TERRACE_DOOR
-					    || element.type == WbConstructionKitType.WINDOW)
+					if (element.type == WbConstructionKitType.Wall
+					    || element.type == WbConstructionKitType.Door
+					    || element.type == WbConstructionKitType.WindowDoor
+					    || element.type == WbConstructionKitType.Window)
 					{
 						element.setFinalMaterial(editorTarget.finalWallMaterial);
 					}
@@ -171,7 +171,7 @@ public class WbConstructionKitStyleChooserUi : Editor
 			{
 				doAction(root.gameObject, (element) =>
 				{
-					if (element.type == WbConstructionKitType.ROOF)
+					if (element.type == WbConstructionKitType.Roof)
 					{
 						element.setFinalMaterial(editorTarget.roofMaterial);
 					}

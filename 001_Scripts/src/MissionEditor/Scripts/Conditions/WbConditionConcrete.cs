@@ -359,7 +359,7 @@ public class WbConditionConcrete : WbMissionCondition
 
     public void selectAll()
     {
-        WbMissionPrefabHelper.selectAll(loadedObjects);
+        WbMissionEditorHelper.selectObjects(loadedObjects);
     }
     public void changeObject(GameObject go, int index, bool saveUndo = true)
     {

@@ -1,1 +1,0 @@
-public class MeshCreator { } // TEMPORARY placeholder

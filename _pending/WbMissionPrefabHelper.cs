@@ -1,1 +1,0 @@
-public class WbMissionPrefabHelper : UnityEngine.MonoBehaviour { } // TEMPORARY placeholder: replaced by the real class
