@@ -1,0 +1,57 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// the Unity stand-in is one engine with one scene: tests run one after the other
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class ChunkFileTests
+{
+	[Fact]
+	public void sceneFileWithProtoXmlAndMeshChunksReadsBack()
+	{
+		string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".wbs");
+		WbSceneObjectPersistence file = new WbSceneObjectPersistence();
+		file.nodes.Add(new WbSceneObjectGroup { name = "Crane", id = "42", position = new Vector3(1, 2, 3) });
+		file.meshCount = 1;
+		file.Create(path);
+		Mesh mesh = new Mesh();
+		mesh.vertices = new[] { new Vector3(0, 0, 0), new Vector3(1, 0, 0), new Vector3(0, 0, 1) };
+		mesh.triangles = new[] { 0, 2, 1 };
+		file.MeshData.Add(mesh);
+		file.DoWrite();
+		file.Close();
+
+		WbSceneObjectPersistence read = new WbSceneObjectPersistence();
+		read.Open(path);
+		WbSceneObjectPersistence proto = read.GetProtoData<WbSceneObjectPersistence>();
+		WbSceneObjectPersistence xml = read.GetXMLData<WbSceneObjectPersistence>();
+		Mesh readMesh = read.MeshData[0].GetData<Mesh>() as Mesh;
+		read.Close();
+		File.Delete(path);
+
+		Assert.Equal(1, proto.meshCount);
+		Assert.Equal("Crane", proto.nodes[0].name);
+		Assert.Equal(new Vector3(1, 2, 3), proto.nodes[0].position);
+		Assert.Equal("42", xml.nodes[0].id);
+		Assert.Equal(mesh.vertices, readMesh.vertices);
+		Assert.Equal(mesh.triangles, readMesh.triangles);
+	}
+
+	[Fact]
+	public void truncatedFileIsRefused()
+	{
+		string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".wbs");
+		WbSceneObjectPersistence file = new WbSceneObjectPersistence();
+		file.Create(path);
+		file.DoWrite();
+		file.Close();
+		byte[] bytes = File.ReadAllBytes(path);
+		File.WriteAllBytes(path, bytes[..(bytes.Length / 2)]);
+
+		WbSceneObjectPersistence read = new WbSceneObjectPersistence();
+		Assert.Throws<InvalidDataException>(() => read.Open(path));
+		read.Close();
+		File.Delete(path);
+	}
+}
