@@ -1,16 +1,13 @@
-// Stand-in for Unity: generated skeleton of UnityEngine.Events
-using System;
-using System.Collections;
+// Stand-in for Unity: UnityEngine.Events (UnityEvent with listeners)
 using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.Events;
-using Object = UnityEngine.Object;
 
 namespace UnityEngine.Events
 {
 public class UnityEvent {
+	readonly List<UnityAction> calls = new List<UnityAction>();
 	public UnityEvent() { }
-	public void AddListener(UnityAction call) { }
+	public void AddListener(UnityAction call) { calls.Add(call); }
+	internal void Invoke() { foreach (UnityAction c in calls.ToArray()) if (c != null) c(); }
 }
 
 public delegate void UnityAction();
