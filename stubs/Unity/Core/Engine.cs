@@ -32,6 +32,7 @@ internal static class EngineHost {
 	// ---- scene ----
 	internal static void NewScene() {
 		foreach (GameObject go in SceneRoots()) DestroyNow(go);
+		Object.all.RemoveAll(o => o.destroyed);
 		var cam = new GameObject("Main Camera");
 		cam.tag = "MainCamera";
 		cam.transform.position = new Vector3(0, 1, -10);
@@ -95,12 +96,11 @@ internal static class EngineHost {
 	}
 	internal static void Frame() {
 		frameCount++;
-		if (Application.isPlaying) {
-			List<Behaviour> list = Behaviours().Where(b => b.live).ToList();
-			foreach (Behaviour b in list) if (b.live && !b.started) { b.started = true; CallMessage(b, "Start"); }
-			foreach (Behaviour b in list) if (b.live && b.started) CallMessage(b, "Update");
-			foreach (Behaviour b in list) if (b.live && b.started) CallMessage(b, "LateUpdate");
-		}
+		// live behaviours: all active enabled ones in play mode, the [ExecuteInEditMode] ones in edit mode
+		List<Behaviour> list = Behaviours().Where(b => b.live).ToList();
+		foreach (Behaviour b in list) if (b.live && !b.started) { b.started = true; CallMessage(b, "Start"); }
+		foreach (Behaviour b in list) if (b.live && b.started) CallMessage(b, "Update");
+		foreach (Behaviour b in list) if (b.live && b.started) CallMessage(b, "LateUpdate");
 		PumpCoroutines();
 		while (destroyQueue.Count > 0) {
 			Object[] q = destroyQueue.ToArray();

@@ -91,9 +91,9 @@ public struct Quaternion {
 	public Vector3 eulerAngles {
 		get {
 			float[] m = Normalized().Matrix();
-			float sx = Mathf.Clamp(-m[5], -1f, 1f), ex, ey, ez;
-			if (MathF.Abs(sx) < 0.99999f) { ex = MathF.Asin(sx); ey = MathF.Atan2(m[2], m[8]); ez = MathF.Atan2(m[3], m[4]); }
-			else { ex = sx > 0 ? MathF.PI / 2 : -MathF.PI / 2; ey = MathF.Atan2(-m[6], m[0]); ez = 0; }
+			float sx = -m[5], cx = MathF.Sqrt(m[3] * m[3] + m[4] * m[4]), ex = MathF.Atan2(sx, cx), ey, ez;
+			if (cx > 1e-4f) { ey = MathF.Atan2(m[2], m[8]); ez = MathF.Atan2(m[3], m[4]); }
+			else { ey = MathF.Atan2(-m[6], m[0]); ez = 0; }
 			return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
 		}
 		set { this = Euler(value); }
@@ -272,7 +272,7 @@ public static class Mathf {
 		for (int i = 1; i < values.Length; i++) if (values[i] < m) m = values[i];
 		return m;
 	}
-	internal static string F1(float f) { return f.ToString("F1", CultureInfo.InvariantCulture); }
+	internal static string F1(float f) { string s = f.ToString("F1", CultureInfo.InvariantCulture); return s == "-0.0" ? "0.0" : s; }
 }
 
 public static class Random {
