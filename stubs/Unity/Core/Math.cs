@@ -77,8 +77,11 @@ public struct Quaternion {
 			l.w * r.z + l.z * r.w + l.x * r.y - l.y * r.x, l.w * r.w - l.x * r.x - l.y * r.y - l.z * r.z);
 	}
 	public static Vector3 operator *(Quaternion rotation, Vector3 point) {
-		float[] m = rotation.Matrix();
-		return new Vector3(m[0] * point.x + m[1] * point.y + m[2] * point.z, m[3] * point.x + m[4] * point.y + m[5] * point.z, m[6] * point.x + m[7] * point.y + m[8] * point.z);
+		float x = rotation.x, y = rotation.y, z = rotation.z, w = rotation.w;
+		float xx = x * x, yy = y * y, zz = z * z, xy = x * y, xz = x * z, yz = y * z, wx = w * x, wy = w * y, wz = w * z;
+		return new Vector3((1 - 2 * (yy + zz)) * point.x + 2 * (xy - wz) * point.y + 2 * (xz + wy) * point.z,
+			2 * (xy + wz) * point.x + (1 - 2 * (xx + zz)) * point.y + 2 * (yz - wx) * point.z,
+			2 * (xz - wy) * point.x + 2 * (yz + wx) * point.y + (1 - 2 * (xx + yy)) * point.z);
 	}
 	public static bool operator ==(Quaternion lhs, Quaternion rhs) { return Dot(lhs, rhs) > 0.999999f; }
 	public static bool operator !=(Quaternion lhs, Quaternion rhs) { return !(lhs == rhs); }
