@@ -1,4 +1,4 @@
-// Stand-in for Unity: generated skeleton of UnityEditor.AnimatedValues
+// Stand-in for Unity: UnityEditor.AnimatedValues (values change at once: no animation in the host)
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,13 +9,13 @@ using Object = UnityEngine.Object;
 namespace UnityEditor.AnimatedValues
 {
 public class AnimBool : BaseAnimValue<bool> {
-	public AnimBool(bool value) { }
-	public float faded { get; set; }
+	public AnimBool(bool value) { target = value; }
+	public float faded { get { return target ? 1f : 0f; } set { } }
 }
 
 public class BaseAnimValue<T> {
 	public T target { get; set; }
-	public UnityEvent valueChanged { get; set; }
+	public UnityEvent valueChanged { get; set; } = new UnityEvent();
 }
 
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity: generated skeleton of UnityEditorInternal
+// Stand-in for Unity: UnityEditorInternal (the host is a free editor)
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 namespace UnityEditorInternal
 {
 public static class InternalEditorUtility {
-	public static bool HasPro() { return default(bool); }
+	public static bool HasPro() { return false; }
 }
 
 }

@@ -123,7 +123,7 @@ internal static class EditorHost
 			Pass(g, Ev(EventType.Layout));
 			Pass(g, Ev(EventType.Repaint));
 		}
-		if (SceneViewInstance() != null && (SceneView.onSceneGUIDelegate != null || editors.Count > 0))
+		if (!ReferenceEquals(SceneViewInstance(), null) && (SceneView.onSceneGUIDelegate != null || editors.Count > 0))
 		{
 			SceneGui(Ev(EventType.Layout));
 			SceneGui(Ev(EventType.Repaint));
