@@ -37,7 +37,7 @@ public class SerializedProperty {
 	}
 	public SerializedProperty GetArrayElementAtIndex(int index) { return With(index); }
 	public bool NextVisible(bool enterChildren) {
-		List<object> kids = enterChildren && Expandable(Value) ? Children(nodes) : new List<object>();
+		List<object> kids = enterChildren && nodes.Count < 8 && Expandable(Value) ? Children(nodes) : new List<object>();
 		if (kids.Count > 0) { nodes = new List<object>(nodes) { kids[0] }; return true; }
 		List<object> p = new List<object>(nodes);
 		while (p.Count > 0) {
@@ -216,7 +216,7 @@ public class SerializedProperty {
 		else if (Expandable(v)) {
 			bool e = Imgui.Toggle("Foldout", isExpanded, text, r);
 			isExpanded = e;
-			if (e && includeChildren) {
+			if (e && includeChildren && nodes.Count < 8) {
 				EditorGUI.indentLevel++;
 				SerializedProperty c = With();
 				int d = depth;
