@@ -1,5 +1,6 @@
 // Stand-in for Unity: the editor part's only link to the engine core (UnityEngine.EngineHost, written by the engine part).
-// Until EngineHost lands, the #else branch stands in; then define ENGINE_HOST (or drop the #else branch).
+// Until EngineHost lands, the #else branch stands in; then uncomment the #define below (or drop the #else branch).
+//#define ENGINE_HOST
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,8 +24,8 @@ internal static class EngineLink
 	internal static ScriptableObject Create(Type t, Action<ScriptableObject> init) { return ScriptableObject.Create(t, init); }
 	internal static void MarkAsset(GameObject go) { EngineHost.MarkAsset(go); }
 	internal static bool Alive(Object o) { return o != null; }
-	// Close: OnDisable and OnDestroy as Unity calls them, then the object is gone (fake null)
-	internal static void DestroyWindow(ScriptableObject w) { CallMessage(w, "OnDisable"); CallMessage(w, "OnDestroy"); Object.DestroyImmediate(w); }
+	// Close: DestroyImmediate calls OnDisable and OnDestroy, then the window is gone (fake null)
+	internal static void DestroyWindow(ScriptableObject w) { Object.DestroyImmediate(w); }
 #else
 	static HashSet<object> destroyed = new HashSet<object>();
 	internal static void NewScene() { }
