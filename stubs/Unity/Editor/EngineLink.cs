@@ -1,6 +1,4 @@
 // Stand-in for Unity: the editor part's only link to the engine core (UnityEngine.EngineHost, written by the engine part).
-// Until EngineHost lands, the #else branch stands in; then uncomment the #define below (or drop the #else branch).
-//#define ENGINE_HOST
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,7 +10,6 @@ namespace UnityEditor
 {
 internal static class EngineLink
 {
-#if ENGINE_HOST
 	internal static void NewScene() { EngineHost.NewScene(); }
 	internal static List<GameObject> SceneRoots() { return EngineHost.SceneRoots(); }
 	internal static GameObject Find(string path) { return EngineHost.Find(path); }
@@ -26,36 +23,6 @@ internal static class EngineLink
 	internal static bool Alive(Object o) { return o != null; }
 	// Close: DestroyImmediate calls OnDisable and OnDestroy, then the window is gone (fake null)
 	internal static void DestroyWindow(ScriptableObject w) { Object.DestroyImmediate(w); }
-#else
-	static HashSet<object> destroyed = new HashSet<object>();
-	internal static void NewScene() { }
-	internal static List<GameObject> SceneRoots() { return new List<GameObject>(); }
-	internal static GameObject Find(string path) { return null; }
-	internal static void EnterPlayMode() { Application.isPlaying = true; }
-	internal static void ExitPlayMode() { Application.isPlaying = false; }
-	internal static void Frame() { }
-	internal static bool CallMessage(object target, string name, params object[] args) {
-		for (Type t = target.GetType(); t != null; t = t.BaseType) {
-			MethodInfo m = t.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly)
-				.FirstOrDefault(x => x.Name == name && x.GetParameters().Length == args.Length);
-			if (m == null) continue;
-			try { m.Invoke(target, args); } catch (TargetInvocationException e) { throw e.InnerException; }
-			return true;
-		}
-		return false;
-	}
-	internal static string DataPath { get { return Application.dataPath; } set { Application.dataPath = value; } }
-	internal static ScriptableObject Create(Type t, Action<ScriptableObject> init) {
-		ScriptableObject s = (ScriptableObject)Activator.CreateInstance(t, true);
-		if (init != null) init(s);
-		CallMessage(s, "Awake");
-		CallMessage(s, "OnEnable");
-		return s;
-	}
-	internal static void MarkAsset(GameObject go) { }
-	internal static bool Alive(Object o) { return !ReferenceEquals(o, null) && !destroyed.Contains(o); }
-	internal static void DestroyWindow(ScriptableObject w) { CallMessage(w, "OnDisable"); CallMessage(w, "OnDestroy"); destroyed.Add(w); }
-#endif
 	internal static List<Component> Components(GameObject go) {
 		Component[] all = go.GetComponentsInChildren<Component>(true) ?? new Component[0];
 		return all.Where(c => !ReferenceEquals(c, null) && ReferenceEquals(c.gameObject, go)).ToList();
