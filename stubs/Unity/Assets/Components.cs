@@ -80,7 +80,7 @@ public class Camera : Behaviour {
 	internal static Camera currentCamera;
 	float m_pixelHeight = 1000;
 	public static Camera current { get { return currentCamera; } set { currentCamera = value; } }
-	public Ray ScreenPointToRay(Vector3 position) { return AssetMath.MakeRay(AssetMath.V(position.x, 1000, position.y), AssetMath.V(0, -1, 0)); }
+	public Ray ScreenPointToRay(Vector3 position) { return new Ray(AssetMath.V(position.x, 1000, position.y), AssetMath.V(0, -1, 0)); }
 	public float pixelHeight { get { return m_pixelHeight; } set { m_pixelHeight = value; } }
 }
 
@@ -192,7 +192,7 @@ public static class Physics {
 	}
 	public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) {
 		hitInfo = default(RaycastHit);
-		Vector3 o = AssetMath.RayOrigin(ray), d = AssetMath.Norm(AssetMath.RayDirection(ray));
+		Vector3 o = ray.origin, d = AssetMath.Norm(ray.direction);
 		float best = float.PositiveInfinity;
 		foreach (Collider c in liveColliders()) {
 			float t;

@@ -1,7 +1,6 @@
 // Stand-in for Unity: Mesh and CombineInstance, with the small vector math the asset part computes with
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -62,21 +61,8 @@ internal static class AssetMath {
 		return near >= 0;
 	}
 
-	// hooks of the engine core, reached by name so that this part builds on its own
-	const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
-	internal static Ray MakeRay(Vector3 origin, Vector3 direction) {
-		ConstructorInfo c = typeof(Ray).GetConstructor(All, null, new[] { typeof(Vector3), typeof(Vector3) }, null);
-		return (Ray)c.Invoke(new object[] { origin, direction });
-	}
-	internal static Vector3 RayOrigin(Ray r) { return Member<Vector3>(r, "origin"); }
-	internal static Vector3 RayDirection(Ray r) { return Member<Vector3>(r, "direction"); }
-	internal static Vector3 MultiplyPoint(Matrix4x4 m, Vector3 v) { return (Vector3)typeof(Matrix4x4).GetMethod("MultiplyPoint3x4", All).Invoke(m, new object[] { v }); }
-	internal static Vector3 MultiplyVector(Matrix4x4 m, Vector3 v) { return Sub(MultiplyPoint(m, v), MultiplyPoint(m, V(0, 0, 0))); }
-	internal static object CallHost(string name, params object[] args) { return Type.GetType("UnityEngine.EngineHost").GetMethod(name, All).Invoke(null, args); }
-	static T Member<T>(object o, string name) {
-		FieldInfo f = o.GetType().GetField(name, All);
-		return (T)(f != null ? f.GetValue(o) : o.GetType().GetProperty(name, All).GetValue(o));
-	}
+	internal static Vector3 MultiplyPoint(Matrix4x4 m, Vector3 v) { return m.MultiplyPoint3x4(v); }
+	internal static Vector3 MultiplyVector(Matrix4x4 m, Vector3 v) { return m.MultiplyVector(v); }
 }
 
 public struct CombineInstance {
