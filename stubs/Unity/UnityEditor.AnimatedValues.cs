@@ -10,7 +10,7 @@ namespace UnityEditor.AnimatedValues
 {
 public class AnimBool : BaseAnimValue<bool> {
 	public AnimBool(bool value) { target = value; }
-	public float faded { get { return target ? 1f : 0f; } set { } }
+	public float faded { get { return target ? 1f : 0f; } }
 }
 
 public class BaseAnimValue<T> {

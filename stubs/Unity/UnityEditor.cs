@@ -46,7 +46,7 @@ public class Editor : ScriptableObject {
 public static partial class EditorApplication {
 	public static CallbackFunction update { get; set; }
 	public static bool isCompiling { get; set; }
-	public static bool isPlayingOrWillChangePlaymode { get { return Application.isPlaying; } set { } }
+	public static bool isPlayingOrWillChangePlaymode { get { return Application.isPlaying; } }
 	public static string currentScene { get; set; } = "";
 }
 

@@ -58,7 +58,7 @@ public static partial class GUI {
 public class GUIContent {
 	internal string text, tooltip;
 	internal Texture image;
-	public static GUIContent none { get { return new GUIContent(""); } set { } }
+	public static GUIContent none { get { return new GUIContent(""); } }
 	public GUIContent(Texture image) { this.image = image; }
 	public GUIContent(Texture image, string tooltip) { this.image = image; this.tooltip = tooltip; }
 	public GUIContent(string text) { this.text = text; }

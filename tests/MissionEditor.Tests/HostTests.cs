@@ -18,6 +18,7 @@ public class HostTests : IDisposable
 	public void Dispose()
 	{
 		EditorHost.Reset();
+		EngineLink.DataPath = null;
 		Directory.Delete(dir, true);
 	}
 

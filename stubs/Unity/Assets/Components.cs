@@ -12,7 +12,7 @@ public class MeshFilter : Component {
 public class Renderer : Component {
 	Material m_material;
 	bool m_enabled = true, m_castShadows = true, m_receiveShadows = true;
-	public Bounds bounds { get { Vector3 min, max; worldBox(out min, out max); return AssetMath.ToBounds(min, max); } set { } }
+	public Bounds bounds { get { Vector3 min, max; worldBox(out min, out max); return AssetMath.ToBounds(min, max); } }
 	public Material material { get { return m_material; } set { m_material = value; } }
 	public Material sharedMaterial { get { return m_material; } set { m_material = value; } }
 	public bool castShadows { get { return m_castShadows; } set { m_castShadows = value; } }
@@ -86,7 +86,7 @@ public class Camera : Behaviour {
 
 public class Collider : Component {
 	bool m_enabled = true, m_isTrigger;
-	public Bounds bounds { get { Vector3 min, max; worldBox(out min, out max); return AssetMath.ToBounds(min, max); } set { } }
+	public Bounds bounds { get { Vector3 min, max; worldBox(out min, out max); return AssetMath.ToBounds(min, max); } }
 	public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
 	public bool isTrigger { get { return m_isTrigger; } set { m_isTrigger = value; } }
 	internal virtual void worldBox(out Vector3 min, out Vector3 max) { min = max = transform.position; }

@@ -136,7 +136,7 @@ public class AudioClip : Object {
 		Array.Copy(data, 0, this.data, start, Math.Min(data.Length, this.data.Length - start));
 		return true;
 	}
-	public float length { get { return m_frequency > 0 ? (float)m_samples / m_frequency : 0; } set { } }
+	public float length { get { return m_frequency > 0 ? (float)m_samples / m_frequency : 0; } }
 	public int channels { get { return m_channels; } set { m_channels = value; } }
 	public int frequency { get { return m_frequency; } set { m_frequency = value; } }
 	public int samples { get { return m_samples; } set { m_samples = value; } }

@@ -350,7 +350,7 @@ public static class Application {
 	public static bool isEditor { get; set; } = true;
 	public static bool isPlaying { get; set; }
 	public static string dataPath { get { return EngineHost.DataPath; } set { EngineHost.DataPath = value; } }
-	public static string streamingAssetsPath { get { return EngineHost.DataPath + "/StreamingAssets"; } set { } }
+	public static string streamingAssetsPath { get { return EngineHost.DataPath + "/StreamingAssets"; } }
 	public static bool HasProLicense() { return false; }
 	public static void OpenURL(string url) { Console.Out.WriteLine("OpenURL " + url); }
 }
@@ -366,7 +366,7 @@ public static class Debug {
 
 public static class Time {
 	static readonly Stopwatch clock = Stopwatch.StartNew();
-	public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } set { } }
+	public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
 	public static float time { get; set; }
 }
 

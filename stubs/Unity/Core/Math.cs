@@ -8,7 +8,7 @@ public struct Vector2 {
 	public float x;
 	public float y;
 	public Vector2(float x, float y) { this.x = x; this.y = y; }
-	public static Vector2 zero { get { return new Vector2(0, 0); } set { } }
+	public static Vector2 zero { get { return new Vector2(0, 0); } }
 	public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
 	public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
 	public static bool operator ==(Vector2 a, Vector2 b) { float dx = a.x - b.x, dy = a.y - b.y; return dx * dx + dy * dy < 9.99999944E-11f; }
@@ -25,15 +25,15 @@ public struct Vector3 {
 	public float y;
 	public float z;
 	public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-	public static Vector3 zero { get { return new Vector3(0, 0, 0); } set { } }
-	public static Vector3 one { get { return new Vector3(1, 1, 1); } set { } }
-	public static Vector3 up { get { return new Vector3(0, 1, 0); } set { } }
-	public static Vector3 forward { get { return new Vector3(0, 0, 1); } set { } }
-	public static Vector3 back { get { return new Vector3(0, 0, -1); } set { } }
+	public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
+	public static Vector3 one { get { return new Vector3(1, 1, 1); } }
+	public static Vector3 up { get { return new Vector3(0, 1, 0); } }
+	public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
+	public static Vector3 back { get { return new Vector3(0, 0, -1); } }
 	internal static Vector3 right { get { return new Vector3(1, 0, 0); } }
-	public float sqrMagnitude { get { return x * x + y * y + z * z; } set { } }
-	public float magnitude { get { return MathF.Sqrt(x * x + y * y + z * z); } set { } }
-	public Vector3 normalized { get { float m = magnitude; return m > 1E-05f ? this / m : zero; } set { } }
+	public float sqrMagnitude { get { return x * x + y * y + z * z; } }
+	public float magnitude { get { return MathF.Sqrt(x * x + y * y + z * z); } }
+	public Vector3 normalized { get { float m = magnitude; return m > 1E-05f ? this / m : zero; } }
 	public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 	public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
 	public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
@@ -61,7 +61,7 @@ public struct Vector4 {
 	public float z;
 	public float w;
 	public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-	public static Vector4 zero { get { return new Vector4(0, 0, 0, 0); } set { } }
+	public static Vector4 zero { get { return new Vector4(0, 0, 0, 0); } }
 	public override string ToString() { return "(" + Mathf.F1(x) + ", " + Mathf.F1(y) + ", " + Mathf.F1(z) + ", " + Mathf.F1(w) + ")"; }
 }
 
@@ -71,7 +71,7 @@ public struct Quaternion {
 	public float z;
 	public float w;
 	public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-	public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } set { } }
+	public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
 	public static Quaternion operator *(Quaternion l, Quaternion r) {
 		return new Quaternion(l.w * r.x + l.x * r.w + l.y * r.z - l.z * r.y, l.w * r.y + l.y * r.w + l.z * r.x - l.x * r.z,
 			l.w * r.z + l.z * r.w + l.x * r.y - l.y * r.x, l.w * r.w - l.x * r.x - l.y * r.y - l.z * r.z);
@@ -222,16 +222,16 @@ public struct Color {
 	public float a;
 	public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 	public Color(float r, float g, float b) : this(r, g, b, 1f) { }
-	public static Color black { get { return new Color(0, 0, 0); } set { } }
-	public static Color blue { get { return new Color(0, 0, 1); } set { } }
-	public static Color cyan { get { return new Color(0, 1, 1); } set { } }
-	public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f); } set { } }
-	public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f); } set { } }
-	public static Color green { get { return new Color(0, 1, 0); } set { } }
-	public static Color magenta { get { return new Color(1, 0, 1); } set { } }
-	public static Color red { get { return new Color(1, 0, 0); } set { } }
-	public static Color white { get { return new Color(1, 1, 1); } set { } }
-	public static Color yellow { get { return new Color(1, 0.921568632f, 0.0156862754f); } set { } }
+	public static Color black { get { return new Color(0, 0, 0); } }
+	public static Color blue { get { return new Color(0, 0, 1); } }
+	public static Color cyan { get { return new Color(0, 1, 1); } }
+	public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f); } }
+	public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f); } }
+	public static Color green { get { return new Color(0, 1, 0); } }
+	public static Color magenta { get { return new Color(1, 0, 1); } }
+	public static Color red { get { return new Color(1, 0, 0); } }
+	public static Color white { get { return new Color(1, 1, 1); } }
+	public static Color yellow { get { return new Color(1, 0.921568632f, 0.0156862754f); } }
 	public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
 	public static bool operator ==(Color lhs, Color rhs) {
 		float dr = lhs.r - rhs.r, dg = lhs.g - rhs.g, db = lhs.b - rhs.b, da = lhs.a - rhs.a;
@@ -256,7 +256,7 @@ public static class Mathf {
 	internal const float PI = MathF.PI;
 	internal const float Deg2Rad = MathF.PI / 180f;
 	internal const float Rad2Deg = 180f / MathF.PI;
-	public static float Infinity { get { return float.PositiveInfinity; } set { } }
+	public static float Infinity { get { return float.PositiveInfinity; } }
 	public static bool Approximately(float a, float b) { return MathF.Abs(b - a) < MathF.Max(1E-06f * MathF.Max(MathF.Abs(a), MathF.Abs(b)), float.Epsilon * 8f); }
 	public static float Abs(float f) { return MathF.Abs(f); }
 	public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }

@@ -76,8 +76,8 @@ public class GameObject : Object {
 	}
 	internal void Attach(Component c) { c.gameObject = this; c.isAsset = isAsset; components.Add(c); }
 
-	public GameObject gameObject { get { return this; } set { } }
-	public Transform transform { get { return m_Transform; } set { } }
+	public GameObject gameObject { get { return this; } }
+	public Transform transform { get { return m_Transform; } }
 	public int layer { get; set; }
 	public string tag { get; set; } = "Untagged";
 	public bool isStatic { get; set; }
@@ -92,9 +92,9 @@ public class GameObject : Object {
 		EngineHost.RefreshTree(this);
 	}
 
-	public Renderer renderer { get { return GetComponent<Renderer>(); } set { } }
-	public Collider collider { get { return GetComponent<Collider>(); } set { } }
-	public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } set { } }
+	public Renderer renderer { get { return GetComponent<Renderer>(); } }
+	public Collider collider { get { return GetComponent<Collider>(); } }
+	public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 
 	public T GetComponent<T>() { foreach (Component c in components) if (c is T t) return t; return default(T); }
 	internal Component GetComponent(Type type) { foreach (Component c in components) if (type.IsInstanceOfType(c)) return c; return null; }
@@ -130,8 +130,8 @@ public class GameObject : Object {
 
 public class Component : Object {
 	public GameObject gameObject { get; set; }
-	public Transform transform { get { return gameObject?.m_Transform; } set { } }
-	public Renderer renderer { get { return gameObject?.renderer; } set { } }
+	public Transform transform { get { return gameObject?.m_Transform; } }
+	public Renderer renderer { get { return gameObject?.renderer; } }
 	public T GetComponent<T>() { return gameObject is null ? default(T) : gameObject.GetComponent<T>(); }
 	public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(false); }
 	public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
@@ -213,7 +213,7 @@ public class Transform : Component {
 		set { m_LocalRotation = m_Parent is null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
 	}
 	public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-	public Vector3 lossyScale { get { return m_Parent is null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } set { } }
+	public Vector3 lossyScale { get { return m_Parent is null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
 	public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
 	public Matrix4x4 localToWorldMatrix {
 		get {
@@ -229,7 +229,7 @@ public class Transform : Component {
 	public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
 	internal Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
 
-	public int childCount { get { return children.Count; } set { } }
+	public int childCount { get { return children.Count; } }
 	public Transform GetChild(int index) { return children[index]; }
 	public Transform FindChild(string name) {
 		Transform t = this;

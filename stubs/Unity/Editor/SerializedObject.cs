@@ -57,8 +57,8 @@ public class SerializedProperty {
 		get { IList l = Value as IList; return l == null ? 0 : l.Count; }
 		set { Set(nodes, Resize(Value as IList, Value == null ? null : Value.GetType(), value)); }
 	}
-	public int depth { get { return nodes.Count - 1; } set { } }
-	public string name { get { object n = nodes[nodes.Count - 1]; return n is int ? "data[" + n + "]" : n.Equals("Array.size") ? "size" : (string)n; } set { } }
+	public int depth { get { return nodes.Count - 1; } }
+	public string name { get { object n = nodes[nodes.Count - 1]; return n is int ? "data[" + n + "]" : n.Equals("Array.size") ? "size" : (string)n; } }
 	public string stringValue { get { return Value as string; } set { Set(nodes, value); } }
 	public void DeleteArrayElementAtIndex(int index) {
 		IList l = Value as IList;
