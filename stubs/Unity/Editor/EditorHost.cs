@@ -195,7 +195,8 @@ internal static class EditorHost
 			for (int i = 0; i < list.Count; i++)
 			{
 				GuiControl c = list[i];
-				bool named = string.Equals(c.Text, target, cmp) || string.Equals(c.Hint, target, cmp);
+				string text = c.Text == null ? null : c.Text.Trim();
+				bool named = string.Equals(text, target, cmp) || string.Equals(c.Hint, target, cmp);
 				if (action == "click")
 				{
 					if (c.Kind == "Toolbar" && c.Options != null)
@@ -203,7 +204,7 @@ internal static class EditorHost
 						int o = Array.FindIndex(c.Options, x => string.Equals(x, target, cmp));
 						if (o >= 0) { opt = o; return i; }
 					}
-					else if (c.Clickable && string.Equals(c.Text, target, cmp)) return i;
+					else if (c.Clickable && string.Equals(text, target, cmp)) return i;
 				}
 				else if (action == "set") { if (c.Value != null && named) return i; }
 				else if (named) return i;

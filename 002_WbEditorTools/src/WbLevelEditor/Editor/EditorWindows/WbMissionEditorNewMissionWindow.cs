@@ -120,7 +120,7 @@ public class WbMissionEditorNewMissionWindow : EditorWindow {
 			if (WbMissionEditorMissionHierarchy.instance.WbEditor) {
 				missionBuildingType = (WbBuildingType)EditorGUILayout.EnumPopup(WbMissionEditorTextManager.getText("MissionBuildingType"), missionBuildingType);
 			} else {
-				missionBuildingType = (WbBuildingType)WbEditorGUI.EnumPopup(WbMissionEditorTextManager.getText("MissionBuildingType"), missionBuildingType, null, string.Empty, null, new string[]{"Steam", "Gatekeeper_DevelopmentArea", "Gatekeeper_HollywoodHills", "Gatekeeper_Hotel", "Gatekeeper_Industrial", "SchoolSports", "Pool", "School", "Stadium", "Training", "Undefined"});
+				missionBuildingType = (WbBuildingType)WbEditorGUI.EnumPopup(WbMissionEditorTextManager.getText("MissionBuildingType"), missionBuildingType, null, string.Empty, new string[]{"Steam", "Gatekeeper_DevelopmentArea", "Gatekeeper_HollywoodHills", "Gatekeeper_Hotel", "Gatekeeper_Industrial", "SchoolSports", "Pool", "School", "Stadium", "Training", "Undefined"}, null);
 			}
 
 			if (missionBuildingType == WbBuildingType.Undefined) {
@@ -132,7 +132,7 @@ public class WbMissionEditorNewMissionWindow : EditorWindow {
 
 			EditorGUILayout.Space();
 
-			if (missionBuildingType != WbBuildingType.Undefined && connection.ContainsKey(missionBuildingType)) {
+			if (missionBuildingType != WbBuildingType.Undefined) {
 				if (!connection[missionBuildingType].Contains(constructionSiteSize)) {
 					constructionSiteSize = connection[missionBuildingType][0];
 				}
