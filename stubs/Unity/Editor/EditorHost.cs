@@ -195,7 +195,7 @@ internal static class EditorHost
 			for (int i = 0; i < list.Count; i++)
 			{
 				GuiControl c = list[i];
-				string text = c.Text == null ? null : c.Text.Trim();
+				string text = c.Text == null ? null : c.Text.Trim().Replace('\n', ' ');
 				bool named = string.Equals(text, target, cmp) || string.Equals(c.Hint, target, cmp);
 				if (action == "click")
 				{
@@ -204,7 +204,7 @@ internal static class EditorHost
 						int o = Array.FindIndex(c.Options, x => string.Equals(x, target, cmp));
 						if (o >= 0) { opt = o; return i; }
 					}
-					else if (c.Clickable && string.Equals(text, target, cmp)) return i;
+					else if (c.Clickable && (string.Equals(text, target, cmp) || text == "" && string.Equals(c.Hint, target, cmp))) return i;
 				}
 				else if (action == "set") { if (c.Value != null && named) return i; }
 				else if (named) return i;
@@ -222,6 +222,14 @@ internal static class EditorHost
 			index = Resolve(g, action, target, out opt);
 			if (index >= 0) { win = g; return g.Cur[index]; }
 		}
+		// not there: the mouse hovers over each control in turn (controls such as a node's add buttons show on hover only)
+		foreach (GuiWindow g in Targets())
+			foreach (GuiControl h in g.Cur.ToList())
+			{
+				Pass(g, Ev(EventType.Layout, h.X + h.W / 2, h.Y + h.H / 2));
+				index = Resolve(g, action, target, out opt);
+				if (index >= 0) { win = g; return g.Cur[index]; }
+			}
 		Print("No control: " + target);
 		win = null; index = opt = -1;
 		return null;
@@ -241,14 +249,14 @@ internal static class EditorHost
 			{
 				Pass(g, Ev(EventType.MouseDown, x, y));
 				Event up = Ev(EventType.MouseUp, x, y);
-				Imgui.Input = new GuiInput { Action = "click", Index = i, Option = opt, Event = up };
+				Imgui.Input = new GuiInput { Action = "click", Index = i, From = g.Cur, Option = opt, Event = up };
 				Pass(g, up);
 			}
 			else if (action == "rightclick") Pass(g, Ev(EventType.ContextClick, x, y, 1));
 			else
 			{
 				Event e = Ev(EventType.Ignore, x, y);
-				Imgui.Input = new GuiInput { Action = "set", Index = i, Value = value, Event = e };
+				Imgui.Input = new GuiInput { Action = "set", Index = i, From = g.Cur, Value = value, Event = e };
 				Pass(g, e);
 			}
 		}
@@ -285,7 +293,7 @@ internal static class EditorHost
 			float x = c.X + c.W / 2, y = c.Y + c.H / 2;
 			Pass(g, Ev(EventType.DragUpdated, x, y));
 			Event e = Ev(EventType.DragPerform, x, y);
-			Imgui.Input = new GuiInput { Action = "drop", Index = i, Event = e };
+			Imgui.Input = new GuiInput { Action = "drop", Index = i, From = g.Cur, Event = e };
 			Pass(g, e);
 			Imgui.Input = null;
 			Pass(g, Ev(EventType.DragExited, x, y));

@@ -15,6 +15,7 @@ internal class GuiControl
 	public float X, Y, W, H;
 	public bool Enabled = true;
 	public bool Clickable { get { return Kind == "Button" || Kind == "Toggle" || Kind == "Foldout" || Kind == "Toolbar"; } }
+	public bool Like(GuiControl o) { return Kind == o.Kind && Text == o.Text && Hint == o.Hint; }
 	public string Line(int n)
 	{
 		string s = "#" + n + " " + Kind + " \"" + Text + "\"";
@@ -28,6 +29,7 @@ internal class GuiInput
 {
 	public string Action;
 	public int Index = -1, Option = -1;
+	public List<GuiControl> From;	// the frame the target was found in; the target is the control like it at the same rank there (hover controls come and go)
 	public string Value;
 	public Event Event;
 }
@@ -50,6 +52,8 @@ internal static class Imgui
 	internal static GuiInput Input;
 	internal static int MouseDownButton = -1;
 	static Stack<Group> groups = new Stack<Group>();
+	static Stack<Rect> clips = new Stack<Rect>();
+	static string tip;
 	static Stack<bool> changeChecks = new Stack<bool>();
 	static float offX, offY;
 	static int groupCounter;
@@ -64,6 +68,7 @@ internal static class Imgui
 		Win = w;
 		w.Cur = new List<GuiControl>();
 		groups.Clear();
+		clips.Clear();
 		changeChecks.Clear();
 		groups.Push(new Group { W = w.Width, Area = true });
 		offX = offY = 0;
@@ -164,6 +169,22 @@ internal static class Imgui
 		MoveMouse(g.Ox, g.Oy);
 	}
 
+	// GUI.BeginGroup: moves the origin (and the mouse) only; GUILayout inside it goes on in the enclosing layout group, as in Unity
+	internal static void BeginClip(Rect r)
+	{
+		clips.Push(r);
+		offX += r.x; offY += r.y;
+		MoveMouse(-r.x, -r.y);
+	}
+
+	internal static void EndClip()
+	{
+		if (clips.Count == 0) return;
+		Rect r = clips.Pop();
+		offX -= r.x; offY -= r.y;
+		MoveMouse(r.x, r.y);
+	}
+
 	static void MoveMouse(float dx, float dy)
 	{
 		Event e = Event.current;
@@ -177,20 +198,26 @@ internal static class Imgui
 	internal static Rect ToRect(float[] r) { return new Rect(r[0], r[1], r[2], r[3]); }
 	internal static Vector2 V2(float x, float y) { Vector2 v = new Vector2(x, y); v.x = x; v.y = y; return v; }
 	internal static string Txt(GUIContent c) { return c == null ? "" : (c.text ?? ""); }
+	// the text, and the tooltip as the next control's hint (a control without text is then named by its tooltip)
+	internal static string Tipped(GUIContent c) { tip = c == null ? null : c.tooltip; return Txt(c); }
 
 	internal static GuiControl Rec(string kind, string text, string value, float[] r)
 	{
 		List<GuiControl> cur = W.Cur;
 		GuiControl c = new GuiControl { Kind = kind, Text = text ?? "", Value = value, X = r[0] + offX, Y = r[1] + offY, W = r[2], H = r[3], Enabled = GUI.enabled };
-		if (c.Text == "" && cur.Count > 0 && cur[cur.Count - 1].Kind == "Label") c.Hint = cur[cur.Count - 1].Text;
+		if (c.Text == "" && !string.IsNullOrEmpty(tip)) c.Hint = tip;
+		else if (c.Text == "" && cur.Count > 0 && cur[cur.Count - 1].Kind == "Label") c.Hint = cur[cur.Count - 1].Text;
+		tip = null;
 		cur.Add(c);
 		return c;
 	}
 
 	static bool Targeted(GuiControl c, string action)
 	{
-		return Input != null && Win != null && Input.Action == action && Input.Index == Win.Cur.Count - 1
-			&& ReferenceEquals(Event.current, Input.Event) && c.Enabled && Win.Cur[Win.Cur.Count - 1] == c;
+		if (Input == null || Win == null || Input.Action != action || !ReferenceEquals(Event.current, Input.Event) || !c.Enabled || Win.Cur[Win.Cur.Count - 1] != c) return false;
+		if (Input.From == null) return Input.Index == Win.Cur.Count - 1;
+		GuiControl want = Input.From[Input.Index];
+		return c.Like(want) && Win.Cur.Take(Win.Cur.Count - 1).Count(x => x.Like(want)) == Input.From.Take(Input.Index).Count(x => x.Like(want));
 	}
 
 	internal static bool Clicked(GuiControl c)
