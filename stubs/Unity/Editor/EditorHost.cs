@@ -76,6 +76,8 @@ internal static class EditorHost
 				case "scenedrag": Frame(() => Scene(cmd, arg.Split(' '))); break;
 				case "scene": foreach (GameObject r in EngineLink.SceneRoots()) PrintObject(r, ""); break;
 				case "inspect": Inspect(arg); break;
+				case "event": FireEvent(arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)); break;
+				case "trigger": Trigger(arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)); break;
 				case "play": EngineLink.EnterPlayMode(); break;
 				case "stop": EngineLink.ExitPlayMode(); break;
 				case "wait":
@@ -361,6 +363,24 @@ internal static class EditorHost
 			try { ts = a.GetTypes(); } catch (ReflectionTypeLoadException e) { ts = e.Types.Where(t => t != null).ToArray(); }
 			foreach (Type t in ts) yield return t;
 		}
+	}
+
+	// the game's part: WbEventManager.fireEvent(name, parameter) with the key=value pairs as string parameters
+	static void FireEvent(string[] a)
+	{
+		Type manager = ProjectTypes().First(t => t.Name == "WbEventManager"), parameterType = ProjectTypes().First(t => t.Name == "WbEventParameter");
+		object parameter = Activator.CreateInstance(parameterType);
+		foreach (string kv in a.Skip(1))
+			parameterType.GetMethod("addParameter").Invoke(parameter, new object[] { kv.Substring(0, Math.Max(0, kv.IndexOf('='))), kv.Substring(kv.IndexOf('=') + 1) });
+		manager.GetMethod("fireEvent").Invoke(null, new[] { a[0], parameter });
+	}
+
+	// the physics engine's part: OnTriggerEnter/Exit(collider of the other) on the behaviours of the first object
+	static void Trigger(string[] a)
+	{
+		GameObject go = EngineLink.Find(a[1]), other = EngineLink.Find(a[2]);
+		if (!EngineLink.Alive(go) || !EngineLink.Alive(other)) { Print("No object: " + (EngineLink.Alive(go) ? a[2] : a[1])); return; }
+		EngineLink.SendMessageToBehaviours(go, a[0] == "exit" ? "OnTriggerExit" : "OnTriggerEnter", other.GetComponent<Collider>());
 	}
 
 	static void Menu(string path)

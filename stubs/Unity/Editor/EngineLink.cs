@@ -16,6 +16,7 @@ internal static class EngineLink
 	internal static void EnterPlayMode() { EngineHost.EnterPlayMode(); }
 	internal static void ExitPlayMode() { EngineHost.ExitPlayMode(); }
 	internal static void Frame() { EngineHost.Frame(); }
+	internal static void SendMessageToBehaviours(GameObject go, string name, params object[] args) { EngineHost.SendMessageToBehaviours(go, name, args); }
 	internal static bool CallMessage(object target, string name, params object[] args) { return EngineHost.CallMessage(target, name, args); }
 	internal static string DataPath { get { return EngineHost.DataPath; } set { EngineHost.DataPath = value; } }
 	internal static ScriptableObject Create(Type t, Action<ScriptableObject> init) { return ScriptableObject.Create(t, init); }

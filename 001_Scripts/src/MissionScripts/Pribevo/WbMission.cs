@@ -143,7 +143,10 @@ public class WbMission : WbRestorableObject
 
     public void Update () 
 	{
-		
+		if (state == WbMissionState.Active && currentSubMissionIndex >= 0 && currentSubMissionIndex < subMissions.Count)
+		{
+			subMissions[currentSubMissionIndex].updateSubMission();
+		}
 	}
 
     /// <summary>
@@ -151,23 +154,37 @@ public class WbMission : WbRestorableObject
     /// </summary>
     public void startMission()
     {
-
+        state = WbMissionState.Active;
+        currentSubMissionIndex = -1;
+        startNextSubmission();
     }
 
     public void startNextSubmission()
     {
-       
+        for (int i = currentSubMissionIndex + 1; i < subMissions.Count; i++)
+        {
+            if (subMissions[i].state != WbMissionState.NotChoosen)
+            {
+                currentSubMissionIndex = i;
+                subMissions[i].startSubMission();
+                return;
+            }
+        }
+        finishMission(WbMissionOperation.Finish);
     }
 
     public void skipSubMission()
     {
-
+        subMissions[currentSubMissionIndex].finishSubMission(WbMissionOperation.Finish);
     }
 
 
     public void skipSubMissionWithWorker(int seconds = 0)
     {
-        
+        WbSubMission subMission = subMissions[currentSubMissionIndex];
+        subMission.doneByWorker = true;
+        subMission.remainigWorkerSeconds = seconds;
+        subMission.finishSubMission(WbMissionOperation.Worker);
     }
 
     /// <summary>
@@ -181,11 +198,19 @@ public class WbMission : WbRestorableObject
     IEnumerator finishMissionRoutine(WbMissionOperation operation = WbMissionOperation.Undefined)
     {
         yield return null;
+        foreach (WbSubMission subMission in subMissions)
+        {
+            subMission.endMission(operation);
+        }
+        state = operation == WbMissionOperation.Abort ? WbMissionState.Aborted : WbMissionState.Done;
     }
 
     public void onShowMissionResult(bool clearCargoObjects, Vector3 locationPosition, Quaternion locationRotation, Vector3 locationSize, Vector3 locationCenter)
     {
-
+        if (clearCargoObjects)
+        {
+            clearCargoObjectsOnSite(locationPosition, locationRotation, locationSize, locationCenter);
+        }
     }
 
     /// <summary>
@@ -205,7 +230,14 @@ public class WbMission : WbRestorableObject
     /// </summary>
     public void clearMissionSite(bool skipStaticVehicles = false)
     {
-       
+        foreach (WbActionLoadObject loadAction in GetComponentsInChildren<WbActionLoadObject>(true))
+        {
+            foreach (GameObject loadedObject in loadAction.loadedObjects)
+            {
+                Destroy(loadedObject);
+            }
+        }
+        objectConnections.Clear();
     }
 
     /// <summary>
@@ -213,7 +245,14 @@ public class WbMission : WbRestorableObject
     /// </summary>
     public void clearCargoObjectsOnSite(Vector3 position, Quaternion rotation, Vector3 locationSize, Vector3 locationCenter)
     {
-
+        foreach (WbCargoObject cargoObject in FindObjectsOfType<WbCargoObject>())
+        {
+            Vector3 local = new Quaternion(-rotation.x, -rotation.y, -rotation.z, rotation.w) * (cargoObject.transform.position - position) - locationCenter;
+            if (Mathf.Abs(local.x) <= locationSize.x / 2 && Mathf.Abs(local.y) <= locationSize.y / 2 && Mathf.Abs(local.z) <= locationSize.z / 2)
+            {
+                Destroy(cargoObject.gameObject);
+            }
+        }
     }
 
     public float getMissionProgress()
@@ -533,7 +572,13 @@ public class WbMission : WbRestorableObject
     /// </summary>
     public override void onRestore()
     {
-        
+        isRestored = true;
+        state = getParameter<WbMissionState>("state");
+        currentSubMissionIndex = getParameter<int>("currentSubMissionIndex");
+        if (doClientRestore && state == WbMissionState.Done)
+        {
+            unregisterMission();
+        }
     }
 
     /// <summary>
@@ -547,7 +592,8 @@ public class WbMission : WbRestorableObject
 
     public override void onStore()
     {
-        
+        addParameter("state", state);
+        addParameter("currentSubMissionIndex", currentSubMissionIndex);
     }
 
     // editor stuff --------------------------------

@@ -53,17 +53,22 @@ public abstract class WbMissionAction : WbRestorableObject
 
     public void startAction()
     { 
-        
+        state = WbMissionActionState.Started;
+        initAction();
     }
 
     public void updateAction()
     {
-        
+        if (state == WbMissionActionState.Started && doAction())
+        {
+            state = WbMissionActionState.Ended;
+            endAction(WbMissionOperation.Finish);
+        }
     }
 
     public void endMission()
     {
-        
+        onEndMission();
     }
 
     /// <summary>
@@ -132,7 +137,7 @@ public abstract class WbMissionAction : WbRestorableObject
     /// </summary>
     public override void onRestore()
     {
-
+        state = resetOnRestore ? resetState : getParameter<WbMissionActionState>("state");
     }
 
     /// <summary>
@@ -146,7 +151,7 @@ public abstract class WbMissionAction : WbRestorableObject
 
     public override void onStore()
     {
-
+        addParameter("state", state);
     }
 
     ////////////////////////

@@ -110,33 +110,53 @@ public abstract class WbRestorableObject : MonoBehaviour {
 	[HideInMissionEditorInspector][NotSerializedInMission]
 	public string restorableObjectId = string.Empty;
 
+	public static Dictionary<string, WbRestorableObject> registeredObjects = new Dictionary<string, WbRestorableObject>();
+	List<WbMissionParameterData> parameters = new List<WbMissionParameterData>();
+
 	protected WbRestorableObject() : base() {
 	}
 
 
 	public bool registerObject(bool registerOnClient = false) {
-		return false;
+		WbRestorableObject registered;
+		if (string.IsNullOrEmpty(restorableObjectId) || (registeredObjects.TryGetValue(restorableObjectId, out registered) && registered != null)) {
+			return false;
+		}
+		registeredObjects[restorableObjectId] = this;
+		return true;
 	}
 
 	public void unregisterObject() {
+		WbRestorableObject registered;
+		if (restorableObjectId != null && registeredObjects.TryGetValue(restorableObjectId, out registered) && registered == this) {
+			registeredObjects.Remove(restorableObjectId);
+		}
 	}
 
 	protected void addParameter(string key, object obj) {
+		parameters.RemoveAll(p => p.key == key);
+		parameters.Add(new WbMissionParameterData { key = key, value = WbUtility.getString(obj) });
 	}
 
 	protected T getParameter<T>(string key) {
-		return default(T);
+		return hasParameter(key) ? WbMissionParameterData.getParameter<T>(parameters, key) : default(T);
 	}
 
 	protected bool hasParameter(string key) {
-		return false;
+		return parameters.Exists(p => p.key == key);
 	}
 
 	public string getParametersString(bool includeDiggingState = false) {
-		return string.Empty;
+		parameters.Clear();
+		onStore();
+		StringWriter writer = new StringWriter();
+		new XmlSerializer(typeof(List<WbMissionParameterData>)).Serialize(writer, parameters);
+		return writer.ToString();
 	}
 
 	public void setParameters(string data) {
+		parameters = (List<WbMissionParameterData>)new XmlSerializer(typeof(List<WbMissionParameterData>)).Deserialize(new StringReader(data));
+		onRestore();
 	}
 
 	public virtual void onRestore() {

@@ -199,7 +199,7 @@ public abstract class WbMissionCondition : WbRestorableObject, IEquatable<WbMiss
 		}
 		set
 		{
-
+			conditionProgress = value;
 		}
 	}
 
@@ -277,41 +277,113 @@ public abstract class WbMissionCondition : WbRestorableObject, IEquatable<WbMiss
 
 	public void startCondition(bool remote = false, int triggeredId = 0)
 	{
+		state = WbMissionConditionState.Active;
+		conditionStartTime = Time.time;
+		subMission.activeConditions.AddIfNotContained(this);
+		if (ShowInMissionObjective)
+			subMission.visibleConditionsActive.AddIfNotContained(this);
 
+		if (remote)
+			remoteInitCondition();
+		else
+			initCondition();
 	}
 
 	public void updateCondition()
 	{
+		if (state == WbMissionConditionState.Active)
+		{
+			conditionPlayedTime = Time.time - conditionStartTime;
+			if (checkCondition())
+			{
+				state = WbMissionConditionState.Triggerd;
+				subMission.activeConditions.Remove(this);
+				subMission.visibleConditionsActive.Remove(this);
+				endCondition(WbMissionOperation.Finish);
+				foreach (WbMissionAction action in actions)
+					action.startAction();
+				foreach (WbMissionCondition condition in childConditions)
+					condition.startCondition();
+			}
+		}
+		if (state == WbMissionConditionState.Triggerd)
+			updateActionsAndConditions();
 	}
 
 	void updateActionsAndConditions()
 	{
-
+		bool done = true;
+		foreach (WbMissionAction action in actions)
+		{
+			action.updateAction();
+			done &= action.state == WbMissionActionState.Ended;
+		}
+		foreach (WbMissionCondition condition in childConditions)
+		{
+			condition.updateCondition();
+			done &= condition.state == WbMissionConditionState.Done;
+		}
+		if (done)
+			state = WbMissionConditionState.Done;
 	}
 
 	public void disableCondition(WbMissionOperation operation = WbMissionOperation.Abort)
 	{
-
+		if (state == WbMissionConditionState.Done)
+			return;
+		if (state == WbMissionConditionState.Active)
+		{
+			subMission.activeConditions.Remove(this);
+			subMission.visibleConditionsActive.Remove(this);
+			endCondition(operation);
+		}
+		foreach (WbMissionAction action in actions)
+		{
+			if (action.state != WbMissionActionState.Ended)
+				action.endAction(operation);
+			action.state = WbMissionActionState.Ended;
+		}
+		foreach (WbMissionCondition condition in childConditions)
+			condition.disableCondition(operation);
+		state = WbMissionConditionState.Done;
 	}
 
 	public void endSubMission(WbMissionOperation operation = WbMissionOperation.Finish)
 	{
-
+		if (state == WbMissionConditionState.Active)
+		{
+			subMission.activeConditions.Remove(this);
+			subMission.visibleConditionsActive.Remove(this);
+			endCondition(operation);
+		}
+		foreach (WbMissionAction action in actions)
+		{
+			if (action.state != WbMissionActionState.Ended)
+				action.endAction(operation);
+			action.onEndSubMission(operation);
+		}
+		foreach (WbMissionCondition condition in childConditions)
+			condition.endSubMission(operation);
+		onEndSubMission(operation);
 	}
 
 	public void endMission(WbMissionOperation operation)
 	{
-
+		foreach (WbMissionAction action in actions)
+			action.endMission();
+		foreach (WbMissionCondition condition in childConditions)
+			condition.endMission(operation);
+		onEndMission(operation);
 	}
 
 	public void addConnectedCargoObject(WbCargoObject cObj, bool overrideConnectedCondition = false)
 	{
-
+		connectedCargoObjects.AddIfNotContained(cObj);
 	}
 
 	public void removeConnectedCargoObject(WbCargoObject cObj)
 	{
-
+		connectedCargoObjects.Remove(cObj);
 	}
 
 	public void clearConnectedCargoObjects()
@@ -321,7 +393,9 @@ public abstract class WbMissionCondition : WbRestorableObject, IEquatable<WbMiss
 
 	public void destroyConnectedCargoObjects()
 	{
-
+		foreach (WbCargoObject cObj in connectedCargoObjects)
+			Destroy(cObj.gameObject);
+		connectedCargoObjects.Clear();
 	}
 
 	public virtual bool checkCondition()
@@ -391,7 +465,11 @@ public abstract class WbMissionCondition : WbRestorableObject, IEquatable<WbMiss
 
 	public override void onRestore()
 	{
-
+		state = getParameter<WbMissionConditionState>("state");
+		conditionPlayedTime = getParameter<float>("conditionPlayedTime");
+		conditionStartTime = Time.time - conditionPlayedTime;
+		if (state == WbMissionConditionState.Active)
+			subMission.activeConditions.AddIfNotContained(this);
 	}
 
 	public void onClientRestore()
@@ -402,7 +480,8 @@ public abstract class WbMissionCondition : WbRestorableObject, IEquatable<WbMiss
 
 	public override void onStore()
 	{
-
+		addParameter("state", state);
+		addParameter("conditionPlayedTime", conditionPlayedTime);
 	}
 
 	public void onCargoManagerInit(WbEventParameter p)

@@ -139,6 +139,17 @@ public class WbSubMission : WbRestorableObject, System.IEquatable<WbSubMission> 
 
     public void updateSubMission()
     {
+        if (state != WbMissionState.Active)
+            return;
+        subMissionPlayedTime = Time.time - subMissionStartTime;
+        bool done = true;
+        foreach (WbMissionCondition condition in conditions)
+        {
+            condition.updateCondition();
+            done &= condition.state == WbMissionConditionState.Done || condition.priority == WbMissionConditionPriority.NotImportant;
+        }
+        if (done)
+            finishSubMission(WbMissionOperation.Finish);
     }
 
     public void notifyConditions(WbMissionOperation operation)
@@ -151,10 +162,24 @@ public class WbSubMission : WbRestorableObject, System.IEquatable<WbSubMission> 
 
     public void restartSubMission()
     {
+        notifyConditions(WbMissionOperation.Restart);
+        activeConditions.Clear();
+        visibleConditionsActive.Clear();
+        foreach (WbMissionCondition condition in allConditions)
+        {
+            condition.state = WbMissionConditionState.Inactive;
+            foreach (WbMissionAction action in condition.actions)
+                action.state = WbMissionActionState.Wait;
+        }
+        startSubMission();
     }
 
     public void finishSubMission(WbMissionOperation operation)
     {
+        notifyConditions(operation);
+        subMissionPlayedTime = Time.time - subMissionStartTime;
+        state = operation == WbMissionOperation.Abort ? WbMissionState.Aborted : WbMissionState.Done;
+        mission.startNextSubmission();
     }
 
     public void LoadCombinedMesh()
@@ -408,6 +433,10 @@ public class WbSubMission : WbRestorableObject, System.IEquatable<WbSubMission> 
     #region restorable
     public override void onRestore()
     {
+        state = getParameter<WbMissionState>("state");
+        subMissionPlayedTime = getParameter<float>("subMissionPlayedTime");
+        subMissionStartTime = Time.time - subMissionPlayedTime;
+        doneByWorker = getParameter<bool>("doneByWorker");
     }
 
     public void onClientRestore()
@@ -418,6 +447,9 @@ public class WbSubMission : WbRestorableObject, System.IEquatable<WbSubMission> 
 
     public override void onStore()
     {
+        addParameter("state", state);
+        addParameter("subMissionPlayedTime", subMissionPlayedTime);
+        addParameter("doneByWorker", doneByWorker);
     } 
     #endregion
     #region IEquatable implementation
