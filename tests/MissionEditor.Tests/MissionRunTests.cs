@@ -1,6 +1,7 @@
 // Runtime jobs R2, R3, R5, R6, R7: a mission built by the project's own WbMissionData.createMission, run in the host's play mode.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEditor;
 using UnityEngine;
@@ -74,5 +75,118 @@ public class MissionRunTests : IDisposable
 		Assert.Equal(1f, m.getMissionProgress());
 		Assert.Equal(3000, m.getOverallProfit());
 		Assert.Equal(30, m.getOverallExperience());
+	}
+
+	[Fact]
+	public void eventsReachSubscribersOnceLaterOrUntilCleared()
+	{
+		new GameObject("Events").AddComponent<WbEventManager>();
+		List<string> calls = new List<string>();
+		WbEventManager.subscribeEvent("load", p => calls.Add("every " + p.getValue<string>("what")));
+		WbEventManager.subscribeOneShotEvent("load", p => calls.Add("once"));
+		WbEventManager.subscribeTimedEvent("later", p => calls.Add("timed"), 1f);
+		EditorHost.Run("event load what=sand\nevent load what=stone\nevent later\nwait 0.5");
+		Assert.Equal(new[] { "every sand", "once", "every stone" }, calls);
+		EditorHost.Run("wait 0.7");
+		Assert.Equal("timed", calls.Last());
+		WbEventManager.clearData();
+		EditorHost.Run("event load what=clay");
+		Assert.Equal(4, calls.Count);
+	}
+
+	[Fact]
+	public void storedMissionComesBackAndRunsOn()
+	{
+		WbMission m = mission(
+			new[] { condition("WbConditionWaitForSeconds", "wait", "seconds", "0.1") },
+			new[] { condition("WbConditionEventTrigger", "ev", "eventName", "gateOpened") });
+		m.startMission();
+		EditorHost.Run("wait 0.5");
+		Dictionary<string, string> stored = m.GetComponentsInChildren<WbRestorableObject>().ToDictionary(r => r.restorableObjectId, r => r.getParametersString());
+		WbMissionData data = m.missionData;
+		UnityEngine.Object.DestroyImmediate(m.gameObject);
+		WbEventManager.clearData();
+
+		WbMission restored = data.createMission();
+		foreach (WbRestorableObject r in restored.GetComponentsInChildren<WbRestorableObject>())
+			r.setParameters(stored[r.restorableObjectId]);
+		Assert.Same(restored, WbRestorableObject.registeredObjects["mission_0"]);
+		Assert.Equal(WbMissionState.Active, restored.state);
+		Assert.Equal(1, restored.currentSubMissionIndex);
+		Assert.Equal(WbMissionState.Done, restored.subMissions[0].state);
+		Assert.Equal(WbMissionConditionState.Done, restored.subMissions[0].conditions[0].state);
+		Assert.Equal(WbMissionConditionState.Active, restored.subMissions[1].conditions[0].state);
+
+		EditorHost.Run("event gateOpened\nframe 3");
+		Assert.Equal(WbMissionState.Done, restored.state);
+	}
+
+	[Fact]
+	public void conditionsTriggerWhenTheirRuleHolds()
+	{
+		new GameObject("Locations").AddComponent<WbLocationManager>();
+		WbMissionConditionData group = condition("WbConditionGroup", "group");
+		group.conditions.Add(condition("WbConditionWaitForSeconds", "inner", "seconds", "0.5"));
+		WbMission m = mission(new[] {
+			group,
+			condition("WbConditionContextTrigger", "talk"),
+			condition("WbMissionEditorScripts.WbConditionCharacterTrigger", "walk", "locationType", "Custom", "customScale", WbUtility.getString(new Vector3(4, 4, 4))),
+			condition("WbConditionWaitForConditions", "either", "oneIsEnough", "True", "disableAlternativesOnceTriggered", "True", "conditionIDs", WbUtility.getString(new List<string> { "talk", "walk" })) });
+		m.startMission();
+		List<WbMissionCondition> c = m.subMissions[0].conditions;
+		EditorHost.Run("frame 2");
+		Assert.Equal(WbMissionConditionState.Triggerd, c[0].state);
+		Assert.Equal(WbMissionConditionState.Active, c[0].childConditions[0].state);
+		Assert.Equal(WbMissionConditionState.Active, c[1].state);
+		Assert.NotNull(EngineHost.Find("Locations/CustomLocation - mission_0_walk"));
+
+		EditorHost.Run("event mission_0_walk_Custom_onEnterTrigger\nframe 2");
+		Assert.Equal(WbMissionConditionState.Done, c[2].state);
+		Assert.Equal(WbMissionConditionState.Done, c[3].state);
+		Assert.Equal(WbMissionConditionState.Done, c[1].state);
+		Assert.Null(EngineHost.Find("Locations/CustomLocation - mission_0_walk"));
+		Assert.Equal(WbMissionState.Active, m.subMissions[0].state);
+
+		EditorHost.Run("wait 0.5");
+		Assert.Equal(WbMissionConditionState.Done, c[0].state);
+		Assert.Equal(WbMissionState.Done, m.subMissions[0].state);
+	}
+
+	[Fact]
+	public void actionsLoadAndDeleteObjectsAndSetTheNavigationTarget()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "missionrun_" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Path.Combine(dir, "Assets/Resources/Test"));
+		File.WriteAllText(Path.Combine(dir, "Assets/Resources/Test/Element.prefab"), "{ \"name\": \"Element\", \"components\": [ { \"type\": \"WbConstructionKitElement\", \"fields\": { \"constructionState\": \"#/Construction\" } } ], \"children\": [ { \"name\": \"Construction\", \"active\": false } ] }");
+		EngineHost.DataPath = Path.Combine(dir, "Assets");
+		try
+		{
+			WbMissionConditionData first = condition("WbConditionWaitForSeconds", "first", "seconds", "0");
+			first.actions.Add(action("WbActionLoadObject", "load", "prefabNames", WbUtility.getString(new List<string> { "Test/Element" }), "positions", WbUtility.getString(new List<Vector3> { new Vector3(1, 0, 2) }),
+				"rotations", WbUtility.getString(new List<Quaternion> { Quaternion.identity }), "scale", WbUtility.getString(new List<Vector3> { Vector3.one }), "includedInFinalStage", WbUtility.getString(new List<bool> { false }),
+				"materials", WbUtility.getString(new List<string> { "none" }), "uIDs", WbUtility.getString(new List<string> { "u1" }), "deleteAfterMission", "False"));
+			first.actions.Add(action("WbActionSetNavigationTarget", "nav", "targetLocationName", "Custom", "targetLocationPosition", WbUtility.getString(new Vector3(5, 0, 5))));
+			WbMissionConditionData second = condition("WbConditionEventTrigger", "second", "eventName", "clear");
+			second.actions.Add(action("WbActionDeleteObject", "delete", "uIDs", WbUtility.getString(new List<string> { "u1" })));
+			WbMission m = mission(new[] { first }, new[] { second });
+			m.transform.position = new Vector3(10, 0, 0);
+			m.startMission();
+			EditorHost.Run("frame 2");
+
+			GameObject loaded = m.getObjectConnection("u1");
+			Assert.Equal(new Vector3(11, 0, 2), loaded.transform.position);
+			Assert.True(loaded.GetComponent<WbConstructionKitElement>().constructionState.activeSelf);
+			Assert.Equal(WbLocationName.Custom, m.subMissions[0].conditions[0].targetLocationName);
+			Assert.Equal(new Vector3(5, 0, 5), m.subMissions[0].conditions[0].targetLocationPosition);
+
+			EditorHost.Run("event clear\nframe 2");
+			Assert.True(loaded == null);
+			Assert.Equal(WbMissionActionState.Ended, m.subMissions[1].conditions[0].actions[0].state);
+		}
+		finally
+		{
+			EngineHost.DataPath = null;
+			Directory.Delete(dir, true);
+		}
 	}
 }

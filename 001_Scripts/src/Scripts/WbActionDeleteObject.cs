@@ -29,6 +29,15 @@ public class WbActionDeleteObject : WbMissionAction
 	
 	public override bool doAction()
 	{
+		foreach (string uID in uIDs)
+		{
+			GameObject go = mission.getObjectConnection(uID);
+			if (go != null)
+			{
+				mission.removeObjectConnection(uID, go);
+				Destroy(go);
+			}
+		}
 		return true;
 	}
 	

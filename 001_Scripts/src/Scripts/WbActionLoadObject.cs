@@ -84,7 +84,25 @@ public class WbActionLoadObject : WbMissionAction
 	
 	public override bool doAction()
 	{
-	
+		loadedObjects.Clear();
+		for (int i = 0; i < prefabNames.Count; i++)
+		{
+			GameObject go = includedInFinalStage[i] ? mission.getObjectConnection(uIDs[i]) : WbMissionPrefabHelper.instantiatePrefab(prefabNames[i]);
+			loadedObjects.Add(go);
+			if (go == null)
+			{
+				Debug.LogError("Object with path '" + prefabNames[i] + "' could not be found!");
+				continue;
+			}
+			if (includedInFinalStage[i] == false)
+			{
+				go.transform.position = useWorldPositon ? positions[i] : transform.TransformPoint(positions[i]);
+				go.transform.rotation = useWorldPositon ? rotations[i] : transform.rotation * rotations[i];
+				go.transform.localScale = scale[i];
+				mission.addObjectConnection(uIDs[i], go);
+			}
+			processObject(i);
+		}
 		return true;
 	}
 	
@@ -214,6 +232,10 @@ public class WbActionLoadObject : WbMissionAction
 
     public override void onEndSubMission(WbMissionOperation operation)
     {
+        if (deleteAfterSubmission == true)
+        {
+            loadedObjects.ForEach(Destroy);
+        }
     }
 
     public override void remoteOnEndSubMission(WbMissionOperation operation)
@@ -223,6 +245,10 @@ public class WbActionLoadObject : WbMissionAction
 
     public override void onEndMission(WbMissionOperation operation)
     {
+        if (deleteAfterMission == true)
+        {
+            loadedObjects.ForEach(Destroy);
+        }
     }
 
     public override void remoteOnEndMission(WbMissionOperation operation)

@@ -33,11 +33,18 @@ public class WbActionSetNavigationTarget : WbMissionAction
 	
 	public override bool doAction()
 	{
+		setNavigationTarget();
 		return true;
 	}
 
     public void setNavigationTarget()
     {
+        if (overrideExistingTarget)
+        {
+            condition.targetLocationName = targetLocationName;
+            condition.targetLocationType = targetLocationType;
+            condition.targetLocationPosition = targetLocationPosition;
+        }
     }
 	
 	public bool showCustom()

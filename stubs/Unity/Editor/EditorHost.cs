@@ -77,7 +77,7 @@ internal static class EditorHost
 				case "scene": foreach (GameObject r in EngineLink.SceneRoots()) PrintObject(r, ""); break;
 				case "inspect": Inspect(arg); break;
 				case "event": FireEvent(arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)); break;
-				case "trigger": Trigger(arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)); break;
+				case "trigger": Trigger(arg); break;
 				case "play": EngineLink.EnterPlayMode(); break;
 				case "stop": EngineLink.ExitPlayMode(); break;
 				case "wait":
@@ -375,12 +375,19 @@ internal static class EditorHost
 		manager.GetMethod("fireEvent").Invoke(null, new[] { a[0], parameter });
 	}
 
-	// the physics engine's part: OnTriggerEnter/Exit(collider of the other) on the behaviours of the first object
-	static void Trigger(string[] a)
+	// the physics engine's part: OnTriggerEnter/Exit(collider of the other) on the behaviours of the first object; paths may hold spaces
+	static void Trigger(string arg)
 	{
-		GameObject go = EngineLink.Find(a[1]), other = EngineLink.Find(a[2]);
-		if (!EngineLink.Alive(go) || !EngineLink.Alive(other)) { Print("No object: " + (EngineLink.Alive(go) ? a[2] : a[1])); return; }
-		EngineLink.SendMessageToBehaviours(go, a[0] == "exit" ? "OnTriggerExit" : "OnTriggerEnter", other.GetComponent<Collider>());
+		string[] a = arg.Split(new[] { ' ' }, 2);
+		string rest = a.Length > 1 ? a[1].Trim() : "";
+		for (int i = rest.IndexOf(' '); i > 0; i = rest.IndexOf(' ', i + 1))
+		{
+			GameObject go = EngineLink.Find(rest.Substring(0, i)), other = EngineLink.Find(rest.Substring(i + 1).Trim());
+			if (!EngineLink.Alive(go) || !EngineLink.Alive(other)) continue;
+			EngineLink.SendMessageToBehaviours(go, a[0] == "exit" ? "OnTriggerExit" : "OnTriggerEnter", other.GetComponent<Collider>());
+			return;
+		}
+		Print("No objects: " + rest);
 	}
 
 	static void Menu(string path)

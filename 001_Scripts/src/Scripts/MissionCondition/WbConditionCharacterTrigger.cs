@@ -97,7 +97,14 @@ namespace WbMissionEditorScripts
 		/// </summary>
 		public override void initCondition()
 		{
-
+			foreach (WbLocation location in getTriggerLocations(locationName, locationType, customPosition, customRotation, customScale))
+			{
+				if (location.locationName == WbLocationName.Custom)
+				{
+					customLocation = location;
+				}
+				locationEvents.Add(new WbLocationEventCharacter(restorableObjectId + "_" + location.locationName, characterId, onCharacterEnter, onCharacterExit, location));
+			}
 		}
 
 		/// <summary>
@@ -115,7 +122,16 @@ namespace WbMissionEditorScripts
 		/// </summary>
 		public override void endCondition(WbMissionOperation operation)
 		{
-
+			foreach (WbLocationEventCharacter locationEvent in locationEvents)
+			{
+				locationEvent.unregisterEvent();
+			}
+			locationEvents.Clear();
+			if (customLocation != null)
+			{
+				WbLocationManager.removeCustomLocation(customLocation.LocationId);
+				customLocation = null;
+			}
 		}
 
 		/// <summary>

@@ -84,7 +84,12 @@ namespace WbMissionEditorScripts
 		/// </summary>
 		public override void initCondition()
 		{
-
+			List<WbLocation> locations = getTriggerLocations(locationName, locationType, customPosition, customRotation, customScale);
+			triggerLocation = locations.Count > 0 ? locations[0] : null;
+			if (checkCustom())
+			{
+				customLocation = triggerLocation;
+			}
 		}
 
 		/// <summary>
@@ -101,7 +106,7 @@ namespace WbMissionEditorScripts
 		/// <returns>True if the condition is fulfilled</returns>
 		public override bool checkCondition()
 		{
-			return true;
+			return triggerLocation == null || triggerLocation.vehiclesOnSite.Count == 0;
 		}
 
 		/// <summary>
@@ -110,7 +115,7 @@ namespace WbMissionEditorScripts
 		/// </summary>
 		public override void endCondition(WbMissionOperation operation)
 		{
-
+			remoteEndCondition(operation);
 		}
 
 		/// <summary>

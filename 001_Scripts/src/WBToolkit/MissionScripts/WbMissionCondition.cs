@@ -439,6 +439,16 @@ public abstract class WbMissionCondition : WbRestorableObject, IEquatable<WbMiss
 
 	}
 
+	/// <summary>
+	/// The locations a trigger condition listens to: a new custom location for custom areas, else the registered locations of that name (or of that type if the name is undefined)
+	/// </summary>
+	protected List<WbLocation> getTriggerLocations(WbLocationName locationName, WbLocationType locationType, Vector3 position, Vector3 rotation, Vector3 scale)
+	{
+		if (locationName == WbLocationName.Custom || locationType == WbLocationType.Custom)
+			return new List<WbLocation> { WbLocationManager.createCustomLocation(restorableObjectId, transform.TransformPoint(position), rotation, scale) };
+		return new List<WbLocation>(WbLocationManager.locations.Values).FindAll(l => l.locationName == locationName || (locationName == WbLocationName.Undefined && l.locationType == locationType));
+	}
+
 	public virtual List<WbCombinedCargoObject> getRequiredCombinedCargoObjects()
 	{
 		return new List<WbCombinedCargoObject>();

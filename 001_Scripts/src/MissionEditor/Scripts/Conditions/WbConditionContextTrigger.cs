@@ -71,8 +71,14 @@ public class WbConditionContextTrigger : WbMissionCondition
     #endregion MissionCondition
 
     #region external activation functions
+    public override bool checkCondition()
+    {
+        return triggerActivated || remoteTriggerActivated;
+    }
+
     public void setTriggerActivated()
     {
+        triggerActivated = true;
     }
 
     public void remoteSetTriggerActivated(int playerID)

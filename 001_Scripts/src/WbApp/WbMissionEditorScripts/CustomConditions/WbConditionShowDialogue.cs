@@ -54,6 +54,7 @@ public class WbConditionShowDialogue : WbMissionCondition {
     #endregion
     
     private void confirmDialogue() {
+        dialogueFinished = true;
     }
 
     public void addEmpty() {

@@ -23,6 +23,17 @@ public class WbConditionWaitForWorker : WbMissionCondition
 		}
 	}
 
+	public override void initCondition()
+	{
+		startTime = Time.time - passedTime;
+	}
+
+	public override bool checkCondition()
+	{
+		passedTime = Time.time - startTime;
+		return passedTime >= seconds;
+	}
+
 	public override string getConditionSpriteName()
 	{
 		return "GameMenuIcons_32x32_Helper";

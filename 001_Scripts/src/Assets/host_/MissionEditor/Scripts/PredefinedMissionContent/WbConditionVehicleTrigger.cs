@@ -47,6 +47,13 @@ public class WbConditionVehicleTrigger : WbMissionCondition
 
   public override void initCondition()
   {
+    foreach (WbLocation location in this.getTriggerLocations(this.locationName, this.locationType, this.customPosition, this.customRotation, this.customScale))
+    {
+      if (location.locationName == WbLocationName.Custom)
+        this.customLocation = location;
+      string eventId = this.restorableObjectId + "_" + location.locationName;
+      this.locationEvents.Add(this.checkType == WbConditionVehicleTrigger.WbVehicleCheckType.VehicleId ? new WbLocationEventVehicle(eventId, this.vehicleId, this.onVehicleEnter, this.onVehicleExit, location) : new WbLocationEventVehicle(eventId, this.vehicleFunctionCategory, this.vehicleFunctionSubCategory, this.onVehicleEnter, this.onVehicleExit, location));
+    }
   }
 
   public override bool checkCondition()
@@ -56,6 +63,14 @@ public class WbConditionVehicleTrigger : WbMissionCondition
 
   public override void endCondition(WbMissionOperation operation)
   {
+    foreach (WbLocationEventVehicle locationEvent in this.locationEvents)
+      locationEvent.unregisterEvent();
+    this.locationEvents.Clear();
+    if ((Object) this.customLocation != (Object) null)
+    {
+      WbLocationManager.removeCustomLocation(this.customLocation.LocationId);
+      this.customLocation = (WbLocation) null;
+    }
   }
 
   public override void onEndSubMission(WbMissionOperation operation)
