@@ -256,6 +256,7 @@ public enum Tool { Move, None, Rotate, Scale }
 
 public static class Tools {
 	public static Tool current { get; set; }
+	static bool s_Hidden; // Unity's private flag that hides the transform tools; editors set it by reflection
 }
 
 public static class Undo {

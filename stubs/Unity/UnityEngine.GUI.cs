@@ -80,14 +80,15 @@ public static class GUILayout {
 		return screenRect;
 	}
 	static bool B(string text, GUIStyle style, GUILayoutOption[] o) { return Imgui.Button("Button", text, Imgui.Place(o, style, Imgui.NatW(text), 20)); }
-	public static bool Button(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { return B(Imgui.Txt(content), style, options); }
-	public static bool Button(GUIContent content, params GUILayoutOption[] options) { return B(Imgui.Txt(content), null, options); }
+	public static bool Button(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { return B(Imgui.Tipped(content), style, options); }
+	public static bool Button(GUIContent content, params GUILayoutOption[] options) { return B(Imgui.Tipped(content), null, options); }
 	public static bool Button(Texture image, GUIStyle style, params GUILayoutOption[] options) { return B("", style, options); }
 	public static bool Button(Texture image, params GUILayoutOption[] options) { return B("", null, options); }
 	public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return B(text, style, options); }
 	public static bool Button(string text, params GUILayoutOption[] options) { return B(text, null, options); }
 	public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options) { return Imgui.Toggle("Toggle", value, text, Imgui.Place(options, style, Imgui.NatW(text) + 16, 18)); }
-	public static int Toolbar(int selected, GUIContent[] contents, params GUILayoutOption[] options) { return Toolbar(selected, contents.Select(Imgui.Txt).ToArray(), options); }
+	// an icon-only item is named by its texture's name
+	public static int Toolbar(int selected, GUIContent[] contents, params GUILayoutOption[] options) { return Toolbar(selected, contents.Select(c => c != null && string.IsNullOrEmpty(c.text) && c.image != null ? c.image.name : Imgui.Txt(c)).ToArray(), options); }
 	public static int Toolbar(int selected, string[] texts, params GUILayoutOption[] options) { return Imgui.Toolbar(selected, texts, Imgui.Place(options, null, texts.Sum(t => Imgui.NatW(t)), 20)); }
 	public static void BeginArea(Rect screenRect) { Imgui.BeginArea(screenRect); }
 	public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { Imgui.BeginGroup(true, style, options); }

@@ -133,10 +133,35 @@ public class WbConstructionSite : WbRestorableObject
 
 	public void setState(WbConstructionSiteState state, int missionIndex = -1)
 	{
+		this.state = state;
+		loadStatePrefab(state, !Application.isPlaying);
 	}
 
 	public bool loadStatePrefab(WbConstructionSiteState state, bool isEditor = false)
 	{
+		removeAllStatePrefabs();
+		string path = state == WbConstructionSiteState.Pre ? preStatePrefabPath : (state == WbConstructionSiteState.Construction ? constructionStatePrefabPath : finalStatePrefabPath);
+		GameObject prefab = Resources.Load(path) as GameObject;
+		if (prefab == null)
+		{
+			return false;
+		}
+		GameObject go = (GameObject)UnityEngine.Object.Instantiate(prefab);
+		go.transform.parent = base.transform;
+		go.transform.localPosition = Vector3.zero;
+		go.transform.localRotation = Quaternion.identity;
+		if (state == WbConstructionSiteState.Pre)
+		{
+			preState = go;
+		}
+		else if (state == WbConstructionSiteState.Construction)
+		{
+			constructionState = go;
+		}
+		else
+		{
+			finalState = go;
+		}
 		return true;
 	}
 
@@ -207,10 +232,33 @@ public class WbConstructionSite : WbRestorableObject
 
 	public void enableCraneAreas(bool show)
 	{
+		craneAreasVisible = show;
+		if (show && loadedCraneAreas.Count == 0)
+		{
+			GameObject prefab = Resources.Load(craneObjectPath) as GameObject;
+			for (int i = 0; i < craneLocalPositions.Count; i++)
+			{
+				GameObject go = (GameObject)UnityEngine.Object.Instantiate(prefab);
+				go.transform.parent = base.transform;
+				go.transform.localPosition = craneLocalPositions[i];
+				go.transform.localRotation = craneLocalRotations[i];
+				loadedCraneAreas.Add(go.GetComponent<WbCraneArea>());
+			}
+		}
+		foreach (WbCraneArea craneArea in loadedCraneAreas)
+		{
+			craneArea.gameObject.SetActive(show);
+		}
 	}
 
 	public override void onRestore()
 	{
+		if (hasParameter("connectedMissionId"))
+		{
+			connectedMissionId = getParameter<string>("connectedMissionId");
+		}
+		setState(getParameter<WbConstructionSiteState>("state"));
+		enableCraneAreas(getParameter<bool>("craneAreasVisible"));
 	}
 
 	public override void onStore()

@@ -1,0 +1,315 @@
+// Jobs E14, E18-E21 (terrain, condition terrain data, precalculation, stages, kit style) through the editor host in-process;
+// R10-R12 (concrete pour, construction site, digging terrain) through their public calls in play mode.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEditor;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class TerrainAndConstructionTests : IDisposable
+{
+	readonly string dir = Path.Combine(Path.GetTempPath(), "terrain_" + Guid.NewGuid().ToString("N"));
+	readonly string cwd = Directory.GetCurrentDirectory(), language = WbTextManager.currentLanguage;   // the editor inspector switches the language
+
+	// a copy of the repository's Assets plus Terrain/Grid.prefab (5 x 5 vertices, 1 m apart); the working folder is the
+	// project folder, as in Unity, so that asset paths ("Assets/…") are files there
+	public TerrainAndConstructionTests()
+	{
+		EngineHost.DataPath = null;
+		copy(new DirectoryInfo(EngineHost.DataPath), Path.Combine(dir, "Assets"));
+		string terrain = Path.Combine(dir, "Assets/Resources/Terrain");
+		Directory.CreateDirectory(terrain);
+		StringBuilder obj = new StringBuilder();
+		for (int z = 0; z < 5; z++) for (int x = 0; x < 5; x++) obj.Append("v " + x + " 0 " + z + "\n");
+		for (int z = 0; z < 4; z++) for (int x = 0; x < 4; x++) { int i = z * 5 + x + 1; obj.Append("f " + i + " " + (i + 5) + " " + (i + 1) + "\nf " + (i + 1) + " " + (i + 5) + " " + (i + 6) + "\n"); }
+		File.WriteAllText(Path.Combine(terrain, "GridMesh.obj"), obj.ToString());
+		File.WriteAllText(Path.Combine(terrain, "Grid.prefab"), "{ \"name\": \"Grid\", \"components\": [ { \"type\": \"MeshFilter\", \"fields\": { \"sharedMesh\": \"Assets/Resources/Terrain/GridMesh.obj\" } }, { \"type\": \"WbEarthLogicPreCalculation\" }, { \"type\": \"WbEarthLogicParent\" } ] }");
+		File.WriteAllText(Path.Combine(terrain, "Wall.mat"), "{ \"name\": \"Wall\", \"shader\": \"Diffuse\" }");
+		EngineHost.DataPath = Path.Combine(dir, "Assets");
+		Directory.SetCurrentDirectory(dir);
+		EditorHost.Reset();
+	}
+
+	public void Dispose()
+	{
+		EditorHost.Reset();
+		Directory.SetCurrentDirectory(cwd);
+		WbTextManager.currentLanguage = language;
+		EngineHost.DataPath = null;
+		Directory.Delete(dir, true);
+	}
+
+	static void copy(DirectoryInfo from, string to)
+	{
+		Directory.CreateDirectory(to);
+		foreach (FileInfo file in from.GetFiles()) file.CopyTo(Path.Combine(to, file.Name));
+		foreach (DirectoryInfo sub in from.GetDirectories()) copy(sub, Path.Combine(to, sub.Name));
+	}
+
+	static WbEarthLogicParent terrain(Transform parent = null)
+	{
+		GameObject go = (GameObject)PrefabUtility.InstantiatePrefab(Resources.Load("Terrain/Grid", typeof(GameObject)));
+		go.transform.parent = parent;
+		go.GetComponent<WbEarthLogicParent>().cuttedMaterial = (Material)AssetDatabase.LoadAssetAtPath("Assets/Resources/Terrain/Wall.mat", typeof(Material));
+		return go.GetComponent<WbEarthLogicParent>();
+	}
+
+	// index of the earth vertex at (x, 0, z) (the mesh file's vertices come in the order its faces name them)
+	static int at(WbEarthLogicParent p, float x, float z)
+	{
+		return p.Kdtree.findNearest(new Vector3(x, 0f, z));
+	}
+
+	static WbConstructionKitElement element(string name, Transform parent, WbConstructionKitType type = WbConstructionKitType.Wall)
+	{
+		WbConstructionKitElement e = new GameObject(name).AddComponent<WbConstructionKitElement>();
+		e.type = type;
+		e.transform.parent = parent;
+		foreach (string state in new[] { "Construction", "Final" })
+		{
+			GameObject s = new GameObject(state);
+			s.AddComponent<MeshRenderer>();
+			s.transform.parent = e.transform;
+		}
+		e.constructionState = e.transform.FindChild("Construction").gameObject;
+		e.finalState = e.transform.FindChild("Final").gameObject;
+		return e;
+	}
+
+	[Fact]
+	public void terrainEditorInitsFormsPaintsAndKeepsMeshAssets()
+	{
+		WbEarthLogicParent p = terrain();
+		string shown = EditorHost.Run("select Grid\nclick Init\nclick Edit\nclick Circle\nset Set Target Height = true\nsceneclick 2 2\nclick Paint\nset Paint Color = 0,0,1,1\nsceneclick 1 1\nframe");
+		Assert.DoesNotContain("Exception", shown);
+		Assert.Equal(25, p.EarthVertices.Count);
+		WbEarthLogicVertex formed = p.EarthVertices[at(p, 2, 2)];
+		Assert.True(formed.targetHeightSet);
+		Assert.True(formed.worldPosition.y < 0f && formed.targetHeight < 0f);
+		Assert.Equal(formed.worldPosition.y, p.grounds[0].Mesh.vertices[formed.indexOnGround].y);
+		Assert.Equal(new Color32(0, 0, 255, 255), p.EarthVertices[at(p, 1, 1)].color);
+
+		EditorHost.Run("click Setup\nclick Reset Height\nclick Reset Target Height Set\nclick Debug\nclick Create Mesh Assets");
+		Assert.Equal(0f, formed.worldPosition.y);
+		Assert.False(formed.targetHeightSet);
+		Assert.Equal("Assets/Resources/Terrain/Grid.prefab", AssetDatabase.GetAssetPath(p.grounds[0].Mesh));
+	}
+
+	// Mission with the grid as its digging terrain, a stage and a condition (or an action under a digging condition) of that type,
+	// opened in the Mission Editor's inspector as a click on its node does
+	static T authored<T>(WbEarthLogicParent p) where T : Object
+	{
+		GameObject m = new GameObject("Mission");
+		m.AddComponent<WbMission>().earthLogicParent = p;
+		p.transform.parent = m.transform;
+		EditorHost.Run("menu Mission Editor/Open\nclick Add Stage\nselect Mission/Grid\nclick Init\nselect Main Camera\nframe");
+		WbMissionEditorMissionHierarchy h = WbMissionEditorMissionHierarchy.instance;
+		Object node = h.addCondition(h.allNodes.First(n => n.connectedObject is WbSubMission), typeof(WbMissionAction).IsAssignableFrom(typeof(T)) ? typeof(WbConditionDigging) : typeof(T));
+		EditorHost.Run("frame");
+		if (typeof(WbMissionAction).IsAssignableFrom(typeof(T))) node = h.addAction(h.allNodes.First(n => n.connectedObject == node), typeof(T));
+		EditorHost.Run("frame");
+		WbMissionEditorInspector.open(node, h.allNodes.First(n => n.connectedObject == node), h, "Terrain");
+		EditorHost.Run("frame\nclick Tools\nsceneclick 0.6 0.6 ctrl\nsceneclick 3.4 0.6 ctrl\nsceneclick 3.4 3.4 ctrl\nsceneclick 0.6 3.4 ctrl");
+		return (T)node;
+	}
+
+	[Fact]
+	public void diggingConditionSavesLoadsAndClearsItsTargetHeights()
+	{
+		WbEarthLogicParent p = terrain();
+		WbConditionDigging digging = authored<WbConditionDigging>(p);
+		string shown = EditorHost.Run("set Height to Set = -1\nclick Set Height\nclick Setup\nclick Save\nclick Reset Digging Terrain\nframe");
+		Assert.DoesNotContain("Exception", shown);
+		int middle = at(p, 2, 2);
+		Assert.Equal(new List<int> { at(p, 1, 1), at(p, 3, 1), at(p, 3, 3), at(p, 1, 3) }, digging.markPointIndices);
+		Assert.Equal(-1f, digging.targetHeights[middle]);
+		Assert.True(digging.targetHeightsSet[middle]);
+		Assert.Equal(0f, p.EarthVertices[middle].worldPosition.y);   // reset
+
+		EditorHost.Run("click Load Data\nframe\nclick Set State to Digging Terrain\nframe");
+		Assert.Equal(-1f, p.EarthVertices[middle].targetHeight);
+		Assert.True(p.EarthVertices[middle].worldPosition.y < -0.5f);
+
+		EditorHost.Run("answer no\nclick Clear Condition Data\nanswer yes\nclick Clear Condition Data");
+		Assert.Empty(digging.targetHeights);
+		Assert.Empty(digging.markPointIndices);
+	}
+
+	[Fact]
+	public void rollingConditionSavesTheCompressedArea()
+	{
+		WbEarthLogicParent p = terrain();
+		WbConditionRolling rolling = authored<WbConditionRolling>(p);
+		EditorHost.Run("click Set to be compressed\nclick Setup\nclick Save");
+		Assert.True(rolling.targetCompression[at(p, 2, 2)] && rolling.targetCompressionSet[at(p, 2, 2)]);
+		Assert.False(rolling.targetCompression[at(p, 0, 0)]);
+	}
+
+	[Fact]
+	public void setDiggingTerrainActionSavesHeightsAndColours()
+	{
+		WbEarthLogicParent p = terrain();
+		WbActionSetDiggingTerrain action = authored<WbActionSetDiggingTerrain>(p);
+		EditorHost.Run("set Height to Set = 1\nclick Set Height\nclick Setup\nclick Save");
+		Assert.True(action.heights[at(p, 2, 2)] > 0.5f);
+		Assert.Equal(Color.red, action.colors[at(p, 2, 2)]);   // over ground
+		Assert.Equal(0f, action.heights[at(p, 0, 0)]);
+	}
+
+	[Fact]
+	public void precalculationIsWrittenBesideThePrefabAndReadBack()
+	{
+		WbEarthLogicPreCalculation pre = terrain().GetComponent<WbEarthLogicPreCalculation>();
+		string shown = EditorHost.Run("select Grid\nclick Pre Calculate\nclick Serialize Precalculation\nframe");
+		Assert.DoesNotContain("Exception", shown);
+		Assert.True(File.Exists(Path.Combine(dir, "Assets/Resources/Terrain/Grid_PreCalacData.bytes")));
+		Assert.Equal("Terrain/Grid_PreCalacData", pre.preInfoDataPath);
+		Assert.Empty(pre.preInfos);
+
+		EditorHost.Run("click Deserialize\nframe");
+		Assert.Equal(25, pre.preInfos.Count);
+		List<Vector3> v = pre.mesh.vertices.ToList();
+		WbEarthLogicPreInfos middle = pre.preInfos[v.IndexOf(new Vector3(2, 0, 2))];
+		Assert.Equal(new[] { 12, 13, 21, 23, 31, 32 }, middle.neighbors.Select(i => (int)(v[i].x * 10 + v[i].z)).OrderBy(i => i));
+		Assert.False(middle.isOnEdge);
+		Assert.True(pre.preInfos[v.IndexOf(new Vector3(2, 0, 0))].isOnEdge);
+
+		// ground inspector back to the parent; vertex inspector of a clicked vertex, then of its neighbour
+		EditorHost.Run("click Init\nselect Grid/Ground0\nclick ^ Go to parent^\nframe");
+		Assert.Same(pre.gameObject, Selection.activeGameObject);
+		shown = EditorHost.Run("click Debug\nsceneclick 2 2\nclick Vertex 12 Infos\nclick 7\nframe\nshow Inspector");
+		Assert.Contains("Foldout \"Vertex 7 Infos\"", shown);
+		Assert.Contains("Label \"Neighbor Indices: 6\"", shown);
+	}
+
+	[Fact]
+	public void activateStagePanelAndActivatorInspectorLoadStages()
+	{
+		new GameObject("Mission").AddComponent<WbMission>();
+		EditorHost.Run("menu Mission Editor/Open\nclick Add FinalStage\nclick Add new Stage\nclick Add new Stage\nframe");
+		WbConstructionKitActivator activator = Object.FindObjectOfType<WbConstructionKitActivator>();
+		Assert.Equal(new[] { "Stage 1", "Stage 2", "Final" }, activator.stages.Select(s => s.name));
+		WbConstructionKitElement first = element("Slab", activator.stages[0].transform), last = element("Roof", activator.stages[2].transform);
+
+		EditorHost.Run("click Stage 2");
+		Assert.True(first.finalState.activeSelf && !first.constructionState.activeSelf);   // built stage without own ConstructionFinal
+		Assert.False(last.finalState.activeSelf);
+		EditorHost.Run("click Final");
+		Assert.True(last.finalState.activeSelf);
+		EditorHost.Run("click Deactivate All");
+		Assert.False(first.finalState.activeSelf || last.finalState.activeSelf);
+
+		EditorHost.Run("answer no\nclick Delete Stage 1.\nclick Delete Stage 2.\nframe");   // Stage 1 has children: asked
+		Assert.Equal(new[] { "Stage 1", "Final" }, activator.stages.Select(s => s.name));
+		Assert.Same(first.transform.parent.gameObject, activator.stages[0]);
+
+		EditorHost.Run("select Mission/FinalStage\nclick Stage 1");
+		Assert.True(first.constructionState.activeSelf);
+	}
+
+	[Fact]
+	public void styleChooserRestylesAndHelperTagsKitPrefabs()
+	{
+		GameObject kit = new GameObject("Kit");
+		kit.AddComponent<WbConstructionKitStyleChooser>();
+		WbConstructionKitElement door = element("Door", kit.transform, WbConstructionKitType.Door), roof = element("Roof", kit.transform, WbConstructionKitType.Roof);
+		for (int i = 0; i < 2; i++) new GameObject("Deco" + i).transform.parent = door.transform;
+		door.decoObjects = new List<GameObject> { door.transform.FindChild("Deco0").gameObject, door.transform.FindChild("Deco1").gameObject };
+
+		string shown = EditorHost.Run("select Kit\nclick 2\nset Construction Wall Material = Assets/Resources/Terrain/Wall.mat\nclick Set Material\nclick Switch to Final");
+		Assert.DoesNotContain("Exception", shown);
+		Assert.True(door.decoObjects[1].activeSelf && !door.decoObjects[0].activeSelf);
+		Assert.Equal("Wall", door.constructionState.GetComponent<MeshRenderer>().sharedMaterial.name);
+		Assert.Null(roof.constructionState.GetComponent<MeshRenderer>().sharedMaterial);
+		Assert.True(roof.finalState.activeSelf && !roof.constructionState.activeSelf);
+
+		File.WriteAllText(Path.Combine(dir, "Assets/Resources/Terrain/Piece.prefab"), "{ \"name\": \"Piece\", \"children\": [ { \"name\": \"Construction\" }, { \"name\": \"Final\" } ] }");
+		Selection.activeObject = AssetDatabase.LoadAssetAtPath("Assets/Resources/Terrain", typeof(Object));
+		WbConstructionKitHelper.addConstructionKitElementScript();
+		WbConstructionKitElement tagged = ((GameObject)AssetDatabase.LoadAssetAtPath("Assets/Resources/Terrain/Piece.prefab", typeof(GameObject))).GetComponent<WbConstructionKitElement>();
+		Assert.Equal("Construction", tagged.constructionState.name);
+		Assert.Equal("Final", tagged.finalState.name);
+		GameObject plain = (GameObject)AssetDatabase.LoadAssetAtPath("Assets/Resources/Terrain/Grid.prefab", typeof(GameObject));
+		Assert.Same(plain, plain.GetComponent<WbConstructionKitElement>().finalState);   // no state children: the whole prefab is final
+	}
+
+	[Fact]
+	public void concretePourRisesAndSpreads()
+	{
+		EditorHost.Run("play");
+		WbConcreteLogicParent concrete = new GameObject("Concrete").AddComponent<WbConcreteLogicParent>();
+		WbConstructionKitElement slab = element("Slab", null);
+		slab.concretePlaneElement = Object.Instantiate(terrain().GetComponent<MeshFilter>().gameObject) as GameObject;
+		slab.concretePlaneElement.transform.localScale = new Vector3(0.25f, 1f, 0.25f);   // pour cells closer than 0.45 m
+		concrete.targets.Add(slab);
+		concrete.init();
+		Assert.Equal(0f, concrete.getProgress());
+
+		for (int i = 0; i < 10; i++) { concrete.setVertexChange(12, 0.05f); EditorHost.Run("frame 3"); }
+		Assert.True(concrete.getProgress() > 0.05f);
+		Assert.True(concrete.verticesHeight[7] > 0f);   // spread to the neighbours
+		Assert.True(concrete.combinedConcretePlaneMesh.vertices[12].y > 0.1f);
+	}
+
+	[Fact]
+	public void constructionSiteLoadsStatesFinalStageAndCraneAreas()
+	{
+		File.WriteAllText(Path.Combine(dir, "Assets/Resources/Terrain/SiteFinal.prefab"), "{ \"name\": \"SiteFinal\" }");
+		EditorHost.Run("play");
+		WbConstructionSite site = new GameObject("Site").AddComponent<WbConstructionSite>();
+		site.finalStatePrefabPath = "Terrain/SiteFinal";
+		site.connectedMissionId = "Mission1";
+		site.craneLocalPositions.Add(new Vector3(3f, 0f, 0f));
+		site.craneLocalRotations.Add(Quaternion.identity);
+		GameObject stage = new GameObject("FinalStage");
+		site.setFinalStage(stage);
+		Assert.Equal(WbConstructionSiteState.Final, site.state);
+		Assert.Same(site.finalState.transform, stage.transform.parent);
+
+		site.enableCraneAreas(true);
+		WbCraneArea area = site.loadedCraneAreas.Single();
+		Assert.Equal(new Vector3(3f, 0f, 0f), area.transform.position);
+		Assert.Equal(4, area.diggingTerrainLockPoints.Count);
+		string stored = site.getParametersString();
+		site.enableCraneAreas(false);
+		Assert.False(area.gameObject.activeSelf);
+
+		site.connectedMissionId = string.Empty;
+		site.setState(WbConstructionSiteState.Pre);
+		Assert.Null(site.preState);   // no prefab for that state
+		site.setParameters(stored);
+		Assert.Equal(WbConstructionSiteState.Final, site.state);
+		Assert.Equal("Mission1", site.connectedMissionId);
+		Assert.NotNull(site.finalState);
+		Assert.True(area.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void diggingTerrainDeformsAndReportsProgress()
+	{
+		EditorHost.Run("play");
+		WbEarthLogicParent p = terrain();
+		p.StartSetup();
+		float[] heights = new float[25];
+		bool[] compressed = new bool[25];
+		heights[12] = heights[6] = -1f;
+		compressed[12] = compressed[6] = true;
+		p.StartCoroutine(p.loadTargetHeights(heights));
+		p.StartCoroutine(p.loadTargetCompression(compressed, compressed));
+		EditorHost.Run("frame 3");
+		Assert.True(p.isInitialized);
+
+		List<WbEarthLogicVertex> moved = null;
+		p.EarthVertices[12].move(-0.5f, new Vector3(0f, -1f, 0f), ref moved, 2);
+		Assert.True(p.EarthVertices[12].setCompressed(true));
+		Assert.False(p.EarthVertices[0].setCompressed(true));   // edge
+		EditorHost.Run("frame 3");
+		Assert.True(p.DiggingProgress > 0f && p.DiggingProgress < 0.5f);
+		Assert.Equal(0.5f, p.getRollingProgress());
+		Assert.True(p.grounds[0].Mesh.vertices[12].y < 0f);
+	}
+}
