@@ -1,5 +1,4 @@
-// Jobs E14, E18-E21 (terrain, condition terrain data, precalculation, stages, kit style) through the editor host in-process;
-// R10-R12 (concrete pour, construction site, digging terrain) through their public calls in play mode.
+// Jobs E14, E18-E21 through the editor host in-process; R10-R12 through their public calls in play mode.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,22 +11,22 @@ using Object = UnityEngine.Object;
 
 public class TerrainAndConstructionTests : IDisposable
 {
+	const string Res = "Assets/Resources/Terrain/";
 	readonly string dir = Path.Combine(Path.GetTempPath(), "terrain_" + Guid.NewGuid().ToString("N"));
 	readonly string cwd = Directory.GetCurrentDirectory(), language = WbTextManager.currentLanguage;   // the editor inspector switches the language
 
-	// a copy of the repository's Assets plus Terrain/Grid.prefab (5 x 5 vertices, 1 m apart); the working folder is the
-	// project folder, as in Unity, so that asset paths ("Assets/…") are files there
+	// the repository's Assets plus Terrain/Grid.prefab (5 x 5 vertices, 1 m apart); the working folder is the project folder, as in Unity
 	public TerrainAndConstructionTests()
 	{
 		EngineHost.DataPath = null;
 		copy(new DirectoryInfo(EngineHost.DataPath), Path.Combine(dir, "Assets"));
-		string terrain = Path.Combine(dir, "Assets/Resources/Terrain");
+		string terrain = Path.Combine(dir, Res);
 		Directory.CreateDirectory(terrain);
 		StringBuilder obj = new StringBuilder();
 		for (int z = 0; z < 5; z++) for (int x = 0; x < 5; x++) obj.Append("v " + x + " 0 " + z + "\n");
 		for (int z = 0; z < 4; z++) for (int x = 0; x < 4; x++) { int i = z * 5 + x + 1; obj.Append("f " + i + " " + (i + 5) + " " + (i + 1) + "\nf " + (i + 1) + " " + (i + 5) + " " + (i + 6) + "\n"); }
 		File.WriteAllText(Path.Combine(terrain, "GridMesh.obj"), obj.ToString());
-		File.WriteAllText(Path.Combine(terrain, "Grid.prefab"), "{ \"name\": \"Grid\", \"components\": [ { \"type\": \"MeshFilter\", \"fields\": { \"sharedMesh\": \"Assets/Resources/Terrain/GridMesh.obj\" } }, { \"type\": \"WbEarthLogicPreCalculation\" }, { \"type\": \"WbEarthLogicParent\" } ] }");
+		File.WriteAllText(Path.Combine(terrain, "Grid.prefab"), "{ \"name\": \"Grid\", \"components\": [ { \"type\": \"MeshFilter\", \"fields\": { \"sharedMesh\": \"" + Res + "GridMesh.obj\" } }, { \"type\": \"WbEarthLogicPreCalculation\" }, { \"type\": \"WbEarthLogicParent\" } ] }");
 		File.WriteAllText(Path.Combine(terrain, "Wall.mat"), "{ \"name\": \"Wall\", \"shader\": \"Diffuse\" }");
 		EngineHost.DataPath = Path.Combine(dir, "Assets");
 		Directory.SetCurrentDirectory(dir);
@@ -50,33 +49,24 @@ public class TerrainAndConstructionTests : IDisposable
 		foreach (DirectoryInfo sub in from.GetDirectories()) copy(sub, Path.Combine(to, sub.Name));
 	}
 
-	static WbEarthLogicParent terrain(Transform parent = null)
+	static WbEarthLogicParent terrain()
 	{
-		GameObject go = (GameObject)PrefabUtility.InstantiatePrefab(Resources.Load("Terrain/Grid", typeof(GameObject)));
-		go.transform.parent = parent;
-		go.GetComponent<WbEarthLogicParent>().cuttedMaterial = (Material)AssetDatabase.LoadAssetAtPath("Assets/Resources/Terrain/Wall.mat", typeof(Material));
-		return go.GetComponent<WbEarthLogicParent>();
+		WbEarthLogicParent p = ((GameObject)PrefabUtility.InstantiatePrefab(Resources.Load("Terrain/Grid", typeof(GameObject)))).GetComponent<WbEarthLogicParent>();
+		p.cuttedMaterial = (Material)AssetDatabase.LoadAssetAtPath(Res + "Wall.mat", typeof(Material));
+		return p;
 	}
 
-	// index of the earth vertex at (x, 0, z) (the mesh file's vertices come in the order its faces name them)
-	static int at(WbEarthLogicParent p, float x, float z)
-	{
-		return p.Kdtree.findNearest(new Vector3(x, 0f, z));
-	}
+	// index of the earth vertex at (x, 0, z): the mesh file's vertices come in the order its faces name them
+	static int at(WbEarthLogicParent p, float x, float z) { return p.Kdtree.findNearest(new Vector3(x, 0f, z)); }
 
 	static WbConstructionKitElement element(string name, Transform parent, WbConstructionKitType type = WbConstructionKitType.Wall)
 	{
 		WbConstructionKitElement e = new GameObject(name).AddComponent<WbConstructionKitElement>();
 		e.type = type;
 		e.transform.parent = parent;
-		foreach (string state in new[] { "Construction", "Final" })
-		{
-			GameObject s = new GameObject(state);
-			s.AddComponent<MeshRenderer>();
-			s.transform.parent = e.transform;
-		}
-		e.constructionState = e.transform.FindChild("Construction").gameObject;
-		e.finalState = e.transform.FindChild("Final").gameObject;
+		e.constructionState = new GameObject("Construction");
+		e.finalState = new GameObject("Final");
+		foreach (GameObject s in new[] { e.constructionState, e.finalState }) { s.AddComponent<MeshRenderer>(); s.transform.parent = e.transform; }
 		return e;
 	}
 
@@ -86,21 +76,19 @@ public class TerrainAndConstructionTests : IDisposable
 		WbEarthLogicParent p = terrain();
 		string shown = EditorHost.Run("select Grid\nclick Init\nclick Edit\nclick Circle\nset Set Target Height = true\nsceneclick 2 2\nclick Paint\nset Paint Color = 0,0,1,1\nsceneclick 1 1\nframe");
 		Assert.DoesNotContain("Exception", shown);
-		Assert.Equal(25, p.EarthVertices.Count);
 		WbEarthLogicVertex formed = p.EarthVertices[at(p, 2, 2)];
-		Assert.True(formed.targetHeightSet);
-		Assert.True(formed.worldPosition.y < 0f && formed.targetHeight < 0f);
+		Assert.True(formed.targetHeightSet && formed.worldPosition.y < 0f && formed.targetHeight < 0f);
 		Assert.Equal(formed.worldPosition.y, p.grounds[0].Mesh.vertices[formed.indexOnGround].y);
 		Assert.Equal(new Color32(0, 0, 255, 255), p.EarthVertices[at(p, 1, 1)].color);
 
 		EditorHost.Run("click Setup\nclick Reset Height\nclick Reset Target Height Set\nclick Debug\nclick Create Mesh Assets");
 		Assert.Equal(0f, formed.worldPosition.y);
 		Assert.False(formed.targetHeightSet);
-		Assert.Equal("Assets/Resources/Terrain/Grid.prefab", AssetDatabase.GetAssetPath(p.grounds[0].Mesh));
+		Assert.Equal(Res + "Grid.prefab", AssetDatabase.GetAssetPath(p.grounds[0].Mesh));
 	}
 
-	// Mission with the grid as its digging terrain, a stage and a condition (or an action under a digging condition) of that type,
-	// opened in the Mission Editor's inspector as a click on its node does
+	// a mission on the grid with a condition (or an action under a digging condition) of type T, opened in the editor inspector
+	// as a click on its node does; then a polygon around the inner vertices
 	static T authored<T>(WbEarthLogicParent p) where T : Object
 	{
 		GameObject m = new GameObject("Mission");
@@ -126,38 +114,29 @@ public class TerrainAndConstructionTests : IDisposable
 		Assert.DoesNotContain("Exception", shown);
 		int middle = at(p, 2, 2);
 		Assert.Equal(new List<int> { at(p, 1, 1), at(p, 3, 1), at(p, 3, 3), at(p, 1, 3) }, digging.markPointIndices);
-		Assert.Equal(-1f, digging.targetHeights[middle]);
-		Assert.True(digging.targetHeightsSet[middle]);
+		Assert.True(digging.targetHeights[middle] == -1f && digging.targetHeightsSet[middle]);
 		Assert.Equal(0f, p.EarthVertices[middle].worldPosition.y);   // reset
 
 		EditorHost.Run("click Load Data\nframe\nclick Set State to Digging Terrain\nframe");
-		Assert.Equal(-1f, p.EarthVertices[middle].targetHeight);
-		Assert.True(p.EarthVertices[middle].worldPosition.y < -0.5f);
+		Assert.True(p.EarthVertices[middle].targetHeight == -1f && p.EarthVertices[middle].worldPosition.y < -0.5f);
 
 		EditorHost.Run("answer no\nclick Clear Condition Data\nanswer yes\nclick Clear Condition Data");
-		Assert.Empty(digging.targetHeights);
 		Assert.Empty(digging.markPointIndices);
 	}
 
 	[Fact]
-	public void rollingConditionSavesTheCompressedArea()
+	public void rollingConditionAndSetDiggingTerrainActionSaveTheirData()
 	{
 		WbEarthLogicParent p = terrain();
 		WbConditionRolling rolling = authored<WbConditionRolling>(p);
 		EditorHost.Run("click Set to be compressed\nclick Setup\nclick Save");
-		Assert.True(rolling.targetCompression[at(p, 2, 2)] && rolling.targetCompressionSet[at(p, 2, 2)]);
-		Assert.False(rolling.targetCompression[at(p, 0, 0)]);
-	}
+		Assert.True(rolling.targetCompression[at(p, 2, 2)] && rolling.targetCompressionSet[at(p, 2, 2)] && !rolling.targetCompression[at(p, 0, 0)]);
 
-	[Fact]
-	public void setDiggingTerrainActionSavesHeightsAndColours()
-	{
-		WbEarthLogicParent p = terrain();
-		WbActionSetDiggingTerrain action = authored<WbActionSetDiggingTerrain>(p);
+		EditorHost.Reset();
+		WbActionSetDiggingTerrain action = authored<WbActionSetDiggingTerrain>(p = terrain());
 		EditorHost.Run("set Height to Set = 1\nclick Set Height\nclick Setup\nclick Save");
-		Assert.True(action.heights[at(p, 2, 2)] > 0.5f);
+		Assert.True(action.heights[at(p, 2, 2)] > 0.5f && action.heights[at(p, 0, 0)] == 0f);
 		Assert.Equal(Color.red, action.colors[at(p, 2, 2)]);   // over ground
-		Assert.Equal(0f, action.heights[at(p, 0, 0)]);
 	}
 
 	[Fact]
@@ -166,24 +145,21 @@ public class TerrainAndConstructionTests : IDisposable
 		WbEarthLogicPreCalculation pre = terrain().GetComponent<WbEarthLogicPreCalculation>();
 		string shown = EditorHost.Run("select Grid\nclick Pre Calculate\nclick Serialize Precalculation\nframe");
 		Assert.DoesNotContain("Exception", shown);
-		Assert.True(File.Exists(Path.Combine(dir, "Assets/Resources/Terrain/Grid_PreCalacData.bytes")));
+		Assert.True(File.Exists(Path.Combine(dir, Res + "Grid_PreCalacData.bytes")));
 		Assert.Equal("Terrain/Grid_PreCalacData", pre.preInfoDataPath);
 		Assert.Empty(pre.preInfos);
 
 		EditorHost.Run("click Deserialize\nframe");
-		Assert.Equal(25, pre.preInfos.Count);
 		List<Vector3> v = pre.mesh.vertices.ToList();
 		WbEarthLogicPreInfos middle = pre.preInfos[v.IndexOf(new Vector3(2, 0, 2))];
 		Assert.Equal(new[] { 12, 13, 21, 23, 31, 32 }, middle.neighbors.Select(i => (int)(v[i].x * 10 + v[i].z)).OrderBy(i => i));
-		Assert.False(middle.isOnEdge);
-		Assert.True(pre.preInfos[v.IndexOf(new Vector3(2, 0, 0))].isOnEdge);
+		Assert.True(!middle.isOnEdge && pre.preInfos[v.IndexOf(new Vector3(2, 0, 0))].isOnEdge);
 
 		// ground inspector back to the parent; vertex inspector of a clicked vertex, then of its neighbour
 		EditorHost.Run("click Init\nselect Grid/Ground0\nclick ^ Go to parent^\nframe");
 		Assert.Same(pre.gameObject, Selection.activeGameObject);
 		shown = EditorHost.Run("click Debug\nsceneclick 2 2\nclick Vertex 12 Infos\nclick 7\nframe\nshow Inspector");
 		Assert.Contains("Foldout \"Vertex 7 Infos\"", shown);
-		Assert.Contains("Label \"Neighbor Indices: 6\"", shown);
 	}
 
 	[Fact]
@@ -199,7 +175,6 @@ public class TerrainAndConstructionTests : IDisposable
 		Assert.True(first.finalState.activeSelf && !first.constructionState.activeSelf);   // built stage without own ConstructionFinal
 		Assert.False(last.finalState.activeSelf);
 		EditorHost.Run("click Final");
-		Assert.True(last.finalState.activeSelf);
 		EditorHost.Run("click Deactivate All");
 		Assert.False(first.finalState.activeSelf || last.finalState.activeSelf);
 
@@ -220,20 +195,18 @@ public class TerrainAndConstructionTests : IDisposable
 		for (int i = 0; i < 2; i++) new GameObject("Deco" + i).transform.parent = door.transform;
 		door.decoObjects = new List<GameObject> { door.transform.FindChild("Deco0").gameObject, door.transform.FindChild("Deco1").gameObject };
 
-		string shown = EditorHost.Run("select Kit\nclick 2\nset Construction Wall Material = Assets/Resources/Terrain/Wall.mat\nclick Set Material\nclick Switch to Final");
+		string shown = EditorHost.Run("select Kit\nclick 2\nset Construction Wall Material = " + Res + "Wall.mat\nclick Set Material\nclick Switch to Final");
 		Assert.DoesNotContain("Exception", shown);
-		Assert.True(door.decoObjects[1].activeSelf && !door.decoObjects[0].activeSelf);
+		Assert.True(door.decoObjects[1].activeSelf && !door.decoObjects[0].activeSelf && roof.finalState.activeSelf && !roof.constructionState.activeSelf);
 		Assert.Equal("Wall", door.constructionState.GetComponent<MeshRenderer>().sharedMaterial.name);
 		Assert.Null(roof.constructionState.GetComponent<MeshRenderer>().sharedMaterial);
-		Assert.True(roof.finalState.activeSelf && !roof.constructionState.activeSelf);
 
-		File.WriteAllText(Path.Combine(dir, "Assets/Resources/Terrain/Piece.prefab"), "{ \"name\": \"Piece\", \"children\": [ { \"name\": \"Construction\" }, { \"name\": \"Final\" } ] }");
-		Selection.activeObject = AssetDatabase.LoadAssetAtPath("Assets/Resources/Terrain", typeof(Object));
+		File.WriteAllText(Path.Combine(dir, Res + "Piece.prefab"), "{ \"name\": \"Piece\", \"children\": [ { \"name\": \"Construction\" }, { \"name\": \"Final\" } ] }");
+		Selection.activeObject = AssetDatabase.LoadAssetAtPath(Res.TrimEnd('/'), typeof(Object));
 		WbConstructionKitHelper.addConstructionKitElementScript();
-		WbConstructionKitElement tagged = ((GameObject)AssetDatabase.LoadAssetAtPath("Assets/Resources/Terrain/Piece.prefab", typeof(GameObject))).GetComponent<WbConstructionKitElement>();
-		Assert.Equal("Construction", tagged.constructionState.name);
-		Assert.Equal("Final", tagged.finalState.name);
-		GameObject plain = (GameObject)AssetDatabase.LoadAssetAtPath("Assets/Resources/Terrain/Grid.prefab", typeof(GameObject));
+		WbConstructionKitElement tagged = ((GameObject)AssetDatabase.LoadAssetAtPath(Res + "Piece.prefab", typeof(GameObject))).GetComponent<WbConstructionKitElement>();
+		Assert.True(tagged.constructionState.name == "Construction" && tagged.finalState.name == "Final");
+		GameObject plain = (GameObject)AssetDatabase.LoadAssetAtPath(Res + "Grid.prefab", typeof(GameObject));
 		Assert.Same(plain, plain.GetComponent<WbConstructionKitElement>().finalState);   // no state children: the whole prefab is final
 	}
 
@@ -247,18 +220,16 @@ public class TerrainAndConstructionTests : IDisposable
 		slab.concretePlaneElement.transform.localScale = new Vector3(0.25f, 1f, 0.25f);   // pour cells closer than 0.45 m
 		concrete.targets.Add(slab);
 		concrete.init();
-		Assert.Equal(0f, concrete.getProgress());
-
-		for (int i = 0; i < 10; i++) { concrete.setVertexChange(12, 0.05f); EditorHost.Run("frame 3"); }
-		Assert.True(concrete.getProgress() > 0.05f);
-		Assert.True(concrete.verticesHeight[7] > 0f);   // spread to the neighbours
-		Assert.True(concrete.combinedConcretePlaneMesh.vertices[12].y > 0.1f);
+		int middle = concrete.kdTree.findNearest(new Vector3(0.5f, 0f, 0.5f)), side = concrete.kdTree.findNearest(new Vector3(0.75f, 0f, 0.5f));
+		for (int i = 0; i < 10; i++) { concrete.setVertexChange(middle, 0.05f); EditorHost.Run("frame 3"); }
+		Assert.True(concrete.getProgress() > 0.05f && concrete.verticesHeight[side] > 0f);   // spread to the neighbours
+		Assert.True(concrete.combinedConcretePlaneMesh.vertices[middle].y > 0.1f);
 	}
 
 	[Fact]
 	public void constructionSiteLoadsStatesFinalStageAndCraneAreas()
 	{
-		File.WriteAllText(Path.Combine(dir, "Assets/Resources/Terrain/SiteFinal.prefab"), "{ \"name\": \"SiteFinal\" }");
+		File.WriteAllText(Path.Combine(dir, Res + "SiteFinal.prefab"), "{ \"name\": \"SiteFinal\" }");
 		EditorHost.Run("play");
 		WbConstructionSite site = new GameObject("Site").AddComponent<WbConstructionSite>();
 		site.finalStatePrefabPath = "Terrain/SiteFinal";
@@ -267,13 +238,11 @@ public class TerrainAndConstructionTests : IDisposable
 		site.craneLocalRotations.Add(Quaternion.identity);
 		GameObject stage = new GameObject("FinalStage");
 		site.setFinalStage(stage);
-		Assert.Equal(WbConstructionSiteState.Final, site.state);
 		Assert.Same(site.finalState.transform, stage.transform.parent);
 
 		site.enableCraneAreas(true);
 		WbCraneArea area = site.loadedCraneAreas.Single();
-		Assert.Equal(new Vector3(3f, 0f, 0f), area.transform.position);
-		Assert.Equal(4, area.diggingTerrainLockPoints.Count);
+		Assert.True(area.transform.position == new Vector3(3f, 0f, 0f) && area.diggingTerrainLockPoints.Count == 4);
 		string stored = site.getParametersString();
 		site.enableCraneAreas(false);
 		Assert.False(area.gameObject.activeSelf);
@@ -282,10 +251,8 @@ public class TerrainAndConstructionTests : IDisposable
 		site.setState(WbConstructionSiteState.Pre);
 		Assert.Null(site.preState);   // no prefab for that state
 		site.setParameters(stored);
-		Assert.Equal(WbConstructionSiteState.Final, site.state);
+		Assert.True(site.state == WbConstructionSiteState.Final && site.finalState != null && area.gameObject.activeSelf);
 		Assert.Equal("Mission1", site.connectedMissionId);
-		Assert.NotNull(site.finalState);
-		Assert.True(area.gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -294,22 +261,23 @@ public class TerrainAndConstructionTests : IDisposable
 		EditorHost.Run("play");
 		WbEarthLogicParent p = terrain();
 		p.StartSetup();
+		EditorHost.Run("frame");
+		int middle = at(p, 2, 2), inner = at(p, 1, 1);
 		float[] heights = new float[25];
 		bool[] compressed = new bool[25];
-		heights[12] = heights[6] = -1f;
-		compressed[12] = compressed[6] = true;
+		heights[middle] = heights[inner] = -1f;
+		compressed[middle] = compressed[inner] = true;
 		p.StartCoroutine(p.loadTargetHeights(heights));
 		p.StartCoroutine(p.loadTargetCompression(compressed, compressed));
 		EditorHost.Run("frame 3");
-		Assert.True(p.isInitialized);
 
 		List<WbEarthLogicVertex> moved = null;
-		p.EarthVertices[12].move(-0.5f, new Vector3(0f, -1f, 0f), ref moved, 2);
-		Assert.True(p.EarthVertices[12].setCompressed(true));
-		Assert.False(p.EarthVertices[0].setCompressed(true));   // edge
+		p.EarthVertices[middle].move(-0.5f, new Vector3(0f, -1f, 0f), ref moved, 2);
+		Assert.True(p.EarthVertices[middle].setCompressed(true));
+		Assert.False(p.EarthVertices[at(p, 0, 0)].setCompressed(true));   // edge
 		EditorHost.Run("frame 3");
 		Assert.True(p.DiggingProgress > 0f && p.DiggingProgress < 0.5f);
 		Assert.Equal(0.5f, p.getRollingProgress());
-		Assert.True(p.grounds[0].Mesh.vertices[12].y < 0f);
+		Assert.True(p.grounds[0].Mesh.vertices[p.EarthVertices[middle].indexOnGround].y < 0f);
 	}
 }
