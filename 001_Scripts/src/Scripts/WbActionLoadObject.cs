@@ -657,7 +657,7 @@ public class WbActionLoadObject : WbMissionAction
 		}
 
 		int index = 0;
-		foreach (GameObject go in loadedObjects)
+		foreach (GameObject go in loadedObjects.ToArray())
 		{
 			changeObject(go, index, false);
 			++index;

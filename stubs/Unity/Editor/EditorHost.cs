@@ -78,6 +78,7 @@ internal static class EditorHost
 				case "inspect": Inspect(arg); break;
 				case "play": EngineLink.EnterPlayMode(); break;
 				case "stop": EngineLink.ExitPlayMode(); break;
+				case "mission": Mission(arg); break;
 				case "wait":
 					for (int i = Math.Max(1, (int)Math.Round(float.Parse(arg, CultureInfo.InvariantCulture) * 30)); i > 0; i--)
 					{
@@ -347,6 +348,20 @@ internal static class EditorHost
 		sceneView.camera = cam.AddComponent<Camera>();
 		SceneView.lastActiveSceneView = sceneView;
 		return sceneView;
+	}
+
+	// the game's part: reads the mission definition from the .wbm (WbMissionData Open / GetData), creates the mission and starts it
+	static void Mission(string path)
+	{
+		if (!Application.isPlaying) { Print("mission: not in play mode"); return; }
+		Type dataType = ProjectTypes().First(t => t.Name == "WbMissionData");
+		object file = Activator.CreateInstance(dataType);
+		dataType.GetMethod("Open").Invoke(file, new object[] { path });
+		object data = dataType.GetMethod("GetData").MakeGenericMethod(dataType).Invoke(file, null);
+		dataType.GetMethod("Close").Invoke(file, null);
+		dataType.GetField("PathToMissionDataFile").SetValue(data, path);
+		object mission = dataType.GetMethod("createMission").Invoke(data, new object[] { null, null, "", "", 0, null });
+		mission.GetType().GetMethod("startMission").Invoke(mission, null);
 	}
 
 	// ---- menus, dialogs, panels ----

@@ -5,8 +5,8 @@ using ProtoBuf.Meta;
 using UnityEngine;
 
 [DataFileAttr("wbs", 1, 1, DataListInfo.BOTH)]
-[ProtoContract]
-[XmlType("finalState")]
+[ProtoContract(IgnoreListHandling = true)]
+[XmlRoot("finalState")]
 public class WbFinalStateData : WbFile.FileDataList
 {
     [XmlElement("prefabNames")]
@@ -62,7 +62,7 @@ public class WbFinalStateData : WbFile.FileDataList
     }
 }
 
-[ProtoContract]
+[ProtoContract(IgnoreListHandling = true)]
 [DataFileAttr("wbm", 1, 1, DataListInfo.PROTO)]
 public class WbSubmissionData : WbFile.FileDataList
 {

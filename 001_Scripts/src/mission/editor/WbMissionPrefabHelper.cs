@@ -10,6 +10,7 @@ using UnityEditor;
 /// Scene helper of the mission: resources paths of prefabs and materials, unique ids of scene objects
 /// and the objects of the final stage that a mission deletes (and so are left out of the saved final stage)
 /// </summary>
+[ExecuteInEditMode]
 public class WbMissionPrefabHelper : MonoBehaviour
 {
 	public static WbMissionPrefabHelper instance;
@@ -20,6 +21,11 @@ public class WbMissionPrefabHelper : MonoBehaviour
 	public List<string> guids = new List<string>();
 	[HideInInspector]
 	public List<GameObject> ignoredInFinalStage = new List<GameObject>();
+
+	void Awake()
+	{
+		instance = this;
+	}
 
 	/// <summary>
 	/// "Assets/Resources/Foo/Bar.prefab" -> "Foo/Bar", empty if the asset is not under a Resources folder

@@ -698,9 +698,13 @@ public class WbMissionEditorMissionHierarchy : EditorWindow
 			
 			if(WbEditor) {
 				genericMenu.AddItem(new GUIContent("Load Final Stage Meshes..."), false, () => {
-					string path = EditorUtility.OpenFilePanel("Open Mission", Application.streamingAssetsPath, "xml");
+					string path = EditorUtility.OpenFilePanel("Open Mission", Application.streamingAssetsPath, "wbm");
 					if(path.Length > 0) {
-						WbMissionData missionData = WbSerializeManager.Deserialize<WbMissionData>(path, false, false);
+						WbMissionData missionFile = new WbMissionData();
+						missionFile.Open(path);
+						WbMissionData missionData = missionFile.GetData<WbMissionData>();
+						missionFile.Close();
+						missionData.PathToMissionDataFile = path;
 						missionData.loadFinalStage();
 					}
 				});
@@ -2332,7 +2336,7 @@ public class WbMissionEditorMissionHierarchy : EditorWindow
 		
 		instance.deleteMission(false);
 		
-		instance.loadPath = EditorUtility.OpenFilePanel("Open Mission", instance.loadPath, "xml"); 
+		instance.loadPath = EditorUtility.OpenFilePanel("Open Mission", instance.loadPath, "wbm"); 
 		if(instance.loadPath.Length > 0) {
 			EditorUtility.DisplayProgressBar("Loading Mission", string.Empty, 0);
 			if(instance.missionGo != null) {
@@ -2340,7 +2344,11 @@ public class WbMissionEditorMissionHierarchy : EditorWindow
 				instance.mission = null;
 			}
 			
-			WbMissionData missionData = WbSerializeManager.Deserialize<WbMissionData>(instance.loadPath, false, false);
+			WbMissionData missionFile = new WbMissionData();
+			missionFile.Open(instance.loadPath);
+			WbMissionData missionData = missionFile.GetData<WbMissionData>();
+			missionFile.Close();
+			missionData.Open(instance.loadPath);
 			
 			FileInfo fileInfo = new FileInfo(instance.loadPath);
 			missionData.missionFilePath = fileInfo.FullName.Replace(fileInfo.Extension, string.Empty);

@@ -1,0 +1,154 @@
+// Jobs E10 (export a mission), E11 (open it and its final stage meshes) and R1 (the game builds the mission from the
+// .wbm): a mission made in the Mission Editor host, written through File > Export Mission to..., read back.
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using UnityEditor;
+using UnityEngine;
+using WbMissionEditorScripts;
+using Xunit;
+
+public class MissionFileTests : IDisposable
+{
+	readonly string dir = Path.Combine(Path.GetTempPath(), "missionfile_" + Guid.NewGuid().ToString("N"));
+	string path;
+
+	public MissionFileTests()
+	{
+		EngineHost.DataPath = null;
+		copy(new DirectoryInfo(EngineHost.DataPath), Path.Combine(dir, "Assets"));
+		EngineHost.DataPath = Path.Combine(dir, "Assets");
+		EditorHost.Reset();
+		path = Path.Combine(dir, "m42.wbm");
+	}
+
+	public void Dispose()
+	{
+		EditorHost.Reset();
+		EngineHost.DataPath = null;
+		Directory.Delete(dir, true);
+	}
+
+	static void copy(DirectoryInfo from, string to)
+	{
+		Directory.CreateDirectory(to);
+		foreach (FileInfo file in from.GetFiles()) file.CopyTo(Path.Combine(to, file.Name));
+		foreach (DirectoryInfo sub in from.GetDirectories()) copy(sub, Path.Combine(to, sub.Name));
+	}
+
+	// a mission hooked in the editor: a stage with a WaitForSeconds condition, a ShowMessage action and a LoadObject
+	// action holding a wall; a final stage holding a wall; a preview beside the file
+	WbMission build(string author)
+	{
+		string res = Path.Combine(dir, "Assets", "Resources", "Test");
+		Directory.CreateDirectory(res);
+		File.WriteAllText(Path.Combine(res, "WallMesh.obj"), "v 0 0 0\nv 2 0 0\nv 0 3 0\nf 1 2 3\n");
+		File.WriteAllText(Path.Combine(res, "WallMat.mat"), "{ \"name\": \"Wall\", \"shader\": \"Diffuse\" }");
+		File.WriteAllText(Path.Combine(res, "Wall.prefab"), "{ \"name\": \"Wall\", \"components\": [ { \"type\": \"MeshFilter\", \"fields\": { \"sharedMesh\": \"Assets/Resources/Test/WallMesh.obj\" } },"
+			+ " { \"type\": \"MeshRenderer\", \"fields\": { \"sharedMaterial\": \"Assets/Resources/Test/WallMat.mat\" } }, { \"type\": \"WbConstructionKitElement\" } ] }");
+		File.WriteAllBytes(Path.Combine(dir, "m42MissionPreview.png"), new Texture2D(2, 2).EncodeToPNG());
+
+		WbMission mission = new GameObject("Mission").AddComponent<WbMission>();
+		mission.missionId = "m42"; mission.author = author; mission.headline = "Dig"; mission.type = WbMissionType.Mod;
+		mission.constructionSiteSize = WbConstructionSiteSize.Empty;
+		string shown = EditorHost.Run("menu Mission Editor/Open\nframe\nshow Mission Editor");
+		EditorHost.Run("click #" + Regex.Match(shown, "#(\\d+) Button \"Add\nStage\"").Groups[1].Value + "\nframe");
+		WbMissionEditorMissionHierarchy h = WbMissionEditorMissionHierarchy.instance;
+		h.addFinalStage();
+		wall(mission.transform.FindChild("FinalStage").FindChild("Final"), new Vector3(4, 0, 2));
+		WbConditionWaitForSeconds wait = (WbConditionWaitForSeconds)h.addCondition(WbMissionEditorMissionHierarchy.findNodeOfObject(mission.subMissions[0]), typeof(WbConditionWaitForSeconds));
+		wait.seconds = 7.5f;
+		EditorHost.Run("frame");
+		((WbActionShowMessage)h.addAction(WbMissionEditorMissionHierarchy.findNodeOfObject(wait), typeof(WbActionShowMessage))).text = "hello";
+		WbActionLoadObject load = (WbActionLoadObject)h.addAction(WbMissionEditorMissionHierarchy.findNodeOfObject(wait), typeof(WbActionLoadObject));
+		load.addObjects(new UnityEngine.Object[] { wall(null, new Vector3(10, 0, 0)) });
+		return mission;
+	}
+
+	static GameObject wall(Transform parent, Vector3 position)
+	{
+		GameObject go = (GameObject)PrefabUtility.InstantiatePrefab(Resources.Load("Test/Wall"));
+		go.transform.parent = parent;
+		go.transform.localPosition = position;
+		return go;
+	}
+
+	string export()
+	{
+		return EditorHost.Run("frame\nclick File\npath " + path + "\nchoose Export Mission to...\nframe");
+	}
+
+	[Fact]
+	public void exportWritesTheMissionFileThatReadsBack()
+	{
+		build("Me");
+		Assert.Contains("Mission saved successfully!", export());
+		Assert.Contains("Mission saved successfully!", EditorHost.Run("click File\nchoose Export Mission\nframe"));   // again to the last path
+
+		WbMissionData file = new WbMissionData();
+		file.Open(path);
+		WbMissionData data = file.GetData<WbMissionData>();
+		WbFinalStateData finalState = file.finalStateData.GetData<WbFinalStateData>();
+		WbSubmissionData subStage = ((WbFile.FileDataList)file.SubmissionsMeshData[0]).GetData<WbSubmissionData>();
+		int previews = file.MissionPreviewChunk.Count;
+		file.Close();
+		Assert.Equal("m42", data.missionId);
+		Assert.Equal(0.02f, data.version, 3);
+		WbMissionConditionData condition = data.subMissions[0].conditions[0];
+		Assert.Equal("WbConditionWaitForSeconds", condition.type);
+		Assert.Equal("7.5", condition.parameter.Find(p => p.key == "seconds").value);
+		Assert.Equal("hello", condition.actions[0].parameter.Find(p => p.key == "text").value);
+		Assert.Equal(new[] { "Test/Wall" }, finalState.prefabNames);
+		Assert.Equal(new Vector3(4, 0, 2), finalState.positions[0]);
+		Assert.Equal("Test/WallMat", Assert.Single(data.FinalStageMeshes).material);
+		Assert.Equal("Test/WallMat", Assert.Single(subStage.SubStageMeshes).material);
+		Assert.Equal(1, previews);
+	}
+
+	[Fact]
+	public void exportWithoutAuthorIsRefused()
+	{
+		build("");
+		Assert.Contains("Mission Author not set", export());
+		Assert.False(File.Exists(path));
+	}
+
+	[Fact]
+	public void openFileRebuildsTheSavedMissionInTheEditor()
+	{
+		build("Me");
+		export();
+		EditorHost.Run("path " + path);
+		WbMissionEditorMissionHierarchy.loadXML();   // File > Open File... (offered only when WbEditor is true)
+
+		WbMission mission = UnityEngine.Object.FindObjectOfType<WbMission>();
+		WbConditionWaitForSeconds wait = (WbConditionWaitForSeconds)mission.subMissions[0].conditions[0];
+		Assert.Equal(7.5f, wait.seconds);
+		Assert.Equal("hello", ((WbActionShowMessage)wait.actions[0]).text);
+		Transform wall = mission.transform.FindChild("FinalStage").FindChild("Final").FindChild("Wall");
+		Assert.Equal(new Vector3(4, 0, 2), wall.localPosition);
+		Assert.Equal("Test/Wall", WbMissionPrefabHelper.getPrefabPath(wall.gameObject));
+	}
+
+	[Fact]
+	public void gameBuildsTheMissionFromTheFileAndLoadsItsMeshes()
+	{
+		build("Me");
+		export();
+		EditorHost.Reset();
+		EditorHost.Run("play\nmission " + path + "\nframe");
+
+		WbMission mission = UnityEngine.Object.FindObjectOfType<WbMission>();
+		Assert.Equal("Mission_0", mission.name);
+		Assert.Equal("m42", mission.missionId);
+		WbMissionCondition condition = mission.subMissions[0].conditions[0];
+		Assert.Equal(7.5f, ((WbConditionWaitForSeconds)condition).seconds);
+		Assert.Equal("hello", ((WbActionShowMessage)condition.actions[0]).text);
+		Assert.Same(condition, condition.actions[1].condition);
+
+		Mesh finalMesh = mission.missionData.loadFinalStage().GetComponentInChildren<MeshFilter>().sharedMesh;   // File > Load Final Stage Meshes...
+		Assert.Contains(new Vector3(6, 0, 2), finalMesh.vertices);
+		Mesh subMesh = mission.missionData.loadSubmissionStage(mission.subMissions[0]).GetComponentInChildren<MeshFilter>().sharedMesh;
+		Assert.Contains(new Vector3(12, 0, 0), subMesh.vertices);
+	}
+}
