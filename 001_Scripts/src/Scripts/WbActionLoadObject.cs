@@ -683,7 +683,7 @@ public class WbActionLoadObject : WbMissionAction
 		}
 
 		int index = 0;
-		foreach (GameObject go in loadedObjects)
+		foreach (GameObject go in loadedObjects.ToArray())
 		{
 			changeObject(go, index, false);
 			++index;
