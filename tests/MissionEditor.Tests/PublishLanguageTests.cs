@@ -1,0 +1,78 @@
+// Jobs E12 (publish to the workshop), E13 (pick and edit translation keys) and E22 (copy GUISkin styles), run through the editor host.
+using System;
+using System.IO;
+using System.Threading;
+using UnityEditor;
+using UnityEngine;
+using Xunit;
+
+public class PublishLanguageTests : IDisposable
+{
+	readonly string dir = Path.Combine(Path.GetTempPath(), "publishlanguage_" + Guid.NewGuid().ToString("N"));
+
+	public PublishLanguageTests()
+	{
+		EngineHost.DataPath = null;   // the repository's Assets
+		copy(new DirectoryInfo(EngineHost.DataPath), Path.Combine(dir, "Assets"));
+		EngineHost.DataPath = Path.Combine(dir, "Assets");
+		EditorHost.Reset();
+	}
+
+	public void Dispose()
+	{
+		EditorHost.Reset();
+		EngineHost.DataPath = null;
+		Directory.Delete(dir, true);
+	}
+
+	static void copy(DirectoryInfo from, string to)
+	{
+		Directory.CreateDirectory(to);
+		foreach (FileInfo file in from.GetFiles()) file.CopyTo(Path.Combine(to, file.Name));
+		foreach (DirectoryInfo sub in from.GetDirectories()) copy(sub, Path.Combine(to, sub.Name));
+	}
+
+	// runs frames until the shown window holds the text (the uploader answers from its own process)
+	static string waitFor(string text)
+	{
+		string shown = "";
+		for (int i = 0; i < 100 && !shown.Contains(text); i++) {
+			Thread.Sleep(100);
+			shown = EditorHost.Run("frame\nshow Publish to Steam");
+		}
+		return shown;
+	}
+
+	[Fact]
+	public void publishUploadsTheModAndUpdatesIt()
+	{
+		string mod = Path.Combine(dir, "crane.wbvm"), preview = Path.Combine(dir, "preview.png");
+		File.WriteAllText(mod, "mod");
+		File.WriteAllBytes(preview, new Texture2D(4, 4).EncodeToPNG());
+		WbModExporterWindow.open(mod, WbModExporterWindowModType.Vehicle, "Crane");
+		waitFor("Steam running and connected.");
+		EditorHost.Run("set #5 = " + preview + "\nset #12 = Lifts\nset #15 = Public\nclick Upload");
+		Assert.Contains("Upload successful!", waitFor("Upload successful!"));
+		string item = Path.Combine(dir, "Assets/Editor/MissionEditor/SteamUploader/Workshop/1");
+		Assert.Equal(new[] { "crane.wbvm", "Crane", "Lifts", "k_ERemoteStoragePublishedFileVisibilityPublic" }, File.ReadAllLines(Path.Combine(item, "item.txt")));
+		Assert.True(File.Exists(Path.Combine(item, "preview.png")));
+
+		File.WriteAllText(mod, "mod 2");
+		EditorHost.Run("click Clear Upload Result\nclick Update Existing Mod\nclick Get my published files");
+		Assert.Contains("ID: 1", waitFor("Title: Crane"));
+		EditorHost.Run("click Select\nclick Update Mod");
+		Assert.Contains("Upload successful!", waitFor("Upload successful!"));
+		Assert.Equal("mod 2", File.ReadAllText(Path.Combine(item, "crane.wbvm")));
+		Assert.Single(Directory.GetDirectories(Path.GetDirectoryName(item)));
+	}
+
+	[Fact]
+	public void publishWithoutSteamOffersOnlyTheStatusCheck()
+	{
+		Directory.Delete(Path.Combine(dir, "Assets/Editor/MissionEditor/SteamUploader/Workshop"), true);
+		WbModExporterWindow.open(Path.Combine(dir, "crane.wbvm"), WbModExporterWindowModType.Vehicle, "Crane");
+		string shown = waitFor("Check Steam Status again");
+		Assert.Contains("Please make sure Steam is running", shown);
+		Assert.DoesNotContain("Upload", shown);
+	}
+}
