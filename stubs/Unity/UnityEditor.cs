@@ -103,6 +103,7 @@ public static class EditorGUILayout {
 	public static string TextArea(string text, params GUILayoutOption[] options) { return TextArea(text, null, options); }
 	public static string TextField(string label, string text, params GUILayoutOption[] options) { return Imgui.Field("TextField", label, text, text ?? "", P(options, label), s => s); }
 	public static string TextField(string text, params GUILayoutOption[] options) { return TextField("", text, options); }
+	public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) { return TextField("", text, options); }
 	public static void EndFadeGroup() { }
 	public static void EndHorizontal() { Imgui.EndGroup(); }
 	public static void EndScrollView() { Imgui.EndGroup(); }

@@ -75,4 +75,40 @@ public class PublishLanguageTests : IDisposable
 		Assert.Contains("Please make sure Steam is running", shown);
 		Assert.DoesNotContain("Upload", shown);
 	}
+
+	// opens the key manager the way the language-manager button beside a [LanguageID] field does
+	static void openLanguageWindow(WbMission mission)
+	{
+		WbMissionEditorLanguageWindow.open(mission.headline, 10, 10);
+		WbMissionEditorLanguageWindow.instance.OnChosen += chosen => mission.headline = chosen;
+	}
+
+	[Fact]
+	public void languageWindowChoosesAKeyAndSavesANewOne()
+	{
+		WbMission mission = new GameObject("Mission").AddComponent<WbMission>();
+		openLanguageWindow(mission);
+		Assert.Contains("de: Abbrechen", EditorHost.Run("frame\nset Section = MissionEditor\nset ID = cancel\nshow"));
+		Assert.DoesNotContain("== Language Editor", EditorHost.Run("click Choose cancel\nframe\nshow"));
+		Assert.Equal("cancel", mission.headline);
+
+		openLanguageWindow(mission);
+		EditorHost.Run("frame\nclick Sections\nclick New Entry\nset Section = Crane\nset ID = craneLift\nset de = Heben\nset en = Lift\nclick Add Entry");
+		Assert.Equal("craneLift", mission.headline);
+		WbTextData saved = WbSerializeManager.Deserialize<WbTextData>(Application.streamingAssetsPath + "/Localisation/loca.data", true, true);
+		Assert.Contains(saved.entrys, e => e.section == "Crane" && e.key == "craneLift" && e.de == "Heben");
+		WbTextManager.currentLanguage = "en";
+		Assert.Equal("Lift", WbTextManager.getText("craneLift"));
+	}
+
+	[Fact]
+	public void languageWindowSearchesIdsOrTheTextsOfOneLanguage()
+	{
+		WbMission mission = new GameObject("Mission").AddComponent<WbMission>();
+		openLanguageWindow(mission);
+		EditorHost.Run("frame\nclick Sections\nclick Search\nset #4 = abbrech");
+		Assert.Contains("Popup \"Found\" = \n", EditorHost.Run("show"));
+		string shown = EditorHost.Run("click Search in Texts\nset Language = de\nset Found = cancel\nshow");
+		Assert.Contains("Button \"Choose cancel\"", shown);
+	}
 }

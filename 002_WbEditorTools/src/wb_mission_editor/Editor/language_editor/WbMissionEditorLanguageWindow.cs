@@ -80,5 +80,82 @@ public class WbMissionEditorLanguageWindow : EditorWindow {
 
     //draw the GUI for the language id input
     public void drawLanguageIdInput() {
+        if (searchField == null) {
+            setupGUIStyle();
+        }
+        string path = Application.streamingAssetsPath + System.IO.Path.DirectorySeparatorChar + "Localisation" + System.IO.Path.DirectorySeparatorChar + "loca.data";
+        if (textData == null) {
+            textData = WbSerializeManager.Deserialize<WbTextData>(path, true, true);
+            textData.updateSectionIds();
+        }
+        EditorGUILayout.LabelField("Current ID: " + currentId, largeWhiteLabel);
+
+        //choose an id by its section
+        id = EditorGUILayout.Foldout(id, "Sections");
+        if (id) {
+            selectedSection = EditorGUILayout.Popup("Section", selectedSection, textData.sections.ToArray());
+            if (selectedSection >= 0 && selectedSection < textData.sections.Count) {
+                List<string> sectionIds = textData.sectionToIDs[textData.sections[selectedSection]];
+                selectedID = EditorGUILayout.Popup("ID", selectedID, sectionIds.ToArray());
+                if (selectedID >= 0 && selectedID < sectionIds.Count) {
+                    drawEntry(sectionIds[selectedID]);
+                }
+            }
+        }
+
+        //search the ids, or the texts of one language
+        search = EditorGUILayout.Foldout(search, "Search");
+        if (search) {
+            EditorGUILayout.BeginHorizontal();
+            searchString = EditorGUILayout.TextField(searchString, searchField);
+            if (GUILayout.Button(string.Empty, searchDelete)) {
+                searchString = string.Empty;
+            }
+            EditorGUILayout.EndHorizontal();
+            advancedSearch = EditorGUILayout.Toggle("Search in Texts", advancedSearch);
+            if (advancedSearch) {
+                searchTextLanguage = EditorGUILayout.Popup("Language", searchTextLanguage, searchLanguages);
+            }
+            searchedIds = textData.ids.FindAll(textId => searchString.Length > 0 && (!advancedSearch ? textId : searchTextLanguage == 0 ? textData.idsToEntry[textId].de : textData.idsToEntry[textId].en).IndexOf(searchString, StringComparison.OrdinalIgnoreCase) >= 0);
+            selectedSearchID = EditorGUILayout.Popup("Found", selectedSearchID, searchedIds.ToArray());
+            if (selectedSearchID >= 0 && selectedSearchID < searchedIds.Count) {
+                drawEntry(searchedIds[selectedSearchID]);
+            }
+        }
+
+        //new entry, written back to the localisation file
+        entry = EditorGUILayout.Foldout(entry, "New Entry");
+        if (entry) {
+            newSection = EditorGUILayout.TextField("Section", newSection);
+            newId = EditorGUILayout.TextField("ID", newId);
+            newDe = EditorGUILayout.TextField("de", newDe);
+            newEn = EditorGUILayout.TextField("en", newEn);
+            GUI.enabled = newSection.Length > 0 && newId.Length > 0 && !textData.ids.Contains(newId);
+            if (GUILayout.Button("Add Entry")) {
+                textData.entrys.Add(new WbTextDataEntrys { section = newSection, key = newId, de = newDe, en = newEn, us = newEn, empty = newEn });
+                WbSerializeManager.Serialize(textData, path, true, true);
+                textData.updateSectionIds();
+                WbTextManager.textEntrys = null;
+                choose(newId);
+            }
+            GUI.enabled = true;
+        }
+    }
+
+    //texts of an id and the button to choose it
+    void drawEntry(string textId) {
+        EditorGUILayout.LabelField("de: " + textData.idsToEntry[textId].de);
+        EditorGUILayout.LabelField("en: " + textData.idsToEntry[textId].en);
+        if (GUILayout.Button("Choose " + textId)) {
+            choose(textId);
+        }
+    }
+
+    void choose(string textId) {
+        currentId = textId;
+        if (OnChosen != null) {
+            OnChosen(textId);
+        }
+        close = true;
     }
 }
