@@ -125,8 +125,25 @@ public class GUISkin : ScriptableObject {
 	GUIStyle _textArea = new GUIStyle { name = "textarea" }, _toggle = new GUIStyle { name = "toggle" };
 	public GUIStyle FindStyle(string styleName) {
 		GUIStyle s = (customStyles ?? new GUIStyle[0]).FirstOrDefault(x => x != null && x.name == styleName);
-		return s ?? new GUIStyle { name = styleName };
+		System.Reflection.PropertyInfo p = GetType().GetProperty(styleName, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.IgnoreCase);
+		return s ?? (p != null && p.PropertyType == typeof(GUIStyle) ? (GUIStyle)p.GetValue(this) : new GUIStyle { name = styleName });
 	}
+	// the other built-in styles, found by name like the ones above
+	public GUIStyle textField { get; set; } = new GUIStyle { name = "textfield" };
+	public GUIStyle window { get; set; } = new GUIStyle { name = "window" };
+	public GUIStyle scrollView { get; set; } = new GUIStyle { name = "scrollview" };
+	public GUIStyle horizontalSlider { get; set; } = new GUIStyle { name = "horizontalslider" };
+	public GUIStyle horizontalSliderThumb { get; set; } = new GUIStyle { name = "horizontalsliderthumb" };
+	public GUIStyle verticalSlider { get; set; } = new GUIStyle { name = "verticalslider" };
+	public GUIStyle verticalSliderThumb { get; set; } = new GUIStyle { name = "verticalsliderthumb" };
+	public GUIStyle horizontalScrollbar { get; set; } = new GUIStyle { name = "horizontalscrollbar" };
+	public GUIStyle horizontalScrollbarThumb { get; set; } = new GUIStyle { name = "horizontalscrollbarthumb" };
+	public GUIStyle horizontalScrollbarLeftButton { get; set; } = new GUIStyle { name = "horizontalscrollbarleftbutton" };
+	public GUIStyle horizontalScrollbarRightButton { get; set; } = new GUIStyle { name = "horizontalscrollbarrightbutton" };
+	public GUIStyle verticalScrollbar { get; set; } = new GUIStyle { name = "verticalscrollbar" };
+	public GUIStyle verticalScrollbarThumb { get; set; } = new GUIStyle { name = "verticalscrollbarthumb" };
+	public GUIStyle verticalScrollbarUpButton { get; set; } = new GUIStyle { name = "verticalscrollbarupbutton" };
+	public GUIStyle verticalScrollbarDownButton { get; set; } = new GUIStyle { name = "verticalscrollbardownbutton" };
 	public GUIStyle GetStyle(string styleName) { return FindStyle(styleName); }
 	public GUIStyle box { get { return _box; } set { _box = value; } }
 	public GUIStyle button { get { return _button; } set { _button = value; } }

@@ -111,4 +111,20 @@ public class PublishLanguageTests : IDisposable
 		string shown = EditorHost.Run("click Search in Texts\nset Language = de\nset Found = cancel\nshow");
 		Assert.Contains("Button \"Choose cancel\"", shown);
 	}
+
+	[Fact]
+	public void skinEditorCopiesStyles()
+	{
+		const string skinPath = "Assets/Editor/WbEditorTools/WbEditorGUI/Style/WbEditorStyle.guiskin";
+		GUISkin skin = (GUISkin)AssetDatabase.LoadAssetAtPath(skinPath, typeof(GUISkin));
+		skin.button.fontSize = 15;
+		EditorStyles.boldLabel.fontStyle = FontStyle.Bold;
+		// built-in or custom style to built-in or custom style
+		Assert.Contains("Button \"Copy\"", EditorHost.Run("select " + skinPath + "\nset #2 = button\nset #3 = FrameBoxHeader\nclick #4\nset #2 = FrameBoxHeader\nset #3 = window\nclick #4\nshow"));
+		Assert.Equal(new object[] { "FrameBoxHeader", 15 }, new object[] { skin.customStyles[1].name, skin.customStyles[1].fontSize });
+		Assert.Equal(new object[] { "window", 15 }, new object[] { skin.window.name, skin.window.fontSize });
+		// editor style to custom style
+		Assert.Contains("Copy completed", EditorHost.Run("set #5 = boldLabel\nset #6 = questionMark\nclick #7"));
+		Assert.Equal(new object[] { "questionMark", FontStyle.Bold }, new object[] { skin.customStyles[2].name, skin.customStyles[2].fontStyle });
+	}
 }

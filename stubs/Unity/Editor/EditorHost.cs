@@ -67,9 +67,9 @@ internal static class EditorHost
 				case "path": paths.Enqueue(arg); break;
 				case "key": Frame(() => Key(arg.Split(' '))); break;
 				case "select":
-					GameObject go = EngineLink.Find(arg);
+					Object go = arg.StartsWith("Assets/") ? AssetDatabase.LoadAssetAtPath(arg, typeof(Object)) : EngineLink.Find(arg);
 					if (!EngineLink.Alive(go)) Print("No object: " + arg);
-					Selection.activeGameObject = go;
+					Selection.activeObject = go;
 					Frame(null);
 					break;
 				case "sceneclick":
