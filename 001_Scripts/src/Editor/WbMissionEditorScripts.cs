@@ -24,7 +24,7 @@ public class WbSystemSettings
 	public const string BUILDERMISSIONS_FOLDERNAME = "BuilderMissions";
 	public const string VEHICLES_FOLDER = "WbVehicles/";
 	public const string VEHICLES_DATA_FOLDER = "Vehicles/Data";
-	private static string dataPath = string.Empty;
+	private static string dataPath { get { return Application.streamingAssetsPath + Path.DirectorySeparatorChar; } }	// the game's data folder
 	private static string savegamePath = string.Empty;
 	public static WbPlatform platform = WbPlatform.Unknown;	
 	public static SystemLanguage systemLanguage = SystemLanguage.German;

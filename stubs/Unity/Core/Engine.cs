@@ -99,6 +99,7 @@ internal static class EngineHost {
 		// live behaviours: all active enabled ones in play mode, the [ExecuteInEditMode] ones in edit mode
 		List<Behaviour> list = Behaviours().Where(b => b.live).ToList();
 		foreach (Behaviour b in list) if (b.live && !b.started) { b.started = true; CallMessage(b, "Start"); }
+		if (Application.isPlaying) foreach (Behaviour b in list) if (b.live && b.started) CallMessage(b, "FixedUpdate");
 		foreach (Behaviour b in list) if (b.live && b.started) CallMessage(b, "Update");
 		foreach (Behaviour b in list) if (b.live && b.started) CallMessage(b, "LateUpdate");
 		PumpCoroutines();

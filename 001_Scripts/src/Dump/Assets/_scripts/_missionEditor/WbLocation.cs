@@ -218,6 +218,53 @@ public class WbLocation : WbRestorableObject
         vehiclesOnSite.Remove(vehicleGUID);
     }
 
+    // cargo objects entering or leaving the location trigger fire the enter and exit events of the location events that ask for them
+    public void OnTriggerEnter(Collider other)
+    {
+        WbCargoObject cargoObject = other.GetComponentInParent<WbCargoObject>();
+        if (cargoObject == null || cargoObjectsOnSite.Contains(cargoObject))
+        {
+            return;
+        }
+        cargoObjectsOnSite.Add(cargoObject);
+        foreach (WbLocationEvent locEvent in internalLocationEvents)
+        {
+            if (isCargoEvent(locEvent, cargoObject))
+            {
+                StartCoroutine(delayedCargoEnterEvent(cargoObject, locEvent, cargoEventParameter(cargoObject)));
+            }
+        }
+    }
+
+    public void OnTriggerExit(Collider other)
+    {
+        WbCargoObject cargoObject = other.GetComponentInParent<WbCargoObject>();
+        if (cargoObject == null || !cargoObjectsOnSite.Remove(cargoObject))
+        {
+            return;
+        }
+        foreach (WbLocationEvent locEvent in internalLocationEvents)
+        {
+            if (isCargoEvent(locEvent, cargoObject))
+            {
+                StartCoroutine(delayedCargoExitEvent(cargoObject, locEvent, cargoEventParameter(cargoObject)));
+            }
+        }
+    }
+
+    bool isCargoEvent(WbLocationEvent locEvent, WbCargoObject cargoObject)
+    {
+        WbLocationEventCargo cargoEvent = locEvent as WbLocationEventCargo;
+        return cargoEvent != null && (!cargoEvent.checkId || cargoEvent.cargoObjectId == cargoObject.CargoID) && (!cargoEvent.checkType || cargoEvent.cargoObjectType == cargoObject.cargoObjectType);
+    }
+
+    WbEventParameter cargoEventParameter(WbCargoObject cargoObject)
+    {
+        WbEventParameter eventPara = new WbEventParameter();
+        eventPara.addParameter("cargoID", cargoObject.CargoID);
+        return eventPara;
+    }
+
     IEnumerator delayedVehicleEnterEvent(string vehicleGUID, WbLocationEvent locEvent, WbEventParameter eventPara)
     {
         locEvent.DelayedCheckIDs.AddIfNotContained(vehicleGUID);

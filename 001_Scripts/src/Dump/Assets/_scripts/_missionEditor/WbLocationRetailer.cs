@@ -14,7 +14,7 @@ public class WbLocationRetailer : WbLocationActivity
 
     public override void init()
     {
-
+        WbLocationManager.registerLocationRetailer(this);
     }
 
     public List<WbLocationRetailerCategory> getPortfolio()
