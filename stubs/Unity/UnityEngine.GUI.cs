@@ -43,13 +43,13 @@ public static partial class GUI {
 	public static bool changed { get; set; }
 	public static bool enabled { get { return _enabled; } set { _enabled = value; } }
 	public static string tooltip { get; set; }
-	public static void BeginGroup(Rect position) { Imgui.BeginArea(position); }
+	public static void BeginGroup(Rect position) { Imgui.BeginClip(position); }
 	public static void Box(Rect position, GUIContent content) { Imgui.Label("Box", Imgui.Txt(content), Imgui.R(position)); }
 	public static void Box(Rect position, GUIContent content, GUIStyle style) { Imgui.Label("Box", Imgui.Txt(content), Imgui.R(position)); }
 	public static void Box(Rect position, Texture image, GUIStyle style) { Imgui.Label("Box", "", Imgui.R(position)); }
 	public static void Box(Rect position, string text) { Imgui.Label("Box", text, Imgui.R(position)); }
 	public static void Box(Rect position, string text, GUIStyle style) { Imgui.Label("Box", text, Imgui.R(position)); }
-	public static void EndGroup() { Imgui.EndArea(); }
+	public static void EndGroup() { Imgui.EndClip(); }
 	public static void FocusControl(string name) { GUIUtility.keyboardControl = 0; }
 	public static void Label(Rect position, string text, GUIStyle style) { Imgui.Label("Label", text, Imgui.R(position)); }
 	public static void SetNextControlName(string name) { }

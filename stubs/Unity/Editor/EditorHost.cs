@@ -21,6 +21,8 @@ internal static class EditorHost
 	static List<Editor> editors = new List<Editor>();
 	static SceneView sceneView;
 	static Dictionary<Type, Type> customEditors;
+	static GuiWindow pointerWin;   // the mouse rests where the last pointer input went (hover)
+	static float[] pointer;
 
 	internal static void Print(string s) { Console.Out.WriteLine(s); }
 
@@ -97,6 +99,7 @@ internal static class EditorHost
 		foreach (EditorWindow w in EditorWindow.open.ToArray()) Guard(w.Close);
 		EditorWindow.open.Clear();
 		EditorWindow.focused = null;
+		pointerWin = null;
 		GenericMenu.shown = null;
 		answers.Clear();
 		paths.Clear();
@@ -120,8 +123,8 @@ internal static class EditorHost
 		foreach (GuiWindow g in Windows())
 		{
 			if (g.Owner != null && !EditorWindow.open.Contains((EditorWindow)g.Owner)) continue;
-			Pass(g, Ev(EventType.Layout));
-			Pass(g, Ev(EventType.Repaint));
+			Pass(g, Ev(g, EventType.Layout));
+			Pass(g, Ev(g, EventType.Repaint));
 		}
 		if (!ReferenceEquals(SceneViewInstance(), null) && (SceneView.onSceneGUIDelegate != null || editors.Count > 0))
 		{
@@ -151,6 +154,11 @@ internal static class EditorHost
 	static Event Ev(EventType t, float x = 0, float y = 0, int button = 0)
 	{
 		return new Event { type = t, rawType = t, mousePosition = Imgui.V2(x, y), button = button };
+	}
+
+	static Event Ev(GuiWindow g, EventType t)
+	{
+		return g == pointerWin ? Ev(t, pointer[0], pointer[1]) : Ev(t);
 	}
 
 	static void Pass(GuiWindow g, Event e)
@@ -195,7 +203,7 @@ internal static class EditorHost
 			for (int i = 0; i < list.Count; i++)
 			{
 				GuiControl c = list[i];
-				string text = c.Text == null ? null : c.Text.Trim();
+				string text = c.Text == null ? null : c.Text.Trim().Replace("\n", " ");
 				bool named = string.Equals(text, target, cmp) || string.Equals(c.Hint, target, cmp);
 				if (action == "click")
 				{
@@ -218,7 +226,7 @@ internal static class EditorHost
 	{
 		foreach (GuiWindow g in Targets())
 		{
-			Pass(g, Ev(EventType.Layout));
+			Pass(g, Ev(g, EventType.Layout));
 			index = Resolve(g, action, target, out opt);
 			if (index >= 0) { win = g; return g.Cur[index]; }
 		}
@@ -234,6 +242,7 @@ internal static class EditorHost
 		if (c == null) return;
 		if (!c.Enabled) { Print("Disabled: " + target); return; }
 		float x = c.X + c.W / 2, y = c.Y + c.H / 2;
+		pointerWin = g; pointer = new[] { x, y };
 		EditorWindow.focused = g.Owner as EditorWindow ?? EditorWindow.focused;
 		try
 		{
@@ -257,6 +266,9 @@ internal static class EditorHost
 
 	static void Drag(string source, string target)
 	{
+		bool alt = target.EndsWith(" alt");   // "drag <source> to <target> alt": the Alt key held
+		if (alt) target = target.Substring(0, target.Length - 4).TrimEnd();
+		Func<EventType, float, float, Event> ev = (t, x, y) => { Event e = Ev(t, x, y); e.alt = alt; return e; };
 		if (source.StartsWith("scene:") || source.StartsWith("asset:"))
 		{
 			string p = source.Substring(6);
@@ -272,9 +284,9 @@ internal static class EditorHost
 			GuiControl s = Find("drag", source, out sg, out si, out so);
 			if (s == null) return;
 			float sx = s.X + s.W / 2, sy = s.Y + s.H / 2;
-			Pass(sg, Ev(EventType.MouseDown, sx, sy));
-			Event d = Ev(EventType.MouseDrag, sx + 4, sy + 4);
-			d.delta = Imgui.V2(4, 4);
+			Pass(sg, ev(EventType.MouseDown, sx, sy));
+			Event d = ev(EventType.MouseDrag, sx + 24, sy);
+			d.delta = Imgui.V2(24, 0);
 			Pass(sg, d);
 		}
 		try
@@ -283,12 +295,13 @@ internal static class EditorHost
 			GuiControl c = Find("drop", target, out g, out i, out opt);
 			if (c == null) return;
 			float x = c.X + c.W / 2, y = c.Y + c.H / 2;
-			Pass(g, Ev(EventType.DragUpdated, x, y));
-			Event e = Ev(EventType.DragPerform, x, y);
+			pointerWin = g; pointer = new[] { x, y };
+			Pass(g, ev(EventType.DragUpdated, x, y));
+			Event e = ev(EventType.DragPerform, x, y);
 			Imgui.Input = new GuiInput { Action = "drop", Index = i, Event = e };
 			Pass(g, e);
 			Imgui.Input = null;
-			Pass(g, Ev(EventType.DragExited, x, y));
+			Pass(g, ev(EventType.DragExited, x, y));
 		}
 		finally { Imgui.Input = null; DragAndDrop.End(); }
 	}

@@ -51,6 +51,7 @@ internal static class Imgui
 	internal static int MouseDownButton = -1;
 	static Stack<Group> groups = new Stack<Group>();
 	static Stack<bool> changeChecks = new Stack<bool>();
+	static Stack<Rect> clips = new Stack<Rect>();
 	static float offX, offY;
 	static int groupCounter;
 	internal static int ControlIds;
@@ -65,6 +66,7 @@ internal static class Imgui
 		w.Cur = new List<GuiControl>();
 		groups.Clear();
 		changeChecks.Clear();
+		clips.Clear();
 		groups.Push(new Group { W = w.Width, Area = true });
 		offX = offY = 0;
 		groupCounter = 0;
@@ -162,6 +164,22 @@ internal static class Imgui
 		Group g = groups.Pop();
 		offX -= g.Ox; offY -= g.Oy;
 		MoveMouse(g.Ox, g.Oy);
+	}
+
+	// GUI.BeginGroup: moves drawing and the mouse into the rect, GUILayout goes on in the enclosing layout group
+	internal static void BeginClip(Rect r)
+	{
+		clips.Push(r);
+		offX += r.x; offY += r.y;
+		MoveMouse(-r.x, -r.y);
+	}
+
+	internal static void EndClip()
+	{
+		if (clips.Count == 0) return;
+		Rect r = clips.Pop();
+		offX -= r.x; offY -= r.y;
+		MoveMouse(r.x, r.y);
 	}
 
 	static void MoveMouse(float dx, float dy)

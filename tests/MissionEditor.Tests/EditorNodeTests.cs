@@ -1,0 +1,124 @@
+// Jobs E5-E9 and E17: the nodes of the Mission Editor's hierarchy, driven through the editor host in-process on a
+// mission made the way the editor hooks to one (a "Mission" with WbMission, "Mission Editor/Open", "Add Stage").
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEditor;
+using UnityEngine;
+using Xunit;
+
+public class EditorNodeTests : IDisposable
+{
+	readonly string dir = Path.Combine(Path.GetTempPath(), "editornode_" + Guid.NewGuid().ToString("N"));
+	WbMission mission;
+
+	public EditorNodeTests()
+	{
+		EngineHost.DataPath = null;
+		copy(new DirectoryInfo(EngineHost.DataPath), Path.Combine(dir, "Assets"));
+		EngineHost.DataPath = Path.Combine(dir, "Assets");
+		EditorHost.Reset();
+		mission = new GameObject("Mission").AddComponent<WbMission>();
+		run("menu Mission Editor/Open\nframe\nclick Add Stage\nframe");
+		mission.earthLogicParent = new GameObject("Ground").AddComponent<WbEarthLogicParent>();
+	}
+
+	public void Dispose()
+	{
+		EditorHost.Reset();
+		EngineHost.DataPath = null;
+		Directory.Delete(dir, true);
+	}
+
+	static void copy(DirectoryInfo from, string to)
+	{
+		Directory.CreateDirectory(to);
+		foreach (FileInfo file in from.GetFiles()) file.CopyTo(Path.Combine(to, file.Name));
+		foreach (DirectoryInfo sub in from.GetDirectories()) copy(sub, Path.Combine(to, sub.Name));
+	}
+
+	static string run(string script)
+	{
+		string shown = EditorHost.Run(script);
+		Assert.DoesNotContain("[Exception]", shown);
+		Assert.DoesNotContain("No control", shown);
+		return shown;
+	}
+
+	// "#n" of a control of the nth node with that title: back from the title the last control of that kind (the box by
+	// default; "Toggle" and the arrow while the mouse is over the node), or forward the k-th one (the hover buttons);
+	// the title itself for kind null (a click there puts the mouse over the node)
+	static string at(string title, string kind = "Box \"\"", int k = -1, int nth = 0)
+	{
+		string[] lines = EditorHost.Run("show Mission Editor").Split('\n');
+		int t = Enumerable.Range(0, lines.Length).Where(i => lines[i].EndsWith(" Box \"" + title + "\"")).ElementAt(nth);
+		if (kind == null) { }
+		else if (k < 0) while (!lines[--t].Contains(" " + kind)) { }
+		else for (k++; k > 0; ) if (lines[++t].Contains(" " + kind)) k--;
+		return lines[t].Substring(0, lines[t].IndexOf(' '));
+	}
+
+	// the names the palette window shows
+	static List<string> offered(string title)
+	{
+		return EditorHost.Run("show " + title).Split('\n').Where(l => l.Contains(" Button \"") && !l.EndsWith("\"\""))
+			.Select(l => l.Substring(l.IndexOf('"') + 1).TrimEnd('"')).ToList();
+	}
+
+	static string add(string node, string what, string name)
+	{
+		return run("rightclick " + at(node) + "\nchoose Add " + what + "\nclick " + name + "\nframe");
+	}
+
+	WbSubMission sub { get { return mission.subMissions[0]; } }
+
+	// E5: context menu "Add Condition" (every offered type), the hover button "Add Child Condition", a drag from the palette
+	[Fact]
+	public void everyOfferedConditionIsAddedUnderTheSubmission()
+	{
+		run("rightclick " + at("SubMission") + "\nchoose Add Condition");
+		List<string> names = offered("Conditions");
+		Assert.Contains("Digging", names);
+		run("click " + names[0] + "\nframe");
+		foreach (string name in names.Skip(1).Where(n => n != "Digging")) add("SubMission", "Condition", name);
+		run("click " + at("Group", null) + "\nframe");
+		run("click " + at("Group", "Button \"\"", 1) + "\nclick Event Trigger\nframe");
+		run("click Open Condition & Action Window\nframe\ndrag Digging to SubMission");
+
+		Assert.Equal(names.Count, sub.conditions.Count);
+		Assert.Equal(names.Count, sub.conditions.Select(c => c.GetType()).Distinct().Count());
+		Assert.All(sub.conditions, c => Assert.Equal(sub.transform, c.transform.parent));
+		Assert.All(sub.conditions, c => Assert.Equal("Condition", c.gameObject.name));
+		Assert.Equal(mission.earthLogicParent, sub.conditions.OfType<WbConditionDigging>().Single().earthLogicParent);   // initOnEditorAddCondition
+		WbMissionCondition group = sub.conditions.OfType<WbConditionGroup>().Single();
+		Assert.IsType<WbConditionEventTrigger>(group.childConditions.Single());
+		Assert.Equal(group.transform, group.childConditions[0].transform.parent);
+	}
+
+	// E6: context menu "Add Action" (every offered type), hover buttons "Add Child Action" and "Add Action (Same Level)", palette
+	[Fact]
+	public void everyOfferedActionIsAddedUnderTheCondition()
+	{
+		add("SubMission", "Condition", "Wait For Seconds");
+		run("rightclick " + at("Wait For Seconds") + "\nchoose Add Action");
+		List<string> names = offered("Actions");
+		Assert.Contains("Set Digging Terrain", names);
+		run("click " + names[0] + "\nframe");
+		foreach (string name in names.Skip(1).Where(n => n != "Set Digging Terrain")) add("Wait For Seconds", "Action", name);
+		run("click " + at("Wait For Seconds", null) + "\nframe");
+		run("click " + at("Wait For Seconds", "Button \"\"", 2) + "\nclick Crane Area\nframe");
+		run("click " + at("Load Object", null) + "\nframe");
+		run("click " + at("Load Object", "Button \"\"", 0) + "\nclick Delete Object\nframe");
+		run("click Open Condition & Action Window\nframe\ndrag Set Digging Terrain to Wait For Seconds");
+
+		WbMissionCondition condition = sub.conditions.Single();
+		Assert.Equal(names.Count + 2, condition.actions.Count);
+		Assert.Equal(names.Count, condition.actions.Select(a => a.GetType()).Distinct().Count());
+		Assert.All(condition.actions, a => Assert.Equal(condition.transform, a.transform.parent));
+		Assert.All(condition.actions, a => Assert.Equal("Action", a.gameObject.name));
+		Assert.Equal(mission.earthLogicParent, condition.actions.OfType<WbActionSetDiggingTerrain>().Single().earthLogicParent);   // initOnEditorAddAction
+		Assert.IsType<WbActionCraneArea>(condition.actions[condition.actions.Count - 2]);
+		Assert.IsType<WbActionDeleteObject>(condition.actions[condition.actions.FindIndex(a => a is WbActionLoadObject) + 1]);
+	}
+}
