@@ -121,4 +121,43 @@ public class EditorNodeTests : IDisposable
 		Assert.IsType<WbActionCraneArea>(condition.actions[condition.actions.Count - 2]);
 		Assert.IsType<WbActionDeleteObject>(condition.actions[condition.actions.FindIndex(a => a is WbActionLoadObject) + 1]);
 	}
+
+	// E7: reparent, reorder, enable/disable, collapse, delete and Alt-copy through the nodes
+	[Fact]
+	public void nodesAreMovedToggledCollapsedDeletedAndCopied()
+	{
+		foreach (string name in new[] { "Wait For Seconds", "Event Trigger", "Group" }) add("SubMission", "Condition", name);
+		foreach (string name in new[] { "Load Object", "Delete Object", "Set Fill Level" }) add("Wait For Seconds", "Action", name);
+		WbMissionCondition wait = sub.conditions[0], trigger = sub.conditions[1], group = sub.conditions[2];
+		WbMissionAction load = wait.actions[0], delete = wait.actions[1];
+
+		run("drag Event Trigger to Wait For Seconds\nframe 12");   // onto a condition: its child
+		Assert.Equal(new[] { wait, group }, sub.conditions);
+		Assert.Equal(new[] { trigger }, wait.childConditions);
+		Assert.Equal(wait.transform, trigger.transform.parent);
+		run("drag Load Object to Delete Object\nframe 12");   // onto an action: after it
+		Assert.Equal(new WbMissionAction[] { delete, load }, wait.actions.Take(2));
+		run("drag Wait For Seconds to SubMission\nframe 12");   // onto the submission: its last condition
+		Assert.Equal(new[] { group, wait }, sub.conditions);
+
+		run("click " + at("Group", null) + "\nframe");
+		run("click " + at("Group", "Toggle") + "\nframe");
+		Assert.False(group.gameObject.activeSelf);
+		run("click " + at("Wait For Seconds", null) + "\nframe");
+		run("click " + at("Wait For Seconds", "Box \"▼\"") + "\nframe");
+		string shown = run("show Mission Editor");
+		Assert.DoesNotContain("Event Trigger", shown);
+		Assert.DoesNotContain("Load Object", shown);
+		run("rightclick " + at("Group") + "\nchoose Delete\nframe 12");
+		Assert.Equal(new[] { wait }, sub.conditions);
+		Assert.True(group == null);
+
+		run("click Add Stage\nframe");
+		run("drag SubMission to " + at("SubMission", null, -1, 1) + " alt\nframe 12");   // a copy of the first after the last
+		Assert.Equal(3, mission.subMissions.Count);
+		WbSubMission copy = mission.subMissions[2];
+		Assert.NotEqual(sub, copy);
+		Assert.IsType<WbConditionWaitForSeconds>(copy.conditions.Single());
+		Assert.Equal(copy.transform, copy.conditions[0].transform.parent);
+	}
 }

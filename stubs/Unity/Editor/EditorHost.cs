@@ -228,6 +228,11 @@ internal static class EditorHost
 		{
 			Pass(g, Ev(g, EventType.Layout));
 			index = Resolve(g, action, target, out opt);
+			if (index < 0) continue;
+			GuiControl c = g.Cur[index];
+			pointerWin = g; pointer = new[] { c.X + c.W / 2, c.Y + c.H / 2 };   // the mouse goes there first: what shows on hover shows
+			Pass(g, Ev(g, EventType.Layout));
+			index = Resolve(g, action, target, out opt);
 			if (index >= 0) { win = g; return g.Cur[index]; }
 		}
 		Print("No control: " + target);
@@ -242,7 +247,6 @@ internal static class EditorHost
 		if (c == null) return;
 		if (!c.Enabled) { Print("Disabled: " + target); return; }
 		float x = c.X + c.W / 2, y = c.Y + c.H / 2;
-		pointerWin = g; pointer = new[] { x, y };
 		EditorWindow.focused = g.Owner as EditorWindow ?? EditorWindow.focused;
 		try
 		{
@@ -295,7 +299,6 @@ internal static class EditorHost
 			GuiControl c = Find("drop", target, out g, out i, out opt);
 			if (c == null) return;
 			float x = c.X + c.W / 2, y = c.Y + c.H / 2;
-			pointerWin = g; pointer = new[] { x, y };
 			Pass(g, ev(EventType.DragUpdated, x, y));
 			Event e = ev(EventType.DragPerform, x, y);
 			Imgui.Input = new GuiInput { Action = "drop", Index = i, Event = e };
