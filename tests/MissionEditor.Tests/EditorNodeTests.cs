@@ -160,4 +160,36 @@ public class EditorNodeTests : IDisposable
 		Assert.IsType<WbConditionWaitForSeconds>(copy.conditions.Single());
 		Assert.Equal(copy.transform, copy.conditions[0].transform.parent);
 	}
+
+	// E8: a node's box opens the window inspector: fields by reflection, scene GUI, hotkey, list drop zone and delete
+	[Fact]
+	public void theInspectorEditsFieldsListsSceneObjectsAndHotkeys()
+	{
+		add("SubMission", "Condition", "Vehicle Trigger");
+		run("click " + at("Vehicle Trigger") + "\nframe\nset locationType = Custom\nset locationName = Mission\nset Trigger Direction = OnExit\nframe\nset customPosition = 1,2,3\nframe");
+		WbConditionVehicleTrigger trigger = (WbConditionVehicleTrigger)sub.conditions[0];
+		Assert.Equal(WbLocationType.Custom, trigger.locationType);
+		Assert.Equal(WbTriggerDirection.OnExit, trigger.triggerDirection);
+		Assert.Equal(new Vector3(1, 2, 3), trigger.customPosition);
+		Assert.NotNull(trigger.transform.FindChild("VehicleTrigger").GetComponent<BoxCollider>());   // its [MissionEditorSceneGUI]
+
+		Directory.CreateDirectory(Path.Combine(dir, "Assets/Resources/Cargo"));
+		File.WriteAllText(Path.Combine(dir, "Assets/Resources/Cargo/Crate.prefab"), "{ \"name\": \"Crate\", \"components\": [ { \"type\": \"WbCargoObject\" } ] }");
+		PrefabUtility.InstantiatePrefab(Resources.Load("Cargo/Crate"));
+		add("SubMission", "Condition", "Set Object");
+		run("click " + at("Set Object") + "\nframe\nset Is Drilling Pipe = true\nselect Crate\nkey G ctrl alt\nframe");   // its [HotkeyAction]
+		WbConditionSetObject setObject = (WbConditionSetObject)sub.conditions[1];
+		Assert.True(setObject.isDrillingPipe);
+		Assert.Single(setObject.generatedCargoObjects);
+
+		GameObject wall = new GameObject("Wall");
+		wall.AddComponent<WbConstructionKitElement>();
+		add("Set Object", "Action", "Delete Object");
+		run("click " + at("Delete Object") + "\nframe\nshow Mission Editor Inspector\ndrag scene:Wall to #6\nframe");   // #6: the list's drop zone
+		WbActionDeleteObject delete = (WbActionDeleteObject)setObject.actions[0];
+		Assert.Equal(new[] { wall }, delete.loadedObjects);
+		Assert.Contains("ObjectField \"\" = Wall", run("show Mission Editor Inspector"));
+		run("click #10\nframe");   // the element's delete button
+		Assert.Empty(delete.loadedObjects);
+	}
 }

@@ -23,6 +23,7 @@ internal static class EditorHost
 	static Dictionary<Type, Type> customEditors;
 	static GuiWindow pointerWin;   // the mouse rests where the last pointer input went (hover)
 	static float[] pointer;
+	static GuiWindow shownWin;   // "#n" counts in the window last shown by title
 
 	internal static void Print(string s) { Console.Out.WriteLine(s); }
 
@@ -99,7 +100,7 @@ internal static class EditorHost
 		foreach (EditorWindow w in EditorWindow.open.ToArray()) Guard(w.Close);
 		EditorWindow.open.Clear();
 		EditorWindow.focused = null;
-		pointerWin = null;
+		pointerWin = shownWin = null;
 		GenericMenu.shown = null;
 		answers.Clear();
 		paths.Clear();
@@ -224,7 +225,7 @@ internal static class EditorHost
 
 	static GuiControl Find(string action, string target, out GuiWindow win, out int index, out int opt)
 	{
-		foreach (GuiWindow g in Targets())
+		foreach (GuiWindow g in Targets().OrderBy(w => target.StartsWith("#") && w == shownWin ? 0 : 1))
 		{
 			Pass(g, Ev(g, EventType.Layout));
 			index = Resolve(g, action, target, out opt);
@@ -525,6 +526,7 @@ internal static class EditorHost
 		foreach (GuiWindow g in ws)
 		{
 			if (title != "" && !string.Equals(g.Title, title, StringComparison.OrdinalIgnoreCase)) continue;
+			if (title != "") shownWin = g;
 			Print("== " + g.Title);
 			for (int i = 0; i < g.Last.Count; i++) Print(g.Last[i].Line(i + 1));
 		}

@@ -12,7 +12,9 @@ namespace UnityEditor
 {
 public class SerializedObject {
 	internal object target;
-	internal Dictionary<string, bool> expanded = new Dictionary<string, bool>();
+	// foldout states live with the object (Unity keeps them in its serialized data), not with one SerializedObject
+	static readonly System.Runtime.CompilerServices.ConditionalWeakTable<object, Dictionary<string, bool>> states = new System.Runtime.CompilerServices.ConditionalWeakTable<object, Dictionary<string, bool>>();
+	internal Dictionary<string, bool> expanded { get { return states.GetValue(target ?? this, k => new Dictionary<string, bool>()); } }
 	internal bool modified;
 	public SerializedObject(Object obj) { target = obj; }
 	public SerializedProperty FindProperty(string propertyPath) {
@@ -213,6 +215,7 @@ public class SerializedProperty {
 		else if (t.IsEnum) nv = Imgui.EnumPopup(text, (Enum)v, r);
 		else if (typeof(Object).IsAssignableFrom(t)) nv = Imgui.ObjectField(text, (Object)v, t, r);
 		else if (t == typeof(Color)) nv = Imgui.Field("ColorField", text, (Color)v, null, r, Imgui.ParseColor);
+		else if (t == typeof(Vector3)) nv = Imgui.Field("Vector3Field", text, (Vector3)v, null, r, x => { float[] f = x.Split(',').Select(Imgui.ParseF).ToArray(); return new Vector3(f[0], f[1], f[2]); });
 		else if (Expandable(v)) {
 			bool e = Imgui.Toggle("Foldout", isExpanded, text, r);
 			isExpanded = e;

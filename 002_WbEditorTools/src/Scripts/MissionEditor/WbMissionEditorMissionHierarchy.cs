@@ -209,6 +209,9 @@ public class WbMissionEditorMissionHierarchy : EditorWindow
 				if(instance.prefabHelper == null) {
 					instance.prefabHelper = missionGo.GetOrAddComponent<WbMissionPrefabHelper>();
 				}
+				if(WbMissionPrefabHelper.instance == null) {
+					WbMissionPrefabHelper.instance = instance.prefabHelper;
+				}
 			}
 			
 			initSceneHelper();
