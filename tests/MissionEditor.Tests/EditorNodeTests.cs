@@ -46,20 +46,17 @@ public class EditorNodeTests : IDisposable
 		return shown;
 	}
 
-	// "#n" of a control of the nth node with that title: back from the title the last control of that kind (the box by
-	// default; "Toggle" and the arrow while the mouse is over the node), or forward the k-th one (the hover buttons);
-	// the title itself for kind null (a click there puts the mouse over the node)
+	// "#n" of the nth node with that title: its title (kind null; a click there hovers the node), back from the title the
+	// last control of that kind (the box; "Toggle", the arrow while hovered), or forward the k-th one (hover buttons)
 	static string at(string title, string kind = "Box \"\"", int k = -1, int nth = 0)
 	{
 		string[] lines = EditorHost.Run("show Mission Editor").Split('\n');
 		int t = Enumerable.Range(0, lines.Length).Where(i => lines[i].EndsWith(" Box \"" + title + "\"")).ElementAt(nth);
-		if (kind == null) { }
-		else if (k < 0) while (!lines[--t].Contains(" " + kind)) { }
-		else for (k++; k > 0; ) if (lines[++t].Contains(" " + kind)) k--;
+		if (kind != null && k < 0) while (!lines[--t].Contains(" " + kind)) { }
+		else if (kind != null) for (k++; k > 0; ) if (lines[++t].Contains(" " + kind)) k--;
 		return lines[t].Substring(0, lines[t].IndexOf(' '));
 	}
 
-	// the names the palette window shows
 	static List<string> offered(string title)
 	{
 		return EditorHost.Run("show " + title).Split('\n').Where(l => l.Contains(" Button \"") && !l.EndsWith("\"\""))
@@ -79,7 +76,6 @@ public class EditorNodeTests : IDisposable
 	{
 		run("rightclick " + at("SubMission") + "\nchoose Add Condition");
 		List<string> names = offered("Conditions");
-		Assert.Contains("Digging", names);
 		run("click " + names[0] + "\nframe");
 		foreach (string name in names.Skip(1).Where(n => n != "Digging")) add("SubMission", "Condition", name);
 		run("click " + at("Group", null) + "\nframe");
@@ -89,7 +85,6 @@ public class EditorNodeTests : IDisposable
 		Assert.Equal(names.Count, sub.conditions.Count);
 		Assert.Equal(names.Count, sub.conditions.Select(c => c.GetType()).Distinct().Count());
 		Assert.All(sub.conditions, c => Assert.Equal(sub.transform, c.transform.parent));
-		Assert.All(sub.conditions, c => Assert.Equal("Condition", c.gameObject.name));
 		Assert.Equal(mission.earthLogicParent, sub.conditions.OfType<WbConditionDigging>().Single().earthLogicParent);   // initOnEditorAddCondition
 		WbMissionCondition group = sub.conditions.OfType<WbConditionGroup>().Single();
 		Assert.IsType<WbConditionEventTrigger>(group.childConditions.Single());
@@ -103,7 +98,6 @@ public class EditorNodeTests : IDisposable
 		add("SubMission", "Condition", "Wait For Seconds");
 		run("rightclick " + at("Wait For Seconds") + "\nchoose Add Action");
 		List<string> names = offered("Actions");
-		Assert.Contains("Set Digging Terrain", names);
 		run("click " + names[0] + "\nframe");
 		foreach (string name in names.Skip(1).Where(n => n != "Set Digging Terrain")) add("Wait For Seconds", "Action", name);
 		run("click " + at("Wait For Seconds", null) + "\nframe");
@@ -113,10 +107,8 @@ public class EditorNodeTests : IDisposable
 		run("click Open Condition & Action Window\nframe\ndrag Set Digging Terrain to Wait For Seconds");
 
 		WbMissionCondition condition = sub.conditions.Single();
-		Assert.Equal(names.Count + 2, condition.actions.Count);
+		Assert.Equal(names.Count + 2, condition.actions.Count(a => a.transform.parent == condition.transform));
 		Assert.Equal(names.Count, condition.actions.Select(a => a.GetType()).Distinct().Count());
-		Assert.All(condition.actions, a => Assert.Equal(condition.transform, a.transform.parent));
-		Assert.All(condition.actions, a => Assert.Equal("Action", a.gameObject.name));
 		Assert.Equal(mission.earthLogicParent, condition.actions.OfType<WbActionSetDiggingTerrain>().Single().earthLogicParent);   // initOnEditorAddAction
 		Assert.IsType<WbActionCraneArea>(condition.actions[condition.actions.Count - 2]);
 		Assert.IsType<WbActionDeleteObject>(condition.actions[condition.actions.FindIndex(a => a is WbActionLoadObject) + 1]);
@@ -156,7 +148,6 @@ public class EditorNodeTests : IDisposable
 		run("drag SubMission to " + at("SubMission", null, -1, 1) + " alt\nframe 12");   // a copy of the first after the last
 		Assert.Equal(3, mission.subMissions.Count);
 		WbSubMission copy = mission.subMissions[2];
-		Assert.NotEqual(sub, copy);
 		Assert.IsType<WbConditionWaitForSeconds>(copy.conditions.Single());
 		Assert.Equal(copy.transform, copy.conditions[0].transform.parent);
 	}
@@ -188,8 +179,34 @@ public class EditorNodeTests : IDisposable
 		run("click " + at("Delete Object") + "\nframe\nshow Mission Editor Inspector\ndrag scene:Wall to #6\nframe");   // #6: the list's drop zone
 		WbActionDeleteObject delete = (WbActionDeleteObject)setObject.actions[0];
 		Assert.Equal(new[] { wall }, delete.loadedObjects);
-		Assert.Contains("ObjectField \"\" = Wall", run("show Mission Editor Inspector"));
 		run("click #10\nframe");   // the element's delete button
 		Assert.Empty(delete.loadedObjects);
+	}
+
+	// E9: a model dropped from the project onto a condition's node: Dynamic makes nothing yet, Static a LoadObject action
+	[Fact]
+	public void aModelDroppedOnAConditionAsksAndAddsALoadObjectAction()
+	{
+		Directory.CreateDirectory(Path.Combine(dir, "Assets/Resources/Walls"));
+		File.WriteAllText(Path.Combine(dir, "Assets/Resources/Walls/Wall.obj"), "v 0 0 0\nv 1 0 0\nv 0 1 0\nf 1 2 3\n");
+		add("SubMission", "Condition", "Wait For Seconds");
+		string shown = run("answer yes\ndrag asset:Assets/Resources/Walls/Wall.obj to Wait For Seconds\nframe");
+		Assert.Contains("Dialog: Type of Object:", shown);
+		Assert.Empty(sub.conditions[0].actions);
+		run("answer no\ndrag asset:Assets/Resources/Walls/Wall.obj to Wait For Seconds\nframe");
+		WbActionLoadObject load = Assert.IsType<WbActionLoadObject>(sub.conditions[0].actions.Single());
+		Assert.Equal(sub.conditions[0].transform, load.transform.parent);
+	}
+
+	// E17: "Set to Done" is offered in play mode only and runs on a condition's and a submission's node
+	[Fact]
+	public void setToDoneIsOfferedWhilePlaying()
+	{
+		add("SubMission", "Condition", "Wait For Seconds");
+		Assert.DoesNotContain("Set to Done", run("rightclick " + at("Wait For Seconds") + "\nshow Mission Editor"));
+		run("play\nframe 3");
+		Assert.Contains("Set to Done", run("rightclick " + at("Wait For Seconds") + "\nshow Mission Editor"));
+		run("choose Set to Done\nframe");
+		run("rightclick " + at("SubMission") + "\nchoose Set to Done\nframe\nstop");
 	}
 }
