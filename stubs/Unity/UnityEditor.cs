@@ -22,7 +22,8 @@ public static class DragAndDrop {
 	public static DragAndDropVisualMode visualMode { get; set; }
 	public static Object[] objectReferences { get { return refs; } set { refs = value ?? new Object[0]; } }
 	public static object GetGenericData(string type) { object o; return data.TryGetValue(type, out o) ? o : null; }
-	public static void PrepareStartDrag() { data.Clear(); refs = new Object[0]; dragging = null; }
+	// a drag in flight keeps its data until the drop ends (a drop handler may call it before it reads objectReferences)
+	public static void PrepareStartDrag() { if (dragging != null) return; data.Clear(); refs = new Object[0]; }
 	public static void SetGenericData(string type, object data) { DragAndDrop.data[type] = data; }
 	public static void StartDrag(string title) { dragging = title ?? ""; }
 	internal static void End() { data.Clear(); refs = new Object[0]; dragging = null; visualMode = default(DragAndDropVisualMode); }
@@ -103,6 +104,7 @@ public static class EditorGUILayout {
 	public static string TextArea(string text, params GUILayoutOption[] options) { return TextArea(text, null, options); }
 	public static string TextField(string label, string text, params GUILayoutOption[] options) { return Imgui.Field("TextField", label, text, text ?? "", P(options, label), s => s); }
 	public static string TextField(string text, params GUILayoutOption[] options) { return TextField("", text, options); }
+	public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) { return TextField("", text, options); }
 	public static void EndFadeGroup() { }
 	public static void EndHorizontal() { Imgui.EndGroup(); }
 	public static void EndScrollView() { Imgui.EndGroup(); }

@@ -21,6 +21,9 @@ internal static class EditorHost
 	static List<Editor> editors = new List<Editor>();
 	static SceneView sceneView;
 	static Dictionary<Type, Type> customEditors;
+	static GuiWindow pointerWin;   // the mouse rests where the last pointer input went (hover)
+	static float[] pointer;
+	static GuiWindow shownWin;   // "#n" counts in the window last shown by title
 
 	internal static void Print(string s) { Console.Out.WriteLine(s); }
 
@@ -67,9 +70,9 @@ internal static class EditorHost
 				case "path": paths.Enqueue(arg); break;
 				case "key": Frame(() => Key(arg.Split(' '))); break;
 				case "select":
-					GameObject go = EngineLink.Find(arg);
+					Object go = arg.StartsWith("Assets/") ? AssetDatabase.LoadAssetAtPath(arg, typeof(Object)) : EngineLink.Find(arg);
 					if (!EngineLink.Alive(go)) Print("No object: " + arg);
-					Selection.activeGameObject = go;
+					Selection.activeObject = go;
 					Frame(null);
 					break;
 				case "sceneclick":
@@ -80,6 +83,7 @@ internal static class EditorHost
 				case "trigger": Trigger(arg); break;
 				case "play": EngineLink.EnterPlayMode(); break;
 				case "stop": EngineLink.ExitPlayMode(); break;
+				case "mission": Mission(arg); break;
 				case "wait":
 					for (int i = Math.Max(1, (int)Math.Round(float.Parse(arg, CultureInfo.InvariantCulture) * 30)); i > 0; i--)
 					{
@@ -99,6 +103,7 @@ internal static class EditorHost
 		foreach (EditorWindow w in EditorWindow.open.ToArray()) Guard(w.Close);
 		EditorWindow.open.Clear();
 		EditorWindow.focused = null;
+		pointerWin = shownWin = null;
 		GenericMenu.shown = null;
 		answers.Clear();
 		paths.Clear();
@@ -122,8 +127,8 @@ internal static class EditorHost
 		foreach (GuiWindow g in Windows())
 		{
 			if (g.Owner != null && !EditorWindow.open.Contains((EditorWindow)g.Owner)) continue;
-			Pass(g, Ev(EventType.Layout));
-			Pass(g, Ev(EventType.Repaint));
+			Pass(g, Ev(g, EventType.Layout));
+			Pass(g, Ev(g, EventType.Repaint));
 		}
 		if (!ReferenceEquals(SceneViewInstance(), null) && (SceneView.onSceneGUIDelegate != null || editors.Count > 0))
 		{
@@ -153,6 +158,11 @@ internal static class EditorHost
 	static Event Ev(EventType t, float x = 0, float y = 0, int button = 0)
 	{
 		return new Event { type = t, rawType = t, mousePosition = Imgui.V2(x, y), button = button };
+	}
+
+	static Event Ev(GuiWindow g, EventType t)
+	{
+		return g == pointerWin ? Ev(t, pointer[0], pointer[1]) : Ev(t);
 	}
 
 	static void Pass(GuiWindow g, Event e)
@@ -218,9 +228,14 @@ internal static class EditorHost
 
 	static GuiControl Find(string action, string target, out GuiWindow win, out int index, out int opt)
 	{
-		foreach (GuiWindow g in Targets())
+		foreach (GuiWindow g in Targets().OrderBy(w => target.StartsWith("#") && w == shownWin ? 0 : 1))
 		{
-			Pass(g, Ev(EventType.Layout));
+			Pass(g, Ev(g, EventType.Layout));
+			index = Resolve(g, action, target, out opt);
+			if (index < 0) continue;
+			GuiControl c = g.Cur[index];
+			pointerWin = g; pointer = new[] { c.X + c.W / 2, c.Y + c.H / 2 };   // the mouse goes there first: what shows on hover shows
+			Pass(g, Ev(g, EventType.Layout));
 			index = Resolve(g, action, target, out opt);
 			if (index >= 0) { win = g; return g.Cur[index]; }
 		}
@@ -267,6 +282,9 @@ internal static class EditorHost
 
 	static void Drag(string source, string target)
 	{
+		bool alt = target.EndsWith(" alt");   // "drag <source> to <target> alt": the Alt key held
+		if (alt) target = target.Substring(0, target.Length - 4).TrimEnd();
+		Func<EventType, float, float, Event> ev = (t, x, y) => { Event e = Ev(t, x, y); e.alt = alt; return e; };
 		if (source.StartsWith("scene:") || source.StartsWith("asset:"))
 		{
 			string p = source.Substring(6);
@@ -282,9 +300,9 @@ internal static class EditorHost
 			GuiControl s = Find("drag", source, out sg, out si, out so);
 			if (s == null) return;
 			float sx = s.X + s.W / 2, sy = s.Y + s.H / 2;
-			Pass(sg, Ev(EventType.MouseDown, sx, sy));
-			Event d = Ev(EventType.MouseDrag, sx + 4, sy + 4);
-			d.delta = Imgui.V2(4, 4);
+			Pass(sg, ev(EventType.MouseDown, sx, sy));
+			Event d = ev(EventType.MouseDrag, sx + 24, sy);
+			d.delta = Imgui.V2(24, 0);
 			Pass(sg, d);
 		}
 		try
@@ -293,12 +311,12 @@ internal static class EditorHost
 			GuiControl c = Find("drop", target, out g, out i, out opt);
 			if (c == null) return;
 			float x = c.X + c.W / 2, y = c.Y + c.H / 2;
-			Pass(g, Ev(EventType.DragUpdated, x, y));
-			Event e = Ev(EventType.DragPerform, x, y);
+			Pass(g, ev(EventType.DragUpdated, x, y));
+			Event e = ev(EventType.DragPerform, x, y);
 			Imgui.Input = new GuiInput { Action = "drop", Index = i, From = g.Cur, Event = e };
 			Pass(g, e);
 			Imgui.Input = null;
-			Pass(g, Ev(EventType.DragExited, x, y));
+			Pass(g, ev(EventType.DragExited, x, y));
 		}
 		finally { Imgui.Input = null; DragAndDrop.End(); }
 	}
@@ -357,6 +375,20 @@ internal static class EditorHost
 		sceneView.camera = cam.AddComponent<Camera>();
 		SceneView.lastActiveSceneView = sceneView;
 		return sceneView;
+	}
+
+	// the game's part: reads the mission definition from the .wbm (WbMissionData Open / GetData), creates the mission and starts it
+	static void Mission(string path)
+	{
+		if (!Application.isPlaying) { Print("mission: not in play mode"); return; }
+		Type dataType = ProjectTypes().First(t => t.Name == "WbMissionData");
+		object file = Activator.CreateInstance(dataType);
+		dataType.GetMethod("Open").Invoke(file, new object[] { path });
+		object data = dataType.GetMethod("GetData").MakeGenericMethod(dataType).Invoke(file, null);
+		dataType.GetMethod("Close").Invoke(file, null);
+		dataType.GetField("PathToMissionDataFile").SetValue(data, path);
+		object mission = dataType.GetMethod("createMission").Invoke(data, new object[] { null, null, "", "", 0, null });
+		mission.GetType().GetMethod("startMission").Invoke(mission, null);
 	}
 
 	// ---- menus, dialogs, panels ----
@@ -544,6 +576,7 @@ internal static class EditorHost
 		foreach (GuiWindow g in ws)
 		{
 			if (title != "" && !string.Equals(g.Title, title, StringComparison.OrdinalIgnoreCase)) continue;
+			if (title != "") shownWin = g;
 			Print("== " + g.Title);
 			for (int i = 0; i < g.Last.Count; i++) Print(g.Last[i].Line(i + 1));
 		}
