@@ -728,63 +728,6 @@ public class WbMissionEditorInspector : EditorWindow {
 
 
 	public void drawLanguageIdInput(SerializedProperty property){
-		if (this.searchField == null) {
-			setupGUIStyle ();
-		}
-		string path = Application.streamingAssetsPath + System.IO.Path.DirectorySeparatorChar + "Localisation" + System.IO.Path.DirectorySeparatorChar + "loca.data";
-		if (this.textData == null) {
-			this.textData = WbSerializeManager.Deserialize<WbTextData> (path, true, true);
-			this.textData.updateSectionIds ();
-		}
-		EditorGUILayout.LabelField ("Current ID: " + property.stringValue, this.largeWhiteLabel);
-		string chosenId = null;
-
-		//choose an id by its section
-		this.selectedSection = EditorGUILayout.Popup ("Section", this.selectedSection, this.textData.sections.ToArray ());
-		if (this.selectedSection >= 0 && this.selectedSection < this.textData.sections.Count) {
-			List<string> sectionIds = this.textData.sectionToIDs [this.textData.sections [this.selectedSection]];
-			this.selectedID = EditorGUILayout.Popup ("ID", this.selectedID, sectionIds.ToArray ());
-			if (this.selectedID >= 0 && this.selectedID < sectionIds.Count && GUILayout.Button ("Choose " + sectionIds [this.selectedID])) {
-				chosenId = sectionIds [this.selectedID];
-			}
-		}
-
-		//search the ids, or the texts of one language
-		EditorGUILayout.BeginHorizontal ();
-		this.searchString = EditorGUILayout.TextField (this.searchString, this.searchField);
-		if (GUILayout.Button (string.Empty, this.searchDelete)) {
-			this.searchString = string.Empty;
-		}
-		EditorGUILayout.EndHorizontal ();
-		this.advancedSearch = EditorGUILayout.Toggle ("Search in Texts", this.advancedSearch);
-		if (this.advancedSearch) {
-			this.searchTextLanguage = EditorGUILayout.Popup ("Language", this.searchTextLanguage, this.searchLanguages);
-		}
-		this.searchedIds = this.textData.ids.FindAll (textId => this.searchString.Length > 0 && (!this.advancedSearch ? textId : this.searchTextLanguage == 0 ? this.textData.idsToEntry [textId].de : this.textData.idsToEntry [textId].en).IndexOf (this.searchString, StringComparison.OrdinalIgnoreCase) >= 0);
-		this.selectedSearchID = EditorGUILayout.Popup ("Found", this.selectedSearchID, this.searchedIds.ToArray ());
-		if (this.selectedSearchID >= 0 && this.selectedSearchID < this.searchedIds.Count && GUILayout.Button ("Choose " + this.searchedIds [this.selectedSearchID])) {
-			chosenId = this.searchedIds [this.selectedSearchID];
-		}
-
-		//new entry, written back to the localisation file
-		this.newSection = EditorGUILayout.TextField ("Section", this.newSection);
-		this.newId = EditorGUILayout.TextField ("ID", this.newId);
-		this.newDe = EditorGUILayout.TextField ("de", this.newDe);
-		this.newEn = EditorGUILayout.TextField ("en", this.newEn);
-		GUI.enabled = this.newSection.Length > 0 && this.newId.Length > 0 && !this.textData.ids.Contains (this.newId);
-		if (GUILayout.Button ("Add Entry")) {
-			this.textData.entrys.Add (new WbTextDataEntrys { section = this.newSection, key = this.newId, de = this.newDe, en = this.newEn, us = this.newEn, empty = this.newEn });
-			WbSerializeManager.Serialize (this.textData, path, true, true);
-			this.textData.updateSectionIds ();
-			WbTextManager.textEntrys = null;
-			chosenId = this.newId;
-		}
-		GUI.enabled = true;
-
-		if (chosenId != null) {
-			property.stringValue = chosenId;
-			property.serializedObject.ApplyModifiedProperties ();
-		}
 	}
 
 	private int selectedSection = -1;
