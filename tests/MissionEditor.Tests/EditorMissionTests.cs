@@ -6,32 +6,9 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-public class EditorMissionTests : IDisposable
+public class EditorMissionTests : TempProject
 {
 	const string newMission = "menu Mission Editor/Open\nclick Mission\nchoose New Mission\nset Headline = Test\nset Author = Me\nclick Create Mission\nframe\n";
-	readonly string dir = Path.Combine(Path.GetTempPath(), "missioneditor_" + Guid.NewGuid().ToString("N"));
-
-	public EditorMissionTests()
-	{
-		EngineHost.DataPath = null;   // the repository's Assets
-		copy(new DirectoryInfo(EngineHost.DataPath), Path.Combine(dir, "Assets"));
-		EngineHost.DataPath = Path.Combine(dir, "Assets");
-		EditorHost.Reset();
-	}
-
-	public void Dispose()
-	{
-		EditorHost.Reset();
-		EngineHost.DataPath = null;
-		Directory.Delete(dir, true);
-	}
-
-	static void copy(DirectoryInfo from, string to)
-	{
-		Directory.CreateDirectory(to);
-		foreach (FileInfo file in from.GetFiles()) file.CopyTo(Path.Combine(to, file.Name));
-		foreach (DirectoryInfo sub in from.GetDirectories()) copy(sub, Path.Combine(to, sub.Name));
-	}
 
 	[Fact]
 	public void createMissionBuildsMissionGroundPlaneSiteWaysAndFirstStage()

@@ -8,34 +8,15 @@ using UnityEditor;
 using UnityEngine;
 using Xunit;
 
-public class EditorNodeTests : IDisposable
+public class EditorNodeTests : TempProject
 {
-	readonly string dir = Path.Combine(Path.GetTempPath(), "editornode_" + Guid.NewGuid().ToString("N"));
 	WbMission mission;
 
 	public EditorNodeTests()
 	{
-		EngineHost.DataPath = null;
-		copy(new DirectoryInfo(EngineHost.DataPath), Path.Combine(dir, "Assets"));
-		EngineHost.DataPath = Path.Combine(dir, "Assets");
-		EditorHost.Reset();
 		mission = new GameObject("Mission").AddComponent<WbMission>();
 		run("menu Mission Editor/Open\nframe\nclick Add Stage\nframe");
 		mission.earthLogicParent = new GameObject("Ground").AddComponent<WbEarthLogicParent>();
-	}
-
-	public void Dispose()
-	{
-		EditorHost.Reset();
-		EngineHost.DataPath = null;
-		Directory.Delete(dir, true);
-	}
-
-	static void copy(DirectoryInfo from, string to)
-	{
-		Directory.CreateDirectory(to);
-		foreach (FileInfo file in from.GetFiles()) file.CopyTo(Path.Combine(to, file.Name));
-		foreach (DirectoryInfo sub in from.GetDirectories()) copy(sub, Path.Combine(to, sub.Name));
 	}
 
 	static string run(string script)

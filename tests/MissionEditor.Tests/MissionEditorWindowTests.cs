@@ -5,32 +5,8 @@ using UnityEditor;
 using UnityEngine;
 using Xunit;
 
-public class MissionEditorWindowTests : IDisposable
+public class MissionEditorWindowTests : TempProject
 {
-	readonly string dir = Path.Combine(Path.GetTempPath(), "missioneditor_" + Guid.NewGuid().ToString("N"));
-
-	public MissionEditorWindowTests()
-	{
-		EngineHost.DataPath = null;   // the repository's Assets
-		copy(new DirectoryInfo(EngineHost.DataPath), Path.Combine(dir, "Assets"));
-		EngineHost.DataPath = Path.Combine(dir, "Assets");
-		EditorHost.Reset();
-	}
-
-	public void Dispose()
-	{
-		EditorHost.Reset();
-		EngineHost.DataPath = null;
-		Directory.Delete(dir, true);
-	}
-
-	static void copy(DirectoryInfo from, string to)
-	{
-		Directory.CreateDirectory(to);
-		foreach (FileInfo file in from.GetFiles()) file.CopyTo(Path.Combine(to, file.Name));
-		foreach (DirectoryInfo sub in from.GetDirectories()) copy(sub, Path.Combine(to, sub.Name));
-	}
-
 	[Fact]
 	public void openHooksToTheMissionAndCloseClosesTheWindow()
 	{

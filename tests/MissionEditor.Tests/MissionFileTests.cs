@@ -8,32 +8,13 @@ using UnityEngine;
 using WbMissionEditorScripts;
 using Xunit;
 
-public class MissionFileTests : IDisposable
+public class MissionFileTests : TempProject
 {
-	readonly string dir = Path.Combine(Path.GetTempPath(), "missionfile_" + Guid.NewGuid().ToString("N"));
 	string path;
 
 	public MissionFileTests()
 	{
-		EngineHost.DataPath = null;
-		copy(new DirectoryInfo(EngineHost.DataPath), Path.Combine(dir, "Assets"));
-		EngineHost.DataPath = Path.Combine(dir, "Assets");
-		EditorHost.Reset();
 		path = Path.Combine(dir, "m42.wbm");
-	}
-
-	public void Dispose()
-	{
-		EditorHost.Reset();
-		EngineHost.DataPath = null;
-		Directory.Delete(dir, true);
-	}
-
-	static void copy(DirectoryInfo from, string to)
-	{
-		Directory.CreateDirectory(to);
-		foreach (FileInfo file in from.GetFiles()) file.CopyTo(Path.Combine(to, file.Name));
-		foreach (DirectoryInfo sub in from.GetDirectories()) copy(sub, Path.Combine(to, sub.Name));
 	}
 
 	// a mission hooked in the editor: a stage with a WaitForSeconds condition, a ShowMessage action and a LoadObject

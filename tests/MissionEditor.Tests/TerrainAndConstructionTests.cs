@@ -9,17 +9,14 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-public class TerrainAndConstructionTests : IDisposable
+public class TerrainAndConstructionTests : TempProject
 {
 	const string Res = "Assets/Resources/Terrain/";
-	readonly string dir = Path.Combine(Path.GetTempPath(), "terrain_" + Guid.NewGuid().ToString("N"));
 	readonly string cwd = Directory.GetCurrentDirectory(), language = WbTextManager.currentLanguage;   // the editor inspector switches the language
 
 	// the repository's Assets plus Terrain/Grid.prefab (5 x 5 vertices, 1 m apart); the working folder is the project folder, as in Unity
 	public TerrainAndConstructionTests()
 	{
-		EngineHost.DataPath = null;
-		copy(new DirectoryInfo(EngineHost.DataPath), Path.Combine(dir, "Assets"));
 		string terrain = Path.Combine(dir, Res);
 		Directory.CreateDirectory(terrain);
 		StringBuilder obj = new StringBuilder();
@@ -28,25 +25,14 @@ public class TerrainAndConstructionTests : IDisposable
 		File.WriteAllText(Path.Combine(terrain, "GridMesh.obj"), obj.ToString());
 		File.WriteAllText(Path.Combine(terrain, "Grid.prefab"), "{ \"name\": \"Grid\", \"components\": [ { \"type\": \"MeshFilter\", \"fields\": { \"sharedMesh\": \"" + Res + "GridMesh.obj\" } }, { \"type\": \"WbEarthLogicPreCalculation\" }, { \"type\": \"WbEarthLogicParent\" } ] }");
 		File.WriteAllText(Path.Combine(terrain, "Wall.mat"), "{ \"name\": \"Wall\", \"shader\": \"Diffuse\" }");
-		EngineHost.DataPath = Path.Combine(dir, "Assets");
 		Directory.SetCurrentDirectory(dir);
-		EditorHost.Reset();
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
-		EditorHost.Reset();
 		Directory.SetCurrentDirectory(cwd);
 		WbTextManager.currentLanguage = language;
-		EngineHost.DataPath = null;
-		Directory.Delete(dir, true);
-	}
-
-	static void copy(DirectoryInfo from, string to)
-	{
-		Directory.CreateDirectory(to);
-		foreach (FileInfo file in from.GetFiles()) file.CopyTo(Path.Combine(to, file.Name));
-		foreach (DirectoryInfo sub in from.GetDirectories()) copy(sub, Path.Combine(to, sub.Name));
+		base.Dispose();
 	}
 
 	static WbEarthLogicParent terrain()
