@@ -7,6 +7,7 @@ using UnityEngine;
 public abstract class TempProject : IDisposable
 {
 	protected readonly string dir = Path.Combine(Path.GetTempPath(), "missioneditor_" + Guid.NewGuid().ToString("N"));
+	readonly string language = WbTextManager.currentLanguage;   // the mission inspector switches the language
 
 	protected TempProject()
 	{
@@ -19,6 +20,7 @@ public abstract class TempProject : IDisposable
 	public virtual void Dispose()
 	{
 		EditorHost.Reset();
+		WbTextManager.currentLanguage = language;
 		EngineHost.DataPath = null;
 		Directory.Delete(dir, true);
 	}

@@ -12,7 +12,7 @@ using Object = UnityEngine.Object;
 public class TerrainAndConstructionTests : TempProject
 {
 	const string Res = "Assets/Resources/Terrain/";
-	readonly string cwd = Directory.GetCurrentDirectory(), language = WbTextManager.currentLanguage;   // the editor inspector switches the language
+	readonly string cwd = Directory.GetCurrentDirectory();
 
 	// the repository's Assets plus Terrain/Grid.prefab (5 x 5 vertices, 1 m apart); the working folder is the project folder, as in Unity
 	public TerrainAndConstructionTests()
@@ -31,7 +31,6 @@ public class TerrainAndConstructionTests : TempProject
 	public override void Dispose()
 	{
 		Directory.SetCurrentDirectory(cwd);
-		WbTextManager.currentLanguage = language;
 		base.Dispose();
 	}
 

@@ -296,10 +296,8 @@ public abstract class WbMissionCondition : WbRestorableObject, IEquatable<WbMiss
 			conditionPlayedTime = Time.time - conditionStartTime;
 			if (checkCondition())
 			{
+				leaveActive(WbMissionOperation.Finish);
 				state = WbMissionConditionState.Triggerd;
-				subMission.activeConditions.Remove(this);
-				subMission.visibleConditionsActive.Remove(this);
-				endCondition(WbMissionOperation.Finish);
 				foreach (WbMissionAction action in actions)
 					action.startAction();
 				foreach (WbMissionCondition condition in childConditions)
@@ -327,16 +325,21 @@ public abstract class WbMissionCondition : WbRestorableObject, IEquatable<WbMiss
 			state = WbMissionConditionState.Done;
 	}
 
-	public void disableCondition(WbMissionOperation operation = WbMissionOperation.Abort)
+	void leaveActive(WbMissionOperation operation)
 	{
-		if (state == WbMissionConditionState.Done)
-			return;
 		if (state == WbMissionConditionState.Active)
 		{
 			subMission.activeConditions.Remove(this);
 			subMission.visibleConditionsActive.Remove(this);
 			endCondition(operation);
 		}
+	}
+
+	public void disableCondition(WbMissionOperation operation = WbMissionOperation.Abort)
+	{
+		if (state == WbMissionConditionState.Done)
+			return;
+		leaveActive(operation);
 		foreach (WbMissionAction action in actions)
 		{
 			if (action.state != WbMissionActionState.Ended)
@@ -350,12 +353,7 @@ public abstract class WbMissionCondition : WbRestorableObject, IEquatable<WbMiss
 
 	public void endSubMission(WbMissionOperation operation = WbMissionOperation.Finish)
 	{
-		if (state == WbMissionConditionState.Active)
-		{
-			subMission.activeConditions.Remove(this);
-			subMission.visibleConditionsActive.Remove(this);
-			endCondition(operation);
-		}
+		leaveActive(operation);
 		foreach (WbMissionAction action in actions)
 		{
 			if (action.state != WbMissionActionState.Ended)
