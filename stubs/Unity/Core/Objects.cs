@@ -135,7 +135,6 @@ public class Component : Object {
 	public T GetComponent<T>() { return gameObject is null ? default(T) : gameObject.GetComponent<T>(); }
 	public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(false); }
 	public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
-	public T GetComponentInParent<T>() { for (Transform t = transform; !(t is null); t = t.parent) { T c = t.gameObject.GetComponent<T>(); if (c != null) return c; } return default(T); }
 }
 
 public class Behaviour : Component {

@@ -219,9 +219,19 @@ public class WbLocation : WbRestorableObject
     }
 
     // cargo objects entering or leaving the location trigger fire the enter and exit events of the location events that ask for them
+    static WbCargoObject cargoObjectOf(Collider other)
+    {
+        WbCargoObject cargoObject = null;
+        for (Transform t = other.transform; t != null && cargoObject == null; t = t.parent)
+        {
+            cargoObject = t.GetComponent<WbCargoObject>();
+        }
+        return cargoObject;
+    }
+
     public void OnTriggerEnter(Collider other)
     {
-        WbCargoObject cargoObject = other.GetComponentInParent<WbCargoObject>();
+        WbCargoObject cargoObject = cargoObjectOf(other);
         if (cargoObject == null || cargoObjectsOnSite.Contains(cargoObject))
         {
             return;
@@ -238,7 +248,7 @@ public class WbLocation : WbRestorableObject
 
     public void OnTriggerExit(Collider other)
     {
-        WbCargoObject cargoObject = other.GetComponentInParent<WbCargoObject>();
+        WbCargoObject cargoObject = cargoObjectOf(other);
         if (cargoObject == null || !cargoObjectsOnSite.Remove(cargoObject))
         {
             return;
