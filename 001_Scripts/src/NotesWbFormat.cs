@@ -464,7 +464,7 @@ public class WbFile : IDisposable
 			Debugger("Data Offset", DataOffset);
 			Length = file.dataReader.ReadUInt32();
 			Debugger("Data Length", Length);
-			if ((long)DataOffset + Length > file.dataStream.Length)
+			if ((long)DataOffset + Length + 4 > file.dataStream.Length)
 			{
 				throw new InvalidDataException("Chunk data at offset " + offset.ToString() + " lies outside the file.");
 			}
@@ -479,9 +479,8 @@ public class WbFile : IDisposable
 				UnityEngine.Debug.LogError("should not happen");
 				file.dataReader.ReadByte();
 			}
-			file.dataStream.Position += Length;
-
 			Debugger("CheckSum", string.Empty);
+			CheckCRC();
 
 		}
 		public void Write()
@@ -499,6 +498,12 @@ public class WbFile : IDisposable
 			{
 				buffer = WriteTypeData(objectToSerialize)(objectToSerialize);
 			}
+			MemoryStream packed = new MemoryStream();
+			using (Stream stream = WbFileCompression.Compress(DataInfo)(packed))
+			{
+				stream.Write(buffer, 0, buffer.Length);
+			}
+			buffer = packed.ToArray();
 			Sig[0] = 1;
 			offset = file.CurrentPosition;
 			Debugger("Signature", Sig);
@@ -528,7 +533,10 @@ public class WbFile : IDisposable
 
 		void CheckCRC()
 		{
-
+			if (CRC.CRC32(file.dataReader.ReadBytes((int)Length)) != file.dataReader.ReadUInt32())
+			{
+				throw new InvalidDataException("Chunk data at offset " + offset.ToString() + " does not match its CRC.");
+			}
 		}
 
 		public Stream GetStream()
@@ -544,8 +552,10 @@ public class WbFile : IDisposable
 				UnityEngine.Debug.Log("Stream Length is : " + Length.ToString());
 			}
 
-			file.CurrentPosition = DataOffset;
-			return new SubStream(file.dataReader.BaseStream, DataOffset, Length);
+			MemoryStream data = new MemoryStream();
+			WbFileCompression.DeCompress(DataInfo)(new SubStream(file.dataReader.BaseStream, DataOffset, Length)).CopyTo(data);
+			data.Position = 0;
+			return data;
 		}
 		public BinaryReader GetReader()
 		{
@@ -601,6 +611,8 @@ public class WbFile : IDisposable
 
 
 		System.Type sublistType = null;
+
+		global::DataInfo chunkDataInfo;
 
 		bool isDebug = false;
 		#region Constructors
@@ -663,6 +675,14 @@ public class WbFile : IDisposable
 		{
 			get { return (DataListInfo)Sig[1]; }
 			set { Sig[1] = (byte)value; }
+		}
+
+		/// <summary>
+		/// the DataInfo of this list's chunks: its DataChunkListAttr's, else the file's DataFileAttr's
+		/// </summary>
+		private global::DataInfo ChunkDataInfo
+		{
+			get { return chunkDataInfo != global::DataInfo.None ? chunkDataInfo : ((DataFileAttr)Attribute.GetCustomAttribute(file.GetType(), typeof(DataFileAttr))).dataInfo; }
 		}
 
 		#endregion
@@ -843,7 +863,7 @@ public class WbFile : IDisposable
 				{
 					if (protoCheck != null)
 					{
-						ChunkList.Add(new FileDataChunk(file, baseObject, true, false));
+						ChunkList.Add(new FileDataChunk(file, baseObject, ChunkDataInfo, true, false));
 						internalChunkOffset++;
 
 						dataListInfo |= DataListInfo.PROTO;
@@ -854,7 +874,7 @@ public class WbFile : IDisposable
 				{
 					if (xmlCheck != null || xmlType != null)
 					{
-						ChunkList.Add(new FileDataChunk(file, baseObject, false, true));
+						ChunkList.Add(new FileDataChunk(file, baseObject, ChunkDataInfo, false, true));
 						internalChunkOffset++;
 						dataListInfo |= DataListInfo.XML;
 					}
@@ -872,6 +892,7 @@ public class WbFile : IDisposable
 				{
 					FileDataList helpList = new FileDataList();
 					item.SetValue(baseObject, helpList, null);
+					helpList.chunkDataInfo = resultAttr.dataInfo;
 					helpList.SetValues("LIST", 0, resultAttr.index, item.GetValue(baseObject, null), file);
 					ChunkList.Add(helpList);
 					internalChunkOffset++;
@@ -880,6 +901,7 @@ public class WbFile : IDisposable
 				{
 					FileDataList helpList = Activator.CreateInstance(item.PropertyType) as FileDataList;
 					item.SetValue(baseObject, helpList, null);
+					helpList.chunkDataInfo = resultAttr.dataInfo;
 					helpList.SetValues("LIST", 0, resultAttr.index, item.GetValue(baseObject, null), file);
 					ChunkList.Add(helpList);
 					internalChunkOffset++;
@@ -999,7 +1021,7 @@ public class WbFile : IDisposable
 		public int Add(object o)
 		{
 			int index = ChunkList.Count;
-			ChunkList.Add(new FileDataChunk(o, file));
+			ChunkList.Add(new FileDataChunk(o, ChunkDataInfo, file));
 			return index;
 		}
 

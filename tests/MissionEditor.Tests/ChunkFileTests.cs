@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -54,4 +55,38 @@ public class ChunkFileTests
 		read.Close();
 		File.Delete(path);
 	}
+
+	[Fact]
+	public void compressedChunkReadsBackSmallerAndAFlippedByteIsRefused()
+	{
+		string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".wbt");
+		string text = string.Join(",", Enumerable.Range(0, 40000));
+		CompressedTextFile file = new CompressedTextFile();
+		file.Create(path);
+		file.Texts.Add(text);
+		file.DoWrite();
+		file.Close();
+
+		CompressedTextFile read = new CompressedTextFile();
+		read.Open(path);
+		object readText = read.Texts[0].GetData<string>();
+		read.Close();
+		byte[] bytes = File.ReadAllBytes(path);
+		bytes[bytes.Length / 2] ^= 0xFF;
+		File.WriteAllBytes(path, bytes);
+		CompressedTextFile damaged = new CompressedTextFile();
+		Assert.Throws<InvalidDataException>(() => damaged.Open(path));
+		damaged.Close();
+		File.Delete(path);
+
+		Assert.Equal(text, readText);
+		Assert.True(bytes.Length < text.Length / 2);
+	}
+}
+
+[DataFileAttr("wbt", 1, 1)]
+public class CompressedTextFile : WbFile
+{
+	[DataChunkListAttr(0, DataInfo.Compressed | DataInfo.Deflate)]
+	public FileDataList Texts { get; set; }
 }
