@@ -179,17 +179,21 @@ public class EditorNodeTests : TempProject
 		Assert.Equal(sub.conditions[0].transform, load.transform.parent);
 	}
 
-	// E17: "Set to Done" is offered in play mode only: on a condition's node it disables the condition, on a submission's it skips it
+	// E17: "Set to Done" is offered in play mode only, on the mission the game's part runs from the exported file and the
+	// editor hooks to: on a condition's node it disables the condition, on a submission's it skips it
 	[Fact]
 	public void setToDoneIsOfferedWhilePlaying()
 	{
 		add("SubMission", "Condition", "Wait For Seconds");
 		((WbConditionWaitForSeconds)sub.conditions[0]).seconds = 1000f;
 		Assert.DoesNotContain("Set to Done", run("rightclick " + at("Wait For Seconds") + "\nshow Mission Editor"));
-		run("play\nframe 3");
-		sub.mission = sub.conditions[0].mission = mission;   // the game's part: links the mission and starts it
-		sub.conditions[0].subMission = sub;
-		mission.startMission();
+		mission.missionId = "m1"; mission.author = "Me"; mission.type = WbMissionType.Mod;
+		mission.constructionSiteSize = WbConstructionSiteSize.Empty;
+		string path = Path.Combine(dir, "m.wbm");
+		Assert.Contains("Mission saved successfully!", run("click File\npath " + path + "\nchoose Export Mission to...\nframe"));
+		EditorHost.Reset();   // a new scene
+		run("menu Mission Editor/Open\nframe\nplay\nmission " + path + "\nframe 3\nclick Hook to Mission\nframe");
+		mission = UnityEngine.Object.FindObjectOfType<WbMission>();
 		Assert.Contains("Set to Done", run("rightclick " + at("Wait For Seconds") + "\nshow Mission Editor"));
 		run("choose Set to Done\nframe");
 		Assert.Equal(WbMissionConditionState.Done, sub.conditions[0].state);

@@ -1,38 +1,20 @@
-// The editor host driving a project window in-process: the mod exporter (job E12's window) as a user sees and clicks it.
-using System;
+// The editor host's commands on a project window in-process: a field set by its label, a file panel answered by `path`,
+// a disabled button as `show` prints it, a click that switches the view (the mod exporter of job E12).
 using System.IO;
 using UnityEditor;
 using Xunit;
 
-public class HostTests : IDisposable
+public class HostTests : TempProject
 {
-	readonly string dir = Path.Combine(Path.GetTempPath(), "hosttests_" + Guid.NewGuid().ToString("N"));
-
-	public HostTests()
-	{
-		Directory.CreateDirectory(Path.Combine(dir, "Assets"));
-		EngineLink.DataPath = Path.Combine(dir, "Assets");
-		EditorHost.Reset();
-	}
-
-	public void Dispose()
-	{
-		EditorHost.Reset();
-		EngineLink.DataPath = null;
-		Directory.Delete(dir, true);
-	}
-
 	[Fact]
 	public void ExporterWindowTakesInputAndSwitchesToUpdate()
 	{
 		string mod = Path.Combine(dir, "m.wbm"), preview = Path.Combine(dir, "p.png");
 		File.WriteAllText(mod, "");
 		WbModExporterWindow.open(mod, WbModExporterWindowModType.Mission, "", "");
-		// no uploader in the temporary Assets: the status check fails and offers to check again
-		Assert.Contains("Button \"Check Steam Status again\"", EditorHost.Run("frame\nshow Publish to Steam"));
+		PublishLanguageTests.waitFor("Steam running and connected.");
 
-		WbModExporterWindow.window.steamStatus = true;
-		string shown = EditorHost.Run("frame\nset Title = Crane Job\npath " + preview + "\nclick Browse\nshow Publish to Steam");
+		string shown = EditorHost.Run("set Title = Crane Job\npath " + preview + "\nclick Browse\nshow Publish to Steam");
 		Assert.Equal("Crane Job", WbModExporterWindow.window.modTitle);
 		Assert.Contains("OpenFilePanel:  -> " + preview, shown);
 		Assert.Contains("TextField \"\" = " + preview, shown);

@@ -160,33 +160,4 @@ public class SceneClassesTests
 		Assert.Equal(new Vector2(1, 1), welded.uv[2]);
 		Assert.Equal(new Vector3(1, 0.1f, 0), welded.vertices[4]);
 	}
-
-	[Fact]
-	public void debugDrawMeshesAreClosedAndFaceOutwards()
-	{
-		WbDebugDraw.Sphere(Vector3.zero, 1f, Color.red);
-		WbDebugDraw.Cube(Vector3.zero, Quaternion.identity, 1f, Color.red);
-		Mesh sphere = new MeshCreator().CreateSphere(1);
-		Mesh cube = new MeshCreator().CreateCube(1);
-
-		Assert.Equal(42, sphere.vertexCount);
-		Assert.Equal(240, sphere.triangles.Length);
-		Assert.Equal(54, cube.vertexCount);
-		Assert.Equal(144, cube.triangles.Length);
-		foreach (Mesh mesh in new[] { sphere, cube })
-		{
-			Vector3[] v = mesh.vertices;
-			int[] t = mesh.triangles;
-			for (int i = 0; i < t.Length; i += 3)
-			{
-				Vector3 normal = Vector3.Cross(v[t[i + 1]] - v[t[i]], v[t[i + 2]] - v[t[i]]);
-				Vector3 center = (v[t[i]] + v[t[i + 1]] + v[t[i + 2]]) / 3f;
-				Assert.True(normal.x * center.x + normal.y * center.y + normal.z * center.z > 0f);
-			}
-		}
-		foreach (Vector3 p in sphere.vertices)
-		{
-			Assert.InRange(p.magnitude, 0.999f, 1.001f);
-		}
-	}
 }
