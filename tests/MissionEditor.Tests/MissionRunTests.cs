@@ -121,6 +121,47 @@ public class MissionRunTests : IDisposable
 		Assert.Equal(WbMissionState.Done, restored.state);
 	}
 
+	// the digging terrain of a fresh scene, registered under the same id, with the target heights the mission loads
+	static WbEarthLogicParent diggingTerrain()
+	{
+		WbEarthLogicParent p = EarthLogicTests.gridObject("DiggingTerrain", 0f).AddComponent<WbEarthLogicParent>();
+		p.restorableObjectId = "terrain";
+		p.StartSetup(null, true);
+		float[] heights = new float[16];
+		heights[5] = heights[6] = -1f;
+		p.StartCoroutine(p.loadTargetHeights(heights));
+		EditorHost.Run("frame 2");
+		return p;
+	}
+
+	[Fact]
+	public void storedDiggingTerrainComesBackIntoAFreshScene()
+	{
+		WbMission m = mission(new[] { condition("WbConditionEventTrigger", "ev", "eventName", "never") });
+		m.startMission();
+		WbEarthLogicParent dug = diggingTerrain();
+		dug.EarthVertices[5].setPosition(new Vector3(1f, -0.5f, 1f));
+		dug.EarthVertices[6].setCompressed(true);
+		EditorHost.Run("frame 3");
+		Dictionary<string, string> stored = WbRestorableObject.registeredObjects.Values.Where(r => r != null).ToDictionary(r => r.restorableObjectId, r => r.getParametersString());
+		float[] heights = dug.EarthVertices.Select(v => v.worldPosition.y).ToArray();
+		Color32[] colors = dug.EarthVertices.Select(v => v.color).ToArray();
+		float progress = dug.DiggingProgress;
+		Assert.True(progress > 0f);
+
+		EditorHost.Reset();
+		EditorHost.Run("play");
+		m.missionData.createMission();
+		WbEarthLogicParent restored = diggingTerrain();
+		foreach (WbRestorableObject r in WbRestorableObject.registeredObjects.Values.Where(r => r != null).ToArray())
+			r.setParameters(stored[r.restorableObjectId]);
+		Assert.Equal(heights, restored.EarthVertices.Select(v => v.worldPosition.y));
+		Assert.Equal(heights, restored.grounds[0].Mesh.vertices.Select(v => v.y));
+		Assert.Equal(progress, restored.DiggingProgress);
+		Assert.True(restored.EarthVertices[6].isCompressed);
+		Assert.Equal(colors, restored.EarthVertices.Select(v => v.color));
+	}
+
 	[Fact]
 	public void conditionsTriggerWhenTheirRuleHolds()
 	{

@@ -3,6 +3,7 @@ using UnityEditor;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Text;
 
 [SelectionBase]
 [ExecuteInEditMode]
@@ -829,10 +830,31 @@ public partial class WbEarthLogicParent : WbRestorableObject {
 	}
 
 	public override void onStore() {
-
+		StringBuilder builder = new StringBuilder();
+		foreach (WbEarthLogicVertex vertex in earthVertices) {
+			if (vertex.worldPosition.y != vertex.startPosition.y || vertex.isCompressed || !vertex.color.Equals(WbEarthLogicVertex.colorNotChanged)) {
+				builder.Append(vertex.indexOnParent + ":" + WbUtility.getString(vertex.worldPosition.y - vertex.startPosition.y) + ":" + WbUtility.getString(vertex.isCompressed) + ":" + WbUtility.getString((Color)vertex.color) + ";");
+			}
+		}
+		addParameter("changedVertices", Convert.ToBase64String(Encoding.UTF8.GetBytes(builder.ToString())));
 	}
 
 	public override void onRestore() {
-		
+		string decodedMessage = Encoding.UTF8.GetString(Convert.FromBase64String(getParameter<string>("changedVertices")));
+		foreach (string vertexValues in decodedMessage.Split(';')) {
+			string[] parts = vertexValues.Split(':');
+			if (!string.IsNullOrEmpty(parts[0]) && earthVertices.Count > int.Parse(parts[0])) {
+				WbEarthLogicVertex vertex = earthVertices[int.Parse(parts[0])];
+				Vector3 pos = vertex.startPosition;
+				pos.y += (float)WbUtility.getValue(parts[1], typeof(float));
+				vertex.setPosition(pos, null, false, false, true, -1, false, false, false, false);
+				vertex.setCompressed((bool)WbUtility.getValue(parts[2], typeof(bool)));
+				vertex.setColor((Color)WbUtility.getValue(parts[3], typeof(Color)), true, false);
+			}
+		}
+		foreach (WbEarthLogicGround ground in grounds) {
+			ground.updateMesh(ground.newVertices, true, true);
+		}
+		restoreDiggingProgress();
 	}
 }
