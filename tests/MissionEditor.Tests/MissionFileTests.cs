@@ -114,7 +114,9 @@ public class MissionFileTests : TempProject
 	[Fact]
 	public void gameBuildsTheMissionFromTheFileAndLoadsItsMeshes()
 	{
-		build("Me");
+		WbMission built = build("Me");
+		Transform finalWall = built.transform.FindChild("FinalStage").FindChild("Final").FindChild("Wall");
+		built.GetComponentsInChildren<WbActionLoadObject>()[0].addObjects(new UnityEngine.Object[] { finalWall.gameObject });   // an entry included in the final stage
 		export();
 		EditorHost.Reset();
 		EditorHost.Run("play\nmission " + path + "\nframe");
@@ -127,8 +129,12 @@ public class MissionFileTests : TempProject
 		Assert.Equal("hello", ((WbActionShowMessage)condition.actions[0]).text);
 		Assert.Same(condition, condition.actions[1].condition);
 
-		Mesh finalMesh = mission.missionData.loadFinalStage().GetComponentInChildren<MeshFilter>().sharedMesh;   // File > Load Final Stage Meshes...
-		Assert.Contains(new Vector3(6, 0, 2), finalMesh.vertices);
+		GameObject finalStage = mission.missionData.loadFinalStage(mission);
+		Assert.Contains(new Vector3(6, 0, 2), finalStage.GetComponentInChildren<MeshFilter>().sharedMesh.vertices);
+		EditorHost.Run("wait 8");
+		GameObject loaded = ((WbActionLoadObject)condition.actions[1]).loadedObjects[1];
+		Assert.Same(finalStage.transform, loaded.transform.parent);
+		Assert.Equal(new Vector3(4, 0, 2), loaded.transform.localPosition);
 		Mesh subMesh = mission.missionData.loadSubmissionStage(mission.subMissions[0]).GetComponentInChildren<MeshFilter>().sharedMesh;
 		Assert.Contains(new Vector3(12, 0, 0), subMesh.vertices);
 	}

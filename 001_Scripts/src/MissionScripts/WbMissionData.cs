@@ -367,7 +367,7 @@ WbMissionData
 		return instance;
 	}
 
-	public GameObject loadFinalStage()
+	public GameObject loadFinalStage(WbMission mission = null)
 	{
 		WbMemoryManager.CleanGarbageWithLimit();
 		Open(PathToMissionDataFile);
@@ -408,6 +408,21 @@ WbMissionData
 						)});
 				lodGroup.RecalculateBounds();
 				index++;
+			}
+			if (mission != null)
+			{
+				WbFinalStateData finalData = finalStateData.GetData<WbFinalStateData>();
+				for (int i = 0; i < finalData.uIDs.Count; i++)
+				{
+					GameObject elementGo = WbMissionPrefabHelper.instantiatePrefab(finalData.prefabNames[i]);
+					if (elementGo != null)
+					{
+						elementGo.transform.parent = finalStage;
+						elementGo.transform.localPosition = finalData.positions[i];
+						elementGo.transform.localRotation = finalData.rotations[i];
+						mission.addObjectConnection(finalData.uIDs[i], elementGo);
+					}
+				}
 			}
 			WbMemoryManager.CleanGarbageWithLimit();
 			Close();
