@@ -40,6 +40,11 @@ public class MissionRunTests : IDisposable
 
 	static WbMission mission(params WbMissionConditionData[][] stages)
 	{
+		return mission("", stages);
+	}
+
+	static WbMission mission(string siteId, params WbMissionConditionData[][] stages)
+	{
 		WbMissionData data = new WbMissionData { missionId = "testMission" };
 		for (int i = 0; i < stages.Length; i++)
 		{
@@ -47,7 +52,17 @@ public class MissionRunTests : IDisposable
 			sub.conditions.AddRange(stages[i]);
 			data.subMissions.Add(sub);
 		}
-		return data.createMission();
+		return data.createMission(null, null, "", siteId);
+	}
+
+	// the game's part: a registered construction site on the 20x20 digging terrain (21 x 21 vertices, 1 m apart, centre 220)
+	static WbConstructionSite constructionSite()
+	{
+		WbConstructionSite site = new GameObject("Site").AddComponent<WbConstructionSite>();
+		site.earthLogicParent = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("DiggingTerrain_2x2"))).GetComponent<WbEarthLogicParent>();
+		site.earthLogicParent.StartSetup(site);
+		site.registerSite();
+		return site;
 	}
 
 	[Fact]
@@ -188,5 +203,66 @@ public class MissionRunTests : IDisposable
 			EngineHost.DataPath = null;
 			Directory.Delete(dir, true);
 		}
+	}
+
+	[Fact]
+	public void diggingStaysActiveUntilTheSiteTerrainReachesItsTarget()
+	{
+		WbConstructionSite site = constructionSite();
+		float[] heights = new float[441];
+		bool[] set = new bool[441];
+		heights[220] = -1f;
+		set[220] = true;
+		WbMission m = mission(site.restorableObjectId, new[] { condition("WbConditionDigging", "dig", "targetHeights", WbUtility.getString(heights), "targetHeightsSet", WbUtility.getString(set)) });
+		m.startMission();
+		EditorHost.Run("frame 5");
+		WbMissionCondition dig = m.subMissions[0].conditions[0];
+		Assert.Equal("testMission", site.connectedMissionId);
+		Assert.Equal(WbMissionConditionState.Active, dig.state);
+
+		WbEarthLogicVertex centre = site.earthLogicParent.EarthVertices[220];
+		centre.setPosition(centre.startPosition + new Vector3(0, -0.5f, 0));
+		EditorHost.Run("frame");
+		Assert.Equal(WbMissionConditionState.Active, dig.state);
+		Assert.Equal(0.5f, dig.ConditionProgress);
+
+		centre.setPosition(centre.startPosition + new Vector3(0, -1f, 0));
+		EditorHost.Run("frame");
+		Assert.Equal(WbMissionConditionState.Done, dig.state);
+	}
+
+	[Fact]
+	public void deliverCargoEndsOnlyAfterItsCargoEnteredTheLocation()
+	{
+		new GameObject("Locations").AddComponent<WbLocationManager>();
+		WbMission m = mission(new[] { condition("WbConditionDeliverCargo", "deliver", "locationType", "Custom", "customScale", WbUtility.getString(new Vector3(4, 4, 4)), "cargoId", "Pallet") });
+		m.startMission();
+		GameObject pallet = new GameObject("Pallet");
+		pallet.AddComponent<BoxCollider>();
+		pallet.AddComponent<WbCargoObject>().cargoId = "Pallet";
+		WbMissionCondition deliver = m.subMissions[0].conditions[0];
+		EditorHost.Run("wait 2\ntrigger enter Locations/CustomLocation - mission_0_deliver Pallet\nwait 0.3");
+		Assert.Equal(WbMissionConditionState.Active, deliver.state);
+
+		EditorHost.Run("wait 1.5");
+		Assert.Equal(WbMissionConditionState.Done, deliver.state);
+		Assert.True(pallet == null);
+		Assert.Null(EngineHost.Find("Locations/CustomLocation - mission_0_deliver"));
+	}
+
+	[Fact]
+	public void craneAreaLocksTheSiteVertices()
+	{
+		WbConstructionSite site = constructionSite();
+		site.craneLocalPositions.Add(new Vector3(5, 0, 5));
+		site.craneLocalRotations.Add(Quaternion.identity);
+		WbMissionConditionData start = condition("WbConditionWaitForSeconds", "start", "seconds", "0");
+		start.actions.Add(action("WbActionCraneArea", "crane"));
+		mission(site.restorableObjectId, new[] { start }, new[] { condition("WbConditionEventTrigger", "later", "eventName", "later") }).startMission();
+		EditorHost.Run("frame 5");
+
+		List<WbEarthLogicVertex> locked = site.earthLogicParent.EarthVertices.FindAll(v => v.locked);
+		Assert.Contains(locked, v => v.worldPosition == new Vector3(5, 0, 5));
+		Assert.All(locked, v => Assert.True(Mathf.Abs(v.worldPosition.x - 5) <= 2 && Mathf.Abs(v.worldPosition.z - 5) <= 2));
 	}
 }

@@ -341,6 +341,15 @@ WbMissionData
 		instance.missionId = missionId;
 		instance.autoStartMission = autoStartMission;
 
+		instance.connectedSiteId = connectedSiteId;
+		WbRestorableObject site;
+		WbRestorableObject.registeredObjects.TryGetValue(connectedSiteId, out site);
+		instance.connectedSite = site as WbConstructionSite;
+		if (instance.connectedSite != null)
+		{
+			instance.connectedSite.connectedMissionId = missionId;
+		}
+
 		if (parent == null)
 		{
 			// do nothing

@@ -377,19 +377,48 @@ internal static class EditorHost
 		return sceneView;
 	}
 
-	// the game's part: reads the mission definition from the .wbm (WbMissionData Open / GetData), creates the mission and starts it
+	// the game's part: the managers the scripts look up (when absent), the mission definition from the .wbm (WbMissionData
+	// Open / GetData), a construction site with the digging terrain of the mission's size (as the New Mission window picks
+	// it), registered and connected to the mission that createMission builds, and the mission's start
 	static void Mission(string path)
 	{
 		if (!Application.isPlaying) { Print("mission: not in play mode"); return; }
-		Type dataType = ProjectTypes().First(t => t.Name == "WbMissionData");
+		foreach (string name in new[] { "WbEventManager", "WbLocationManager", "WbCargoManager" })
+		{
+			Type manager = Project(name);
+			if (Object.FindObjectOfType(manager) != null) continue;
+			Component c = new GameObject(name).AddComponent(manager);
+			MethodInfo init = manager.GetMethod("editorInit");
+			if (init != null) init.Invoke(c, null);
+		}
+		Type dataType = Project("WbMissionData"), siteType = Project("WbConstructionSite");
 		object file = Activator.CreateInstance(dataType);
 		dataType.GetMethod("Open").Invoke(file, new object[] { path });
+		if (!((FileInfo)dataType.GetField("fileInfo").GetValue(file)).Exists) return;   // Open has logged the error
 		object data = dataType.GetMethod("GetData").MakeGenericMethod(dataType).Invoke(file, null);
 		dataType.GetMethod("Close").Invoke(file, null);
 		dataType.GetField("PathToMissionDataFile").SetValue(data, path);
-		object mission = dataType.GetMethod("createMission").Invoke(data, new object[] { null, null, "", "", 0, null });
+
+		object size = dataType.GetField("missionSize").GetValue(data);
+		Component site = new GameObject("ConstructionSite").AddComponent(siteType);
+		siteType.GetField("size").SetValue(site, size);
+		string terrain = size.ToString() == "Empty" ? "" : (string)Project("WbMissionEditorMissionHierarchy").GetMethod("getDiggingTerrainName").Invoke(null, new[] { size });
+		GameObject prefab = string.IsNullOrEmpty(terrain) ? null : Resources.Load(terrain) as GameObject;
+		if (prefab != null)
+		{
+			GameObject earth = (GameObject)Object.Instantiate(prefab);
+			earth.name = terrain;
+			earth.transform.parent = site.transform;
+			Component logic = earth.GetComponent(Project("WbEarthLogicParent"));
+			siteType.GetField("earthLogicParent").SetValue(site, logic);
+			logic.GetType().GetMethod("StartSetup").Invoke(logic, new object[] { site, false });
+		}
+		siteType.GetMethod("registerSite").Invoke(site, null);
+		object mission = dataType.GetMethod("createMission").Invoke(data, new object[] { null, null, "", siteType.GetField("restorableObjectId").GetValue(site), 0, null });
 		mission.GetType().GetMethod("startMission").Invoke(mission, null);
 	}
+
+	static Type Project(string name) { return ProjectTypes().First(t => t.Name == name); }
 
 	// ---- menus, dialogs, panels ----
 	static IEnumerable<Type> ProjectTypes()

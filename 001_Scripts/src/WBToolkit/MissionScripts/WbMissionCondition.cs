@@ -447,6 +447,25 @@ public abstract class WbMissionCondition : WbRestorableObject, IEquatable<WbMiss
 		return new List<WbLocation>(WbLocationManager.locations.Values).FindAll(l => l.locationName == locationName || (locationName == WbLocationName.Undefined && l.locationType == locationType));
 	}
 
+	/// <summary>
+	/// A digging terrain of the condition's own: the prefab at the resources path, set up under the condition at the local pose; null without the prefab
+	/// </summary>
+	protected WbEarthLogicParent loadAlternativeEarthLogicParent(string path, Vector3 position, Quaternion rotation)
+	{
+		GameObject prefab = Resources.Load(path) as GameObject;
+		if (prefab == null)
+			return null;
+		GameObject clone = (GameObject)Instantiate(prefab, transform.transform.TransformPoint(position), rotation.getLocalRotation(transform.rotation));
+		clone.transform.parent = transform;
+		clone.transform.localPosition = position;
+		clone.transform.localRotation = rotation;
+
+		WbEarthLogicParent earthLogicParent = clone.GetComponent<WbEarthLogicParent>();
+		earthLogicParent.restorableObjectId = restorableObjectId + "_altDigging";
+		earthLogicParent.StartSetup(null, true);
+		return earthLogicParent;
+	}
+
 	public virtual List<WbCombinedCargoObject> getRequiredCombinedCargoObjects()
 	{
 		return new List<WbCombinedCargoObject>();

@@ -891,7 +891,10 @@ public class WbMissionEditorMissionHierarchy : EditorWindow
 		allNodes.Clear();
 	}
 
-	public void addAndSelectGroundPlane(WbMission mission, WbConstructionSiteSize missionSize)
+	/// <summary>
+	/// the digging terrain prefab of a site size in Resources, empty for none, null if the size is not supported
+	/// </summary>
+	public static string getDiggingTerrainName(WbConstructionSiteSize missionSize)
 	{
 		string resourcesName;
 		if (missionSize == WbConstructionSiteSize._20X20) {
@@ -920,6 +923,16 @@ public class WbMissionEditorMissionHierarchy : EditorWindow
 		
 		} else {
 			Debug.LogError("Size not supported!");
+			return null;
+		}
+		
+		return resourcesName;
+	}
+
+	public void addAndSelectGroundPlane(WbMission mission, WbConstructionSiteSize missionSize)
+	{
+		string resourcesName = getDiggingTerrainName(missionSize);
+		if(resourcesName == null) {
 			return;
 		}
 		

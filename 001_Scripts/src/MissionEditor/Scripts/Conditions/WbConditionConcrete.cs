@@ -107,11 +107,40 @@ public class WbConditionConcrete : WbMissionCondition
 
     public void loadObjects(WbConstructionKitState stateToSet = WbConstructionKitState.Concrete)
     {
+        loadedObjects.Clear();
+        cElements.Clear();
+        for (int i = 0; i < prefabNames.Count; i++)
+        {
+            GameObject go = includedInFinalStage[i] ? mission.getObjectConnection(uIDs[i]) : WbMissionPrefabHelper.instantiatePrefab(prefabNames[i]);
+            if (go == null)
+            {
+                Debug.LogError("Object with path '" + prefabNames[i] + "' could not be found!");
+                continue;
+            }
+            if (!includedInFinalStage[i])
+            {
+                go.transform.position = transform.TransformPoint(positions[i]);
+                go.transform.rotation = transform.rotation * rotations[i];
+                mission.addObjectConnection(uIDs[i], go);
+            }
+            WbConstructionKitElement element = go.GetComponent<WbConstructionKitElement>();
+            element.setState(stateToSet);
+            if (materials[i].Length > 0)
+                element.setConstructionMaterial((Material)Resources.Load(materials[i], typeof(Material)));
+            loadedObjects.Add(go);
+            cElements.Add(element);
+        }
     }
 
     public override bool checkCondition()
     {
-        return false;
+        if (!initilized)
+            return false;
+        currentProgress = concreteLogicParent.getProgress();
+        ConditionProgress = currentProgress;
+        levelAReached |= activateStepA && currentProgress >= minProgressToReachStepA;
+        levelBReached |= activateStepB && currentProgress >= minProgressToReachStepB;
+        return currentProgress >= minProgressToReach;
     }
 
     public override void endCondition(WbMissionOperation operation)

@@ -95,6 +95,67 @@ public class WbConditionSetObject : WbMissionCondition {
 
     #region implemented abstract members of WbMissionCondition
 
+    public override void initCondition() {
+        if(isInitialized) {
+            return;
+        }
+        for(int i = 0; i < generatedCargoObjects.Count; i++) {
+            WbCombinedCargoObject cargoObject = generatedCargoObjects[i];
+            WbLocationName sourceName = cargoSourceSelection() ? cargoSourceLocationName : WbLocationName.Undefined;
+            WbLocationType sourceType = cargoSourceSelection() ? cargoSourceLocationType : cargoObject.buyLocationType;
+            location = new List<WbLocation>(WbLocationManager.locations.Values).Find(l => l.locationName == sourceName || (sourceName == WbLocationName.Undefined && l.locationType == sourceType));
+            Transform source = location == null ? transform : (location.cargoSpaces.Count > 0 ? location.cargoSpaces[i % location.cargoSpaces.Count] : location.transform);
+            WbCargoObject loaded = WbCargoCombine.instantiateGeneratedCargoObject(cargoObject, source);
+            loaded.CargoGUID = uIDs[i];
+            addConnectedCargoObject(loaded);
+            loadedObjects.Add(loaded.gameObject);
+
+            GameObject triggerObject = new GameObject("SetObjectTrigger" + i);
+            triggerObject.transform.parent = transform;
+            triggerObject.transform.localPosition = cargoObject.position;
+            triggerObject.transform.rotation = transform.rotation * cargoObject.rotation;
+            BoxCollider box = triggerObject.AddComponent<BoxCollider>();
+            box.isTrigger = true;
+            box.center = cargoObject.boundsCenter;
+            box.size = cargoObject.boundsSize;
+            WbConditionSetObjectTrigger setTrigger = triggerObject.AddComponent<WbConditionSetObjectTrigger>();
+            setTrigger.condition = this;
+            setTrigger.generatedCargoObject = cargoObject;
+            setTrigger.cargoId = loaded.CargoID;
+            setTrigger.initalIndex = i;
+            trigger.Add(setTrigger);
+            alreadySet.Add(false);
+        }
+        isInitialized = true;
+    }
+
+    public override bool checkCondition() {
+        ConditionProgress = alreadySet.Count > 0 ? (float)alreadySet.FindAll(set => set).Count / alreadySet.Count : 1f;
+        return !alreadySet.Contains(false);
+    }
+
+    public override void endCondition(WbMissionOperation operation) {
+        foreach(WbConditionSetObjectTrigger setTrigger in trigger) {
+            Destroy(setTrigger.gameObject);
+        }
+        trigger.Clear();
+        removeObjects(WbMissionObjectLifespan.OnConditionEnd);
+    }
+
+    public override void onEndSubMission(WbMissionOperation operation) {
+        removeObjects(WbMissionObjectLifespan.OnSubMissionEnd);
+    }
+
+    public override void onEndMission(WbMissionOperation operation) {
+        removeObjects(WbMissionObjectLifespan.OnMissionEnd);
+    }
+
+    void removeObjects(WbMissionObjectLifespan lifespan) {
+        if(objectLifespan == lifespan && !isDrillingPipe) {
+            destroyConnectedCargoObjects();
+        }
+    }
+
     public override string getDescription() {
         int objectCount = generatedCargoObjects.Count;
         if (objectCount > 0) {

@@ -219,7 +219,7 @@ public class WbLocation : WbRestorableObject
     }
 
     // cargo objects entering or leaving the location trigger fire the enter and exit events of the location events that ask for them
-    static WbCargoObject cargoObjectOf(Collider other)
+    public static WbCargoObject cargoObjectOf(Collider other)
     {
         WbCargoObject cargoObject = null;
         for (Transform t = other.transform; t != null && cargoObject == null; t = t.parent)
@@ -272,6 +272,7 @@ public class WbLocation : WbRestorableObject
     {
         WbEventParameter eventPara = new WbEventParameter();
         eventPara.addParameter("cargoID", cargoObject.CargoID);
+        eventPara.addParameter("cargoObject", cargoObject);
         return eventPara;
     }
 

@@ -181,19 +181,8 @@ public class WbConditionRolling : WbMissionCondition {
 
 		if(mission.connectedSite != null && earthLogicParent == null && mission.connectedSite.earthLogicParent != null)
 			earthLogicParent = mission.connectedSite.earthLogicParent;
-		if(useAlternativeEarthLogicParent && alternativeEarthLogicParentPath != string.Empty) {
-			GameObject prefab = Resources.Load(alternativeEarthLogicParentPath) as GameObject;
-			if(prefab != null) {
-				GameObject clone = (GameObject)Instantiate(prefab, transform.transform.TransformPoint(alternativeEarthLogicParentPosition), alternativeEarthLogicParentRotation.getLocalRotation(transform.rotation));
-				clone.transform.parent = transform;
-				clone.transform.localPosition = alternativeEarthLogicParentPosition;
-				clone.transform.localRotation = alternativeEarthLogicParentRotation;
-
-				earthLogicParent = clone.GetComponent<WbEarthLogicParent>();
-				earthLogicParent.restorableObjectId = restorableObjectId + "_altDigging";
-				earthLogicParent.StartSetup(null, true);
-			}
-		}
+		if(useAlternativeEarthLogicParent && alternativeEarthLogicParentPath != string.Empty)
+			earthLogicParent = loadAlternativeEarthLogicParent(alternativeEarthLogicParentPath, alternativeEarthLogicParentPosition, alternativeEarthLogicParentRotation) ?? earthLogicParent;
 
 		if(earthLogicParent != null) {
 			if(startPosition.Length > 0) {
@@ -220,7 +209,12 @@ public class WbConditionRolling : WbMissionCondition {
 	/// </summary>
 	/// <returns></returns>
 	public override bool checkCondition() {
-		return false;
+		if(earthLogicParent == null || !earthLogicParent.isInitialized) return false;
+		currentProgress = earthLogicParent.getRollingProgress();
+		ConditionProgress = currentProgress;
+		levelAReached |= activateStepA && currentProgress >= minProgressToReachStepA;
+		levelBReached |= activateStepB && currentProgress >= minProgressToReachStepB;
+		return currentProgress >= minProgressToReach;
 	}
 
 

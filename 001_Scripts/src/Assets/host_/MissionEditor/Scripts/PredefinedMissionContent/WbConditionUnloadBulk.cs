@@ -125,7 +125,19 @@ public class WbConditionUnloadBulk : WbMissionCondition
 
   public override bool checkCondition()
   {
-    return false;
+    if (!this.deliverToSandbox && !this.polygonInitialized)
+      return false;
+    float amount = this.deliverToSandbox ? this.sandboxAmountSum : this.getUnloadedAmount() - this.startAmount;
+    this.ConditionProgress = Mathf.Clamp01(amount / this.targetAmount);
+    return amount / this.targetAmount >= 1f;
+  }
+
+  private float getUnloadedAmount()
+  {
+    float amount = 0.0f;
+    foreach (WbEarthLogicVertex vertex in this.earthLogicParent.getVerticesInPolygon(this.polygon))
+      amount += this.functionCategory == WbVehicleFunctionCategory.Excavator ? vertex.amountExcavatorChange : vertex.amountBulkChange;
+    return amount;
   }
 
   public override void endCondition(WbMissionOperation operation)
@@ -179,6 +191,14 @@ public class WbConditionUnloadBulk : WbMissionCondition
 
   public void setAreaMarker()
   {
+    this.polygon = new Vector2[this.markPointIndices.Count];
+    for (int index = 0; index < this.polygon.Length; ++index)
+    {
+      Vector3 position = this.earthLogicParent.EarthVertices[this.markPointIndices[index]].worldPosition;
+      this.polygon[index] = new Vector2(position.x, position.z);
+    }
+    this.startAmount = this.getUnloadedAmount();
+    this.polygonInitialized = true;
   }
 
   public void onSandboxUnload(WbEventParameter p)

@@ -72,6 +72,14 @@ public class WbConditionDeliverCargo : WbMissionCondition
 
     public override void initCondition()
     {
+        foreach (WbLocation location in getTriggerLocations(locationName, locationType, customPosition, customRotation, customScale))
+        {
+            if (location.locationName == WbLocationName.Custom)
+            {
+                customLocation = location;
+            }
+            locationEvents.Add(new WbLocationEventCargo(restorableObjectId + "_" + location.locationName, cargoId, onCargoEnter, onCargoExit, location));
+        }
     }
 
     public override bool checkCondition()
@@ -97,6 +105,16 @@ public class WbConditionDeliverCargo : WbMissionCondition
 
     public override void endCondition(WbMissionOperation operation)
     {
+        foreach (WbLocationEventCargo locationEvent in locationEvents)
+        {
+            locationEvent.unregisterEvent();
+        }
+        locationEvents.Clear();
+        if (customLocation != null)
+        {
+            WbLocationManager.removeCustomLocation(customLocation.LocationId);
+            customLocation = null;
+        }
     }
 
     public override void remoteEndCondition(WbMissionOperation operation)
@@ -243,10 +261,31 @@ public class WbConditionDeliverCargo : WbMissionCondition
 
     public void onCargoEnter(WbEventParameter para)
     {
+        countCargo(para.getValue<WbCargoObject>("cargoObject"), triggerDirection == WbTriggerDirection.OnEnter);
     }
 
     public void onCargoExit(WbEventParameter para)
     {
+        countCargo(para.getValue<WbCargoObject>("cargoObject"), triggerDirection == WbTriggerDirection.OnExit);
+    }
+
+    private void countCargo(WbCargoObject cargoObject, bool arrived)
+    {
+        if (arrived)
+        {
+            currentCargoObjects.AddIfNotContained(cargoObject);
+        }
+        else
+        {
+            currentCargoObjects.Remove(cargoObject);
+        }
+        currentCargoAmount = currentCargoObjects.Count;
+        ConditionProgress = Mathf.Clamp01((float)currentCargoAmount / cargoAmount);
+        if (!cargoEnter && currentCargoAmount >= cargoAmount)
+        {
+            delayedTime = UnityEngine.Time.time + delayTimeFrame;
+        }
+        cargoEnter = currentCargoAmount >= cargoAmount;
     }
 
     private void removeCargoObjects()

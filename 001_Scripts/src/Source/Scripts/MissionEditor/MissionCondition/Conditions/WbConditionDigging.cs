@@ -147,6 +147,62 @@ public class WbConditionDigging : WbMissionCondition
         }
     }
 
+    public override void initCondition()
+    {
+        if (isInitialized)
+            return;
+        if (earthLogicParent == null && mission.connectedSite != null)
+            earthLogicParent = mission.connectedSite.earthLogicParent;
+        if (useAlternativeEarthLogicParent && alternativeEarthLogicParentPath != string.Empty)
+            earthLogicParent = loadAlternativeEarthLogicParent(alternativeEarthLogicParentPath, alternativeEarthLogicParentPosition, alternativeEarthLogicParentRotation) ?? earthLogicParent;
+        if (earthLogicParent != null)
+        {
+            earthLogicParent.markPointIndices = new List<int>(markPointIndices);
+            StartCoroutine(earthLogicParent.loadTargetHeights(targetHeights, setTargetHeightOnStart, targetHeightsSet));
+        }
+        else
+        {
+            Debug.LogError("Digging Terrain for Condition not found.");
+        }
+        isInitialized = true;
+    }
+
+    public override bool checkCondition()
+    {
+        if (earthLogicParent == null || !earthLogicParent.isInitialized)
+            return false;
+        currentProgress = earthLogicParent.DiggingProgress;
+        ConditionProgress = currentProgress;
+        levelAReached |= activateStepA && currentProgress >= minProgressToReachStepA;
+        levelBReached |= activateStepB && currentProgress >= minProgressToReachStepB;
+        return currentProgress >= minProgressToReach;
+    }
+
+    public override void endCondition(WbMissionOperation operation)
+    {
+        if (operation == WbMissionOperation.Restart || earthLogicParent == null)
+            return;
+        if (setTargetOnCondition || (setTargetOnConditionFullfiled && operation == WbMissionOperation.Finish))
+            StartCoroutine(earthLogicParent.setToTargetPosition(targetHeights, targetHeightsSet));
+        deleteAlternative(WbMissionObjectLifespan.OnConditionEnd);
+    }
+
+    public override void onEndSubMission(WbMissionOperation operation)
+    {
+        deleteAlternative(WbMissionObjectLifespan.OnSubMissionEnd);
+    }
+
+    public override void onEndMission(WbMissionOperation operation)
+    {
+        deleteAlternative(WbMissionObjectLifespan.OnMissionEnd);
+    }
+
+    void deleteAlternative(WbMissionObjectLifespan lifespan)
+    {
+        if (useAlternativeEarthLogicParent && deleteAlternativeOn == lifespan && earthLogicParent != null)
+            Destroy(earthLogicParent.gameObject);
+    }
+
     public override string getDescription()
     {
         if (!isDrillingCondition)
