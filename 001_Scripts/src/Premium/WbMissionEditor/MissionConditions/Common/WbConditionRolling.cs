@@ -185,7 +185,7 @@ public class WbConditionRolling : WbMissionCondition {
 			earthLogicParent = loadAlternativeEarthLogicParent(alternativeEarthLogicParentPath, alternativeEarthLogicParentPosition, alternativeEarthLogicParentRotation) ?? earthLogicParent;
 
 		if(earthLogicParent != null) {
-			if(startPosition.Length > 0) {
+			if(startPosition != null && startPosition.Length > 0) {
 				StartCoroutine(earthLogicParent.loadTargetHeights(startPosition, true, startPositionSet, false, null, false, false));
 			}
 			StartCoroutine(earthLogicParent.loadTargetCompression(targetCompression, targetCompressionSet, null));
