@@ -124,6 +124,8 @@ public class WbConditionDeliverCargo : WbMissionCondition
     public override void onEndSubMission(WbMissionOperation operation)
     {
         currentCargoAmount = triggerDirection == WbTriggerDirection.OnEnter ? 0 : -1;
+        currentCargoObjects.Clear();
+        cargoEnter = false;
 
         if (objectLifespan == WbMissionObjectLifespan.OnSubMissionEnd)
         {
