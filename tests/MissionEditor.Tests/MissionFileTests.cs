@@ -129,7 +129,7 @@ public class MissionFileTests : TempProject
 		Assert.Equal("hello", ((WbActionShowMessage)condition.actions[0]).text);
 		Assert.Same(condition, condition.actions[1].condition);
 
-		GameObject finalStage = mission.missionData.loadFinalStage(mission);
+		GameObject finalStage = EngineHost.Find("FinalStage");   // the game's part loads it with the mission
 		Assert.Contains(new Vector3(6, 0, 2), finalStage.GetComponentInChildren<MeshFilter>().sharedMesh.vertices);
 		EditorHost.Run("wait 8");
 		GameObject loaded = ((WbActionLoadObject)condition.actions[1]).loadedObjects[1];

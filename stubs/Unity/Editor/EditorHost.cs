@@ -379,7 +379,7 @@ internal static class EditorHost
 
 	// the game's part: the managers the scripts look up (when absent), the mission definition from the .wbm (WbMissionData
 	// Open / GetData), a construction site with the digging terrain of the mission's size (as the New Mission window picks
-	// it), registered and connected to the mission that createMission builds, and the mission's start
+	// it), registered and connected to the mission that createMission builds, the mission's final stage, and its start
 	static void Mission(string path)
 	{
 		if (!Application.isPlaying) { Print("mission: not in play mode"); return; }
@@ -415,6 +415,7 @@ internal static class EditorHost
 		}
 		siteType.GetMethod("registerSite").Invoke(site, null);
 		object mission = dataType.GetMethod("createMission").Invoke(data, new object[] { null, null, "", siteType.GetField("restorableObjectId").GetValue(site), 0, null });
+		dataType.GetMethod("loadFinalStage").Invoke(data, new[] { mission });   // its elements, registered under their GUIDs for Load Object
 		mission.GetType().GetMethod("startMission").Invoke(mission, null);
 	}
 

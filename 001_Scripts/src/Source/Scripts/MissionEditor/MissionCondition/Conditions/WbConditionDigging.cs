@@ -158,7 +158,7 @@ public class WbConditionDigging : WbMissionCondition
         if (earthLogicParent != null)
         {
             earthLogicParent.markPointIndices = new List<int>(markPointIndices);
-            StartCoroutine(earthLogicParent.loadTargetHeights(targetHeights, setTargetHeightOnStart, targetHeightsSet));
+            StartCoroutine(earthLogicParent.loadTargetHeights(targetHeights, setTargetHeightOnStart, targetHeightsSet, false, earthLogicParent.restoreDiggingProgress));
         }
         else
         {
