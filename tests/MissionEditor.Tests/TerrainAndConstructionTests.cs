@@ -110,6 +110,17 @@ public class TerrainAndConstructionTests : TempProject
 	}
 
 	[Fact]
+	public void embeddedBrushRadiusAndStrengthShapeWhatASceneClickDigs()
+	{
+		WbEarthLogicParent p = terrain();
+		authored<WbConditionDigging>(p);
+		EditorHost.Run("click Circle\nset Radius = 2\nset Strength = -0.1\nsceneclick 2 2");
+		WbEarthLogicParentEditor.radius = 1f;   // the brush's defaults for the other tests
+		WbEarthLogicParentEditor.strength = -0.05f;
+		Assert.True(p.EarthVertices[at(p, 2, 2)].worldPosition.y < -0.09f && p.EarthVertices[at(p, 3, 2)].worldPosition.y < 0f);   // 1 m off: inside radius 2
+	}
+
+	[Fact]
 	public void rollingConditionAndSetDiggingTerrainActionSaveTheirData()
 	{
 		WbEarthLogicParent p = terrain();

@@ -283,18 +283,18 @@ public class WbEarthLogicParentNewEditor : Editor
                 selectedEditTool == WbEarthLogicEditTool.Paint)
             {
                 EditorGUILayout.BeginHorizontal();
-                radius = EditorGUILayout.Slider("Radius", radius, radiusMin, radiusMax);
+                WbEarthLogicParentEditor.radius = EditorGUILayout.Slider("Radius", WbEarthLogicParentEditor.radius, radiusMin, radiusMax);
                 doHelp(evt, "Tip:Use Alt + Shift + Right Mouse Button and move left or right to change radius");
                 EditorGUILayout.EndHorizontal();
             }
             if (selectedEditTool == WbEarthLogicEditTool.Circle && rollingCondition == null)
             {
                 EditorGUILayout.BeginHorizontal();
-                strength = EditorGUILayout.Slider("Strength", strength, strengthMin, strengthMax);
+                WbEarthLogicParentEditor.strength = EditorGUILayout.Slider("Strength", WbEarthLogicParentEditor.strength, strengthMin, strengthMax);
                 doHelp(evt, "Negative: Down\nPositve: up\nZero: No Change\n\nTip: Use Alt + Shift + Right Mouse Button and move up or down to change strength");
                 EditorGUILayout.EndHorizontal();
                 EditorGUILayout.BeginHorizontal();
-                doSmoothing = WbEditorGUI.OnOffSwitch("Do Smoothing", doSmoothing);
+                WbEarthLogicParentEditor.doSmoothing = WbEditorGUI.OnOffSwitch("Do Smoothing", WbEarthLogicParentEditor.doSmoothing);
                 doHelp(evt, "Smooth while drawing.");
                 EditorGUILayout.EndHorizontal();
             }
