@@ -215,9 +215,21 @@ public static class HandleUtility {
 
 public static class Handles {
 	public static Color color { get; set; }
-	public static Quaternion RotationHandle(Quaternion rotation, Vector3 position) { return rotation; }
-	public static Vector3 PositionHandle(Vector3 position, Quaternion rotation) { return position; }
-	public static float RadiusHandle(Quaternion rotation, Vector3 position, float radius) { return radius; }
+	// the host's scene drag (from the last scene point to the new one) moves the handle nearest its start, found in the Layout pass before it
+	internal static bool dragging;
+	internal static Vector3 dragFrom, dragTo;
+	static int calls, hot = -1;
+	static float nearest;
+	internal static void BeginEvent() { calls = 0; if (Event.current.type == EventType.Layout) { hot = -1; nearest = 0.5f; } }
+	static T moved<T>(T value, float distance, T dragged) {
+		int id = calls++;
+		if (dragging && Event.current.type == EventType.Layout && distance < nearest) { nearest = distance; hot = id; }
+		return dragging && Event.current.type == EventType.MouseDrag && id == hot ? dragged : value;
+	}
+	static float flat(Vector3 a, Vector3 b) { a.y = b.y; return Vector3.Distance(a, b); }
+	public static Quaternion RotationHandle(Quaternion rotation, Vector3 position) { return moved(rotation, flat(position, dragFrom), Quaternion.LookRotation(new Vector3(dragTo.x - position.x, 0f, dragTo.z - position.z))); }
+	public static Vector3 PositionHandle(Vector3 position, Quaternion rotation) { return moved(position, flat(position, dragFrom), new Vector3(dragTo.x, position.y, dragTo.z)); }
+	public static float RadiusHandle(Quaternion rotation, Vector3 position, float radius) { return moved(radius, Mathf.Abs(flat(position, dragFrom) - radius), flat(position, dragTo)); }
 	public static void ArrowCap(int controlID, Vector3 position, Quaternion rotation, float size) { }
 	public static void CircleCap(int controlID, Vector3 position, Quaternion rotation, float size) { }
 	public static void DrawBezier(Vector3 startPosition, Vector3 endPosition, Vector3 startTangent, Vector3 endTangent, Color color, Texture2D texture, float width) { }

@@ -164,6 +164,17 @@ public class EditorNodeTests : TempProject
 		Assert.Empty(delete.loadedObjects);
 	}
 
+	// E8: a scene drag from a handle's point moves the handle: the custom position's, then the radius's on its circle
+	[Fact]
+	public void aSceneDragMovesAConditionsHandles()
+	{
+		add("SubMission", "Condition", "Context Trigger");
+		run("click " + at("Context Trigger") + "\nframe\nset locationType = Custom\nset locationName = Mission\nframe\nsceneclick 0 0\nscenedrag 1 2\nsceneclick 1 4\nscenedrag 1 5\nframe");
+		WbConditionContextTrigger trigger = (WbConditionContextTrigger)sub.conditions[0];
+		Assert.Equal(new Vector3(1, 0, 2), trigger.transform.TransformPoint(trigger.customPosition));
+		Assert.Equal(3f, trigger.triggerRadius);
+	}
+
 	// E9: a model dropped from the project onto a condition's node: Dynamic makes nothing yet, Static a LoadObject action
 	[Fact]
 	public void aModelDroppedOnAConditionAsksAndAddsALoadObjectAction()

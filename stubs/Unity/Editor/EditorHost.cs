@@ -339,13 +339,19 @@ internal static class EditorHost
 		int button = a.Length > 2 && char.IsDigit(a[2][0]) ? int.Parse(a[2]) : 0;
 		EventType[] types = cmd == "sceneclick" ? new[] { EventType.MouseDown, EventType.MouseUp } : new[] { EventType.MouseDrag };
 		if (cmd == "sceneclick") Imgui.MouseDownButton = button;
-		SceneGui(Ev(EventType.Layout));
-		foreach (EventType t in types)
+		Handles.dragTo = new Vector3(x, 0f, z);
+		Handles.dragging = cmd == "scenedrag" && button == 0;
+		try
 		{
-			Event e = Ev(t, x, 1000 - z, button);
-			e.control = a.Contains("ctrl"); e.alt = a.Contains("alt"); e.shift = a.Contains("shift");
-			SceneGui(e);
+			SceneGui(Ev(EventType.Layout));
+			foreach (EventType t in types)
+			{
+				Event e = Ev(t, x, 1000 - z, button);
+				e.control = a.Contains("ctrl"); e.alt = a.Contains("alt"); e.shift = a.Contains("shift");
+				SceneGui(e);
+			}
 		}
+		finally { Handles.dragging = false; Handles.dragFrom = Handles.dragTo; }
 	}
 
 	static void SceneGui(Event e)
@@ -355,6 +361,7 @@ internal static class EditorHost
 		Camera.current = sv.camera;
 		SceneView.currentDrawingSceneView = SceneView.lastActiveSceneView = sv;
 		Event.current = e;
+		Handles.BeginEvent();
 		Imgui.Begin(sceneGui);
 		try
 		{
