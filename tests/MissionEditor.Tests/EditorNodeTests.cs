@@ -147,9 +147,9 @@ public class EditorNodeTests : TempProject
 
 		Directory.CreateDirectory(Path.Combine(dir, "Assets/Resources/Cargo"));
 		File.WriteAllText(Path.Combine(dir, "Assets/Resources/Cargo/Crate.prefab"), "{ \"name\": \"Crate\", \"components\": [ { \"type\": \"WbCargoObject\" } ] }");
-		PrefabUtility.InstantiatePrefab(Resources.Load("Cargo/Crate"));
+		run("place Assets/Resources/Cargo/Crate.prefab under Mission at 1 0 2");
 		add("SubMission", "Condition", "Set Object");
-		run("click " + at("Set Object") + "\nframe\nset Is Drilling Pipe = true\nselect Crate\nkey G ctrl alt\nframe");   // its [HotkeyAction]
+		run("click " + at("Set Object") + "\nframe\nset Is Drilling Pipe = true\nselect Mission/Crate\nkey G ctrl alt\nframe");   // its [HotkeyAction]
 		WbConditionSetObject setObject = (WbConditionSetObject)sub.conditions[1];
 		Assert.True(setObject.isDrillingPipe);
 		Assert.Single(setObject.generatedCargoObjects);

@@ -79,6 +79,7 @@ internal static class EditorHost
 				case "scenedrag": Frame(() => Scene(cmd, arg.Split(' '))); break;
 				case "scene": foreach (GameObject r in EngineLink.SceneRoots()) PrintObject(r, ""); break;
 				case "inspect": Inspect(arg); break;
+				case "place": Place(arg); break;
 				case "event": FireEvent(arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)); break;
 				case "trigger": Trigger(arg); break;
 				case "play": EngineLink.EnterPlayMode(); break;
@@ -115,6 +116,7 @@ internal static class EditorHost
 		if (Application.isPlaying) EngineLink.ExitPlayMode();
 		EngineLink.NewScene();
 		SceneViewInstance();
+		try { Assembly.Load("MissionEditor"); } catch (Exception) { }   // the project's scripts, loaded from the start as in Unity
 	}
 
 	// ---- frame loop ----
@@ -538,6 +540,19 @@ internal static class EditorHost
 		string comps = string.Join(", ", EngineLink.Components(go).Where(c => !(c is Transform)).Select(c => c.GetType().Name));
 		Print(indent + go.name + (go.activeSelf ? "" : " (inactive)") + (comps.Length > 0 ? " [" + comps + "]" : ""));
 		foreach (GameObject c in EngineLink.Children(go)) PrintObject(c, indent + "  ");
+	}
+
+	// a prefab dragged from the Project window into the Hierarchy: its instance knows its prefab; under a scene object, at a world point
+	static void Place(string arg)
+	{
+		string[] a = arg.Split(new[] { " at " }, StringSplitOptions.None), u = a[0].Split(new[] { " under " }, StringSplitOptions.None);
+		Object prefab = AssetDatabase.LoadAssetAtPath(u[0].Trim(), typeof(GameObject));
+		GameObject parent = u.Length > 1 ? EngineLink.Find(u[1].Trim()) : null;
+		if (!EngineLink.Alive(prefab) || (u.Length > 1 && !EngineLink.Alive(parent))) { Print("No object: " + a[0]); return; }
+		GameObject go = (GameObject)PrefabUtility.InstantiatePrefab(prefab);
+		if (parent != null) go.transform.parent = parent.transform;
+		float[] p = a.Length > 1 ? a[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(Imgui.ParseF).ToArray() : null;
+		if (p != null) go.transform.position = new Vector3(p[0], p[1], p[2]);
 	}
 
 	static void Inspect(string arg)
