@@ -111,6 +111,20 @@ public class MissionFileTests : TempProject
 		Assert.Equal("Test/Wall", WbMissionPrefabHelper.getPrefabPath(wall.gameObject));
 	}
 
+	// Open File with no mission in the scene closes the file it read: Export Mission writes it again
+	[Fact]
+	public void openFileWithoutAMissionThenExportToTheSameFile()
+	{
+		build("Me");
+		export();
+		EditorHost.Reset();
+		WbMissionPrefabHelper.instance = null;   // as in a fresh editor: no helper hooked yet
+		EditorHost.Run("menu Mission Editor/Open\nframe\npath " + path);
+		WbMissionEditorMissionHierarchy.loadXML();
+		UnityEngine.Object.FindObjectOfType<WbMission>().author = "Me";   // the build from the file leaves the author to the editor's user
+		Assert.Contains("Mission saved successfully!", export());
+	}
+
 	[Fact]
 	public void gameBuildsTheMissionFromTheFileAndLoadsItsMeshes()
 	{

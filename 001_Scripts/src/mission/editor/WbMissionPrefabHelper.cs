@@ -28,6 +28,22 @@ public class WbMissionPrefabHelper : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The helper the hierarchy hooked, else the one of the mission in the scene (made there when the mission has none yet)
+	/// </summary>
+	private static WbMissionPrefabHelper helper
+	{
+		get
+		{
+			if (instance == null)
+			{
+				WbMission mission = FindObjectOfType<WbMission>();
+				instance = mission == null ? null : mission.gameObject.GetOrAddComponent<WbMissionPrefabHelper>();
+			}
+			return instance;
+		}
+	}
+
+	/// <summary>
 	/// "Assets/Resources/Foo/Bar.prefab" -> "Foo/Bar", empty if the asset is not under a Resources folder
 	/// </summary>
 	private static string getResourcesPath(string assetPath)
@@ -95,26 +111,26 @@ public class WbMissionPrefabHelper : MonoBehaviour
 	/// </summary>
 	public static string gameObjectToGUID(GameObject go, bool markSceneDirty = false)
 	{
-		int index = instance.guidObjects.IndexOf(go);
+		int index = helper.guidObjects.IndexOf(go);
 		if (index == -1)
 		{
-			index = instance.guidObjects.Count;
-			instance.guidObjects.Add(go);
-			instance.guids.Add(Guid.NewGuid().ToString());
+			index = helper.guidObjects.Count;
+			helper.guidObjects.Add(go);
+			helper.guids.Add(Guid.NewGuid().ToString());
 #if UNITY_EDITOR
 			if (markSceneDirty)
 			{
-				EditorUtility.SetDirty(instance);
+				EditorUtility.SetDirty(helper);
 			}
 #endif
 		}
-		return instance.guids[index];
+		return helper.guids[index];
 	}
 
 	public static GameObject guidToGameObject(string guid)
 	{
-		int index = instance.guids.IndexOf(guid);
-		return index == -1 ? null : instance.guidObjects[index];
+		int index = helper.guids.IndexOf(guid);
+		return index == -1 ? null : helper.guidObjects[index];
 	}
 
 	/// <summary>
@@ -122,22 +138,25 @@ public class WbMissionPrefabHelper : MonoBehaviour
 	/// </summary>
 	public static void addGuidConnection(GameObject go, string guid)
 	{
-		int index = instance.guids.IndexOf(guid);
+		int index = helper.guids.IndexOf(guid);
 		if (index == -1)
 		{
-			instance.guidObjects.Add(go);
-			instance.guids.Add(guid);
+			helper.guidObjects.Add(go);
+			helper.guids.Add(guid);
 		}
 		else
 		{
-			instance.guidObjects[index] = go;
+			helper.guidObjects[index] = go;
 		}
 	}
 
 	public static void clearGuidConnections()
 	{
-		instance.guidObjects.Clear();
-		instance.guids.Clear();
+		if (instance != null)
+		{
+			instance.guidObjects.Clear();
+			instance.guids.Clear();
+		}
 	}
 
 	/// <summary>
@@ -157,7 +176,7 @@ public class WbMissionPrefabHelper : MonoBehaviour
 
 	public static bool isIgnoreInFinalStage(GameObject go)
 	{
-		return instance.ignoredInFinalStage.Contains(go);
+		return helper.ignoredInFinalStage.Contains(go);
 	}
 
 	/// <summary>
@@ -165,15 +184,15 @@ public class WbMissionPrefabHelper : MonoBehaviour
 	/// </summary>
 	public static void ignoreInFinalStage(GameObject go)
 	{
-		if (!instance.ignoredInFinalStage.Contains(go))
+		if (!helper.ignoredInFinalStage.Contains(go))
 		{
-			instance.ignoredInFinalStage.Add(go);
+			helper.ignoredInFinalStage.Add(go);
 		}
 	}
 
 	public static void dontIgnoreInFinalStage(GameObject go)
 	{
-		instance.ignoredInFinalStage.Remove(go);
+		helper.ignoredInFinalStage.Remove(go);
 	}
 
 	/// <summary>

@@ -2438,6 +2438,7 @@ public class WbMissionEditorMissionHierarchy : EditorWindow
 				EditorUtility.DisplayProgressBar("Loading Mission", string.Empty, 1f);
 			}
 			
+			missionData.Close();
 			EditorUtility.ClearProgressBar();
 		} 
 	}
