@@ -212,7 +212,7 @@ public class LibraryTests : IDisposable
 		Assert.Equal(new object[] { 800, WbLocationType.Harbour, 0, 400 }, new object[] { WbLocationManager.getPriceForCargoID("Wall01"), WbLocationManager.getLocationTypeForCargoID("Wall01"),
 			WbLocationManager.getPriceForCargoID("Roof"), WbLocationManager.getFactoryObjectPrice(new WbCombinedCargoObject { cargoObjectType = WbCargoObjectType.Wall, prefabNames = { "a", "b" } }) });
 		WbTextManager.currentLanguage = "en";
-		Assert.Equal("Error en: fromLocationTypeHarbour", WbLocationManager.getFromLocationDescription(WbLocationName.Undefined, WbLocationType.Harbour));
+		Assert.Equal("from a harbour", WbLocationManager.getFromLocationDescription(WbLocationName.Undefined, WbLocationType.Harbour));
 
 		// cargo entering and leaving a custom location: the events that ask for its id fire after the location's delay
 		WbLocation yard = WbLocationManager.createCustomLocation("yard", Vector3.zero, Vector3.zero, new Vector3(10, 5, 10));
