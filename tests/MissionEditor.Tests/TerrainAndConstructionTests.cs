@@ -121,6 +121,16 @@ public class TerrainAndConstructionTests : TempProject
 	}
 
 	[Fact]
+	public void aSceneDragMovesAPolygonPointThroughItsHandle()
+	{
+		WbEarthLogicParent p = terrain();
+		authored<WbConditionDigging>(p);
+		EditorHost.Run("sceneclick 0.6 0.6\nscenedrag 1.6 1.1\nframe");
+		Assert.Equal(new Vector3(1.6f, 0f, 1.1f), p.polyPoints[0]);
+		Assert.Equal(at(p, 2, 1), p.markPointIndices[0]);   // the vertex it marks follows
+	}
+
+	[Fact]
 	public void rollingConditionAndSetDiggingTerrainActionSaveTheirData()
 	{
 		WbEarthLogicParent p = terrain();

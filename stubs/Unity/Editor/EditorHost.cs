@@ -345,7 +345,7 @@ internal static class EditorHost
 		Handles.dragging = cmd == "scenedrag" && button == 0;
 		try
 		{
-			SceneGui(Ev(EventType.Layout));
+			SceneGui(Ev(EventType.Layout, x, 1000 - z));
 			foreach (EventType t in types)
 			{
 				Event e = Ev(t, x, 1000 - z, button);
