@@ -147,9 +147,9 @@ public class EditorNodeTests : TempProject
 
 		Directory.CreateDirectory(Path.Combine(dir, "Assets/Resources/Cargo"));
 		File.WriteAllText(Path.Combine(dir, "Assets/Resources/Cargo/Crate.prefab"), "{ \"name\": \"Crate\", \"components\": [ { \"type\": \"WbCargoObject\" } ] }");
-		PrefabUtility.InstantiatePrefab(Resources.Load("Cargo/Crate"));
+		run("place Assets/Resources/Cargo/Crate.prefab under Mission at 1 0 2");
 		add("SubMission", "Condition", "Set Object");
-		run("click " + at("Set Object") + "\nframe\nset Is Drilling Pipe = true\nselect Crate\nkey G ctrl alt\nframe");   // its [HotkeyAction]
+		run("click " + at("Set Object") + "\nframe\nset Is Drilling Pipe = true\nselect Mission/Crate\nkey G ctrl alt\nframe");   // its [HotkeyAction]
 		WbConditionSetObject setObject = (WbConditionSetObject)sub.conditions[1];
 		Assert.True(setObject.isDrillingPipe);
 		Assert.Single(setObject.generatedCargoObjects);
@@ -162,6 +162,17 @@ public class EditorNodeTests : TempProject
 		Assert.Equal(new[] { wall }, delete.loadedObjects);
 		run("click #10\nframe");   // the element's delete button
 		Assert.Empty(delete.loadedObjects);
+	}
+
+	// E8: a scene drag from a handle's point moves the handle: the custom position's, then the radius's on its circle
+	[Fact]
+	public void aSceneDragMovesAConditionsHandles()
+	{
+		add("SubMission", "Condition", "Context Trigger");
+		run("click " + at("Context Trigger") + "\nframe\nset locationType = Custom\nset locationName = Mission\nframe\nsceneclick 0 0\nscenedrag 1 2\nsceneclick 1 4\nscenedrag 1 5\nframe");
+		WbConditionContextTrigger trigger = (WbConditionContextTrigger)sub.conditions[0];
+		Assert.Equal(new Vector3(1, 0, 2), trigger.transform.TransformPoint(trigger.customPosition));
+		Assert.Equal(3f, trigger.triggerRadius);
 	}
 
 	// E9: a model dropped from the project onto a condition's node: Dynamic makes nothing yet, Static a LoadObject action

@@ -79,6 +79,7 @@ internal static class EditorHost
 				case "scenedrag": Frame(() => Scene(cmd, arg.Split(' '))); break;
 				case "scene": foreach (GameObject r in EngineLink.SceneRoots()) PrintObject(r, ""); break;
 				case "inspect": Inspect(arg); break;
+				case "place": Place(arg); break;
 				case "event": FireEvent(arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)); break;
 				case "trigger": Trigger(arg); break;
 				case "play": EngineLink.EnterPlayMode(); break;
@@ -115,6 +116,7 @@ internal static class EditorHost
 		if (Application.isPlaying) EngineLink.ExitPlayMode();
 		EngineLink.NewScene();
 		SceneViewInstance();
+		try { Assembly.Load("MissionEditor"); } catch (Exception) { }   // the project's scripts, loaded from the start as in Unity
 	}
 
 	// ---- frame loop ----
@@ -339,13 +341,19 @@ internal static class EditorHost
 		int button = a.Length > 2 && char.IsDigit(a[2][0]) ? int.Parse(a[2]) : 0;
 		EventType[] types = cmd == "sceneclick" ? new[] { EventType.MouseDown, EventType.MouseUp } : new[] { EventType.MouseDrag };
 		if (cmd == "sceneclick") Imgui.MouseDownButton = button;
-		SceneGui(Ev(EventType.Layout));
-		foreach (EventType t in types)
+		Handles.dragTo = new Vector3(x, 0f, z);
+		Handles.dragging = cmd == "scenedrag" && button == 0;
+		try
 		{
-			Event e = Ev(t, x, 1000 - z, button);
-			e.control = a.Contains("ctrl"); e.alt = a.Contains("alt"); e.shift = a.Contains("shift");
-			SceneGui(e);
+			SceneGui(Ev(EventType.Layout, x, 1000 - z));
+			foreach (EventType t in types)
+			{
+				Event e = Ev(t, x, 1000 - z, button);
+				e.control = a.Contains("ctrl"); e.alt = a.Contains("alt"); e.shift = a.Contains("shift");
+				SceneGui(e);
+			}
 		}
+		finally { Handles.dragging = false; Handles.dragFrom = Handles.dragTo; }
 	}
 
 	static void SceneGui(Event e)
@@ -355,6 +363,7 @@ internal static class EditorHost
 		Camera.current = sv.camera;
 		SceneView.currentDrawingSceneView = SceneView.lastActiveSceneView = sv;
 		Event.current = e;
+		Handles.BeginEvent();
 		Imgui.Begin(sceneGui);
 		try
 		{
@@ -561,6 +570,19 @@ internal static class EditorHost
 		string comps = string.Join(", ", EngineLink.Components(go).Where(c => !(c is Transform)).Select(c => c.GetType().Name));
 		Print(indent + go.name + (go.activeSelf ? "" : " (inactive)") + (comps.Length > 0 ? " [" + comps + "]" : ""));
 		foreach (GameObject c in EngineLink.Children(go)) PrintObject(c, indent + "  ");
+	}
+
+	// a prefab dragged from the Project window into the Hierarchy: its instance knows its prefab; under a scene object, at a world point
+	static void Place(string arg)
+	{
+		string[] a = arg.Split(new[] { " at " }, StringSplitOptions.None), u = a[0].Split(new[] { " under " }, StringSplitOptions.None);
+		Object prefab = AssetDatabase.LoadAssetAtPath(u[0].Trim(), typeof(GameObject));
+		GameObject parent = u.Length > 1 ? EngineLink.Find(u[1].Trim()) : null;
+		if (!EngineLink.Alive(prefab) || (u.Length > 1 && !EngineLink.Alive(parent))) { Print("No object: " + a[0]); return; }
+		GameObject go = (GameObject)PrefabUtility.InstantiatePrefab(prefab);
+		if (parent != null) go.transform.parent = parent.transform;
+		float[] p = a.Length > 1 ? a[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(Imgui.ParseF).ToArray() : null;
+		if (p != null) go.transform.position = new Vector3(p[0], p[1], p[2]);
 	}
 
 	static void Inspect(string arg)

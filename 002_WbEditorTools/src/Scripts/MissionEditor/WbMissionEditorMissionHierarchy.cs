@@ -2451,6 +2451,7 @@ public class WbMissionEditorMissionHierarchy : EditorWindow
 				EditorUtility.DisplayProgressBar("Loading Mission", string.Empty, 1f);
 			}
 			
+			missionData.Close();
 			EditorUtility.ClearProgressBar();
 		} 
 	}
