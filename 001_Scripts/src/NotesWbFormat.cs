@@ -978,7 +978,7 @@ public class WbFile : IDisposable
 			}
 			else if (((int)dataListInfo & 1) > 0)
 			{
-				return (T)WbSerializeManager.Deserialize<T>(((FileDataChunk)ChunkList[1]).GetSubStream(), false, false);
+				return (T)WbSerializeManager.Deserialize<T>(((FileDataChunk)ChunkList[0]).GetSubStream(), false, false);
 			}
 
 			return default(T);

@@ -82,6 +82,33 @@ public class ChunkFileTests
 		Assert.Equal(text, readText);
 		Assert.True(bytes.Length < text.Length / 2);
 	}
+
+	[Fact]
+	public void xmlOnlyFileReadsBackThroughGetData()
+	{
+		string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".wbx");
+		XmlTextFile file = new XmlTextFile { title = "hello" };
+		file.Create(path);
+		file.DoWrite();
+		file.Close();
+
+		XmlTextFile read = new XmlTextFile();
+		read.Open(path);
+		XmlTextFile data = read.GetData<XmlTextFile>();
+		read.Close();
+		File.Delete(path);
+
+		Assert.Equal("hello", data.title);
+	}
+}
+
+[System.Xml.Serialization.XmlType("text")]
+[DataFileAttr("wbx", 1, 1, DataListInfo.XML)]
+public class XmlTextFile : WbFile
+{
+	public string title = "";
+	[DataChunkListAttr(0)]
+	public FileDataList Texts { get; set; }
 }
 
 [DataFileAttr("wbt", 1, 1)]
