@@ -55,13 +55,15 @@ public class MissionRunTests : IDisposable
 		return data.createMission(null, null, "", siteId);
 	}
 
-	// the game's part: a registered construction site on the 20x20 digging terrain (21 x 21 vertices, 1 m apart, centre 220)
+	// the game's part, as the host's mission command sets it up: a registered construction site on the 20x20 digging terrain
+	// (21 x 21 vertices, 1 m apart, centre 220), which registers under an id from the site's once it is set up
 	static WbConstructionSite constructionSite()
 	{
-		WbConstructionSite site = new GameObject("Site").AddComponent<WbConstructionSite>();
-		site.earthLogicParent = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("DiggingTerrain_2x2"))).GetComponent<WbEarthLogicParent>();
-		site.earthLogicParent.StartSetup(site);
+		WbConstructionSite site = new GameObject("ConstructionSite").AddComponent<WbConstructionSite>();
 		site.registerSite();
+		site.earthLogicParent = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("DiggingTerrain_2x2"))).GetComponent<WbEarthLogicParent>();
+		site.earthLogicParent.restorableObjectId = site.restorableObjectId + "_diggingTerrain";
+		site.earthLogicParent.StartSetup(site, true);
 		return site;
 	}
 
@@ -136,45 +138,56 @@ public class MissionRunTests : IDisposable
 		Assert.Equal(WbMissionState.Done, restored.state);
 	}
 
-	// the digging terrain of a fresh scene, registered under the same id, with the target heights the mission loads
-	static WbEarthLogicParent diggingTerrain()
-	{
-		WbEarthLogicParent p = EarthLogicTests.gridObject("DiggingTerrain", 0f).AddComponent<WbEarthLogicParent>();
-		p.restorableObjectId = "terrain";
-		p.StartSetup(null, true);
-		float[] heights = new float[16];
-		heights[5] = heights[6] = -1f;
-		p.StartCoroutine(p.loadTargetHeights(heights));
-		EditorHost.Run("frame 2");
-		return p;
-	}
-
+	// a mission that the game's part started, stored the way the game saves (each registered object's parameters) and
+	// restored into a fresh scene the way it loads a save: the same site, createMission with its id, then setParameters on
+	// each object with a stored id, the terrain before its setup is done; dug heights and both progresses come back
 	[Fact]
-	public void storedDiggingTerrainComesBackIntoAFreshScene()
+	public void storedMissionComesBackOnTheSiteTerrainAndDiggingEnds()
 	{
-		WbMission m = mission(new[] { condition("WbConditionEventTrigger", "ev", "eventName", "never") });
-		m.startMission();
-		WbEarthLogicParent dug = diggingTerrain();
-		dug.EarthVertices[5].setPosition(new Vector3(1f, -0.5f, 1f));
-		dug.EarthVertices[6].setCompressed(true);
-		EditorHost.Run("frame 3");
+		float[] heights = new float[441];
+		bool[] set = new bool[441];
+		heights[220] = -1f;
+		set[220] = true;
+		WbMissionData data = new WbMissionData { missionId = "dig", missionSize = WbConstructionSiteSize._20X20 };
+		WbSubMissionData stage = new WbSubMissionData { submissionId = "s0" };
+		stage.conditions.Add(condition("WbConditionDigging", "dig", "targetHeights", WbUtility.getString(heights), "targetHeightsSet", WbUtility.getString(set)));
+		stage.conditions.Add(condition("WbConditionUnloadBulk", "unload", "functionCategory", "Excavator", "targetAmount", "-0.04", "markPointIndices", WbUtility.getString(new List<int> { 176, 180, 264, 260 })));
+		data.subMissions.Add(stage);
+		string path = Path.Combine(Path.GetTempPath(), "stored_" + Guid.NewGuid().ToString("N") + ".wbm");
+		data.Create(path);
+		data.DoWrite();
+		data.Close();
+		EditorHost.Run("mission " + path + "\nframe 5");
+		File.Delete(path);
+		WbMission m = UnityEngine.Object.FindObjectOfType<WbMission>();
+		WbEarthLogicVertex centre = m.connectedSite.earthLogicParent.EarthVertices[220];
+		centre.setPosition(centre.startPosition + new Vector3(0, -0.5f, 0), functionCategory: WbVehicleFunctionCategory.Excavator);
+		EditorHost.Run("frame 5");   // the terrain smooths the dug vertex with its neighbours
+		float[] dugHeights = m.connectedSite.earthLogicParent.EarthVertices.Select(v => v.worldPosition.y).ToArray();
+		float progress = m.subMissions[0].conditions[0].ConditionProgress;
+		Assert.InRange(progress, 0.1f, 0.5f);
+		Assert.Equal(0.5f, m.subMissions[0].conditions[1].ConditionProgress, 5);
 		Dictionary<string, string> stored = WbRestorableObject.registeredObjects.Values.Where(r => r != null).ToDictionary(r => r.restorableObjectId, r => r.getParametersString());
-		float[] heights = dug.EarthVertices.Select(v => v.worldPosition.y).ToArray();
-		Color32[] colors = dug.EarthVertices.Select(v => v.color).ToArray();
-		float progress = dug.DiggingProgress;
-		Assert.True(progress > 0f);
 
 		EditorHost.Reset();
+		WbEventManager.clearData();
 		EditorHost.Run("play");
-		m.missionData.createMission();
-		WbEarthLogicParent restored = diggingTerrain();
-		foreach (WbRestorableObject r in WbRestorableObject.registeredObjects.Values.Where(r => r != null).ToArray())
-			r.setParameters(stored[r.restorableObjectId]);
-		Assert.Equal(heights, restored.EarthVertices.Select(v => v.worldPosition.y));
-		Assert.Equal(heights, restored.grounds[0].Mesh.vertices.Select(v => v.y));
-		Assert.Equal(progress, restored.DiggingProgress);
-		Assert.True(restored.EarthVertices[6].isCompressed);
-		Assert.Equal(colors, restored.EarthVertices.Select(v => v.color));
+		WbConstructionSite site = constructionSite();
+		WbMission restored = data.createMission(null, null, "", site.restorableObjectId);
+		foreach (WbRestorableObject r in UnityEngine.Object.FindObjectsOfType<WbRestorableObject>())
+			if (stored.ContainsKey(r.restorableObjectId))
+				r.setParameters(stored[r.restorableObjectId]);
+		EditorHost.Run("frame 5");
+		Assert.Equal(dugHeights, site.earthLogicParent.EarthVertices.Select(v => v.worldPosition.y));
+		Assert.Equal(dugHeights.Take(441), site.earthLogicParent.grounds[0].Mesh.vertices.Select(v => v.y));
+		WbMissionCondition dig = restored.subMissions[0].conditions[0];
+		Assert.Equal(progress, dig.ConditionProgress);
+		Assert.Equal(0.5f, restored.subMissions[0].conditions[1].ConditionProgress, 5);
+
+		centre = site.earthLogicParent.EarthVertices[220];
+		centre.setPosition(centre.startPosition + new Vector3(0, -1f, 0));
+		EditorHost.Run("frame");
+		Assert.Equal(WbMissionConditionState.Done, dig.state);
 	}
 
 	[Fact]

@@ -388,7 +388,8 @@ internal static class EditorHost
 
 	// the game's part: the managers the scripts look up (when absent), the mission definition from the .wbm (WbMissionData
 	// Open / GetData), a construction site with the digging terrain of the mission's size (as the New Mission window picks
-	// it), registered and connected to the mission that createMission builds, the mission's final stage, and its start
+	// it; restorable under an id from the site's), registered and connected to the mission that createMission builds, the
+	// mission's final stage, and its start
 	static void Mission(string path)
 	{
 		if (!Application.isPlaying) { Print("mission: not in play mode"); return; }
@@ -411,6 +412,7 @@ internal static class EditorHost
 		object size = dataType.GetField("missionSize").GetValue(data);
 		Component site = new GameObject("ConstructionSite").AddComponent(siteType);
 		siteType.GetField("size").SetValue(site, size);
+		siteType.GetMethod("registerSite").Invoke(site, null);
 		string terrain = size.ToString() == "Empty" ? "" : (string)Project("WbMissionEditorMissionHierarchy").GetMethod("getDiggingTerrainName").Invoke(null, new[] { size });
 		GameObject prefab = string.IsNullOrEmpty(terrain) ? null : Resources.Load(terrain) as GameObject;
 		if (prefab != null)
@@ -420,9 +422,9 @@ internal static class EditorHost
 			earth.transform.parent = site.transform;
 			Component logic = earth.GetComponent(Project("WbEarthLogicParent"));
 			siteType.GetField("earthLogicParent").SetValue(site, logic);
-			logic.GetType().GetMethod("StartSetup").Invoke(logic, new object[] { site, false });
+			logic.GetType().GetField("restorableObjectId").SetValue(logic, siteType.GetField("restorableObjectId").GetValue(site) + "_diggingTerrain");
+			logic.GetType().GetMethod("StartSetup").Invoke(logic, new object[] { site, true });   // registered once set up, so a save stores it
 		}
-		siteType.GetMethod("registerSite").Invoke(site, null);
 		object mission = dataType.GetMethod("createMission").Invoke(data, new object[] { null, null, "", siteType.GetField("restorableObjectId").GetValue(site), 0, null });
 		dataType.GetMethod("loadFinalStage").Invoke(data, new[] { mission });   // its elements, registered under their GUIDs for Load Object
 		mission.GetType().GetMethod("startMission").Invoke(mission, null);

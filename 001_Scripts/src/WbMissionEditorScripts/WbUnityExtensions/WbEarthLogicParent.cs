@@ -832,14 +832,18 @@ public partial class WbEarthLogicParent : WbRestorableObject {
 	public override void onStore() {
 		StringBuilder builder = new StringBuilder();
 		foreach (WbEarthLogicVertex vertex in earthVertices) {
-			if (vertex.worldPosition.y != vertex.startPosition.y || vertex.isCompressed || !vertex.color.Equals(WbEarthLogicVertex.colorNotChanged)) {
-				builder.Append(vertex.indexOnParent + ":" + WbUtility.getString(vertex.worldPosition.y - vertex.startPosition.y) + ":" + WbUtility.getString(vertex.isCompressed) + ":" + WbUtility.getString((Color)vertex.color) + ";");
+			if (vertex.worldPosition.y != vertex.startPosition.y || vertex.isCompressed || !vertex.color.Equals(WbEarthLogicVertex.colorNotChanged) || vertex.amountBulkChange != 0f || vertex.amountExcavatorChange != 0f) {
+				builder.Append(vertex.indexOnParent + ":" + WbUtility.getString(vertex.worldPosition.y - vertex.startPosition.y) + ":" + WbUtility.getString(vertex.isCompressed) + ":" + WbUtility.getString((Color)vertex.color) + ":" + WbUtility.getString(vertex.amountBulkChange) + ":" + WbUtility.getString(vertex.amountExcavatorChange) + ";");
 			}
 		}
 		addParameter("changedVertices", Convert.ToBase64String(Encoding.UTF8.GetBytes(builder.ToString())));
 	}
 
 	public override void onRestore() {
+		if (!isInitialized) {
+			initializedCallbacks.Add(onRestore);   // the stored vertices are applied once the setup is done
+			return;
+		}
 		string decodedMessage = Encoding.UTF8.GetString(Convert.FromBase64String(getParameter<string>("changedVertices")));
 		foreach (string vertexValues in decodedMessage.Split(';')) {
 			string[] parts = vertexValues.Split(':');
@@ -850,6 +854,8 @@ public partial class WbEarthLogicParent : WbRestorableObject {
 				vertex.setPosition(pos, null, false, false, true, -1, false, false, false, false);
 				vertex.setCompressed((bool)WbUtility.getValue(parts[2], typeof(bool)));
 				vertex.setColor((Color)WbUtility.getValue(parts[3], typeof(Color)), true, false);
+				vertex.amountBulkChange = (float)WbUtility.getValue(parts[4], typeof(float));
+				vertex.amountExcavatorChange = (float)WbUtility.getValue(parts[5], typeof(float));
 			}
 		}
 		foreach (WbEarthLogicGround ground in grounds) {

@@ -70,6 +70,7 @@ public class WbConditionUnloadBulk : WbMissionCondition
   public WbMissionObjectLifespan deleteAlternativeOn = WbMissionObjectLifespan.OnConditionEnd;
   [HideInMissionEditorInspector]
   public bool isInitialized;
+  private bool startAmountRestored;
 
   public override void initCondition()
   {
@@ -197,7 +198,9 @@ public class WbConditionUnloadBulk : WbMissionCondition
       Vector3 position = this.earthLogicParent.EarthVertices[this.markPointIndices[index]].worldPosition;
       this.polygon[index] = new Vector2(position.x, position.z);
     }
-    this.startAmount = this.getUnloadedAmount();
+    if (!this.startAmountRestored)
+      this.startAmount = this.getUnloadedAmount();
+    this.startAmountRestored = false;
     this.polygonInitialized = true;
   }
 
@@ -210,6 +213,7 @@ public class WbConditionUnloadBulk : WbMissionCondition
   {
     base.onRestore();
     this.startAmount = this.getParameter<float>("startAmount");
+    this.startAmountRestored = this.state != WbMissionConditionState.Inactive;   // a begun condition keeps the amount it started from
     if (this.deliverToSandbox && this.hasParameter("sandboxAmountSum"))
       this.sandboxAmountSum = this.getParameter<float>("sandboxAmountSum");
     if (this.state == WbMissionConditionState.Active)

@@ -203,6 +203,22 @@ public class WbConditionDigging : WbMissionCondition
             Destroy(earthLogicParent.gameObject);
     }
 
+    public override void onRestore()
+    {
+        base.onRestore();
+        if (state == WbMissionConditionState.Active || (useAlternativeEarthLogicParent && subMission.state == WbMissionState.Active && state == WbMissionConditionState.Triggerd))
+            initCondition();
+        levelAReached = getParameter<bool>("levelAReached");
+        levelBReached = getParameter<bool>("levelBReached");
+    }
+
+    public override void onStore()
+    {
+        base.onStore();
+        addParameter("levelAReached", levelAReached);
+        addParameter("levelBReached", levelBReached);
+    }
+
     public override string getDescription()
     {
         if (!isDrillingCondition)
