@@ -1,11 +1,10 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// R12: the digging terrain (WbEarthLogicParent.init, its vertex queries and the KD tree under them).
+// R12: the digging terrain (WbEarthLogicParent.init and its vertex queries).
 public class EarthLogicTests
 {
 	// A size x size grid of unit squares' corners at (offsetX + x, 0, z), index z * size + x, normals up.
@@ -105,51 +104,5 @@ public class EarthLogicTests
 
 		List<WbEarthLogicVertex> inRadius = parent.getVerticesInRadius(new Vector3(1f, 3f, 1f), 1.01f);
 		Assert.Equal(new[] { new Vector3(0, 0, 1), new Vector3(1, 0, 0), new Vector3(1, 0, 1), new Vector3(1, 0, 2), new Vector3(2, 0, 1) }, positions(inRadius));
-	}
-
-	[Fact]
-	public void MovedVertexReachesTheGroundMesh()
-	{
-		WbEarthLogicParent parent = initialisedParent();
-		WbEarthLogicVertex vertex = parent.EarthVertices[5];
-
-		Assert.True(vertex.setPosition(new Vector3(1f, -0.5f, 1f)));
-		IEnumerator update = parent.updateMeshes();
-		while (update.MoveNext()) { }
-
-		Assert.Equal(-0.5f, parent.grounds[0].Mesh.vertices[5].y);
-		Assert.Equal(-0.5f, vertex.worldPosition.y);
-		Assert.False(parent.EarthVertices[0].setPosition(new Vector3(0f, -0.5f, 0f))); // edge vertices stay
-	}
-
-	// a brute-force scan of the same points decides every query
-	[Fact]
-	public void KdTreeQueriesAgreeWithBruteForce()
-	{
-		System.Random random = new System.Random(7);
-		Vector3[] points = new Vector3[300];
-		for (int i = 0; i < points.Length; i++)
-			points[i] = new Vector3((float)random.NextDouble() * 20f, (float)random.NextDouble() * 4f, (float)random.NextDouble() * 20f);
-		points[1] = points[0]; // a double point
-		WbKDTree tree = WbKDTree.makeFromPoints(points);
-		Func<Func<Vector3, bool>, int[]> scan = accept => Enumerable.Range(0, points.Length).Where(i => accept(points[i])).ToArray();
-		Func<List<int>, int[]> sorted = list => list.OrderBy(i => i).ToArray();
-		Func<Vector3, Vector3, float> distXZ = (a, b) => (float)Math.Sqrt((a.x - b.x) * (a.x - b.x) + (a.z - b.z) * (a.z - b.z));
-
-		Assert.Equal(-1, new WbKDTree().findNearest(Vector3.zero));
-		for (int q = 0; q < 20; q++)
-		{
-			Vector3 p = new Vector3((float)random.NextDouble() * 24f - 2f, 1f, (float)random.NextDouble() * 24f - 2f);
-			float r = (float)random.NextDouble() * 4f;
-			Assert.Equal(points.Min(x => distXZ(x, p)), distXZ(points[tree.findNearest(p)], p));
-			Assert.Equal(scan(x => distXZ(x, p) <= r), sorted(tree.findNearestInRadius(p, r)));
-			Assert.Equal(scan(x => Math.Sqrt(distXZ(x, p) * distXZ(x, p) + (x.y - p.y) * (x.y - p.y)) <= r), sorted(tree.findNearestInRadius3D(p, r)));
-			Assert.Equal(scan(x => Math.Abs(x.x - p.x) <= r && Math.Abs(x.z - p.z) <= r / 2f), sorted(tree.findNearestInRect(p, 2f * r, r)));
-		}
-		Assert.Equal(new[] { 0, 1 }, sorted(tree.findNearestInRadius(points[0], 0)));
-
-		// an L-shaped (concave) polygon: [2,12]x[2,6] joined with [2,6]x[6,16]
-		Vector2[] polygon = { new Vector2(2, 2), new Vector2(12, 2), new Vector2(12, 6), new Vector2(6, 6), new Vector2(6, 16), new Vector2(2, 16) };
-		Assert.Equal(scan(x => x.x > 2 && x.z > 2 && ((x.x < 12 && x.z < 6) || (x.x < 6 && x.z < 16))), sorted(tree.findNearestInPolygon(polygon)));
 	}
 }

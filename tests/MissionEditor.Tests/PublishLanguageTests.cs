@@ -25,9 +25,9 @@ public class PublishLanguageTests : TempProject
 		string mod = Path.Combine(dir, "crane.wbvm"), preview = Path.Combine(dir, "preview.png");
 		File.WriteAllText(mod, "mod");
 		File.WriteAllBytes(preview, new Texture2D(4, 4).EncodeToPNG());
-		WbModExporterWindow.open(mod, WbModExporterWindowModType.Vehicle, "Crane");
+		WbModExporterWindow.open(mod, WbModExporterWindowModType.Vehicle);
 		waitFor("Steam running and connected.");
-		EditorHost.Run("set #5 = " + preview + "\nset #12 = Lifts\nset #15 = Public\nclick Upload");
+		EditorHost.Run("path " + preview + "\nclick Browse\nset Title = Crane\nset #12 = Lifts\nset #15 = Public\nclick Upload");
 		Assert.Contains("Upload successful!", waitFor("Upload successful!"));
 		string item = Path.Combine(dir, "Assets/Editor/MissionEditor/SteamUploader/Workshop/1");
 		Assert.Equal(new[] { "crane.wbvm", "Crane", "Lifts", "k_ERemoteStoragePublishedFileVisibilityPublic" }, File.ReadAllLines(Path.Combine(item, "item.txt")));

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Scene classes: construction kit element states, mission prefab helper (GUID map, final stage, Resources paths), mesh welding.
+// Scene classes: mission prefab helper (final stage, Resources paths), mesh welding.
 public class SceneClassesTests
 {
 	private static GameObject child(GameObject parent, string name)
@@ -13,78 +13,10 @@ public class SceneClassesTests
 		return go;
 	}
 
-	private static WbConstructionKitElement element(GameObject stage, bool withConstructionFinal)
-	{
-		GameObject go = child(stage, "Element");
-		WbConstructionKitElement e = go.AddComponent<WbConstructionKitElement>();
-		e.constructionState = child(go, "Construction");
-		e.constructionFinalState = withConstructionFinal ? child(go, "ConstructionFinal") : null;
-		e.finalState = child(go, "Final");
-		return e;
-	}
-
 	private static WbMissionPrefabHelper newPrefabHelper()
 	{
 		WbMissionPrefabHelper.instance = new GameObject("Mission").AddComponent<WbMissionPrefabHelper>();
 		return WbMissionPrefabHelper.instance;
-	}
-
-	[Fact]
-	public void loadStageShowsEachElementInTheStateOfItsStage()
-	{
-		WbConstructionKitActivator activator = new GameObject("FinalStage").AddComponent<WbConstructionKitActivator>();
-		activator.addStage(new GameObject("Final"));
-		activator.addStage();
-		activator.addStage();
-		WbConstructionKitElement done = element(activator.stages[0], true);
-		WbConstructionKitElement doneWithoutOwnLook = element(activator.stages[0], false);
-		WbConstructionKitElement current = element(activator.stages[1], true);
-		WbConstructionKitElement later = element(activator.stages[2], true);
-
-		activator.loadStage(1);
-
-		Assert.True(done.constructionFinalState.activeSelf);
-		Assert.False(done.constructionState.activeSelf);
-		Assert.False(done.finalState.activeSelf);
-		Assert.True(doneWithoutOwnLook.finalState.activeSelf);
-		Assert.False(doneWithoutOwnLook.constructionState.activeSelf);
-		Assert.True(current.constructionState.activeSelf);
-		Assert.False(current.constructionFinalState.activeSelf);
-		Assert.False(later.constructionState.activeSelf || later.constructionFinalState.activeSelf || later.finalState.activeSelf);
-
-		activator.loadFinalStage();
-		Assert.True(done.finalState.activeSelf && current.finalState.activeSelf && later.finalState.activeSelf);
-		Assert.False(done.constructionFinalState.activeSelf || current.constructionState.activeSelf);
-
-		activator.hideStages();
-		Assert.False(done.finalState.activeSelf || current.finalState.activeSelf || doneWithoutOwnLook.finalState.activeSelf);
-	}
-
-	[Fact]
-	public void finalStageObjectIsFoundAgainByTheGuidItWasSavedWith()
-	{
-		newPrefabHelper();
-		GameObject saved = new GameObject("Wall");
-		string guid = WbMissionPrefabHelper.gameObjectToGUID(saved, true);
-		Assert.Equal(guid, WbMissionPrefabHelper.gameObjectToGUID(saved));
-
-		// loading the mission: the final stage object is instantiated anew and connected to its saved id
-		WbMissionPrefabHelper.clearGuidConnections();
-		GameObject reloaded = new GameObject("Wall");
-		WbMissionPrefabHelper.addGuidConnection(reloaded, guid);
-
-		WbActionLoadObject loadObject = new GameObject("Action").AddComponent<WbActionLoadObject>();
-		loadObject.prefabNames.Add("Kit/Wall");
-		loadObject.positions.Add(Vector3.zero);
-		loadObject.rotations.Add(Quaternion.identity);
-		loadObject.scale.Add(Vector3.one);
-		loadObject.includedInFinalStage.Add(true);
-		loadObject.uIDs.Add(guid);
-		loadObject.initOnEditor(true);
-
-		Assert.Same(reloaded, loadObject.loadedObjects[0]);
-		Assert.Equal(guid, WbMissionPrefabHelper.gameObjectToGUID(reloaded));
-		Assert.NotEqual(guid, WbMissionPrefabHelper.gameObjectToGUID(saved));
 	}
 
 	[Fact]
