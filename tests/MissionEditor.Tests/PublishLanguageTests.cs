@@ -27,7 +27,8 @@ public class PublishLanguageTests : TempProject
 		File.WriteAllBytes(preview, new Texture2D(4, 4).EncodeToPNG());
 		WbModExporterWindow.open(mod, WbModExporterWindowModType.Vehicle);
 		waitFor("Steam running and connected.");
-		EditorHost.Run("path " + preview + "\nclick Browse\nset Title = Crane\nset #12 = Lifts\nset #15 = Public\nclick Upload");
+		Assert.Contains("Button \"Upload\" (disabled)", EditorHost.Run("path " + preview + "\nclick Browse\nset Title = Crane\nshow Publish to Steam"));   // no description yet
+		EditorHost.Run("set #12 = Lifts\nset #15 = Public\nclick Upload");
 		Assert.Contains("Upload successful!", waitFor("Upload successful!"));
 		string item = Path.Combine(dir, "Assets/Editor/MissionEditor/SteamUploader/Workshop/1");
 		Assert.Equal(new[] { "crane.wbvm", "Crane", "Lifts", "k_ERemoteStoragePublishedFileVisibilityPublic" }, File.ReadAllLines(Path.Combine(item, "item.txt")));
