@@ -8,7 +8,7 @@ using Xunit;
 public class EarthLogicTests
 {
 	// A size x size grid of unit squares' corners at (offsetX + x, 0, z), index z * size + x, normals up.
-	internal static GameObject gridObject(string name, float offsetX, int size = 4)
+	static GameObject gridObject(string name, float offsetX, int size = 4)
 	{
 		Mesh mesh = new Mesh();
 		Vector3[] vertices = new Vector3[size * size];

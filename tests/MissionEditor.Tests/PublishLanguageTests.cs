@@ -9,7 +9,7 @@ using Xunit;
 public class PublishLanguageTests : TempProject
 {
 	// runs frames until the shown window holds the text (the uploader answers from its own process)
-	internal static string waitFor(string text)
+	static string waitFor(string text)
 	{
 		string shown = "";
 		for (int i = 0; i < 100 && !shown.Contains(text); i++) {

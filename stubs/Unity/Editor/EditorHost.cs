@@ -449,7 +449,7 @@ internal static class EditorHost
 	// the game's part: WbEventManager.fireEvent(name, parameter) with the key=value pairs as string parameters
 	static void FireEvent(string[] a)
 	{
-		Type manager = ProjectTypes().First(t => t.Name == "WbEventManager"), parameterType = ProjectTypes().First(t => t.Name == "WbEventParameter");
+		Type manager = Project("WbEventManager"), parameterType = Project("WbEventParameter");
 		object parameter = Activator.CreateInstance(parameterType);
 		foreach (string kv in a.Skip(1))
 			parameterType.GetMethod("addParameter").Invoke(parameter, new object[] { kv.Substring(0, Math.Max(0, kv.IndexOf('='))), kv.Substring(kv.IndexOf('=') + 1) });

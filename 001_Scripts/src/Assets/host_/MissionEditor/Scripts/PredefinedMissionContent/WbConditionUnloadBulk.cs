@@ -89,19 +89,7 @@ public class WbConditionUnloadBulk : WbMissionCondition
       if ((Object) this.mission.connectedSite != (Object) null && (Object) this.earthLogicParent == (Object) null)
       {
         if (this.useAlternativeEarthLogicParent && this.alternativeEarthLogicParentPath != string.Empty)
-        {
-          GameObject gameObject1 = Resources.Load(this.alternativeEarthLogicParentPath) as GameObject;
-          if ((Object) gameObject1 != (Object) null)
-          {
-            GameObject gameObject2 = Object.Instantiate((Object) gameObject1, this.transform.transform.TransformPoint(this.alternativeEarthLogicParentPosition), this.alternativeEarthLogicParentRotation.getLocalRotation(this.transform.rotation)) as GameObject;
-            gameObject2.transform.parent = this.transform;
-            gameObject2.transform.localPosition = this.alternativeEarthLogicParentPosition;
-            gameObject2.transform.localRotation = this.alternativeEarthLogicParentRotation;
-            this.earthLogicParent = gameObject2.GetComponent<WbEarthLogicParent>();
-            this.earthLogicParent.restorableObjectId = this.restorableObjectId + "_altDigging";
-            this.earthLogicParent.StartSetup((WbConstructionSite) null, true);
-          }
-        }
+          this.earthLogicParent = this.loadAlternativeEarthLogicParent(this.alternativeEarthLogicParentPath, this.alternativeEarthLogicParentPosition, this.alternativeEarthLogicParentRotation);
         else
           this.earthLogicParent = this.mission.connectedSite.earthLogicParent;
       }
