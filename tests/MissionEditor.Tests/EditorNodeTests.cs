@@ -95,6 +95,18 @@ public class EditorNodeTests : TempProject
 		Assert.IsType<WbActionDeleteObject>(condition.actions[condition.actions.FindIndex(a => a is WbActionLoadObject) + 1]);
 	}
 
+	// E5, E6: the palette windows as the editor restores them after a reload or restart, drawn with no open() before
+	[Fact]
+	public void restoredPaletteWindowsOfferTheirTypesToDrag()
+	{
+		add("SubMission", "Condition", "Wait For Seconds");
+		EditorWindow.GetWindow<WbMissionEditorConditionWindow>(false);
+		EditorWindow.GetWindow<WbMissionEditorActionWindow>(false);
+		run("frame\ndrag Digging to SubMission\nframe\ndrag Set Digging Terrain to Wait For Seconds\nframe");
+		Assert.Single(sub.conditions.OfType<WbConditionDigging>());
+		Assert.Single(sub.conditions[0].actions.OfType<WbActionSetDiggingTerrain>());
+	}
+
 	// E7: reparent, reorder, enable/disable, collapse, delete and Alt-copy through the nodes
 	[Fact]
 	public void nodesAreMovedToggledCollapsedDeletedAndCopied()

@@ -233,4 +233,14 @@ public class LibraryTests : IDisposable
 		EditorHost.Run("wait 1");
 		Assert.Equal(new[] { "enter Wall01", "exit Wall01" }, fired);
 	}
+
+	// GUI helpers: a vertical block leaves the indent as it found it; an enum popup keeps a value its list lacks
+	[Fact]
+	public void guiHelpersKeepIndentAndValue()
+	{
+		int indent = EditorGUI.indentLevel;
+		using (new WbEditorGUIVerticalBlock()) { }
+		Assert.Equal(indent, EditorGUI.indentLevel);
+		Assert.Equal(FontStyle.Bold, WbEditorGUI.EnumPopup("Style", FontStyle.Bold, (Action<object>)null, "Normal", "Italic"));
+	}
 }

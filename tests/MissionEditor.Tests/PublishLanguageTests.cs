@@ -103,5 +103,10 @@ public class PublishLanguageTests : TempProject
 		// editor style to custom style
 		Assert.Contains("Copy completed", EditorHost.Run("set #5 = boldLabel\nset #6 = questionMark\nclick #7"));
 		Assert.Equal(new object[] { "questionMark", FontStyle.Bold }, new object[] { skin.customStyles[2].name, skin.customStyles[2].fontStyle });
+		// a skin without custom styles: the editor style has nowhere to go
+		File.WriteAllText(Path.Combine(dir, "Assets/Editor/Plain.guiskin"), "{ \"customStyles\": [] }");
+		string plain = EditorHost.Run("select Assets/Editor/Plain.guiskin\nclick #7\nshow");
+		Assert.DoesNotContain("Exception", plain);
+		Assert.Contains("#7 Button \"Copy\"", plain);
 	}
 }

@@ -65,6 +65,7 @@ public class WbConstructionKitHelper
 				{
 					element.finalState = element.gameObject;
 				}
+				EditorUtility.SetDirty(element);
 			}
 		}
 	}

@@ -25,7 +25,7 @@ public class WbMissionEditorLanguageWindow : EditorWindow {
     void setupGUIStyle() {
         searchField = GUI.skin.FindStyle("ToolbarSeachTextField");
         searchDelete = GUI.skin.FindStyle("ToolbarSeachCancelButton");
-        largeWhiteLabel = EditorStyles.whiteLargeLabel;
+        largeWhiteLabel = new GUIStyle(EditorStyles.whiteLargeLabel);
         largeWhiteLabel.fixedHeight = 25;
     }
 

@@ -129,7 +129,7 @@ public class WbMissionEditorConditionWindow : EditorWindow
         }
         Event currentEvent = Event.current;
         if (iconStyle == null) setupGuiStyles();
-        if (conditionTypes == null || conditionTypes.Count == 0) conditionTypes = WbMissionEditorHelper.getAllInheritTypes(typeof(WbMissionCondition), false, null);
+        if (conditionTypes == null || conditionTypes.Count == 0 || conditionTypesOptions == null) { conditionTypes = new List<Type>(); initalized = false; init(); }
 
         scrollPosition = EditorGUILayout.BeginScrollView(scrollPosition);
 
@@ -147,7 +147,7 @@ public class WbMissionEditorConditionWindow : EditorWindow
                     if (OnChosen != null)
                     {
                         OnChosen(conditionTypes[i]);
-                        Close();
+                        close = true;
                     }
                 }
 
@@ -156,7 +156,7 @@ public class WbMissionEditorConditionWindow : EditorWindow
                 if (OnChosen != null)
                 {
                     OnChosen(conditionTypes[i]);
-                    Close();
+                    close = true;
                 }
             }
 

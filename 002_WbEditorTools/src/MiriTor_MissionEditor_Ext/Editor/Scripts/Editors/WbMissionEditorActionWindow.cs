@@ -121,7 +121,7 @@ public class WbMissionEditorActionWindow : EditorWindow
         }
         Event currentEvent = Event.current;
         if (iconStyle == null) setupGuiStyles();
-        if (actionTypes == null || actionTypes.Count == 0) actionTypes = WbMissionEditorHelper.getAllInheritTypes(typeof(WbMissionAction), false, null);
+        if (actionTypes == null || actionTypes.Count == 0 || actionTypesOptions == null) { actionTypes = new List<Type>(); actionTextures = new List<Texture2D>(); initalized = false; init(); }
 
         scrollPosition = EditorGUILayout.BeginScrollView(scrollPosition);
 
@@ -138,7 +138,7 @@ public class WbMissionEditorActionWindow : EditorWindow
                     if (OnChosen != null)
                     {
                         OnChosen(actionTypes[i]);
-                        Close();
+                        close = true;
                     }
                 }
 
@@ -147,7 +147,7 @@ public class WbMissionEditorActionWindow : EditorWindow
                 if (OnChosen != null)
                 {
                     OnChosen(actionTypes[i]);
-                    Close();
+                    close = true;
                 }
             }
 

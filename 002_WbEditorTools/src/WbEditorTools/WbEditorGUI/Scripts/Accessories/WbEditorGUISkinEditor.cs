@@ -62,6 +62,7 @@ public class WbEditorGUISkinEditor : Editor
             GUIStyle toStyle = skin.GetStyle(builtinAndCustomGUISkinStyles[to]);
             GUIStyle newStyle = new GUIStyle(fromStyle);
             newStyle.name = toStyle.name;
+            Undo.RecordObject(skin, "Copy Style");
             int builtindex = to - builtinGUISkinStyles.Length;
             if (builtindex >= 0)
             {
@@ -71,6 +72,7 @@ public class WbEditorGUISkinEditor : Editor
             {
                 skin.GetType().InvokeMember(builtinAndCustomGUISkinStyles[to], BindingFlags.SetProperty, null, skin, new object[] { newStyle });
             }
+            EditorUtility.SetDirty(skin);
         }
 
         WbEditorSplitter.Splitter(Color.white, 1);
@@ -79,20 +81,23 @@ public class WbEditorGUISkinEditor : Editor
         List<string> styleNames = new List<string>();
         foreach (var styleProperty in allEditorStyles)
         {
-            styleNames.Add(styleProperty.Name);
+            if (styleProperty.PropertyType == typeof(GUIStyle))
+                styleNames.Add(styleProperty.Name);
         }
         styleNames.Sort();
 
         fromEditor = EditorGUILayout.Popup("From:", fromEditor, styleNames.ToArray());
         toEditor = EditorGUILayout.Popup("To:", toEditor, customStyles);
 
-        if (GUILayout.Button("Copy"))
+        if (GUILayout.Button("Copy") && toEditor < customStyles.Length)
         {
             GUIStyle fromStyle = (GUIStyle)typeof(EditorStyles).GetProperty(styleNames[fromEditor], BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null, null);
             GUIStyle toStyle = skin.GetStyle(customStyles[toEditor]);
             GUIStyle newStyle = new GUIStyle(fromStyle);
             newStyle.name = toStyle.name;
+            Undo.RecordObject(skin, "Copy Style");
             skin.customStyles[toEditor] = newStyle;
+            EditorUtility.SetDirty(skin);
             if (skin.customStyles[toEditor] == newStyle)
             {
                 Debug.Log("Copy completed");

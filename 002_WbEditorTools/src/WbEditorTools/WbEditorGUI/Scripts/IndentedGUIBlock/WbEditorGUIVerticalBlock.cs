@@ -7,6 +7,7 @@ public class WbEditorGUIVerticalBlock : IDisposable
     public WbEditorGUIVerticalBlock(params GUILayoutOption[] options)
     {
         GUILayout.BeginVertical(options);
+        EditorGUI.indentLevel++;
     }
 
     public WbEditorGUIVerticalBlock(GUIStyle style, params GUILayoutOption[] options)

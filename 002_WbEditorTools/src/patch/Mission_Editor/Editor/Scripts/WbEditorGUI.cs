@@ -151,7 +151,8 @@ public class WbEditorGUI : Editor
 		bool wasChanged = GUI.changed;
 		GUI.changed = false;
 		
-		Enum ret = (Enum) Enum.Parse (value.GetType(), list [EditorGUILayout.Popup (name, list.IndexOf (value.ToString ()), list.ToArray ())]);
+		int index = EditorGUILayout.Popup (name, list.IndexOf (value.ToString ()), list.ToArray ());
+		Enum ret = index < 0 ? value : (Enum) Enum.Parse (value.GetType(), list [index]);
 		
 		if (GUI.changed && callback != null) {
 			Debug.Log(ret);
