@@ -48,6 +48,15 @@ public class LibraryTests : IDisposable
 	}
 
 	[Fact]
+	public void containerHookFunctionNeedsAHook()
+	{
+		WbVehicleFunction container = new WbVehicleFunction(WbVehicleFunctionSubCategory.Hook_Container, 10f);
+		Assert.Equal(WbVehicleFunctionCategory.Hook, container.category);
+		Assert.Equal(0, container.canBeDoneWith(new WbVehicleFunction(WbVehicleFunctionCategory.Excavator, WbVehicleFunctionSubCategory.Excavator_Rank1, 20f)));
+		Assert.Equal(1, container.canBeDoneWith(new WbVehicleFunction(WbVehicleFunctionCategory.Hook, WbVehicleFunctionSubCategory.Hook_Container, 20f)));
+	}
+
+	[Fact]
 	public void meshAndTextureBytesReadBack()
 	{
 		Mesh mesh = quad(), read = WbMeshSerializer.ReadMeshBuffered(new MemoryStream(WbMeshSerializer.WriteMeshComplete(mesh)));

@@ -73,6 +73,8 @@ public class MissionRunTests : IDisposable
 		WbMission m = mission(
 			new[] { condition("WbConditionWaitForSeconds", "wait", "seconds", "1") },
 			new[] { condition("WbConditionEventTrigger", "ev", "eventName", "gateOpened"), condition("WbConditionWaitForSeconds", "optional", "seconds", "100", "priority", "NotImportant") });
+		Assert.Equal(0f, m.getCurrentSubMissionProgress());   // not started yet
+		Assert.Empty(m.getRequiredCargoObjects());
 		m.startMission();
 		Assert.Equal(WbMissionState.Active, m.state);
 		Assert.Equal(WbMissionState.Active, m.subMissions[0].state);
@@ -109,6 +111,12 @@ public class MissionRunTests : IDisposable
 		WbEventManager.clearData();
 		EditorHost.Run("event load what=clay");
 		Assert.Equal(4, calls.Count);
+
+		WbEventManager.subscribeOneShotEvent("ready", p => { calls.Add("ready"); WbEventManager.subscribeOneShotEvent("ready", q => calls.Add("ready again")); });
+		WbEventManager.subscribeTimedEvent("later", p => calls.Add("timed"), 1f);
+		string shown = EditorHost.Run("event ready\nevent ready\nevent ready\nevent later\nwait 0.3\nevent later\nwait 1.5");
+		Assert.DoesNotContain("Exception", shown);
+		Assert.Equal(new[] { "ready", "ready again", "timed" }, calls.Skip(4));
 	}
 
 	[Fact]
@@ -219,6 +227,17 @@ public class MissionRunTests : IDisposable
 		EditorHost.Run("wait 0.5");
 		Assert.Equal(WbMissionConditionState.Done, c[0].state);
 		Assert.Equal(WbMissionState.Done, m.subMissions[0].state);
+
+		// an empty and a repeated id, and a condition that is there only after the start
+		m = mission(new[] {
+			condition("WbConditionWaitForSeconds", "first", "seconds", "0.1"),
+			condition("WbConditionWaitForSeconds", "second", "seconds", "0.2"),
+			condition("WbConditionWaitForConditions", "both", "conditionIDs", WbUtility.getString(new List<string> { "first", "", "first", "later" })) });
+		m.startMission();
+		m.subMissions[0].conditions[1].conditionId = "later";
+		EditorHost.Run("wait 0.5");
+		Assert.Equal(WbMissionConditionState.Done, m.subMissions[0].conditions[2].state);
+		Assert.Equal(WbMissionState.Done, m.subMissions[0].state);
 	}
 
 	[Fact]
@@ -235,8 +254,9 @@ public class MissionRunTests : IDisposable
 				"rotations", WbUtility.getString(new List<Quaternion> { Quaternion.identity }), "scale", WbUtility.getString(new List<Vector3> { Vector3.one }), "includedInFinalStage", WbUtility.getString(new List<bool> { false }),
 				"materials", WbUtility.getString(new List<string> { "none" }), "uIDs", WbUtility.getString(new List<string> { "u1" }), "deleteAfterMission", "False"));
 			first.actions.Add(action("WbActionSetNavigationTarget", "nav", "targetLocationName", "Custom", "targetLocationPosition", WbUtility.getString(new Vector3(5, 0, 5))));
-			WbMissionConditionData second = condition("WbConditionEventTrigger", "second", "eventName", "clear");
+			WbMissionConditionData second = condition("WbConditionEventTrigger", "second", "eventName", "clear", "targetLocationName", "Undefined");
 			second.actions.Add(action("WbActionDeleteObject", "delete", "uIDs", WbUtility.getString(new List<string> { "u1" })));
+			second.actions.Add(action("WbActionSetNavigationTarget", "navIfNone", "overrideExistingTarget", "False", "targetLocationName", "Custom", "targetLocationPosition", WbUtility.getString(new Vector3(7, 0, 7))));
 			WbMission m = mission(new[] { first }, new[] { second });
 			m.transform.position = new Vector3(10, 0, 0);
 			m.startMission();
@@ -251,6 +271,8 @@ public class MissionRunTests : IDisposable
 			EditorHost.Run("event clear\nframe 2");
 			Assert.True(loaded == null);
 			Assert.Equal(WbMissionActionState.Ended, m.subMissions[1].conditions[0].actions[0].state);
+			Assert.Equal(WbLocationName.Custom, m.subMissions[1].conditions[0].targetLocationName);
+			Assert.Equal(new Vector3(7, 0, 7), m.subMissions[1].conditions[0].targetLocationPosition);
 		}
 		finally
 		{

@@ -468,12 +468,13 @@ public class WbEventManager : MonoBehaviour
 		}
 
 		if (oneShotEventTrigger.ContainsKey (eventName)) {
-			foreach (WbOnEventTrigger trigger in oneShotEventTrigger[eventName]) {
+			List<WbOnEventTrigger> oneShots = new List<WbOnEventTrigger>(oneShotEventTrigger [eventName]);
+			oneShotEventTrigger [eventName].Clear ();
+
+			foreach (WbOnEventTrigger trigger in oneShots) {
 				if (trigger != null)
 					trigger (parameter);
 			}
-			
-			oneShotEventTrigger [eventName].Clear ();
 		}
 		
 		if (timedEventTrigger.ContainsKey (eventName)) {
@@ -486,6 +487,8 @@ public class WbEventManager : MonoBehaviour
 	public IEnumerator timedEvent (WbTimedEvent te, WbEventParameter parameter)
 	{
 		yield return new WaitForSeconds (te.time);
+		if (!timedEventTrigger.ContainsKey (te.eventName) || !timedEventTrigger [te.eventName].Contains (te))
+			yield break;
 		te.trigger (parameter);
 		timedEventTrigger [te.eventName].Remove (te);
 		

@@ -39,7 +39,7 @@ public class WbActionSetNavigationTarget : WbMissionAction
 
     public void setNavigationTarget()
     {
-        if (overrideExistingTarget)
+        if (overrideExistingTarget || condition.targetLocationName == WbLocationName.Undefined)
         {
             condition.targetLocationName = targetLocationName;
             condition.targetLocationType = targetLocationType;

@@ -314,7 +314,7 @@ public class WbMission : WbRestorableObject
     //return progress of current submission
     public float getCurrentSubMissionProgress()
     {
-        if (subMissions[currentSubMissionIndex] != null)
+        if (currentSubMissionIndex >= 0 && subMissions[currentSubMissionIndex] != null)
         {
             return subMissions[currentSubMissionIndex].getSubMissionProgress();
         }
@@ -331,7 +331,7 @@ public class WbMission : WbRestorableObject
 
         if (onlyActiveCargo)
         {
-            if (subMissions[currentSubMissionIndex] != null)
+            if (currentSubMissionIndex >= 0 && subMissions[currentSubMissionIndex] != null)
             {
                 foreach (WbMissionCondition condition in subMissions[currentSubMissionIndex].activeConditions)
                 {
@@ -407,7 +407,7 @@ public class WbMission : WbRestorableObject
     {
         List<WbCombinedCargoObject> combinedCargoObjects = new List<WbCombinedCargoObject>();
 
-        if (subMissions[currentSubMissionIndex] != null)
+        if (currentSubMissionIndex >= 0 && subMissions[currentSubMissionIndex] != null)
         {
             foreach (WbMissionCondition condition in subMissions[currentSubMissionIndex].activeConditions)
             {
@@ -421,7 +421,7 @@ public class WbMission : WbRestorableObject
     {
         Dictionary<WbMissionCondition, List<WbCombinedCargoObject>> combinedCargoObjectsPerCondition = new Dictionary<WbMissionCondition, List<WbCombinedCargoObject>>();
 
-        if (subMissions[currentSubMissionIndex] != null)
+        if (currentSubMissionIndex >= 0 && subMissions[currentSubMissionIndex] != null)
         {
             foreach (WbMissionCondition condition in subMissions[currentSubMissionIndex].activeConditions)
             {

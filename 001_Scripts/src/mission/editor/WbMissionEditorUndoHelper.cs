@@ -19,6 +19,8 @@ public class WbMissionEditorUndoHelper : MonoBehaviour {
 		lastRecordedAction = recordName;
 #if UNITY_EDITOR
 		UnityEditor.Undo.SetTransformParent(transform, newParent, recordName);
+#else
+		transform.parent = newParent;
 #endif
 	}
 

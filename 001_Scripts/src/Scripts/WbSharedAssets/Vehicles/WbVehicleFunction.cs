@@ -43,6 +43,7 @@ public class WbVehicleFunction
 		if (subCategory == WbVehicleFunctionSubCategory.Hook_Rank2) 			return WbVehicleFunctionCategory.Hook;
 		if (subCategory == WbVehicleFunctionSubCategory.Hook_Rank3) 			return WbVehicleFunctionCategory.Hook;
 		if (subCategory == WbVehicleFunctionSubCategory.Hook_Rank4) 			return WbVehicleFunctionCategory.Hook;
+		if (subCategory == WbVehicleFunctionSubCategory.Hook_Container) 		return WbVehicleFunctionCategory.Hook;
 		if (subCategory == WbVehicleFunctionSubCategory.Excavator_Rank1) 		return WbVehicleFunctionCategory.Excavator;
 		if (subCategory == WbVehicleFunctionSubCategory.Excavator_Rank2) 		return WbVehicleFunctionCategory.Excavator;
 		if (subCategory == WbVehicleFunctionSubCategory.Excavator_Rank3) 		return WbVehicleFunctionCategory.Excavator;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 [Description("Wait for defined Conditions to be fulfilled before continuing.", "")]
@@ -56,7 +57,7 @@ public class WbConditionWaitForConditions : WbMissionCondition
 
 	private IEnumerator waitForConditions (string conditionID) 
 	{
-		while(conditionsToWaitFor.Count != conditionIDs.Count) 
+		while(conditionsToWaitFor.Count != conditionIDs.Where(id => !string.IsNullOrEmpty(id)).Distinct().Count()) 
 		{
 			WbMissionCondition condition = subMission.getConditionById(conditionID);
 			if(condition != null)
@@ -67,7 +68,7 @@ public class WbConditionWaitForConditions : WbMissionCondition
 			yield return null;
 		}
 
-		if(conditionsToWaitFor.Count == conditionIDs.Count)
+		if(conditionsToWaitFor.Count == conditionIDs.Where(id => !string.IsNullOrEmpty(id)).Distinct().Count())
 		{
 			allConditionsFound = true;
 		}
@@ -153,6 +154,12 @@ public class WbConditionWaitForConditions : WbMissionCondition
 	public void addObjects(UnityEngine.Object[] objects)
 	{
 		object obj = WbMissionEditorHelper.getDragAndDropGenerics("ConnectedObject");
+
+		if (obj == null)
+		{
+			return;
+		}
+
 		if (obj.GetType().IsSubclassOf(typeof(WbMissionCondition)) && obj != this && waitConditions.AddIfNotContained((WbMissionCondition)obj))
 		{
 			waitConditionsNames.Add(WbMissionEditorHelper.getConditionName(obj));

@@ -45,7 +45,7 @@ public class WbLocationRetailer : WbLocationActivity
         int finalPrice = 0;
         foreach (WbLocationRetailerItem item in shoppingList)
         {
-            finalPrice -= item.itemPrice;
+            finalPrice += item.itemPrice;
         }
         return finalPrice;
     }

@@ -222,6 +222,7 @@ public class WbConditionVehicleTrigger : WbMissionCondition
         this.editorBoxCollier.center = this.customPosition;
         this.editorBoxCollier.size = this.customScale;
         this.editorBoxCollier.transform.localPosition = this.customPosition;
+        this.editorBoxCollier.transform.localRotation = Quaternion.Euler(this.customRotation);
       }
       this.setValuesToBoxCollider = false;
       WbMissionEditorHelper.setDirty((Object) this.editorBoxCollier);

@@ -358,6 +358,7 @@ public class WbConditionDeliverCargo : WbMissionCondition
                 this.editorBoxCollier.center = this.customPosition;
                 this.editorBoxCollier.size = this.customScale;
                 this.editorBoxCollier.transform.localPosition = this.customPosition;
+                this.editorBoxCollier.transform.localRotation = Quaternion.Euler(this.customRotation);
             }
             this.setValuesToBoxCollider = false;
             WbMissionEditorHelper.setDirty(this.editorBoxCollier);
