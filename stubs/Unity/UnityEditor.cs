@@ -22,8 +22,7 @@ public static class DragAndDrop {
 	public static DragAndDropVisualMode visualMode { get; set; }
 	public static Object[] objectReferences { get { return refs; } set { refs = value ?? new Object[0]; } }
 	public static object GetGenericData(string type) { object o; return data.TryGetValue(type, out o) ? o : null; }
-	// a drag in flight keeps its data until the drop ends (a drop handler may call it before it reads objectReferences)
-	public static void PrepareStartDrag() { if (dragging != null) return; data.Clear(); refs = new Object[0]; }
+	public static void PrepareStartDrag() { data.Clear(); refs = new Object[0]; }
 	public static void SetGenericData(string type, object data) { DragAndDrop.data[type] = data; }
 	public static void StartDrag(string title) { dragging = title ?? ""; }
 	internal static void End() { data.Clear(); refs = new Object[0]; dragging = null; visualMode = default(DragAndDropVisualMode); }

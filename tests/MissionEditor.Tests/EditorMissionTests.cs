@@ -39,6 +39,15 @@ public class EditorMissionTests : TempProject
 
 		Assert.Single(mission.subMissions);
 		Assert.Same(mission.transform, mission.subMissions[0].transform.parent);
+
+		// the window left open while the Mission Editor is not (as after the editor reloads its scripts) opens it on create
+		EditorHost.Reset();
+		WbMissionEditorMissionHierarchy.instance = null;
+		WbMissionEditorNewMissionWindow.open();
+		shown = EditorHost.Run("set Headline = Again\nset Author = Me\nclick Create Mission\nframe\nshow");
+		Assert.DoesNotContain("Exception", shown);
+		Assert.Contains("== Mission Editor", shown);
+		Assert.Equal("Again", Object.FindObjectOfType<WbMission>().headline);
 	}
 
 	[Fact]

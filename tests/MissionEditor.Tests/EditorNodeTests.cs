@@ -162,6 +162,11 @@ public class EditorNodeTests : TempProject
 		Assert.Equal(new[] { wall }, delete.loadedObjects);
 		run("click #10\nframe");   // the element's delete button
 		Assert.Empty(delete.loadedObjects);
+		run("click " + at("Set Object") + "\nframe");   // another node while the inspector stays open, then back
+		run("click " + at("Delete Object") + "\nframe");
+		Assert.Single(SceneView.onSceneGUIDelegate.GetInvocationList());   // one scene handler for the one inspector, however many nodes it showed
+		run("click x\nframe");
+		Assert.Null(SceneView.onSceneGUIDelegate);
 	}
 
 	// E8: a scene drag from a handle's point moves the handle: the custom position's, then the radius's on its circle
@@ -185,7 +190,7 @@ public class EditorNodeTests : TempProject
 		string shown = run("answer yes\ndrag asset:Assets/Resources/Walls/Wall.obj to Wait For Seconds\nframe");
 		Assert.Contains("Dialog: Type of Object:", shown);
 		Assert.Empty(sub.conditions[0].actions);
-		run("answer no\ndrag asset:Assets/Resources/Walls/Wall.obj to Wait For Seconds\nframe");
+		Assert.DoesNotContain("Exception", run("answer no\ndrag asset:Assets/Resources/Walls/Wall.obj to Wait For Seconds\nframe"));
 		WbActionLoadObject load = Assert.IsType<WbActionLoadObject>(sub.conditions[0].actions.Single());
 		Assert.Equal(sub.conditions[0].transform, load.transform.parent);
 	}

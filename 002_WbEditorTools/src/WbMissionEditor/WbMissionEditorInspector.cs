@@ -144,6 +144,7 @@ public class WbMissionEditorInspector : EditorWindow {
 			window.position = new Rect (positionX, positionY, width, height);
 		}
 		window.Repaint ();
+		SceneView.onSceneGUIDelegate -= window.OnSceneGUI;
 		SceneView.onSceneGUIDelegate += window.OnSceneGUI;
 
 		//set language

@@ -1214,7 +1214,7 @@ public class WbMissionEditorMissionHierarchy : EditorWindow
 		}
 		
 		newCondition.transform.parent = newConditionParent;
-		newCondition.transform.parent.ResetLocal();
+		newCondition.transform.ResetLocal();
 		
 		WbMissionCondition newConditionScript = (WbMissionCondition)newCondition.AddComponent(type);
 		if(!WbEditor) {

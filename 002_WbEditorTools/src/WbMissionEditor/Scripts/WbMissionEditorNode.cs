@@ -754,6 +754,7 @@ public class WbMissionEditorNode : ScriptableObject
 				//get type of queued node
 				Type type = null;
 				object tmpType = DragAndDrop.GetGenericData("type");
+				UnityEngine.Object[] draggedObjects = DragAndDrop.objectReferences;
 				if(tmpType != null)
 				{
 					type = (Type)tmpType;
@@ -872,7 +873,7 @@ public class WbMissionEditorNode : ScriptableObject
 					}
 					else
 					{
-						window.sortNodes(DragAndDrop.objectReferences[0], this, true);
+						window.sortNodes(draggedObjects[0], this, true);
 					}
 				}
 				else 
@@ -893,7 +894,7 @@ public class WbMissionEditorNode : ScriptableObject
 					}
 					else
 					{
-						window.sortNodes(DragAndDrop.objectReferences[0], this, false);
+						window.sortNodes(draggedObjects[0], this, false);
 					}
 				}
 
@@ -981,7 +982,7 @@ public class WbMissionEditorNode : ScriptableObject
 			else
 			{
 				int diff = this.conditionNodes.Count - conditions.Count;
-				this.conditionNodes.RemoveRange(conditions.Count - 1, diff);
+				this.conditionNodes.RemoveRange(conditions.Count, diff);
 			}
 		}
 
@@ -997,7 +998,7 @@ public class WbMissionEditorNode : ScriptableObject
 				else
 				{
 					int diff1 = this.actionNodes.Count - actions.Count;
-					this.actionNodes.RemoveRange(actions.Count - 1, diff1);
+					this.actionNodes.RemoveRange(actions.Count, diff1);
 				}
 			}
 

@@ -72,7 +72,7 @@ public class WbMissionEditorNewMissionWindow : EditorWindow {
 
 		EditorGUILayout.Space();
 
-		if (WbMissionEditorMissionHierarchy.instance.WbEditor) {
+		if (WbMissionEditorMissionHierarchy.instance != null && WbMissionEditorMissionHierarchy.instance.WbEditor) {
 			missionId = EditorGUILayout.TextField("Mission Id", missionId);
 			if (missionId == string.Empty) {
 				GUI.color = Color.red;
@@ -102,7 +102,7 @@ public class WbMissionEditorNewMissionWindow : EditorWindow {
 
 		EditorGUILayout.Space();
 
-		if (WbMissionEditorMissionHierarchy.instance.WbEditor) {
+		if (WbMissionEditorMissionHierarchy.instance != null && WbMissionEditorMissionHierarchy.instance.WbEditor) {
 			missionType = (WbMissionType)EditorGUILayout.EnumPopup("Mission Type", missionType);
 			if (missionType == WbMissionType.Undefined) {
 				GUI.color = Color.red;
@@ -117,7 +117,7 @@ public class WbMissionEditorNewMissionWindow : EditorWindow {
 		}
 
 		if (withConnectedSite) {
-			if (WbMissionEditorMissionHierarchy.instance.WbEditor) {
+			if (WbMissionEditorMissionHierarchy.instance != null && WbMissionEditorMissionHierarchy.instance.WbEditor) {
 				missionBuildingType = (WbBuildingType)EditorGUILayout.EnumPopup(WbMissionEditorTextManager.getText("MissionBuildingType"), missionBuildingType);
 			} else {
 				missionBuildingType = (WbBuildingType)WbEditorGUI.EnumPopup(WbMissionEditorTextManager.getText("MissionBuildingType"), missionBuildingType, null, string.Empty, new string[]{"Steam", "Gatekeeper_DevelopmentArea", "Gatekeeper_HollywoodHills", "Gatekeeper_Hotel", "Gatekeeper_Industrial", "SchoolSports", "Pool", "School", "Stadium", "Training", "Undefined"}, null);
@@ -152,7 +152,7 @@ public class WbMissionEditorNewMissionWindow : EditorWindow {
 		GUI.enabled = !error;
 
 		if (GUILayout.Button("\nCreate Mission\n")) {
-			if (!WbMissionEditorMissionHierarchy.instance.WbEditor) {
+			if (WbMissionEditorMissionHierarchy.instance == null || !WbMissionEditorMissionHierarchy.instance.WbEditor) {
 				missionId = "mission"+System.Guid.NewGuid().ToString();
 			}
 			this.RemoveNotification();
