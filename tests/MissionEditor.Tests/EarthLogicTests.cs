@@ -35,9 +35,9 @@ public class EarthLogicTests
 		return go;
 	}
 
-	static WbEarthLogicParent initialisedParent(GameObject surrounding = null)
+	static WbEarthLogicParent initialisedParent(GameObject surrounding = null, int size = 4)
 	{
-		WbEarthLogicParent parent = gridObject("DiggingTerrain", 0f).AddComponent<WbEarthLogicParent>();
+		WbEarthLogicParent parent = gridObject("DiggingTerrain", 0f, size).AddComponent<WbEarthLogicParent>();
 		if (surrounding != null)
 			parent.surroundingPreCalculation = surrounding.GetComponent<WbEarthLogicPreCalculation>();
 		IEnumerator routine = parent.init(Time.realtimeSinceStartup);
@@ -104,5 +104,56 @@ public class EarthLogicTests
 
 		List<WbEarthLogicVertex> inRadius = parent.getVerticesInRadius(new Vector3(1f, 3f, 1f), 1.01f);
 		Assert.Equal(new[] { new Vector3(0, 0, 1), new Vector3(1, 0, 0), new Vector3(1, 0, 1), new Vector3(1, 0, 2), new Vector3(2, 0, 1) }, positions(inRadius));
+	}
+
+	[Fact]
+	public void AVertexDugPastTheMaximumDepthGoesNoDeeperButCanComeBack()
+	{
+		WbEarthLogicVertex vertex = initialisedParent().EarthVertices[5];   // (1, 0, 1); maxDepth -5
+
+		Assert.True(vertex.setPosition(new Vector3(1f, -6f, 1f)));   // one step may pass it, as a drilling target does
+		Assert.False(vertex.setPosition(new Vector3(1f, -7f, 1f)));
+		Assert.True(vertex.setPosition(new Vector3(1f, -1f, 1f)));
+		vertex.reset();
+		Assert.Equal(vertex.startPosition, vertex.worldPosition);
+	}
+
+	[Fact]
+	public void MoveWithTheDefaultReachMovesOnlyTheVertexItself()
+	{
+		WbEarthLogicParent parent = initialisedParent(null, 5);
+		List<WbEarthLogicVertex> moved = null;
+		parent.EarthVertices[6].move(-0.5f, new Vector3(1f, 0f, 0f), ref moved);   // (1, 0, 1) pushed towards +x
+
+		Assert.Equal(new[] { parent.EarthVertices[6] }, moved);
+		Assert.Equal(-0.5f, parent.EarthVertices[6].worldPosition.y);
+		Assert.Equal(0f, parent.EarthVertices[8].worldPosition.y);   // (3, 0, 1): two steps away
+	}
+
+	[Fact]
+	public void RecursiveHeightRaisesEachVertexOnce()
+	{
+		WbEarthLogicParent parent = initialisedParent(null, 5);
+		parent.EarthVertices[12].setHeightRecusivly2(1f, 3f);   // (2, 0, 2)
+
+		Assert.Equal(1f, parent.EarthVertices[12].worldPosition.y);
+		// (3, 0, 3) is a neighbour of both (3, 0, 2) and (2, 0, 3)
+		Assert.Equal(1f - (float)System.Math.Sqrt(2) / 3f, parent.EarthVertices[18].worldPosition.y, 4);
+	}
+
+	[Fact]
+	public void SpikeSearchLooksAtEveryChangedVertex()
+	{
+		WbEarthLogicParent parent = initialisedParent(null, 5);
+		parent.EarthVertices[13].setPosition(new Vector3(3f, 1f, 2f));   // a spike at (3, 0, 2), beside (3, 0, 3) only
+		parent.lastChangedVertices.Clear();
+		parent.lastChangedVertices.AddRange(new[] { parent.EarthVertices[6], parent.EarthVertices[18] });   // (1, 0, 1), (3, 0, 3)
+
+		for (int run = 0; run < 3 && parent.lastChangedVertices.Count > 0; run++)
+		{
+			IEnumerator routine = parent.findSpikes();
+			while (routine.MoveNext()) { }
+		}
+		Assert.Equal(0f, parent.EarthVertices[13].worldPosition.y);   // smoothed to its neighbours' height
 	}
 }

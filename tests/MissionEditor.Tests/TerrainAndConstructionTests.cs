@@ -128,6 +128,9 @@ public class TerrainAndConstructionTests : TempProject
 		EditorHost.Run("sceneclick 0.6 0.6\nscenedrag 1.6 1.1\nframe");
 		Assert.Equal(new Vector3(1.6f, 0f, 1.1f), p.polyPoints[0]);
 		Assert.Equal(at(p, 2, 1), p.markPointIndices[0]);   // the vertex it marks follows
+		EditorHost.Run("scenedrag 0.1 0.1\nframe");
+		Assert.Equal(0, at(p, 0, 0));
+		Assert.Equal(0, p.markPointIndices[0]);   // vertex 0 too
 	}
 
 	[Fact]
@@ -141,7 +144,8 @@ public class TerrainAndConstructionTests : TempProject
 		EditorHost.Reset();
 		WbActionSetDiggingTerrain action = authored<WbActionSetDiggingTerrain>(p = terrain());
 		EditorHost.Run("set Height to Set = 1\nclick Set Height\nclick Setup\nclick Save");
-		Assert.True(action.heights[at(p, 2, 2)] > 0.5f && action.heights[at(p, 0, 0)] == 0f);
+		WbEarthLogicVertex raised = p.EarthVertices[at(p, 2, 2)];   // the spike search in LateUpdate smooths the small raised patch
+		Assert.True(action.heights[at(p, 2, 2)] > 0f && action.heights[at(p, 2, 2)] == raised.worldPosition.y - raised.startPosition.y && action.heights[at(p, 0, 0)] == 0f);
 		Assert.Equal(Color.red, action.colors[at(p, 2, 2)]);   // over ground
 	}
 
@@ -165,6 +169,9 @@ public class TerrainAndConstructionTests : TempProject
 		EditorHost.Run("click Init\nselect Grid/Ground0\nclick ^ Go to parent^\nframe");
 		Assert.Same(pre.gameObject, Selection.activeGameObject);
 		shown = EditorHost.Run("click Debug\nsceneclick 2 2\nclick Vertex 12 Infos\nclick 7\nframe\nshow Inspector");
+		Assert.Contains("Foldout \"Vertex 7 Infos\"", shown);
+		shown = EditorHost.Run("set Vertex to select = 25\nclick Set as selectedVertex\nframe\nshow Inspector");   // one past the last vertex: kept
+		Assert.DoesNotContain("Exception", shown);
 		Assert.Contains("Foldout \"Vertex 7 Infos\"", shown);
 	}
 

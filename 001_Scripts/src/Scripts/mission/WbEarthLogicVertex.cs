@@ -176,7 +176,7 @@ public class WbEarthLogicVertex : ISerializationCallbackReceiver {
         }
         
 
-        if (nbOfPointsToAffect == nbOfPointsAffected - 1)
+        if (nbOfPointsAffected == nbOfPointsToAffect - 1)
         {
             return;
         }
@@ -210,6 +210,11 @@ public class WbEarthLogicVertex : ISerializationCallbackReceiver {
             return;
         if (locked)
             return;
+        if (moved == null)
+            moved = new List<WbEarthLogicVertex>();
+        if (moved.Contains(this))
+            return;
+        moved.Add(this);
 
         newPosition = worldPosition;
         if (startVertex != null)
@@ -395,13 +400,13 @@ public class WbEarthLogicVertex : ISerializationCallbackReceiver {
         }
         if (functionCategory != WbVehicleFunctionCategory.Drilling)
         {
-            if (this.worldPosition.y - this.startPosition.y < this.parent.maxDepth)
+            if (this.worldPosition.y - this.startPosition.y < this.parent.maxDepth && worldPosition.y < this.worldPosition.y)
             {
                 return false;
             }
         } else
         {
-            if (this.worldPosition.y - this.startPosition.y < this.parent.maxDrillingDepth)
+            if (this.worldPosition.y - this.startPosition.y < this.parent.maxDrillingDepth && worldPosition.y < this.worldPosition.y)
             {
                 return false;
             }
@@ -772,7 +777,7 @@ public class WbEarthLogicVertex : ISerializationCallbackReceiver {
         {
             if (isCompressed)
             {
-                setColor(colorCompressed);
+                setColor(worldPosition.y < startPosition.y ? colorUnderGround : worldPosition.y > startPosition.y ? colorOverGround : colorNoHeightChange);
                 isCompressed = false;
                 returnValue = true;
             }

@@ -428,7 +428,7 @@ public partial class WbEarthLogicParent : WbRestorableObject {
 		if (DiggingProgress < 0.99f) {
 			for(int i = 0; i < diggingMeshVerticesCount; i++) {
 				WbEarthLogicVertex vertex = earthVertices[i];
-				if (vertex.targetHeightSet && Mathf.Abs(vertex.worldPosition.y - vertex.startPosition.y + vertex.targetHeight) > 0.05) {
+				if (vertex.targetHeightSet && Mathf.Abs(vertex.worldPosition.y - vertex.startPosition.y - vertex.targetHeight) > 0.05) {
 					verticesToLerp.Add(vertex);
 				}
 			}
@@ -524,7 +524,7 @@ public partial class WbEarthLogicParent : WbRestorableObject {
 					vertex.targetCompression = loadedTargetCompression[i];
 					vertex.targetCompressionSet = loadedTargetCompressionSet[i];
 				}
-				updateChangedGrounds();
+				StartCoroutine(updateChangedGrounds());
 			} else {
 				Debug.Log("Target Compression Count doesn't match Vertex Count! Vertices: " + earthVertices.Count + " | Target Compressions: " + loadedTargetCompression.Length);
 			}
@@ -701,14 +701,14 @@ public partial class WbEarthLogicParent : WbRestorableObject {
 							Vector3 pos = neighbor.worldPosition;
 							pos.y = dy/neighborCount;
 							neighbor.setPosition(pos, null, false, false, true, -1, false, false, true, false);
-							if (lastChangedVertices.Count > 0) {
+							if (lastChangedVertices.Count > i && lastChangedVertices[i] == vertex) {
 								lastChangedVertices.RemoveAt(i);
 								if (i > 0) {
 									i--;
 								}
 							}
 						} else {
-							if (lastChangedVertices.Count > 0) {
+							if (lastChangedVertices.Count > i && lastChangedVertices[i] == vertex) {
 								lastChangedVertices.RemoveAt(i);
 								if (i > 0) {
 									i--;
@@ -716,7 +716,7 @@ public partial class WbEarthLogicParent : WbRestorableObject {
 							}
 						}
 					} else {
-						if (lastChangedVertices.Count > 0) {
+						if (lastChangedVertices.Count > i && lastChangedVertices[i] == vertex) {
 							lastChangedVertices.RemoveAt(i);
 							if (i > 0) {
 								i--;

@@ -9,7 +9,7 @@ public class WbEarthLogicGroundEditor : Editor
 {
 	private WbEarthLogicGround editorTarget;
 
-	public void Awake()
+	public void OnEnable()
 	{
 		editorTarget = (WbEarthLogicGround)target;
 	}

@@ -73,6 +73,7 @@ public class WbEarthLogicVertexEditor : Editor
         {
             if (WbEditorGUI.ButtonUnexpanded(neighbor.indexOnParent.ToString()))
             {
+                EditorGUILayout.EndHorizontal();
                 return neighbor.indexOnParent;
             }
         }

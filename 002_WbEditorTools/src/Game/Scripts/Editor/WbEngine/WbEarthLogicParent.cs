@@ -32,6 +32,7 @@ public class WbEarthLogicParentEditor : Editor
     Tool lastTool = Tool.None;
     void OnEnable()
     {
+        editorTarget = (WbEarthLogicParent)target;
         // notify about the tool is used by a custom tool
         lastTool = Tools.current;
         Tools.current = Tool.None;
@@ -195,7 +196,7 @@ public class WbEarthLogicParentEditor : Editor
 
                 EditorGUILayout.BeginHorizontal();
                 toSelectVertex = EditorGUILayout.IntField("Vertex to select", toSelectVertex);
-                if (WbEditorGUI.ButtonUnexpanded("Set as selectedVertex"))
+                if (WbEditorGUI.ButtonUnexpanded("Set as selectedVertex") && toSelectVertex >= 0 && toSelectVertex < vertices.Count)
                 {
                     selectedVertex = toSelectVertex;
                 }
@@ -329,7 +330,7 @@ public class WbEarthLogicParentEditor : Editor
                     foreach (Vector3 position in editorTarget.polyPoints)
                     {
                         int index = editorTarget.Kdtree.findNearest(position);
-                        if (index > 0)
+                        if (index >= 0)
                         {
                             WbEarthLogicVertex vert = editorTarget.EarthVertices[index];
                             gwvPoints[i] = new Vector2(vert.worldPosition.x, vert.worldPosition.z);
@@ -353,7 +354,7 @@ public class WbEarthLogicParentEditor : Editor
                     foreach (Vector3 position in editorTarget.polyPoints)
                     {
                         int index = editorTarget.Kdtree.findNearest(position);
-                        if (index > 0)
+                        if (index >= 0)
                         {
                             WbEarthLogicVertex vert = editorTarget.EarthVertices[index];
                             gwvPoints[i] = new Vector2(vert.worldPosition.x, vert.worldPosition.z);
@@ -376,7 +377,7 @@ public class WbEarthLogicParentEditor : Editor
                     foreach (Vector3 position in editorTarget.polyPoints)
                     {
                         int index = editorTarget.Kdtree.findNearest(position);
-                        if (index > 0)
+                        if (index >= 0)
                         {
                             WbEarthLogicVertex vert = editorTarget.EarthVertices[index];
                             gwvPoints[i] = new Vector2(vert.worldPosition.x, vert.worldPosition.z);
@@ -519,7 +520,7 @@ public class WbEarthLogicParentEditor : Editor
                         Handles.Label(editorTarget.polyPoints[i], i.ToString(), WbEditorStyles.WhiteLargeLabel);
                         editorTarget.polyPoints[i] = Handles.PositionHandle(editorTarget.polyPoints[i], Quaternion.identity);
                         int foundIndex = editorTarget.Kdtree.findNearest(editorTarget.polyPoints[i]);
-                        if (foundIndex > 0)
+                        if (foundIndex >= 0)
                         {
                             editorTarget.markPointIndices[i] = foundIndex;
                             polygonPoints[i] = editorTarget.EarthVertices[foundIndex];
@@ -749,7 +750,7 @@ public class WbEarthLogicParentEditor : Editor
                         foreach (Vector3 position in editorTarget.polyPoints)
                         {
                             int index = editorTarget.Kdtree.findNearest(position);
-                            if (index > 0)
+                            if (index >= 0)
                             {
                                 WbEarthLogicVertex vert = editorTarget.EarthVertices[index];
                                 vert.drawInEditor(0.2f, null);

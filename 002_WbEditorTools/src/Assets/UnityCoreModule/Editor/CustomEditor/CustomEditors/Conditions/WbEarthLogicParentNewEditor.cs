@@ -380,7 +380,7 @@ public class WbEarthLogicParentNewEditor : Editor
                         Handles.Label(editorTarget.polyPoints[i], i.ToString(), WbEditorStyles.WhiteLargeLabel);
                         editorTarget.polyPoints[i] = Handles.PositionHandle(editorTarget.polyPoints[i], Quaternion.identity);
                         int nearestIndex = editorTarget.Kdtree.findNearest(editorTarget.polyPoints[i]);
-                        if (nearestIndex > 0)
+                        if (nearestIndex >= 0)
                         {
                             editorTarget.markPointIndices[i] = nearestIndex;
                             polygonPoints[i] = editorTarget.EarthVertices[nearestIndex];
@@ -620,7 +620,7 @@ public class WbEarthLogicParentNewEditor : Editor
                     foreach (Vector3 polyPt in editorTarget.polyPoints)
                     {
                         int index = editorTarget.Kdtree.findNearest(polyPt);
-                        if (index > 0)
+                        if (index >= 0)
                         {
                             var vtx = editorTarget.EarthVertices[index];
                             polygon[i] = new Vector2(vtx.worldPosition.x, vtx.worldPosition.z);
@@ -646,7 +646,7 @@ public class WbEarthLogicParentNewEditor : Editor
             foreach (Vector3 polyPt in editorTarget.polyPoints)
             {
                 int index = editorTarget.Kdtree.findNearest(polyPt);
-                if (index > 0)
+                if (index >= 0)
                 {
                     var vtx = editorTarget.EarthVertices[index];
                     polygon[i] = new Vector2(vtx.worldPosition.x, vtx.worldPosition.z);
