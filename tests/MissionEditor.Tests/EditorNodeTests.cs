@@ -162,6 +162,10 @@ public class EditorNodeTests : TempProject
 		Assert.Equal(new[] { wall }, delete.loadedObjects);
 		run("click #10\nframe");   // the element's delete button
 		Assert.Empty(delete.loadedObjects);
+
+		setObject.loadedObjects.Add(new GameObject("Extra"));   // more scene objects than cargo objects
+		Assert.True(System.Threading.Tasks.Task.Run(() => setObject.deleteAll()).Wait(10000));
+		Assert.Empty(setObject.generatedCargoObjects);
 	}
 
 	// E8: a scene drag from a handle's point moves the handle: the custom position's, then the radius's on its circle

@@ -86,6 +86,22 @@ public class MissionFileTests : TempProject
 		Assert.Equal(1, previews);
 	}
 
+	// the working height a concrete condition asks for: its highest element above the mission
+	[Fact]
+	public void concreteWorkingHeightIsMeasuredFromTheMission()
+	{
+		WbMission mission = new GameObject("Mission").AddComponent<WbMission>();
+		mission.transform.position = new Vector3(3, 5, 0);
+		mission.transform.localScale = new Vector3(2, 2, 2);
+		WbConditionConcrete concrete = new GameObject("Condition").AddComponent<WbConditionConcrete>();
+		concrete.mission = mission;
+		WbConstructionKitElement element = new GameObject("Slab").AddComponent<WbConstructionKitElement>();
+		element.transform.position = new Vector3(4, 9, 0);
+		concrete.cElements.Add(element);
+		concrete.updateRequiredVehicleFuntions();
+		Assert.Equal(2f, concrete.workingHeight, 4);
+	}
+
 	[Fact]
 	public void exportWithoutAuthorIsRefused()
 	{

@@ -190,6 +190,61 @@ public class MissionRunTests : IDisposable
 		Assert.Equal(WbMissionConditionState.Done, dig.state);
 	}
 
+	// Unload Bulk and Rolling holding the site's terrain already, as the editor gives it them when they are added
+	[Fact]
+	public void unloadBulkAndRollingCheckTheTerrainTheyHold()
+	{
+		WbConstructionSite site = constructionSite();
+		bool[] compress = new bool[441];
+		compress[220] = true;
+		WbMission m = mission(site.restorableObjectId, new[] {
+			condition("WbConditionUnloadBulk", "unload", "functionCategory", "Excavator", "targetAmount", "-0.04", "markPointIndices", WbUtility.getString(new List<int> { 176, 180, 264, 260 })),
+			condition("WbConditionRolling", "roll", "targetCompression", WbUtility.getString(compress), "targetCompressionSet", WbUtility.getString(compress)) });
+		List<WbMissionCondition> c = m.subMissions[0].conditions;
+		((WbConditionUnloadBulk)c[0]).earthLogicParent = ((WbConditionRolling)c[1]).earthLogicParent = site.earthLogicParent;
+		m.startMission();
+		EditorHost.Run("frame 5");
+		WbEarthLogicVertex centre = site.earthLogicParent.EarthVertices[220];
+		centre.setPosition(centre.startPosition + new Vector3(0, -0.5f, 0), functionCategory: WbVehicleFunctionCategory.Excavator);
+		Assert.True(centre.setCompressed(true));
+		EditorHost.Run("frame 5");
+		Assert.Equal(0.5f, c[0].ConditionProgress, 5);
+		Assert.Equal(WbMissionConditionState.Done, c[1].state);
+	}
+
+	// a condition's own terrain that can't be loaded: the condition works on the site's terrain and leaves it at its end
+	[Fact]
+	public void conditionsWhoseOwnTerrainFailsToLoadKeepTheSiteTerrain()
+	{
+		foreach (string type in new[] { "WbConditionDigging", "WbConditionRolling", "WbConditionUnloadBulk" })
+		{
+			Dispose();
+			EditorHost.Run("play");
+			WbConstructionSite site = constructionSite();
+			WbMission m = mission(site.restorableObjectId, new[] { condition(type, "own", "useAlternativeEarthLogicParent", "True", "alternativeEarthLogicParentPath", "Terrain/Missing",
+				"deleteAlternativeOn", type == "WbConditionUnloadBulk" ? "OnSubMissionEnd" : "OnConditionEnd") });
+			m.startMission();
+			EditorHost.Run("frame 5");
+			m.subMissions[0].finishSubMission(WbMissionOperation.Finish);
+			EditorHost.Run("frame 2");
+			Assert.True(site.earthLogicParent != null, type);
+		}
+	}
+
+	[Fact]
+	public void concreteChecksAgainAfterItsStageRestarts()
+	{
+		WbMission m = mission(new[] { condition("WbConditionConcrete", "pour") });
+		m.startMission();
+		EditorHost.Run("frame 2");
+		WbConditionConcrete pour = (WbConditionConcrete)m.subMissions[0].conditions[0];
+		Assert.Equal(WbMissionConditionState.Active, pour.state);
+		m.subMissions[0].restartSubMission();
+		string shown = EditorHost.Run("frame 2");
+		Assert.DoesNotContain("Exception", shown);
+		Assert.True(pour.concreteLogicParent != null);
+	}
+
 	[Fact]
 	public void conditionsTriggerWhenTheirRuleHolds()
 	{

@@ -221,6 +221,7 @@ public class TerrainAndConstructionTests : TempProject
 	{
 		EditorHost.Run("play");
 		WbConcreteLogicParent concrete = new GameObject("Concrete").AddComponent<WbConcreteLogicParent>();
+		concrete.transform.position = new Vector3(10f, 0f, 0f);   // placed away from the origin: init works there and puts it back
 		WbConstructionKitElement slab = element("Slab", null);
 		slab.concretePlaneElement = Object.Instantiate(terrain().GetComponent<MeshFilter>().gameObject) as GameObject;
 		slab.concretePlaneElement.transform.localScale = new Vector3(0.25f, 1f, 0.25f);   // pour cells closer than 0.45 m
@@ -229,7 +230,20 @@ public class TerrainAndConstructionTests : TempProject
 		int middle = concrete.kdTree.findNearest(new Vector3(0.5f, 0f, 0.5f)), side = concrete.kdTree.findNearest(new Vector3(0.75f, 0f, 0.5f));
 		for (int i = 0; i < 10; i++) { concrete.setVertexChange(middle, 0.05f); EditorHost.Run("frame 3"); }
 		Assert.True(concrete.getProgress() > 0.05f && concrete.verticesHeight[side] > 0f);   // spread to the neighbours
-		Assert.True(concrete.combinedConcretePlaneMesh.vertices[middle].y > 0.1f);
+		Assert.Equal(0.5f, concrete.verticesHeight.Sum(), 4);   // as much as was poured
+		Assert.Equal(concrete.verticesHeight.Max(), concrete.verticesHeight[middle]);
+		Assert.Equal(concrete.verticesHeight[middle], concrete.combinedConcretePlaneMesh.vertices[middle].y, 5);
+		Assert.True(concrete.checkSet(middle, 0.05f));   // room left around the middle
+
+		WbConcreteLogicParent pipe = new GameObject("Pipe").AddComponent<WbConcreteLogicParent>();
+		for (int i = 0; i < 5; i++)   // five drilling pipe parts with a construction state and no construction final state
+		{
+			WbConstructionKitElement part = element("Part" + i, null);
+			part.concretePlaneElement = Object.Instantiate(terrain().GetComponent<MeshFilter>().gameObject) as GameObject;
+			pipe.targets.Add(part);
+		}
+		pipe.init(null, true);
+		Assert.NotNull(pipe.kdTree);
 	}
 
 	[Fact]

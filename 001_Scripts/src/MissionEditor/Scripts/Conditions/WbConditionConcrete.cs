@@ -228,6 +228,8 @@ public class WbConditionConcrete : WbMissionCondition
             Destroy(concreteLogicParent.gameObject);
             concreteLogicParent = null;
         }
+        if (operation == WbMissionOperation.Restart)
+            isInitialized = initilized = false;
     }
 
     public override void remoteOnEndSubMission(WbMissionOperation operation)
@@ -586,7 +588,7 @@ public class WbConditionConcrete : WbMissionCondition
             GameObject g = go.gameObject;
             Transform transf = g.transform;
 
-            float globalHigh = mission.transform.InverseTransformDirection(transf.position).y;
+            float globalHigh = mission.transform.InverseTransformPoint(transf.position).y;
             height = Mathf.Max(height, globalHigh);
 
         }

@@ -190,7 +190,7 @@ public class WbConcreteLogicParent : WbRestorableObject
                         surroundingFinalElement = target.constructionState;
                     }
 
-                    MeshFilter[] surroundingFinalMeshFilter = surroundingFinalElement.GetComponentsInChildren<MeshFilter>();
+                    MeshFilter[] surroundingFinalMeshFilter = surroundingFinalElement != null ? surroundingFinalElement.GetComponentsInChildren<MeshFilter>() : new MeshFilter[0];
                     foreach (MeshFilter subSurroundingFinalFilter in surroundingFinalMeshFilter)
                     {
                         if (concretePlaneMeshFilters.Contains(subSurroundingFinalFilter))
@@ -695,6 +695,7 @@ public class WbConcreteLogicParent : WbRestorableObject
             {
                 changed = true;
                 change += tHeight - max;
+                verticesHeight[index] = max;
             }
 
             if (changed)
@@ -788,7 +789,7 @@ public class WbConcreteLogicParent : WbRestorableObject
     /// <returns></returns>
     public bool checkSet(int index, float heightChange, float maxDistance = 1.5f, int firstsender = -1, int sender = -1, List<int> movedVertices = null)
     {
-        List<int> neighbors = kdTree.findNearestInRadius(verticesWorld[index], maxDistance);
+        List<int> neighbors = kdTree.findNearestInRadius(verticesLocal[index], maxDistance);
 
         foreach (int neighborIndex in neighbors)
         {

@@ -278,7 +278,7 @@ public class WbConditionSetObject : WbMissionCondition {
 
     public void deleteAll() {
         WbMissionEditorUndoHelper.recordObject(this, "Delete All Objects");
-        for (int i = 0; i < loadedObjects.Count; ) {
+        for (int i = 0; i < loadedObjects.Count && i < generatedCargoObjects.Count; ) {
             deleteObject(i);
         }
 
@@ -389,7 +389,7 @@ public class WbConditionSetObject : WbMissionCondition {
     public override void initOnEditorMissionCreate () {
         if(loadedObjects != null && loadedObjects.Count > 0) {
             for(int i = 0; i < loadedObjects.Count; ) {
-                Destroy(loadedObjects[i]);
+                DestroyImmediate(loadedObjects[i]);
                 loadedObjects.RemoveAt(i);
             }
         }
@@ -474,7 +474,7 @@ public class WbConditionSetObject : WbMissionCondition {
 
     public void makeCompatible() {
         if(uIDs.Count < generatedCargoObjects.Count) {
-            for (int i = 0; i < generatedCargoObjects.Count; i++) {
+            for (int i = uIDs.Count; i < generatedCargoObjects.Count; i++) {
                 uIDs.Add("gen_" + System.Guid.NewGuid().ToString());
             }
         }
@@ -507,8 +507,6 @@ public class WbConditionSetObject : WbMissionCondition {
                 rank4 = false;
             }
 
-            workingHeight = Mathf.Max(workingHeight, cargoObject.position.y);
-
             if(loadedObjects[index] != null) {
                 WbCargoObject sceneOb = loadedObjects[index].GetComponent<WbCargoObject>();
                 if(sceneOb != null && sceneOb.connectionPoints != null) {
@@ -520,6 +518,7 @@ public class WbConditionSetObject : WbMissionCondition {
                   cargoObject.rotation = this.transform.rotation * cargoObject.startObjectTransform.rotation;
                 }
             }
+            workingHeight = Mathf.Max(workingHeight, cargoObject.position.y);
 
             index += 1;
         }

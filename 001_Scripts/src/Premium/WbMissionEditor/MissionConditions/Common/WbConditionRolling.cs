@@ -175,8 +175,6 @@ public class WbConditionRolling : WbMissionCondition {
 	/// Inits the condition.
 	/// </summary>
 	public override void initCondition() {
-		if(earthLogicParent != null)
-			return;
 		if(isInitialized) return;
 
 		if(mission.connectedSite != null && earthLogicParent == null && mission.connectedSite.earthLogicParent != null)
@@ -225,7 +223,7 @@ public class WbConditionRolling : WbMissionCondition {
 	public override void endCondition(WbMissionOperation operation) {
 		if(operation == WbMissionOperation.Restart) return;
 
-		if(useAlternativeEarthLogicParent && deleteAlternativeOn == WbMissionObjectLifespan.OnConditionEnd)
+		if(useAlternativeEarthLogicParent && deleteAlternativeOn == WbMissionObjectLifespan.OnConditionEnd && earthLogicParent != null && earthLogicParent.transform.parent == transform)
 			Destroy(earthLogicParent.gameObject);
 
 		if(earthLogicParent == null && mission.connectedSite != null && mission.connectedSite.earthLogicParent != null)
@@ -268,7 +266,7 @@ public class WbConditionRolling : WbMissionCondition {
 	/// </summary>
 	/// <param name="operation">Operation.</param>
 	public override void onEndSubMission(WbMissionOperation operation) {
-		if(useAlternativeEarthLogicParent && deleteAlternativeOn == WbMissionObjectLifespan.OnSubMissionEnd && earthLogicParent != null)
+		if(useAlternativeEarthLogicParent && deleteAlternativeOn == WbMissionObjectLifespan.OnSubMissionEnd && earthLogicParent != null && earthLogicParent.transform.parent == transform)
 			Destroy(earthLogicParent.gameObject);
 
 		if(operation != WbMissionOperation.Restart) {
@@ -293,7 +291,7 @@ public class WbConditionRolling : WbMissionCondition {
 	/// </summary>
 	/// <param name="operation">Operation.</param>
 	public override void onEndMission(WbMissionOperation operation) {
-		if(useAlternativeEarthLogicParent && deleteAlternativeOn == WbMissionObjectLifespan.OnMissionEnd && earthLogicParent != null)
+		if(useAlternativeEarthLogicParent && deleteAlternativeOn == WbMissionObjectLifespan.OnMissionEnd && earthLogicParent != null && earthLogicParent.transform.parent == transform)
 			Destroy(earthLogicParent.gameObject);
 	}
 

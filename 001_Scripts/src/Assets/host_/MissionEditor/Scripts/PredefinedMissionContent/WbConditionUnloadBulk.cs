@@ -84,8 +84,6 @@ public class WbConditionUnloadBulk : WbMissionCondition
     }
     else
     {
-      if ((Object) this.earthLogicParent != (Object) null)
-        return;
       if ((Object) this.mission.connectedSite != (Object) null && (Object) this.earthLogicParent == (Object) null)
       {
         if (this.useAlternativeEarthLogicParent && this.alternativeEarthLogicParentPath != string.Empty)
@@ -131,7 +129,7 @@ public class WbConditionUnloadBulk : WbMissionCondition
 
   public override void endCondition(WbMissionOperation operation)
   {
-    if (this.useAlternativeEarthLogicParent && this.deleteAlternativeOn == WbMissionObjectLifespan.OnConditionEnd && (Object) this.earthLogicParent != (Object) null)
+    if (this.useAlternativeEarthLogicParent && this.deleteAlternativeOn == WbMissionObjectLifespan.OnConditionEnd && (Object) this.earthLogicParent != (Object) null && (Object) this.earthLogicParent.transform.parent == (Object) this.transform)
       Object.Destroy((Object) this.earthLogicParent.gameObject);
     if ((Object) this.earthLogicParent == (Object) null && (Object) this.mission.connectedSite != (Object) null && (Object) this.mission.connectedSite.earthLogicParent != (Object) null)
       this.earthLogicParent = this.mission.connectedSite.earthLogicParent;
@@ -156,7 +154,7 @@ public class WbConditionUnloadBulk : WbMissionCondition
 
   public override void onEndSubMission(WbMissionOperation operation)
   {
-    if (!this.useAlternativeEarthLogicParent || this.deleteAlternativeOn != WbMissionObjectLifespan.OnSubMissionEnd || !((Object) this.earthLogicParent != (Object) null))
+    if (!this.useAlternativeEarthLogicParent || this.deleteAlternativeOn != WbMissionObjectLifespan.OnSubMissionEnd || !((Object) this.earthLogicParent != (Object) null) || (Object) this.earthLogicParent.transform.parent != (Object) this.transform)
       return;
     Object.Destroy((Object) this.earthLogicParent.gameObject);
   }
@@ -168,7 +166,7 @@ public class WbConditionUnloadBulk : WbMissionCondition
 
   public override void onEndMission(WbMissionOperation operation)
   {
-    if (!this.useAlternativeEarthLogicParent || this.deleteAlternativeOn != WbMissionObjectLifespan.OnMissionEnd || !((Object) this.earthLogicParent != (Object) null))
+    if (!this.useAlternativeEarthLogicParent || this.deleteAlternativeOn != WbMissionObjectLifespan.OnMissionEnd || !((Object) this.earthLogicParent != (Object) null) || (Object) this.earthLogicParent.transform.parent != (Object) this.transform)
       return;
     Object.Destroy((Object) this.earthLogicParent.gameObject);
   }

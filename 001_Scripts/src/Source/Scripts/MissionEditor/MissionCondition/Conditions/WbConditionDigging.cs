@@ -199,7 +199,7 @@ public class WbConditionDigging : WbMissionCondition
 
     void deleteAlternative(WbMissionObjectLifespan lifespan)
     {
-        if (useAlternativeEarthLogicParent && deleteAlternativeOn == lifespan && earthLogicParent != null)
+        if (useAlternativeEarthLogicParent && deleteAlternativeOn == lifespan && earthLogicParent != null && earthLogicParent.transform.parent == transform)
             Destroy(earthLogicParent.gameObject);
     }
 
