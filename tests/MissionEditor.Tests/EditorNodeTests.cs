@@ -179,6 +179,10 @@ public class EditorNodeTests : TempProject
 		Assert.Single(SceneView.onSceneGUIDelegate.GetInvocationList());   // one scene handler for the one inspector, however many nodes it showed
 		run("click x\nframe");
 		Assert.Null(SceneView.onSceneGUIDelegate);
+
+		setObject.loadedObjects.Add(new GameObject("Extra"));   // more scene objects than cargo objects
+		Assert.True(System.Threading.Tasks.Task.Run(() => setObject.deleteAll()).Wait(10000));
+		Assert.Empty(setObject.generatedCargoObjects);
 	}
 
 	// E8: a scene drag from a handle's point moves the handle: the custom position's, then the radius's on its circle
