@@ -83,9 +83,19 @@ public class LibraryTests : IDisposable
 		meshObject(site.transform, 10, wall, true);
 		meshObject(site.transform, 20, wall, false);
 		meshObject(site.transform, 30, wall, true).SetActive(false);
+		// a mesh of two submeshes, one triangle each, with a material each
+		asset("Materials/Roof.mat", "{ 'name': 'Roof', 'shader': 'Diffuse' }");
+		MeshRenderer twoMaterials = meshObject(site.transform, 40, wall, true).GetComponent<MeshRenderer>();
+		twoMaterials.receiveShadows = false;
+		twoMaterials.sharedMaterials = new[] { wall, (Material)AssetDatabase.LoadAssetAtPath("Assets/Resources/Materials/Roof.mat", typeof(Material)) };
+		Mesh twoSubmeshes = twoMaterials.GetComponent<MeshFilter>().sharedMesh;
+		twoSubmeshes.subMeshCount = 2;
+		twoSubmeshes.SetTriangles(new[] { 0, 2, 1 }, 0);
+		twoSubmeshes.SetTriangles(new[] { 1, 2, 3 }, 1);
 		List<WbSceneObjectMesh> meshes = WbMeshCombiner.GetCombinedMeshes(site, null);
-		Assert.Equal(new[] { "Materials/Wall:False:False:4", "Materials/Wall:True:True:8" }, meshes.Select(m => m.material + ":" + m.castShadows + ":" + m.recieveShadows + ":" + m.mesh.vertexCount));
+		Assert.Equal(new[] { "Materials/Wall:False:False:4", "Materials/Wall:True:True:8", "Materials/Wall:True:False:4", "Materials/Roof:True:False:4" }, meshes.Select(m => m.material + ":" + m.castShadows + ":" + m.recieveShadows + ":" + m.mesh.vertexCount));
 		Assert.Equal(11f, meshes[1].mesh.vertices.Max(v => v.x));
+		Assert.Equal(new[] { 0, 2, 1, 1, 2, 3 }, meshes[2].mesh.triangles.Concat(meshes[3].mesh.triangles));
 	}
 
 	[Fact]
@@ -181,7 +191,9 @@ public class LibraryTests : IDisposable
 		asset("Cargo/wall.obj", "v -0.15 0 -1\nv 0.15 0 -1\nv 0.15 2.5 -1\nv -0.15 2.5 -1\nv -0.15 0 1\nv 0.15 0 1\nv 0.15 2.5 1\nv -0.15 2.5 1\nf 1 2 3 4\nf 5 6 7 8\n");
 		asset("Cargo/Wall01.prefab", "{ 'name': 'Wall01', 'components': [ { 'type': 'WbCargoObject', 'fields': { 'cargoObjectType': 'Wall', 'transportType': 'Trailer', 'hookTrigger': '#/Hook:BoxCollider', 'snapPoint': '#/Snap:Transform' } }, "
 			+ "{ 'type': 'Rigidbody' }, { 'type': 'WbConstructionKitElement', 'fields': { 'constructionState': '#/Construction' } } ], 'children': [ { 'name': 'Construction', 'components': [ { 'type': 'MeshFilter', "
-			+ "'fields': { 'sharedMesh': 'Assets/Resources/Cargo/wall.obj' } } ] }, { 'name': 'Hook', 'components': [ { 'type': 'BoxCollider' } ] }, { 'name': 'Snap' } ] }");
+			+ "'fields': { 'sharedMesh': 'Assets/Resources/Cargo/wall.obj' } }, { 'type': 'MeshRenderer', 'fields': { 'sharedMaterial': 'Assets/Resources/Cargo/Grey.mat' } } ] }, { 'name': 'Hook', 'components': [ { 'type': 'BoxCollider' } ] }, { 'name': 'Snap' } ] }");
+		asset("Cargo/Grey.mat", "{ 'name': 'Grey', 'shader': 'Diffuse' }");
+		asset("Cargo/Red.mat", "{ 'name': 'Red', 'shader': 'Diffuse' }");
 		WbMissionPrefabHelper.instance = new GameObject("Mission").AddComponent<WbMissionPrefabHelper>();
 
 		WbCombinedCargoObject combined = WbCargoCombine.getGeneratedCargoObject(new[] { wall(2), wall(0) });
@@ -194,6 +206,29 @@ public class LibraryTests : IDisposable
 		// too long for the trailer: not combined
 		Assert.Null(WbCargoCombine.getGeneratedCargoObject(new[] { wall(0), wall(2), wall(4), wall(6), wall(8), wall(10), wall(12) }));
 		Assert.True(WbCargoManager.fitsInFrame(new Vector3(0.3f, 2.5f, 4f), WbCargoFrameType.Walls));
+
+		// each piece keeps its material, whichever is selected first; a piece whose prefab is gone leaves the others theirs
+		GameObject redWall = wall(2);
+		redWall.GetComponent<WbConstructionKitElement>().setConstructionMaterial((Material)AssetDatabase.LoadAssetAtPath("Assets/Resources/Cargo/Red.mat", typeof(Material)));
+		combined = WbCargoCombine.getGeneratedCargoObject(new[] { redWall, wall(0) });
+		Assert.Equal(new[] { "Cargo/Grey", "Cargo/Red" }, combined.materials);
+		combined.prefabNames[0] = "Cargo/Gone";
+		Assert.Equal("Red", combined.spawn().gameObject.GetComponentInChildren<MeshRenderer>().sharedMaterial.name);
+		Assert.Equal("Red", WbCargoCombine.detachGeneratedCargoObject(combined, new GameObject("At")).Single().GetComponentInChildren<MeshRenderer>().sharedMaterial.name);
+
+		// wood roofs with six connection points together keep four; pieces without a construction kit element combine too
+		GameObject[] roofs = { wall(0), wall(2) }, planks = { wall(0), wall(2) };
+		foreach (GameObject roof in roofs)
+		{
+			roof.GetComponent<WbCargoObject>().cargoObjectType = WbCargoObjectType.WoodRoof;
+			roof.GetComponent<WbCargoObject>().connectionPoints = new GameObject("Points").AddComponent<WbCargoConnectionPoints>();
+			roof.GetComponent<WbCargoObject>().connectionPoints.connectionPoints = new List<Vector3> { new Vector3(-0.1f, 2.5f, -1), new Vector3(0.1f, 2.5f, -1), new Vector3(-0.1f, 2.5f, 1), new Vector3(0.1f, 2.5f, 1) };
+		}
+		GameObject construction, final;
+		Transform start;
+		Assert.Equal(4, WbCargoCombine.combineCargoObjects(roofs, out construction, out final, out start).connectionPoints.connectionPoints.Count);
+		foreach (GameObject plank in planks) UnityEngine.Object.DestroyImmediate(plank.GetComponent<WbConstructionKitElement>());
+		Assert.Equal(2, WbCargoCombine.combineCargoObjects(planks, out construction, out final, out start).GetComponentsInChildren<MeshFilter>().Length);
 	}
 
 	[Fact]

@@ -66,9 +66,10 @@ internal static class AssetMath {
 }
 
 public struct CombineInstance {
-	Matrix4x4 m_transform; Mesh m_mesh;
+	Matrix4x4 m_transform; Mesh m_mesh; int m_subMeshIndex;
 	public Matrix4x4 transform { get { return m_transform; } set { m_transform = value; } }
 	public Mesh mesh { get { return m_mesh; } set { m_mesh = value; } }
+	public int subMeshIndex { get { return m_subMeshIndex; } set { m_subMeshIndex = value; } }
 }
 
 public class Mesh : Object {
@@ -77,6 +78,7 @@ public class Mesh : Object {
 	Vector4[] m_tangents = new Vector4[0];
 	Color32[] m_colors32 = new Color32[0];
 	int[] m_triangles = new int[0];
+	int[][] m_subMeshes;   // the triangles of each submesh when there are several; m_triangles holds them all
 	Bounds m_bounds;
 
 	static T[] Copy<T>(T[] a) { return a == null ? new T[0] : (T[])a.Clone(); }
@@ -90,13 +92,20 @@ public class Mesh : Object {
 	public Vector3[] vertices { get { return Copy(m_vertices); } set { m_vertices = Copy(value); } }
 	public Vector4[] tangents { get { return Copy(m_tangents); } set { m_tangents = Copy(value); } }
 	public int vertexCount { get { return m_vertices.Length; } set { Array.Resize(ref m_vertices, value); } }
-	public int[] triangles { get { return Copy(m_triangles); } set { m_triangles = Copy(value); RecalculateBounds(); } }
+	public int[] triangles { get { return Copy(m_triangles); } set { m_triangles = Copy(value); m_subMeshes = null; RecalculateBounds(); } }
+	public int subMeshCount { get { return m_subMeshes == null ? 1 : m_subMeshes.Length; } set { m_subMeshes = m_subMeshes ?? new[] { m_triangles }; int n = m_subMeshes.Length; Array.Resize(ref m_subMeshes, value); for (int i = n; i < value; i++) m_subMeshes[i] = new int[0]; } }
+	public void SetTriangles(int[] triangles, int submesh) {
+		if (m_subMeshes == null) { m_triangles = Copy(triangles); RecalculateBounds(); return; }
+		m_subMeshes[submesh] = Copy(triangles);
+		var all = new List<int>(); foreach (int[] t in m_subMeshes) all.AddRange(t);
+		m_triangles = all.ToArray(); RecalculateBounds();
+	}
 	internal Vector3[] sharedVertices { get { return m_vertices; } }
 	internal int[] sharedTriangles { get { return m_triangles; } }
 
 	public void Clear() {
 		m_vertices = new Vector3[0]; m_normals = new Vector3[0]; m_uv = new Vector2[0]; m_uv2 = new Vector2[0];
-		m_tangents = new Vector4[0]; m_colors32 = new Color32[0]; m_triangles = new int[0];
+		m_tangents = new Vector4[0]; m_colors32 = new Color32[0]; m_triangles = new int[0]; m_subMeshes = null;
 		RecalculateBounds();
 	}
 	public void CombineMeshes(CombineInstance[] combine) { CombineMeshes(combine, true, true); }
@@ -120,7 +129,7 @@ public class Mesh : Object {
 			}
 			hasN |= m.m_normals.Length > 0; hasUv |= m.m_uv.Length > 0; hasUv2 |= m.m_uv2.Length > 0;
 			hasTg |= m.m_tangents.Length > 0; hasCol |= m.m_colors32.Length > 0;
-			foreach (int i in m.m_triangles) tri.Add(start + i);
+			foreach (int i in m.m_subMeshes == null ? m.m_triangles : m.m_subMeshes[ci.subMeshIndex]) tri.Add(start + i);
 		}
 		m_vertices = v.ToArray(); m_normals = hasN ? n.ToArray() : new Vector3[0];
 		m_uv = hasUv ? uv.ToArray() : new Vector2[0]; m_uv2 = hasUv2 ? uv2.ToArray() : new Vector2[0];

@@ -118,20 +118,25 @@ public static class WbMeshCombiner
                 continue;
             }
             //****************************************************************
-            // Create CombineInstance ...
+            // Create CombineInstance of each submesh with its material ...
+            int subMeshCount = aMeshFilter.sharedMesh != null ? aMeshFilter.sharedMesh.subMeshCount : 1;
+            for (int subMesh = 0; subMesh < subMeshCount && subMesh < meshRenderer.sharedMaterials.Length; subMesh++)
+            {
+            Material subMeshMaterial = meshRenderer.sharedMaterials[subMesh];
             CombineInstance c1;
             c1 = new CombineInstance();
             c1.transform = meshRenderer.transform.localToWorldMatrix;
             c1.mesh = aMeshFilter.sharedMesh;
+            c1.subMeshIndex = subMesh;
 
             //******************************************************************
             // Sort materials ...
             if (meshRenderer.castShadows == true && meshRenderer.receiveShadows == true)
             {
                 //  Create materials ...
-                if (materialList4.Contains(meshRenderer.sharedMaterial) == false)
+                if (materialList4.Contains(subMeshMaterial) == false)
                 {
-                    string materialPath = AssetDatabase.GetAssetPath(meshRenderer.sharedMaterial);
+                    string materialPath = AssetDatabase.GetAssetPath(subMeshMaterial);
                     int resIndex = materialPath.IndexOf("Resources");
                     int matIndex = materialPath.IndexOf(".mat");
                     if (resIndex > 0 && matIndex > 0)
@@ -142,13 +147,13 @@ public static class WbMeshCombiner
                     else
                     {
                         materialPaths4.Add(string.Empty);
-                        DebugError(meshRenderer.gameObject, "Could not find Material Path of Material '" + meshRenderer.sharedMaterial.name + " in Site " + mainGo.name);
+                        DebugError(meshRenderer.gameObject, "Could not find Material Path of Material '" + subMeshMaterial.name + " in Site " + mainGo.name);
                         Debug.LogError("Please Reload the State, move the material in a resources folder and resave"); 
                     }
-                    materialList4.Add(meshRenderer.sharedMaterial);
+                    materialList4.Add(subMeshMaterial);
                     combineInstances4.Add(new List<CombineInstance>());
                 }
-                index = materialList4.IndexOf(meshRenderer.sharedMaterial);
+                index = materialList4.IndexOf(subMeshMaterial);
                 combineInstances4[index].Add(c1);
                 c++;
             }
@@ -156,9 +161,9 @@ public static class WbMeshCombiner
             if (meshRenderer.castShadows == true && meshRenderer.receiveShadows == false)
             {
                 //  Create materials ...
-                if (materialList3.Contains(meshRenderer.sharedMaterial) == false)
+                if (materialList3.Contains(subMeshMaterial) == false)
                 {
-                    string materialPath = AssetDatabase.GetAssetPath(meshRenderer.sharedMaterial);
+                    string materialPath = AssetDatabase.GetAssetPath(subMeshMaterial);
                     int resIndex = materialPath.IndexOf("Resources");
                     int matIndex = materialPath.IndexOf(".mat");
                     if (resIndex > 0 && matIndex > 0)
@@ -169,13 +174,13 @@ public static class WbMeshCombiner
                     else
                     {
                         materialPaths3.Add(string.Empty);
-                        DebugError(meshRenderer.gameObject, "Could not find Material Path of Material '" + meshRenderer.sharedMaterial.name + " in Site " + mainGo.name);
+                        DebugError(meshRenderer.gameObject, "Could not find Material Path of Material '" + subMeshMaterial.name + " in Site " + mainGo.name);
                         Debug.LogError("Please Reload the State, move the material in a resources folder and resave");
                     }
-                    materialList3.Add(meshRenderer.sharedMaterial);
+                    materialList3.Add(subMeshMaterial);
                     combineInstances3.Add(new List<CombineInstance>());
                 }
-                index = materialList3.IndexOf(meshRenderer.sharedMaterial);
+                index = materialList3.IndexOf(subMeshMaterial);
                 combineInstances3[index].Add(c1);
                 c++;
             }
@@ -183,9 +188,9 @@ public static class WbMeshCombiner
             if (meshRenderer.castShadows == false && meshRenderer.receiveShadows == true)
             {
                 //  Create materials ...
-                if (materialList2.Contains(meshRenderer.sharedMaterial) == false)
+                if (materialList2.Contains(subMeshMaterial) == false)
                 {
-                    string materialPath = AssetDatabase.GetAssetPath(meshRenderer.sharedMaterial);
+                    string materialPath = AssetDatabase.GetAssetPath(subMeshMaterial);
                     int resIndex = materialPath.IndexOf("Resources");
                     int matIndex = materialPath.IndexOf(".mat");
                     if (resIndex > 0 && matIndex > 0)
@@ -196,13 +201,13 @@ public static class WbMeshCombiner
                     else
                     {
                         materialPaths2.Add(string.Empty);
-                        DebugError(meshRenderer.gameObject, "Could not find Material Path of Material '" + meshRenderer.sharedMaterial.name + " in Site " + mainGo.name);
+                        DebugError(meshRenderer.gameObject, "Could not find Material Path of Material '" + subMeshMaterial.name + " in Site " + mainGo.name);
                         Debug.LogError("Please Reload the State, move the material in a resources folder and resave");
                     }
-                    materialList2.Add(meshRenderer.sharedMaterial);
+                    materialList2.Add(subMeshMaterial);
                     combineInstances2.Add(new List<CombineInstance>());
                 }
-                index = materialList2.IndexOf(meshRenderer.sharedMaterial);
+                index = materialList2.IndexOf(subMeshMaterial);
                 combineInstances2[index].Add(c1);
                 c++;
             }
@@ -210,9 +215,9 @@ public static class WbMeshCombiner
             if (meshRenderer.castShadows == false && meshRenderer.receiveShadows == false)
             {
                 //  Create materials ...
-                if (materialList.Contains(meshRenderer.sharedMaterial) == false)
+                if (materialList.Contains(subMeshMaterial) == false)
                 {
-                    string materialPath = AssetDatabase.GetAssetPath(meshRenderer.sharedMaterial);
+                    string materialPath = AssetDatabase.GetAssetPath(subMeshMaterial);
                     int resIndex = materialPath.IndexOf("Resources");
                     int matIndex = materialPath.IndexOf(".mat");
                     if (resIndex > 0 && matIndex > 0)
@@ -223,15 +228,16 @@ public static class WbMeshCombiner
                     else
                     {
                         materialPaths.Add(string.Empty);
-                        DebugError(meshRenderer.gameObject, "Could not find Material Path of Material '" + meshRenderer.sharedMaterial.name + " in Site " + mainGo.name);
+                        DebugError(meshRenderer.gameObject, "Could not find Material Path of Material '" + subMeshMaterial.name + " in Site " + mainGo.name);
                         Debug.LogError("Please Reload the State, move the material in a resources folder and resave");
                     }
-                    materialList.Add(meshRenderer.sharedMaterial);
+                    materialList.Add(subMeshMaterial);
                     combineInstances.Add(new List<CombineInstance>());
                 }
-                index = materialList.IndexOf(meshRenderer.sharedMaterial);
+                index = materialList.IndexOf(subMeshMaterial);
                 combineInstances[index].Add(c1);
                 c++;
+            }
             }
         }
         // Meshes of type NoShadow-NoRecieve ...
