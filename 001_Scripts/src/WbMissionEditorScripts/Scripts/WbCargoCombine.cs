@@ -428,14 +428,14 @@ public class WbCargoCombine : MonoBehaviour
 
 
                     //delete cargo gameobjects and keep the right one
-                    if (cargoConstructionKitElement.constructionState != null)
+                    if (cargoConstructionKitElement != null && cargoConstructionKitElement.constructionState != null)
                     {
                         if (cargoScript.gameObject != cargoConstructionKitElement.constructionState)
                         {
                             DestroyImmediate(cargoScript.gameObject);
                         }
                     }
-                    else if (cargoConstructionKitElement.finalState != null)
+                    else if (cargoConstructionKitElement != null && cargoConstructionKitElement.finalState != null)
                     {
                         if (cargoScript.gameObject != cargoConstructionKitElement.finalState)
                         {
@@ -493,14 +493,14 @@ public class WbCargoCombine : MonoBehaviour
 
 
                     //delete cargo gameobjects and keep the right one
-                    if (cargoConstructionKitElement.constructionState != null)
+                    if (cargoConstructionKitElement != null && cargoConstructionKitElement.constructionState != null)
                     {
                         if (cargoScript.gameObject != cargoConstructionKitElement.constructionState)
                         {
                             Destroy(cargoScript.gameObject);
                         }
                     }
-                    else if (cargoConstructionKitElement.finalState != null)
+                    else if (cargoConstructionKitElement != null && cargoConstructionKitElement.finalState != null)
                     {
                         if (cargoScript.gameObject != cargoConstructionKitElement.finalState)
                         {
@@ -548,7 +548,7 @@ public class WbCargoCombine : MonoBehaviour
                 finalConnectionPoints.Add(positions[positions.Count - 2]);
                 finalConnectionPoints.Add(positions[positions.Count - 1]);
             }
-            else if (cargoObject1.cargoObjectType == WbCargoObjectType.SteelRoof)
+            else if (cargoObject1.cargoObjectType == WbCargoObjectType.SteelRoof || cargoObject1.cargoObjectType == WbCargoObjectType.WoodRoof)
             {
                 //take the uppermost ones
                 positions.Sort(delegate (Vector3 first, Vector3 second) { return first.y.CompareTo(second.y); });
@@ -677,6 +677,7 @@ public class WbCargoCombine : MonoBehaviour
             if (temporaryGameobject == null)
             {
                 Debug.Log("Object To Load is null");
+                materialIndex++;
                 continue;
             }
             WbCargoObject tempCargoObject = temporaryGameobject.GetComponent<WbCargoObject>();
@@ -1005,7 +1006,14 @@ public class WbCargoCombine : MonoBehaviour
             }
 
 
-            generatedCargoObject.materials.Add(materialPath);
+            if (cargoObject == startCargoObject)
+            {
+                generatedCargoObject.materials.Insert(0, materialPath);
+            }
+            else
+            {
+                generatedCargoObject.materials.Add(materialPath);
+            }
 
             newCounter++;
         }
@@ -1258,6 +1266,12 @@ public class WbCargoCombine : MonoBehaviour
         foreach (string path in generatedCargoObject.prefabNames)
         {
             GameObject prefab = WbMissionPrefabHelper.instantiatePrefab(path);
+            if (prefab == null)
+            {
+                Debug.Log("Object To Load is null");
+                materialIndex++;
+                continue;
+            }
             cargoObjects.Add(prefab);
 
             //Refers to a single resource and uses the construction material however its the one we need so that we can apply reverse colors again
