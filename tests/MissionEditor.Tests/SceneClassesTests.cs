@@ -67,6 +67,24 @@ public class SceneClassesTests
 			Assert.True(free.GetComponent<WbConstructionKitElement>().constructionState.activeSelf);
 			Assert.False(free.GetComponent<WbConstructionKitElement>().finalState.activeSelf);
 			Assert.Equal(string.Empty, WbMissionPrefabHelper.getPrefabPath(free.GetComponent<WbConstructionKitElement>().finalState));
+
+			// saved in world space and loaded again: an entry whose prefab is gone keeps its place, the later ones their pose and scale
+			GameObject gone = WbMissionPrefabHelper.instantiatePrefab("Kit/Wall"), last = WbMissionPrefabHelper.instantiatePrefab("Kit/Wall");
+			last.transform.position = new Vector3(3, 0, 4);
+			last.transform.localScale = new Vector3(2, 2, 2);
+			loadObject.transform.position = new Vector3(10, 0, 0);
+			loadObject.useWorldPositon = true;
+			loadObject.addObjects(new UnityEngine.Object[] { gone, last });
+			loadObject.onEditorSave();
+			Assert.Equal(new Vector3(3, 0, 4), loadObject.positions[3]);
+			loadObject.prefabNames[2] = "Kit/Gone";
+			loadObject.loadedObjects.Clear();   // as read from the mission file
+			loadObject.initOnEditor(true);
+			Assert.Null(loadObject.loadedObjects[2]);
+			Assert.Equal(new Vector3(3, 0, 4), loadObject.loadedObjects[3].transform.position);
+			Assert.Equal(new Vector3(2, 2, 2), loadObject.loadedObjects[3].transform.localScale);
+			loadObject.onActivate(false);
+			Assert.False(loadObject.loadedObjects[3].activeSelf);
 		}
 		finally
 		{

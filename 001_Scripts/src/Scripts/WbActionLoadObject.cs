@@ -386,9 +386,9 @@ public class WbActionLoadObject : WbMissionAction
 					WbMissionEditorUndoHelper.recordObject(this, "Add Object");
 					
                     prefabNames.Add(prefabPath);
-                    positions.Add(transform.InverseTransformPoint(trans.position));
-                    rotations.Add(trans.localRotation);
-                    scale.Add(transform.localScale);
+                    positions.Add(useWorldPositon ? trans.position : transform.InverseTransformPoint(trans.position));
+                    rotations.Add(useWorldPositon ? trans.rotation : trans.localRotation);
+                    scale.Add(trans.lossyScale);
 
 					bool inFinalStage = WbMissionPrefabHelper.isInFinalStage(go);
 					if (inFinalStage == false)
@@ -470,8 +470,8 @@ public class WbActionLoadObject : WbMissionAction
 				loadedObjects[index] = go;
 				includedInFinalStage[index] = WbMissionPrefabHelper.isInFinalStage(go);
 				prefabNames[index] = prefabPath;
-				positions[index] = transform.InverseTransformPoint(trans.position);
-				rotations[index] = trans.localRotation;
+				positions[index] = useWorldPositon ? trans.position : transform.InverseTransformPoint(trans.position);
+				rotations[index] = useWorldPositon ? trans.rotation : trans.localRotation;
 				scale[index] = trans.lossyScale;
 
 				string materialName = string.Empty;
@@ -607,9 +607,16 @@ public class WbActionLoadObject : WbMissionAction
 	                    trans.parent = transform;
 	                    trans.transform.localPosition = positions[index];
 	                    trans.transform.localRotation = rotations[index];
+	                    if (useWorldPositon)
+	                    {
+	                        trans.transform.position = positions[index];
+	                        trans.transform.rotation = rotations[index];
+	                    }
+	                    trans.transform.localScale = scale[index];
 	                }
 	                else
 	                {
+	                    loadedObjects.Add(null);
 	                    Debug.LogError("Object with path '" + foreachLoopPath + "' could not be found!");
 	                }
 				}
@@ -658,14 +665,20 @@ public class WbActionLoadObject : WbMissionAction
 		{
 			for (int i = 0; i < loadedObjects.Count; ++i)
 			{
-				loadedObjects[i].SetActive(false);
+				if (loadedObjects[i] != null)
+				{
+					loadedObjects[i].SetActive(false);
+				}
 			}
 		}
 		else
 		{
 			for (int i = 0; i < loadedObjects.Count; ++i)
 			{
-				loadedObjects[i].SetActive(true);
+				if (loadedObjects[i] != null)
+				{
+					loadedObjects[i].SetActive(true);
+				}
 			}
 		}
 
