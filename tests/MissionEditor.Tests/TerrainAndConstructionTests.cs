@@ -207,6 +207,17 @@ public class TerrainAndConstructionTests : TempProject
 		Assert.Equal("Wall", door.constructionState.GetComponent<MeshRenderer>().sharedMaterial.name);
 		Assert.Null(roof.constructionState.GetComponent<MeshRenderer>().sharedMaterial);
 
+		// elements of two kits sharing one mesh asset, coloured differently: each keeps its colour, the asset stays as it is
+		GameObject kit2 = new GameObject("Kit2");
+		kit2.AddComponent<WbConstructionKitStyleChooser>();
+		WbConstructionKitElement other = element("Wall", kit2.transform);
+		Mesh shared = (Mesh)AssetDatabase.LoadAssetAtPath(Res + "GridMesh.obj", typeof(Mesh));
+		foreach (WbConstructionKitElement e in new[] { door, other }) e.finalState.AddComponent<MeshFilter>().sharedMesh = shared;
+		EditorHost.Run("show Inspector\nset #66 = 1,0,0,1\nclick Set Color\nselect Kit2\nframe\nshow Inspector\nset #66 = 0,0,1,1\nclick Set Color\nframe");
+		Assert.All(door.finalState.GetComponent<MeshFilter>().sharedMesh.colors32, c => Assert.Equal(new Color32(255, 0, 0, 255), c));
+		Assert.All(other.finalState.GetComponent<MeshFilter>().sharedMesh.colors32, c => Assert.Equal(new Color32(0, 0, 255, 255), c));
+		Assert.Equal(new[] { 25, 25, 0 }, new[] { door.finalState.GetComponent<MeshFilter>().sharedMesh.colors32.Length, other.finalState.GetComponent<MeshFilter>().sharedMesh.colors32.Length, shared.colors32.Length });
+
 		File.WriteAllText(Path.Combine(dir, Res + "Piece.prefab"), "{ \"name\": \"Piece\", \"children\": [ { \"name\": \"Construction\" }, { \"name\": \"Final\" } ] }");
 		Selection.activeObject = AssetDatabase.LoadAssetAtPath(Res.TrimEnd('/'), typeof(Object));
 		WbConstructionKitHelper.addConstructionKitElementScript();

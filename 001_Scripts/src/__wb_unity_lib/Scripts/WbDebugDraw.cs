@@ -1,5 +1,7 @@
 using UnityEngine;
+#if UNITY_EDITOR
 using UnityEditor;
+#endif
 
 public class WbDebugDraw
 {
@@ -46,9 +48,11 @@ public class WbDebugDraw
 
 	public static void Angle(Vector3 position, Vector3 vector1, Vector3 vector2, Color? color = null, float radius = 0)
 	{	
+#if UNITY_EDITOR
 		Color temp = Handles.color;
 		if (color != null)
 			Handles.color = color.Value;
+#endif
 
 		Vector3 perp = -Vector3.Cross(vector1, vector2);
 		float angle = Vector3.Angle(vector1, vector2);
@@ -58,10 +62,14 @@ public class WbDebugDraw
 		
 		Arrow(position, vector1, Color.red);
 		Arrow(position, vector2, Color.green);
+#if UNITY_EDITOR
 		Handles.DrawSolidArc(position, perp, vector2, angle, radius);
+#endif
 
 		Text(angle.ToString("F2"), position + vector1 * 0.5f + vector2.normalized * 0.5f);
+#if UNITY_EDITOR
 		Handles.color = temp;
+#endif
 	}
 
 	public static void Text(string text, Vector3 position)
@@ -85,7 +93,9 @@ public class WbDebugDraw
 		style.normal.textColor = color != null ? color.Value : Color.white;
 		style.fontSize  = fontSize;
 
+#if UNITY_EDITOR
 		Handles.Label(position, text, style);
+#endif
 	}
 	
 	public static void Arrow(Vector3 pos, Vector3 direction, bool gizmo = false, float arrowHeadLength = 0.25f, float arrowHeadAngle = 20f)

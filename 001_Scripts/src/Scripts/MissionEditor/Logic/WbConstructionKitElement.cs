@@ -83,7 +83,8 @@ public class WbConstructionKitElement : MonoBehaviour
 		{
 			foreach (MeshFilter meshFilter in stateObject.GetComponentsInChildren<MeshFilter>(true))
 			{
-				Mesh mesh = meshFilter.sharedMesh;
+				Mesh mesh = (Mesh)Instantiate(meshFilter.sharedMesh);
+				meshFilter.sharedMesh = mesh;
 				Color32[] colors = new Color32[mesh.vertexCount];
 				for (int i = 0; i < colors.Length; i++)
 				{
