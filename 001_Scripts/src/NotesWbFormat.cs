@@ -751,6 +751,7 @@ public class WbFile : IDisposable
 
 					FileDataList helpList = new FileDataList(file, ChunkPositions[i]);
 					helpList.ReadSignature();
+					helpList.SetObject(helpList);
 					int sig = helpList.Sig[2];
 					for (int j = 0; j < helpListAttributes.Count; j++)
 					{
@@ -792,6 +793,7 @@ public class WbFile : IDisposable
 					if (sublistType != null)
 					{
 						subList = Activator.CreateInstance(sublistType) as FileDataList;
+						subList.SetValues(file, ChunkPositions[i]);
 					}
 					else
 					{
@@ -1091,7 +1093,7 @@ public class WbFile : IDisposable
 
 		public IEnumerator<IData> GetEnumerator()
 		{
-			return this;
+			return ChunkList.GetRange(internalChunkOffset, Count).GetEnumerator();
 		}
 
 		public bool MoveNext()

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using System.Xml;
@@ -166,7 +167,8 @@ public class WbUtility
                                 else if (reader.Name == "parameter")
                                 {
                                     FieldInfo fi = args.GetField(reader.GetAttribute("key"));
-                                    fi.SetValue(o, getValue(reader.ReadInnerXml(), fi.FieldType));
+                                    fi.SetValue(o, getValue(fi.FieldType == typeof(string) ? reader.ReadString() : reader.ReadInnerXml(), fi.FieldType));
+                                    list[list.Count - 1] = o;
                                 }
                             }
                         }
@@ -182,6 +184,7 @@ public class WbUtility
                 byte[] bytes = Convert.FromBase64String(value);
                 MemoryStream stream = new MemoryStream();
                 BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Binder = new ExpectedTypeBinder(t);
                 stream.Write(bytes, 0, bytes.Length);
                 stream.Seek(0, SeekOrigin.Begin);
                 object o = formatter.Deserialize(stream);
@@ -306,10 +309,11 @@ public class WbUtility
                                 object[] attribs = f.GetCustomAttributes(typeof(NotSerializedInMission), false);
                                 if(attribs.Length > 0) continue;
                                 object fiValue = f.GetValue(o);
+                                if(fiValue == null) continue;
                                 string fiValueString = getString(fiValue);
                                 writer.WriteStartElement("parameter");
                                 writer.WriteAttributeString("key", f.Name);
-                                writer.WriteRaw(fiValueString);
+                                if (f.FieldType == typeof(string)) { writer.WriteString(fiValueString); } else { writer.WriteRaw(fiValueString); }
                                 writer.WriteEndElement();
                             }
                             writer.WriteEndElement();
@@ -334,6 +338,53 @@ public class WbUtility
             }
         }
         return (string.Empty);
+    }
+
+    /// <summary>
+    /// Lets the binary formatter create only the expected type and the types that its serialized fields declare
+    /// </summary>
+    private class ExpectedTypeBinder : SerializationBinder
+    {
+        private Type expected;
+
+        public ExpectedTypeBinder(Type expected)
+        {
+            this.expected = expected;
+        }
+
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type found = Type.GetType(typeName + ", " + assemblyName);
+            if (found == null || !isDeclared(expected, found, new List<Type>())) {
+                throw new SerializationException("Type " + typeName + " is not expected in a value of " + expected);
+            }
+            return (found);
+        }
+
+        private static bool isDeclared(Type t, Type found, List<Type> seen)
+        {
+            if (t == found) {
+                return (true);
+            }
+            if (seen.Contains(t)) {
+                return (false);
+            }
+            seen.Add(t);
+            if (t.HasElementType && isDeclared(t.GetElementType(), found, seen)) {
+                return (true);
+            }
+            foreach (Type arg in t.GetGenericArguments()) {
+                if (isDeclared(arg, found, seen)) {
+                    return (true);
+                }
+            }
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) {
+                if (!f.IsNotSerialized && isDeclared(f.FieldType, found, seen)) {
+                    return (true);
+                }
+            }
+            return (false);
+        }
     }
 
     #region convertTo
@@ -580,7 +631,7 @@ public class WbUtility
     public static bool[] convertToBoolArray(string data)
     {
         List<bool> results = new List<bool>();
-        string[] items = data.Split(' ');
+        string[] items = data.Split(new char[] {' '}, StringSplitOptions.RemoveEmptyEntries);
         for (int i = 0; i < items.Length; i++) {
             results.Add(items[i].Equals("1") ? true : false);
         }
@@ -609,7 +660,7 @@ public class WbUtility
     public static Color[] convertToColorArray(string data)
     {
         List<Color> results = new List<Color>();
-        string[] items = data.Split(';');
+        string[] items = data.Split(new char[] {';'}, StringSplitOptions.RemoveEmptyEntries);
         for (int i = 0; i < items.Length; i++) {
             string[] values = items[i].Split(' ');
             Color col = new Color();
@@ -1072,8 +1123,6 @@ public class WbUtility
             writer.Close();
         }
         string textValue = builder.ToString();
-        textValue = textValue.Replace("&amp;", "&");
-        textValue = textValue.Replace("&amp;", "&");
         return (textValue);
     }
 

@@ -70,6 +70,9 @@ public class ChunkFileTests
 		CompressedTextFile read = new CompressedTextFile();
 		read.Open(path);
 		object readText = read.Texts[0].GetData<string>();
+		// the list can be walked more than once
+		Assert.Equal(new[] { text, text }, read.Texts.Concat(read.Texts).Select(chunk => chunk.GetData<string>()));
+		Assert.Equal(1, read.Texts.Count);
 		read.Close();
 		byte[] bytes = File.ReadAllBytes(path);
 		bytes[bytes.Length / 2] ^= 0xFF;
@@ -100,7 +103,48 @@ public class ChunkFileTests
 
 		Assert.Equal("hello", data.title);
 	}
+
+	// a list of typed sub lists, and a list that only a later version of the file knows
+	[Fact]
+	public void subListsAndUnknownListsReadBack()
+	{
+		string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".wbp");
+		PartsFile file = new PartsFile();
+		file.Create(path);
+		PartList part = new PartList();
+		file.Parts.AddSublist(part);
+		part.Add("wall");
+		file.Notes.Add("later");
+		file.DoWrite();
+		file.Close();
+
+		OldPartsFile read = new OldPartsFile();
+		read.Open(path);
+		object name = ((PartList)read.Parts[0])[0].GetData<string>();
+		read.Close();
+		File.Delete(path);
+
+		Assert.Equal("wall", name);
+	}
 }
+
+[DataFileAttr("wbp", 1, 2)]
+public class PartsFile : WbFile
+{
+	[DataChunkListAttr(0, typeof(PartList))]
+	public FileDataList Parts { get; set; }
+	[DataChunkListAttr(1)]
+	public FileDataList Notes { get; set; }
+}
+
+[DataFileAttr("wbp", 1, 1)]
+public class OldPartsFile : WbFile
+{
+	[DataChunkListAttr(0, typeof(PartList))]
+	public FileDataList Parts { get; set; }
+}
+
+public class PartList : WbFile.FileDataList { }
 
 [System.Xml.Serialization.XmlType("text")]
 [DataFileAttr("wbx", 1, 1, DataListInfo.XML)]

@@ -106,6 +106,14 @@ public class LibraryTests : IDisposable
 		WbSerializeManager.SerializeHeader<WbExportMeshDefinition, WbExportMaterialDefinition>(new WbExportMeshDefinition { name = "new head" }, both, true);
 		Assert.Equal("new head", WbSerializeManager.DeserializeHeader<WbExportMeshDefinition>(both, true).name);
 		Assert.Equal(text(material), text(WbSerializeManager.DeserializeBody<WbExportMaterialDefinition>(both, true)));
+
+		// a clip made at run time has no asset behind it
+		AudioClip clip = AudioClip.Create("beep", 4, 1, 8000, false, false);
+		clip.SetData(new[] { 0.5f, -0.5f, 0.25f, 0 }, 0);
+		AudioClip readClip = WbSerializeManager.Deserialize<AudioClip>(new MemoryStream(WbSerializeManager.SerializeBinary(clip)), true);
+		float[] samples = new float[4];
+		readClip.GetData(samples, 0);
+		Assert.Equal(new object[] { "beep", 8000, 0.5f, -0.5f }, new object[] { readClip.name, readClip.frequency, samples[0], samples[1] });
 	}
 
 	[Fact]
@@ -131,6 +139,11 @@ public class LibraryTests : IDisposable
 		Assert.All(values, value => Assert.Equal(value, WbUtility.getValue(WbUtility.getString(value), value.GetType())));
 		Point point = ((List<Point>)WbUtility.getValue(WbUtility.getString(new List<Point> { new Point { name = "p", position = Vector3.one, tags = { "x" } } }), typeof(List<Point>))).Single();
 		Assert.Equal(new object[] { "p", Vector3.one, "x" }, new object[] { point.name, point.position, point.tags.Single() });
+		// empty arrays, texts with markup characters, struct elements and unset element fields
+		object[] more = { new Color[0], new bool[0], new List<string> { "Fish & Chips" }, new List<Color> { Color.red } };
+		Assert.All(more, value => Assert.Equal(value, WbUtility.getValue(WbUtility.getString(value), value.GetType())));
+		List<Point> points = (List<Point>)WbUtility.getValue(WbUtility.getString(new List<Point> { new Point { name = "<a & b>", tags = { "x & y" } }, new Point { name = null, position = Vector3.up } }), typeof(List<Point>));
+		Assert.Equal(new object[] { "<a & b>", "x & y", "", Vector3.up }, new object[] { points[0].name, points[0].tags.Single(), points[1].name, points[1].position });
 
 		Assert.Equal(new[] { "1.500 ¢", "[d7001b]-20 ¢[ffffff]", "01:15 min", "1:02:05 h", "2h 05min", "65 %" }, new[] { WbUtility.getMoneyString(1500, WbMoneyColorMode.Disabled),
 			WbUtility.getMoneyString(-20, WbMoneyColorMode.Auto), WbUtility.getTimeStringSeconds(75), WbUtility.getTimeStringSeconds(3725), WbUtility.getTimeStringMinutes(125), WbUtility.getPercentageString(0.653f) });
@@ -139,7 +152,7 @@ public class LibraryTests : IDisposable
 	[Fact]
 	public void exportDefinitionsHoldFieldValuesAsStrings()
 	{
-		object[] values = { "text", 7, 2.5f, new Vector4(1, 2, 3, 4), Color.red, WbMoneyColorMode.Positive, new[] { Vector3.one } };
+		object[] values = { "text", 7, 2.5f, new Vector4(1, 2, 3, 4), Color.red, WbMoneyColorMode.Positive, new[] { Vector3.one }, new float[0], new bool[0] };
 		WbExportComponentDefinition component = new WbExportComponentDefinition { type = "WbLocation" };
 		component.fields.AddRange(values.Select(v => new WbExportFieldDefinition { name = v.GetType().Name, value = WbExportUtility.getString(v) }));
 		WbExportGameObjectsDefinition definition = new WbExportGameObjectsDefinition();

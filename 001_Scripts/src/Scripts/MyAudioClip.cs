@@ -30,8 +30,11 @@ public class MyAudioClip
 
         var path = AssetDatabase.GetAssetPath(clip);
         var importer = AssetImporter.GetAtPath(path) as AudioImporter;
-        is3D = importer.threeD;
-        stream = importer.loadType == AudioImporterLoadType.StreamFromDisc;
+        if (importer != null)
+        {
+            is3D = importer.threeD;
+            stream = importer.loadType == AudioImporterLoadType.StreamFromDisc;
+        }
 
         clip.GetData(data, 0);
     }

@@ -257,7 +257,7 @@ public static class WbSerializeManager {
 		FileInfo info = new FileInfo (path);
 		if (!useOnlyBinary) {
 			File.WriteAllBytes (path, SerializeText<T> (config, useEncryption));
-			File.WriteAllBytes (path.Replace (info.Extension, ".wbb"), SerializeBinary<T> (config, useEncryption));
+			File.WriteAllBytes (Path.ChangeExtension (path, ".wbb"), SerializeBinary<T> (config, useEncryption));
 		} else {
 			File.WriteAllBytes (path, SerializeBinary<T> (config, useEncryption));
 		}
@@ -285,14 +285,14 @@ public static class WbSerializeManager {
 		if (serializeText) {
 			string outPath = path;
 			if (info.Extension != ".xml") {
-				outPath = outPath.Replace(info.Extension, ".xml");
+				outPath = Path.ChangeExtension(outPath, ".xml");
 			}
 			File.WriteAllBytes (outPath, SerializeText<T> (config, useEncryption, true));
 		}
 		if (serializeBinary) {
 			string outPath = path;
 			if (info.Extension != ".wbb") {
-				outPath = outPath.Replace(info.Extension, ".wbb");
+				outPath = Path.ChangeExtension(outPath, ".wbb");
 			}
 			File.WriteAllBytes (outPath, SerializeBinary<T> (config, useEncryption));
 		}
@@ -337,13 +337,13 @@ public static class WbSerializeManager {
 			if (!xmlFile.Exists) {
 				throw new IOException ("Warning. File " + path + " does not exists");
 			}
-			FileInfo wbbFile = new FileInfo (path.Replace (xmlFile.Extension, ".wbb"));
+			FileInfo wbbFile = new FileInfo (Path.ChangeExtension (path, ".wbb"));
 			if (useBinary) {
 				using (FileStream fs = File.OpenRead (path)) {
 					return Deserialize<T> (fs, useBinary, useEncryption);
 				}
 			} else if (wbbFile.Exists && Application.isPlaying) {
-				using (FileStream fs = File.OpenRead (path.Replace (xmlFile.Extension, ".wbb"))) {
+				using (FileStream fs = File.OpenRead (Path.ChangeExtension (path, ".wbb"))) {
 					return Deserialize<T> (fs, true, useEncryption);
 				}
 			} else {

@@ -383,7 +383,7 @@ public class WbExportUtility
 	{
 		List<float> ret = new List<float>();
 		
-		string[] parts = data.Split(' ');
+		string[] parts = data.Split(new char[] {' '}, StringSplitOptions.RemoveEmptyEntries);
 		
 		for (int i = 0; i < parts.Length; i++)
 		{
@@ -431,7 +431,7 @@ public class WbExportUtility
 	{
 		List<bool> ret = new List<bool>();
 		
-		string[] parts = data.Split(' ');
+		string[] parts = data.Split(new char[] {' '}, StringSplitOptions.RemoveEmptyEntries);
 		
 		for (int i = 0; i < parts.Length; i++)
 		{
