@@ -98,9 +98,7 @@ public class LibraryTests : IDisposable
 		twoMaterials.receiveShadows = false;
 		twoMaterials.sharedMaterials = new[] { wall, (Material)AssetDatabase.LoadAssetAtPath("Assets/Resources/Materials/Roof.mat", typeof(Material)) };
 		Mesh twoSubmeshes = twoMaterials.GetComponent<MeshFilter>().sharedMesh;
-		twoSubmeshes.subMeshCount = 2;
-		twoSubmeshes.SetTriangles(new[] { 0, 2, 1 }, 0);
-		twoSubmeshes.SetTriangles(new[] { 1, 2, 3 }, 1);
+		twoSubmeshes.subMeshes = new[] { new[] { 0, 2, 1 }, new[] { 1, 2, 3 } };
 		List<WbSceneObjectMesh> meshes = WbMeshCombiner.GetCombinedMeshes(site, null);
 		Assert.Equal(new[] { "Materials/Wall:False:False:4", "Materials/Wall:True:True:8", "Materials/Wall:True:False:4", "Materials/Roof:True:False:4" }, meshes.Select(m => m.material + ":" + m.castShadows + ":" + m.recieveShadows + ":" + m.mesh.vertexCount));
 		Assert.Equal(11f, meshes[1].mesh.vertices.Max(v => v.x));

@@ -16,7 +16,7 @@ public class Renderer : Component {
 	public Bounds bounds { get { Vector3 min, max; worldBox(out min, out max); return AssetMath.ToBounds(min, max); } }
 	public Material material { get { return m_material; } set { m_material = value; m_materials = null; } }
 	public Material sharedMaterial { get { return m_material; } set { m_material = value; m_materials = null; } }
-	public Material[] sharedMaterials { get { return m_materials != null ? (Material[])m_materials.Clone() : new[] { m_material }; } set { m_materials = (Material[])value.Clone(); m_material = value.Length > 0 ? value[0] : null; } }
+	public Material[] sharedMaterials { get { return m_materials != null ? (Material[])m_materials.Clone() : new[] { m_material }; } internal set { m_materials = (Material[])value.Clone(); m_material = value.Length > 0 ? value[0] : null; } }
 	public bool castShadows { get { return m_castShadows; } set { m_castShadows = value; } }
 	public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
 	public bool receiveShadows { get { return m_receiveShadows; } set { m_receiveShadows = value; } }

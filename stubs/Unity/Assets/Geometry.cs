@@ -93,13 +93,8 @@ public class Mesh : Object {
 	public Vector4[] tangents { get { return Copy(m_tangents); } set { m_tangents = Copy(value); } }
 	public int vertexCount { get { return m_vertices.Length; } set { Array.Resize(ref m_vertices, value); } }
 	public int[] triangles { get { return Copy(m_triangles); } set { m_triangles = Copy(value); m_subMeshes = null; RecalculateBounds(); } }
-	public int subMeshCount { get { return m_subMeshes == null ? 1 : m_subMeshes.Length; } set { m_subMeshes = m_subMeshes ?? new[] { m_triangles }; int n = m_subMeshes.Length; Array.Resize(ref m_subMeshes, value); for (int i = n; i < value; i++) m_subMeshes[i] = new int[0]; } }
-	public void SetTriangles(int[] triangles, int submesh) {
-		if (m_subMeshes == null) { m_triangles = Copy(triangles); RecalculateBounds(); return; }
-		m_subMeshes[submesh] = Copy(triangles);
-		var all = new List<int>(); foreach (int[] t in m_subMeshes) all.AddRange(t);
-		m_triangles = all.ToArray(); RecalculateBounds();
-	}
+	public int subMeshCount { get { return m_subMeshes == null ? 1 : m_subMeshes.Length; } }
+	internal int[][] subMeshes { set { m_subMeshes = value; var all = new List<int>(); foreach (int[] t in value) all.AddRange(t); m_triangles = all.ToArray(); RecalculateBounds(); } }
 	internal Vector3[] sharedVertices { get { return m_vertices; } }
 	internal int[] sharedTriangles { get { return m_triangles; } }
 

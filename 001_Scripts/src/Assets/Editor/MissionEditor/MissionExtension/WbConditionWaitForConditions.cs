@@ -57,7 +57,8 @@ public class WbConditionWaitForConditions : WbMissionCondition
 
 	private IEnumerator waitForConditions (string conditionID) 
 	{
-		while(conditionsToWaitFor.Count != conditionIDs.Where(id => !string.IsNullOrEmpty(id)).Distinct().Count()) 
+		int idCount = conditionIDs.Where(id => !string.IsNullOrEmpty(id)).Distinct().Count();
+		while(conditionsToWaitFor.Count != idCount) 
 		{
 			WbMissionCondition condition = subMission.getConditionById(conditionID);
 			if(condition != null)
@@ -68,7 +69,7 @@ public class WbConditionWaitForConditions : WbMissionCondition
 			yield return null;
 		}
 
-		if(conditionsToWaitFor.Count == conditionIDs.Where(id => !string.IsNullOrEmpty(id)).Distinct().Count())
+		if(conditionsToWaitFor.Count == idCount)
 		{
 			allConditionsFound = true;
 		}
