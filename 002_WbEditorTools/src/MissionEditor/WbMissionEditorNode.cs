@@ -100,8 +100,7 @@ public class WbMissionEditorNode : ScriptableObject
 		else
 		{
 			this.connectedGameObject = ((MonoBehaviour)this.connectedObject).gameObject;
-			Transform connectedGoTransform = this.connectedGameObject.transform;
-			connectedGoTransform.hideFlags |= HideFlags.NotEditable;
+			this.connectedGameObject.transform.hideFlags |= HideFlags.NotEditable;
 		}
 		this.isActive = this.connectedGameObject.activeSelf;
 
@@ -753,11 +752,11 @@ public class WbMissionEditorNode : ScriptableObject
 			{
 				//get type of queued node
 				Type type = null;
-				object tmpType = DragAndDrop.GetGenericData("type");
+				object typeData = DragAndDrop.GetGenericData("type");
 				UnityEngine.Object[] draggedObjects = DragAndDrop.objectReferences;
-				if(tmpType != null)
+				if(typeData != null)
 				{
-					type = (Type)tmpType;
+					type = (Type)typeData;
 				}
 				else
 				{
@@ -779,14 +778,14 @@ public class WbMissionEditorNode : ScriptableObject
 					if(targetNode != null && targetNode.isConnectedObjectCondition())
 					{
 						// get all dragged objects
-						UnityEngine.Object[] dragObject = DragAndDrop.objectReferences;
+						UnityEngine.Object[] droppedObjects = DragAndDrop.objectReferences;
 						
 						// is only one GameObject at top level?
-						PrefabType type1 = PrefabUtility.GetPrefabType(DragAndDrop.objectReferences[0]);
-						if(type1 == PrefabType.PrefabInstance)
+						PrefabType prefabType = PrefabUtility.GetPrefabType(DragAndDrop.objectReferences[0]);
+						if(prefabType == PrefabType.PrefabInstance)
 						{
 							// check for type to get common behaviour
-							foreach(UnityEngine.Object o in dragObject)
+							foreach(UnityEngine.Object o in droppedObjects)
 							{
 								GameObject go = (GameObject)o;
 								WbCargoObject cargo = go.GetComponent<WbCargoObject>();
@@ -795,7 +794,7 @@ public class WbMissionEditorNode : ScriptableObject
 								}
 							}
 						}
-						else if(type1 == PrefabType.ModelPrefab)
+						else if(prefabType == PrefabType.ModelPrefab)
 						{
 							// Dialog for user choice, dynamically set or statically load
 							if(EditorUtility.DisplayDialog ("Type of Object", "Type of Object(s)\nDynamic: Must be placed by User to defined position\nStatic: Will be loaded on defined position" ,"Dynamic", "Static"))
@@ -807,12 +806,12 @@ public class WbMissionEditorNode : ScriptableObject
 							{
 								// static
 								WbActionLoadObject loadObject = (WbActionLoadObject)window.addAction(targetNode, typeof(WbActionLoadObject), -1);
-								foreach(UnityEngine.Object o in dragObject)
+								foreach(UnityEngine.Object o in droppedObjects)
 								{
-									Transform[] danglingChildren = ((GameObject)o).GetComponentsInChildren<Transform>();
+									Transform[] childTransforms = ((GameObject)o).GetComponentsInChildren<Transform>();
 									List<UnityEngine.Object> addedPrefabs = new List<UnityEngine.Object>();
 
-									foreach (Transform child in danglingChildren)
+									foreach (Transform child in childTransforms)
 									{
 										GameObject childGo = child.gameObject;
 										PrefabType childPrefabType = PrefabUtility.GetPrefabType(childGo);
@@ -958,10 +957,10 @@ public class WbMissionEditorNode : ScriptableObject
 					Vector3 endBezierPoint = new Vector3(this.x + 200 + offset, childNode.y + childNode.height * 0.5f + (downwards ? 20 : -20), 0);
 
 					Handles.DrawBezier(tangentStart, tangentEnd, startBezierPoint, endBezierPoint, WbMissionEditorColors.submissionColor, null, 2);
-					Color c1 = Handles.color;
+					Color previousColor = Handles.color;
 					Handles.color = WbMissionEditorColors.submissionColor;
 					Handles.DrawSolidDisc(tangentEnd, -Vector3.forward, 3);
-					Handles.color = c1;
+					Handles.color = previousColor;
 					
 					lastOffset+=offset + 2;
 					
@@ -1069,8 +1068,7 @@ public class WbMissionEditorNode : ScriptableObject
 								if(!WbMissionEditorMissionHierarchy.instance.WbEditor)
 								{
 									action.hideFlags |= HideFlags.HideInInspector;
-									Transform newNodeGoTransform = action.transform;
-									newNodeGoTransform.hideFlags |= HideFlags.HideInInspector | HideFlags.NotEditable;
+									action.transform.hideFlags |= HideFlags.HideInInspector | HideFlags.NotEditable;
 								}
 								this.actionNodes.Insert(a, newNode);
 							}
@@ -1092,8 +1090,7 @@ public class WbMissionEditorNode : ScriptableObject
 							if(!WbMissionEditorMissionHierarchy.instance.WbEditor)
 							{
 								action.hideFlags |= HideFlags.HideInInspector;
-								Transform actionGoTransform = action.transform;
-								actionGoTransform.hideFlags |= HideFlags.HideInInspector | HideFlags.NotEditable;
+								action.transform.hideFlags |= HideFlags.HideInInspector | HideFlags.NotEditable;
 							}
 							this.actionNodes.Add(newNode);
 						}
@@ -1108,7 +1105,7 @@ public class WbMissionEditorNode : ScriptableObject
 
 		for(int i = 0; i < conditions.Count; i++)
 		{
-			WbMissionCondition condition = (WbMissionCondition)conditions[i];
+			WbMissionCondition condition = conditions[i];
 			
 			if(Event.current.type == EventType.Repaint && !Application.isPlaying && condition != null)
 			{
@@ -1184,8 +1181,7 @@ public class WbMissionEditorNode : ScriptableObject
 						if(!WbMissionEditorMissionHierarchy.instance.WbEditor)
 						{
 							condition.hideFlags |= HideFlags.HideInInspector;
-							Transform conGoTransform = condition.transform;
-							conGoTransform.hideFlags |= HideFlags.HideInInspector | HideFlags.NotEditable;
+							condition.transform.hideFlags |= HideFlags.HideInInspector | HideFlags.NotEditable;
 						}
 						this.conditionNodes.Insert(i, newNode);
 					}
@@ -1197,8 +1193,7 @@ public class WbMissionEditorNode : ScriptableObject
 				if(!WbMissionEditorMissionHierarchy.instance.WbEditor)
 				{
 					condition.hideFlags |= HideFlags.HideInInspector;
-					Transform conGoTransform = condition.transform;
-					conGoTransform.hideFlags |= HideFlags.HideInInspector | HideFlags.NotEditable;
+					condition.transform.hideFlags |= HideFlags.HideInInspector | HideFlags.NotEditable;
 				}
 				this.conditionNodes.Add(newNode);
 			}
@@ -1207,7 +1202,7 @@ public class WbMissionEditorNode : ScriptableObject
 
 	public void contextMenuCallback(object action)
 	{
-		window.nodeAction(this, (WbMissionEditorNodeAction)(int)action);
+		window.nodeAction(this, (WbMissionEditorNodeAction)action);
 	}
 
 	public static WbMissionEditorNode createNode(string title, UnityEngine.Object connectedObject, WbMissionEditorMissionHierarchy window, WbMissionEditorNode parent = null, bool drawChildren = true)
