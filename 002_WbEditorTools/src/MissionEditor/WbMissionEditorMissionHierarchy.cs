@@ -350,7 +350,7 @@ public class WbMissionEditorMissionHierarchy : EditorWindow
 				experienceSum += submission.experience;
 			}
 			
-			string infoText = "Total " + '¢' + ": ";
+			string infoText = "Total " + WbMissionEditorKeyString.CURRENCY + ": ";
 
 		    if (profitSum > 0)
             {
@@ -376,7 +376,7 @@ public class WbMissionEditorMissionHierarchy : EditorWindow
 			int cargoPrice = default(int);
 			int bulkPrice = default(int);
 			int price = mission.getOverallPrice(ref cargoPrice, ref bulkPrice, false);
-			GUI.Box(infoRect, "To Pay:\n" + price + " " + '¢', infoPriceStyle);
+			GUI.Box(infoRect, "To Pay:\n" + price + " " + WbMissionEditorKeyString.CURRENCY, infoPriceStyle);
 			
 			string tooltip = "Cargo:\t" + cargoPrice + "\nBulk:\t" + bulkPrice + "\n__________\nSum: " + price + "\n ";
 			if (current.type == EventType.Repaint && infoRect.Contains(Event.current.mousePosition))
@@ -1520,7 +1520,7 @@ public class WbMissionEditorMissionHierarchy : EditorWindow
 				}
 				
 				goalCondition.childConditions.AddIfNotContained(dragCondition);
-				((WbMissionCondition)dragCondition).gameObject.transform.parent = ((WbMissionCondition)goalCondition).gameObject.transform;
+				dragCondition.gameObject.transform.parent = goalCondition.gameObject.transform;
 				drag.parent = goal;
 				Event.current.Use();
 				
@@ -1539,7 +1539,7 @@ public class WbMissionEditorMissionHierarchy : EditorWindow
 				}
 				
 				goalSubmission.conditions.AddIfNotContained(dragCondition);
-				((WbMissionCondition)dragCondition).gameObject.transform.parent = ((WbSubMission)goalSubmission).gameObject.transform;
+				dragCondition.gameObject.transform.parent = goalSubmission.gameObject.transform;
 				drag.parent = goal;
 				Event.current.Use();
 			}
@@ -1557,7 +1557,7 @@ public class WbMissionEditorMissionHierarchy : EditorWindow
 				}
 				
 				goalCondition.actions.AddIfNotContained(dragAction);
-				((WbMissionAction)dragAction).gameObject.transform.parent = ((WbMissionCondition)goalCondition).gameObject.transform;
+				dragAction.gameObject.transform.parent = goalCondition.gameObject.transform;
 				drag.parent = goal;
 				Event.current.Use();
 			} else if(goal.isConnectedObjectAction()) {
@@ -1574,7 +1574,7 @@ public class WbMissionEditorMissionHierarchy : EditorWindow
 					int indexOf = goalConditon.actions.IndexOf(goalAction);
 					goalConditon.actions.Insert(indexOf + 1, dragAction);
 					
-					((WbMissionAction)dragAction).gameObject.transform.parent = ((WbMissionCondition)goalConditon).gameObject.transform;
+					dragAction.gameObject.transform.parent = goalConditon.gameObject.transform;
 	
 					drag.parent = goal.parent;
 				}
@@ -1698,7 +1698,7 @@ public class WbMissionEditorMissionHierarchy : EditorWindow
 
 		int subSize = mission.subMissions.Count, index = 0;
 		foreach(var sub in mission.subMissions) {
-			EditorUtility.DisplayProgressBar("Save Submissions", string.Empty, (float)index / (float)subSize);
+			EditorUtility.DisplayProgressBar("Save Submissions", string.Empty, (float)index / subSize);
 			
 			WbSubMissionData subData = createSubmissionData(sub);
 
@@ -2001,10 +2001,10 @@ public class WbMissionEditorMissionHierarchy : EditorWindow
 			constructionKitActivator.loadFinalStage();
 		}
 		
-		List<string> stringList = new List<string>();
+		List<string> prefabNameList = new List<string>();
 		List<string> parentObjectNameList = new List<string>();
-		List<Vector3> vertList = new List<Vector3>();
-		List<Quaternion> quatList = new List<Quaternion>();
+		List<Vector3> positionList = new List<Vector3>();
+		List<Quaternion> rotationList = new List<Quaternion>();
 		List<string> materialList = new List<string>();
 		List<string> uIDs = new List<string>();
 		
@@ -2012,7 +2012,7 @@ public class WbMissionEditorMissionHierarchy : EditorWindow
 		int count = children.Length;
 	    int index = 0;
 		foreach(Transform child in children) {
-			EditorUtility.DisplayProgressBar("Save FinalStage", string.Empty, (float)index / (float)count);
+			EditorUtility.DisplayProgressBar("Save FinalStage", string.Empty, (float)index / count);
 			
 			if(child.gameObject == finalStageGo) continue;
 			
@@ -2025,9 +2025,9 @@ public class WbMissionEditorMissionHierarchy : EditorWindow
 			string pathInResources = WbMissionPrefabHelper.getPrefabPath(childGo);
 			
 			if(pathInResources.Length > 0) {
-				stringList.Add(pathInResources);
-				vertList.Add(finalStageGo.transform.InverseTransformPoint(child.position));
-				quatList.Add(child.localRotation);
+				prefabNameList.Add(pathInResources);
+				positionList.Add(finalStageGo.transform.InverseTransformPoint(child.position));
+				rotationList.Add(child.localRotation);
 				Transform parentObject = child.parent;
 				string parentObjectName = string.Empty;
 				while(parentObject != null && parentObject.name != "FinalStage") {
@@ -2057,9 +2057,9 @@ public class WbMissionEditorMissionHierarchy : EditorWindow
 			
 			index++;
 		}
-		missionData.finalStateData.prefabNames = stringList;
-		missionData.finalStateData.positions = vertList;
-		missionData.finalStateData.rotations = quatList;
+		missionData.finalStateData.prefabNames = prefabNameList;
+		missionData.finalStateData.positions = positionList;
+		missionData.finalStateData.rotations = rotationList;
 		missionData.finalStateData.prefabMaterials = materialList;
 		missionData.finalStateData.uIDs = uIDs;
 		missionData.finalStateData.objectHierarchy = parentObjectNameList;
@@ -2072,7 +2072,7 @@ public class WbMissionEditorMissionHierarchy : EditorWindow
 		
 		List<MeshFilter> meshFiltersToProcess = new List<MeshFilter>();
 		foreach(MeshFilter meshFilter in meshFilters) {
-			EditorUtility.DisplayProgressBar("Save FinalStage Meshes", "Processing: " + meshFilter.gameObject.name, (float)meshFilterIndex / (float)meshFilterCount );
+			EditorUtility.DisplayProgressBar("Save FinalStage Meshes", "Processing: " + meshFilter.gameObject.name, (float)meshFilterIndex / meshFilterCount );
 			
 			GameObject meshFilterGo = meshFilter.gameObject;
 			
@@ -2158,7 +2158,7 @@ public class WbMissionEditorMissionHierarchy : EditorWindow
 
 		List<MeshFilter> meshFiltersToProcess = new List<MeshFilter>();
 		foreach(MeshFilter meshFilter in meshFilters) {
-			EditorUtility.DisplayProgressBar("Save Submission Meshes", "Processing: " + meshFilter.gameObject.name, (float)meshFilterIndex / (float)meshFilterCount);
+			EditorUtility.DisplayProgressBar("Save Submission Meshes", "Processing: " + meshFilter.gameObject.name, (float)meshFilterIndex / meshFilterCount);
 			
 			GameObject meshFilterGo = meshFilter.gameObject;
 
