@@ -526,7 +526,7 @@ public class WbMissionEditorInspector : EditorWindow {
 						InspectorButton invokeButtonClick= (InspectorButton) Attribute.GetCustomAttribute(info, typeof(InspectorButton));
 						MissionEditorSlider sliderMinMax= (MissionEditorSlider) Attribute.GetCustomAttribute(info, typeof(MissionEditorSlider));
 						MissionEditorFieldName fieldName = (MissionEditorFieldName) Attribute.GetCustomAttribute(info, typeof(MissionEditorFieldName));
-						MissionEditorSelectableLabel mse =(MissionEditorSelectableLabel) Attribute.GetCustomAttribute(info, typeof(MissionEditorSelectableLabel));
+						MissionEditorSelectableLabel selectableLabel =(MissionEditorSelectableLabel) Attribute.GetCustomAttribute(info, typeof(MissionEditorSelectableLabel));
 
 						string fName = (fieldName != null) ? fieldName.name : info.Name;
 						bool drawField = false;
@@ -587,7 +587,7 @@ public class WbMissionEditorInspector : EditorWindow {
 								} else if(sliderMinMax != null){
 									float val = (float)info.GetValue(currentObject);
 									info.SetValue(currentObject,WbEditorGUI.Slider(fName,val,sliderMinMax.minValue, sliderMinMax.maxValue, sliderMinMax.minValueToShow, sliderMinMax.maxValueToShow, sliderMinMax.labelAfterInput));
-								} else if(mse != null){
+								} else if(selectableLabel != null){
 									string val = (string)info.GetValue(currentObject);
 
 									EditorGUILayout.BeginHorizontal();
