@@ -187,8 +187,7 @@ public class WbUtility
                 formatter.Binder = new ExpectedTypeBinder(t);
                 stream.Write(bytes, 0, bytes.Length);
                 stream.Seek(0, SeekOrigin.Begin);
-                object o = formatter.Deserialize(stream);
-                return (o);
+                return (formatter.Deserialize(stream));
             } catch (Exception e) {
                 Debug.LogError("Error in Wbutility: " + e.Message + "\n" + e.InnerException);
             }
@@ -321,8 +320,7 @@ public class WbUtility
                         writer.WriteEndElement();
                         writer.Close();
                     }
-                    string textValue = builder.ToString();
-                    return (textValue);
+                    return (builder.ToString());
                 }
             }
         } else if (t.IsSerializable) {
@@ -397,13 +395,13 @@ public class WbUtility
     public static Vector2 convertToVector2(string vec)
     {
         try {
-            Vector2 narnia = new Vector2();
+            Vector2 vector = new Vector2();
             string[] items = vec.Split('/');
             if (items.Length == 2) {
-                narnia.x = Convert.ToSingle(items[0]);
-                narnia.y = Convert.ToSingle(items[1]);
+                vector.x = Convert.ToSingle(items[0]);
+                vector.y = Convert.ToSingle(items[1]);
             }
-            return (narnia);
+            return (vector);
         } catch (Exception) {
             return (Vector2.zero);
         }
@@ -428,14 +426,14 @@ public class WbUtility
     public static Vector3 convertToVector3(string vec)
     {
         try {
-            Vector3 narnia = new Vector3();
+            Vector3 vector = new Vector3();
             string[] items = vec.Split('/');
             if (items.Length == 3) {
-                narnia.x = Convert.ToSingle(items[0]);
-                narnia.y = Convert.ToSingle(items[1]);
-                narnia.z = Convert.ToSingle(items[2]);
+                vector.x = Convert.ToSingle(items[0]);
+                vector.y = Convert.ToSingle(items[1]);
+                vector.z = Convert.ToSingle(items[2]);
             }
-            return (narnia);
+            return (vector);
         } catch (Exception) {
             return (Vector3.zero);
         }
@@ -469,15 +467,15 @@ public class WbUtility
     public static Vector4 convertToVector4(string vec)
     {
         try {
-            Vector4 narnia = new Vector4();
+            Vector4 vector = new Vector4();
             string[] items = vec.Split('/');
             if (items.Length == 4) {
-                narnia.x = Convert.ToSingle(items[0]);
-                narnia.y = Convert.ToSingle(items[1]);
-                narnia.z = Convert.ToSingle(items[2]);
-                narnia.w = Convert.ToSingle(items[3]);
+                vector.x = Convert.ToSingle(items[0]);
+                vector.y = Convert.ToSingle(items[1]);
+                vector.z = Convert.ToSingle(items[2]);
+                vector.w = Convert.ToSingle(items[3]);
             }
-            return (narnia);
+            return (vector);
         } catch (Exception) {
             return (Vector4.zero);
         }
@@ -501,15 +499,15 @@ public class WbUtility
     public static Quaternion convertToQuaternion(string vec)
     {
         try {
-            Quaternion narnia = new Quaternion();
+            Quaternion quaternion = new Quaternion();
             string[] items = vec.Split('/');
             if (items.Length == 4) {
-                narnia.x = Convert.ToSingle(items[0]);
-                narnia.y = Convert.ToSingle(items[1]);
-                narnia.z = Convert.ToSingle(items[2]);
-                narnia.w = Convert.ToSingle(items[3]);
+                quaternion.x = Convert.ToSingle(items[0]);
+                quaternion.y = Convert.ToSingle(items[1]);
+                quaternion.z = Convert.ToSingle(items[2]);
+                quaternion.w = Convert.ToSingle(items[3]);
             }
-            return (narnia);
+            return (quaternion);
         } catch (Exception) {
             return (Quaternion.identity);
         }
@@ -715,10 +713,10 @@ public class WbUtility
             string[] items = data.Split(';');
             for (int i = 0; i < items.Length; i++) {
                 string[] values = items[i].Split(' ');
-                Vector2 narnia = new Vector2();
-                narnia.x = float.Parse(values[0]);
-                narnia.y = float.Parse(values[1]);
-                results.Add(narnia);
+                Vector2 vector = new Vector2();
+                vector.x = float.Parse(values[0]);
+                vector.y = float.Parse(values[1]);
+                results.Add(vector);
             }
             return (results.ToArray());
         }
@@ -752,11 +750,11 @@ public class WbUtility
             string[] items = data.Split(';');
             for (int i = 0; i < items.Length; i++) {
                 string[] values = items[i].Split(' ');
-                Vector3 narnia = new Vector3();
-                narnia.x = float.Parse(values[0]);
-                narnia.y = float.Parse(values[1]);
-                narnia.z = float.Parse(values[2]);
-                results.Add(narnia);
+                Vector3 vector = new Vector3();
+                vector.x = float.Parse(values[0]);
+                vector.y = float.Parse(values[1]);
+                vector.z = float.Parse(values[2]);
+                results.Add(vector);
             }
             return (results.ToArray());
         }
@@ -790,12 +788,12 @@ public class WbUtility
             string[] items = data.Split(';');
             for (int i = 0; i < items.Length; i++) {
                 string[] values = items[i].Split(' ');
-                Vector4 narnia = new Vector4();
-                narnia.x = float.Parse(values[0]);
-                narnia.y = float.Parse(values[1]);
-                narnia.z = float.Parse(values[2]);
-                narnia.w = float.Parse(values[3]);
-                results.Add(narnia);
+                Vector4 vector = new Vector4();
+                vector.x = float.Parse(values[0]);
+                vector.y = float.Parse(values[1]);
+                vector.z = float.Parse(values[2]);
+                vector.w = float.Parse(values[3]);
+                results.Add(vector);
             }
             return (results.ToArray());
         }
@@ -833,11 +831,11 @@ public class WbUtility
             string[] items = value.Split(';');
             for (int i = 0; i < items.Length; i++) {
                 string[] values = items[i].Split(' ');
-                Vector3 narnia = new Vector3();
-                narnia.x = float.Parse(values[0]);
-                narnia.y = float.Parse(values[1]);
-                narnia.z = float.Parse(values[2]);
-                results.Add(narnia);
+                Vector3 vector = new Vector3();
+                vector.x = float.Parse(values[0]);
+                vector.y = float.Parse(values[1]);
+                vector.z = float.Parse(values[2]);
+                results.Add(vector);
             }
             return (results);
         }
@@ -873,10 +871,10 @@ public class WbUtility
             string[] items = value.Split(';');
             for (int i = 0; i < items.Length; i++) {
                 string[] values = items[i].Split(' ');
-                Vector2 narnia = new Vector2();
-                narnia.x = float.Parse(values[0]);
-                narnia.y = float.Parse(values[1]);
-                results.Add(narnia);
+                Vector2 vector = new Vector2();
+                vector.x = float.Parse(values[0]);
+                vector.y = float.Parse(values[1]);
+                results.Add(vector);
             }
             return (results);
         }
@@ -997,8 +995,7 @@ public class WbUtility
             writer.WriteEndElement();
             writer.Close();
         }
-        string textValue = builder.ToString();
-        return (textValue);
+        return (builder.ToString());
     }
 
     /// <summary>
@@ -1049,8 +1046,7 @@ public class WbUtility
             writer.WriteEndElement();
             writer.Close();
         }
-        string textValue = builder.ToString();
-        return (textValue);
+        return (builder.ToString());
     }
 
     /// <summary>
@@ -1122,8 +1118,7 @@ public class WbUtility
             writer.WriteEndElement();
             writer.Close();
         }
-        string textValue = builder.ToString();
-        return (textValue);
+        return (builder.ToString());
     }
 
     /// <summary>
