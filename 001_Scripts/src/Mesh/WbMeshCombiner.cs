@@ -118,11 +118,10 @@ public static class WbMeshCombiner
             for (int subMesh = 0; subMesh < subMeshCount && subMesh < meshRenderer.sharedMaterials.Length; subMesh++)
             {
             Material subMeshMaterial = meshRenderer.sharedMaterials[subMesh];
-            CombineInstance c1;
-            c1 = new CombineInstance();
-            c1.transform = meshRenderer.transform.localToWorldMatrix;
-            c1.mesh = aMeshFilter.sharedMesh;
-            c1.subMeshIndex = subMesh;
+            CombineInstance combineInstance = new CombineInstance();
+            combineInstance.transform = meshRenderer.transform.localToWorldMatrix;
+            combineInstance.mesh = aMeshFilter.sharedMesh;
+            combineInstance.subMeshIndex = subMesh;
 
             //******************************************************************
             // Sort materials ...
@@ -149,7 +148,7 @@ public static class WbMeshCombiner
                     combineInstances4.Add(new List<CombineInstance>());
                 }
                 index = materialList4.IndexOf(subMeshMaterial);
-                combineInstances4[index].Add(c1);
+                combineInstances4[index].Add(combineInstance);
                 c++;
             }
            
@@ -176,7 +175,7 @@ public static class WbMeshCombiner
                     combineInstances3.Add(new List<CombineInstance>());
                 }
                 index = materialList3.IndexOf(subMeshMaterial);
-                combineInstances3[index].Add(c1);
+                combineInstances3[index].Add(combineInstance);
                 c++;
             }
 
@@ -203,7 +202,7 @@ public static class WbMeshCombiner
                     combineInstances2.Add(new List<CombineInstance>());
                 }
                 index = materialList2.IndexOf(subMeshMaterial);
-                combineInstances2[index].Add(c1);
+                combineInstances2[index].Add(combineInstance);
                 c++;
             }
 
@@ -230,7 +229,7 @@ public static class WbMeshCombiner
                     combineInstances.Add(new List<CombineInstance>());
                 }
                 index = materialList.IndexOf(subMeshMaterial);
-                combineInstances[index].Add(c1);
+                combineInstances[index].Add(combineInstance);
                 c++;
             }
             }

@@ -258,12 +258,12 @@ public static class WbMeshSerializer
 
         Buffer.BlockCopy(ByteBuffer, 0, FloatBuffer, 0, length * 2 * 4);
 
-        Vector2 lol = new Vector2();
+        Vector2 vector = new Vector2();
         for (int i = 0; i < length; i++)
         {
-            lol.x = FloatBuffer[i * 2];
-            lol.y = FloatBuffer[i * 2 + 1];
-            secondBuffer[i] = lol;
+            vector.x = FloatBuffer[i * 2];
+            vector.y = FloatBuffer[i * 2 + 1];
+            secondBuffer[i] = vector;
         }
     }
     //-----------------------------------------------------------------
@@ -286,13 +286,13 @@ public static class WbMeshSerializer
 
         Buffer.BlockCopy(ByteBuffer, 0, FloatBuffer, 0, length * 3 * 4);
 
-        Vector3 lol = new Vector3();
+        Vector3 vector = new Vector3();
         for (int i = 0; i < length; i++)
         {
-            lol.x = FloatBuffer[i * 3];
-            lol.y = FloatBuffer[i * 3 + 1];
-            lol.z = FloatBuffer[i * 3 + 2];
-            secondBuffer[i] = lol;
+            vector.x = FloatBuffer[i * 3];
+            vector.y = FloatBuffer[i * 3 + 1];
+            vector.z = FloatBuffer[i * 3 + 2];
+            secondBuffer[i] = vector;
         }
     }
     //-----------------------------------------------------------------
@@ -316,14 +316,14 @@ public static class WbMeshSerializer
 
         Buffer.BlockCopy(ByteBuffer, 0, FloatBuffer, 0, length * 4 * 4);
 
-        Vector4 lol = new Vector4();
+        Vector4 vector = new Vector4();
         for (int i = 0; i < length; i++)
         {
-            lol.x = FloatBuffer[i * 4];
-            lol.y = FloatBuffer[i * 4 + 1];
-            lol.z = FloatBuffer[i * 4 + 2];
-            lol.w = FloatBuffer[i * 4 + 3];
-            vec4Array[i] = lol;
+            vector.x = FloatBuffer[i * 4];
+            vector.y = FloatBuffer[i * 4 + 1];
+            vector.z = FloatBuffer[i * 4 + 2];
+            vector.w = FloatBuffer[i * 4 + 3];
+            vec4Array[i] = vector;
         }
         return vec4Array;
     }
@@ -345,14 +345,14 @@ public static class WbMeshSerializer
         Color32[] cArray = new Color32[length];
         buf.Read(ByteBuffer, 0, length * 4);
 
-        Color32 lol = new Color32();
+        Color32 color = new Color32();
         for (int i = 0; i < length; i++)
         {
-            lol.r = ByteBuffer[i * 4];
-            lol.g = ByteBuffer[i * 4 + 1];
-            lol.b = ByteBuffer[i * 4 + 2];
-            lol.a = ByteBuffer[i * 4 + 3];
-            cArray[i] = lol;
+            color.r = ByteBuffer[i * 4];
+            color.g = ByteBuffer[i * 4 + 1];
+            color.b = ByteBuffer[i * 4 + 2];
+            color.a = ByteBuffer[i * 4 + 3];
+            cArray[i] = color;
         }
         return cArray;
     }
@@ -431,10 +431,8 @@ public static class WbMeshSerializer
         MemoryStream stream = new MemoryStream();
         BinaryWriter writer = new BinaryWriter(stream);
         
-        int numEle1 = vertices.Length;
-        int numEle2 = triangles.Length;
-        writer.Write(BitConverter.GetBytes(numEle1));
-        writer.Write(BitConverter.GetBytes(numEle2));
+        writer.Write(BitConverter.GetBytes(vertices.Length));
+        writer.Write(BitConverter.GetBytes(triangles.Length));
         writer.Write(meshData);
 
         WriteVector3Array(vertices, writer);
