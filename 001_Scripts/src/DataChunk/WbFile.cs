@@ -239,8 +239,7 @@ public class WbFile : IDisposable
 			UnityEngine.Debug.Log("DataStream already opened. Trying to Close it : " + path);
 			dataStream.Close();
 		}
-		System.Security.Permissions.FileIOPermission f2 = new System.Security.Permissions.FileIOPermission(System.Security.Permissions.FileIOPermissionAccess.Read, path);
-			f2.Demand();
+		new System.Security.Permissions.FileIOPermission(System.Security.Permissions.FileIOPermissionAccess.Read, path).Demand();
 
 		dataStream = File.Open(path, FileMode.Open, FileAccess.Read);
 
@@ -509,7 +508,7 @@ public class WbFile : IDisposable
 			Debugger("Signature", Sig);
 			file.dataWriter.Write(Sig);
 			Debugger("Data Offset", (file.CurrentPosition + 12 + encryptionLength));
-			file.dataWriter.Write(((uint)file.CurrentPosition) + 12 + encryptionLength);
+			file.dataWriter.Write(file.CurrentPosition + 12 + encryptionLength);
 			Debugger("Data Length", (uint)buffer.Length);
 			file.dataWriter.Write((uint)buffer.Length);
 			Debugger("Data Info", DataInfo);
@@ -710,14 +709,14 @@ public class WbFile : IDisposable
 			}
 
 			dataListInfo = (DataListInfo)Sig[1];
-			if (((int)dataListInfo & 2) > 0)
+			if (((int)dataListInfo & (int)DataListInfo.PROTO) > 0)
 			{
 				FileDataChunk protoData = new FileDataChunk(file, ChunkPositions[0], true, false);
 				protoData.Read();
 				ChunkList.Add(protoData);
 				internalChunkOffset++;
 			}
-			if (((int)dataListInfo & 1) > 0)
+			if (((int)dataListInfo & (int)DataListInfo.XML) > 0)
 			{
 				FileDataChunk xmlData = new FileDataChunk(file, ChunkPositions[0 + internalChunkOffset], false, true);
 				xmlData.Read();
@@ -861,7 +860,7 @@ public class WbFile : IDisposable
 			{
 				DataListInfo info = chunkInfo.dataListInfo;
 				dataListInfo = DataListInfo.None;
-				if (((int)info & 2) > 0)
+				if (((int)info & (int)DataListInfo.PROTO) > 0)
 				{
 					if (protoCheck != null)
 					{
@@ -872,7 +871,7 @@ public class WbFile : IDisposable
 					}
 
 				}
-				if (((int)info & 1) > 0)
+				if (((int)info & (int)DataListInfo.XML) > 0)
 				{
 					if (xmlCheck != null || xmlType != null)
 					{
@@ -974,11 +973,11 @@ public class WbFile : IDisposable
 		public T GetData<T>()
 		{
 
-			if (((int)dataListInfo & 2) > 0)
+			if (((int)dataListInfo & (int)DataListInfo.PROTO) > 0)
 			{
 				return (T)WbSerializeManager.Deserialize<T>(((FileDataChunk)ChunkList[0]).GetSubStream(), true, false);
 			}
-			else if (((int)dataListInfo & 1) > 0)
+			else if (((int)dataListInfo & (int)DataListInfo.XML) > 0)
 			{
 				return (T)WbSerializeManager.Deserialize<T>(((FileDataChunk)ChunkList[0]).GetSubStream(), false, false);
 			}
@@ -994,7 +993,7 @@ public class WbFile : IDisposable
 		public T GetProtoData<T>()
 		{
 
-			if (((int)dataListInfo & 2) > 0)
+			if (((int)dataListInfo & (int)DataListInfo.PROTO) > 0)
 			{
 				return (T)WbSerializeManager.Deserialize<T>(((FileDataChunk)ChunkList[0]).GetSubStream(), true, false);
 			}
@@ -1004,11 +1003,11 @@ public class WbFile : IDisposable
 		public T GetXMLData<T>()
 		{
 			int subIndex = 0;
-			if (((int)dataListInfo & 2) > 0)
+			if (((int)dataListInfo & (int)DataListInfo.PROTO) > 0)
 			{
 				subIndex++;
 			}
-			if (((int)dataListInfo & 1) > 0)
+			if (((int)dataListInfo & (int)DataListInfo.XML) > 0)
 			{
 				return (T)WbSerializeManager.Deserialize<T>(((FileDataChunk)ChunkList[subIndex]).GetSubStream(), false, false);
 			}
