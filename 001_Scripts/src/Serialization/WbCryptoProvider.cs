@@ -17,7 +17,7 @@ public class WbCryptoProvider
 		try {
 			byte[] b = str.ToArray();
 			MemoryStream dest = new MemoryStream ();
-			CryptoStream cryptStream = new CryptoStream (dest, createDES (PROFILE_KEY).CreateEncryptor (), CryptoStreamMode.Write);
+			CryptoStream cryptStream = new CryptoStream (dest, createRijndael (PROFILE_KEY).CreateEncryptor (), CryptoStreamMode.Write);
 			cryptStream.Write(b, 0, b.Length);
 			cryptStream.FlushFinalBlock();
 
@@ -37,7 +37,7 @@ public class WbCryptoProvider
 	public static void encryptAndSerialize<T>(String filename, T obj){
 		try{
 			using (FileStream f = File.Open(filename , FileMode.Create))
-			using (CryptoStream c = new CryptoStream(f, createDES(PROFILE_KEY).CreateEncryptor(), CryptoStreamMode.Write))
+			using (CryptoStream c = new CryptoStream(f, createRijndael(PROFILE_KEY).CreateEncryptor(), CryptoStreamMode.Write))
 			{
 				XmlSerializer s = new XmlSerializer(typeof(T));
 				s.Serialize(c, obj);
@@ -54,7 +54,7 @@ public class WbCryptoProvider
 	/// <param name="str">Str.</param>
 	public static Stream decryptAndDeserialize(Stream str){
 		try{
-			return new CryptoStream (str, createDES (PROFILE_KEY).CreateDecryptor (), CryptoStreamMode.Read);
+			return new CryptoStream (str, createRijndael (PROFILE_KEY).CreateDecryptor (), CryptoStreamMode.Read);
 		}catch(Exception e){
 			Debug.Log ("Error while encrypt and serialize: " + e.Message);
 			return null;
@@ -69,7 +69,7 @@ public class WbCryptoProvider
 	public static T decryptAndDeserialize<T>(String filename){
 		try{
 			using (FileStream f = File.Open(filename, FileMode.Open))
-			using (CryptoStream c = new CryptoStream(f, createDES(PROFILE_KEY).CreateDecryptor(), CryptoStreamMode.Read))
+			using (CryptoStream c = new CryptoStream(f, createRijndael(PROFILE_KEY).CreateDecryptor(), CryptoStreamMode.Read))
 			{
 				XmlSerializer s = new XmlSerializer(typeof(T));
 				return (T)s.Deserialize(c);
@@ -85,11 +85,11 @@ public class WbCryptoProvider
 	/// </summary>
 	/// <returns>The Rijndael provider.</returns>
 	/// <param name="key">Key.</param>
-	private static RijndaelManaged createDES(string key) {
+	private static RijndaelManaged createRijndael(string key) {
 		MD5 md5 = new MD5CryptoServiceProvider();
-		RijndaelManaged rdb = new RijndaelManaged();
-		rdb.Key = md5.ComputeHash(Encoding.UTF8.GetBytes(key));
-		rdb.IV = new byte[rdb.BlockSize / 8];
-		return rdb;
+		RijndaelManaged rijndael = new RijndaelManaged();
+		rijndael.Key = md5.ComputeHash(Encoding.UTF8.GetBytes(key));
+		rijndael.IV = new byte[rijndael.BlockSize / 8];
+		return rijndael;
 	}
 }
