@@ -49,7 +49,7 @@ public class WbDebugDraw
 	public static void Angle(Vector3 position, Vector3 vector1, Vector3 vector2, Color? color = null, float radius = 0)
 	{	
 #if UNITY_EDITOR
-		Color temp = Handles.color;
+		Color previousColor = Handles.color;
 		if (color != null)
 			Handles.color = color.Value;
 #endif
@@ -68,7 +68,7 @@ public class WbDebugDraw
 
 		Text(angle.ToString("F2"), position + vector1 * 0.5f + vector2.normalized * 0.5f);
 #if UNITY_EDITOR
-		Handles.color = temp;
+		Handles.color = previousColor;
 #endif
 	}
 
@@ -151,12 +151,12 @@ public class WbDebugDraw
 		return quad;
 	}
 	
-	public static void AddLine(Mesh m, Vector3[] quad, bool tmp)
+	public static void AddLine(Mesh m, Vector3[] quad, bool replaceLast)
 	{
 		int vl = m.vertices.Length;
 		Vector3[] vs = m.vertices;
 		
-		if (!tmp || vl == 0)
+		if (!replaceLast || vl == 0)
 			vs = resizeVertices(vs, 4);
 		else
 			vl -= 4;
@@ -169,7 +169,7 @@ public class WbDebugDraw
 		int tl = m.triangles.Length;
 		int[] ts = m.triangles;
 		
-		if (!tmp || tl == 0)
+		if (!replaceLast || tl == 0)
 			ts = resizeTraingles(ts, 6);
 		else
 			tl -= 6;

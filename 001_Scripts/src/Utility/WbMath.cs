@@ -9,7 +9,7 @@ public static class WbMath
 
 	public static float Round(float value, int decimals)
 	{
-		return (float)System.Math.Round((double)value, decimals, System.MidpointRounding.AwayFromZero);
+		return (float)System.Math.Round(value, decimals, System.MidpointRounding.AwayFromZero);
 	}
 
 	public static class Vector3Math
