@@ -443,17 +443,14 @@ public class WbExportUtility
 	
 	public static string convertFromBoolArray(bool[] data)
 	{
-		string ret = string.Empty;
-
 		StringBuilder sb = new StringBuilder();
 
 		for (int i = 0; i < data.Length; i++)
 		{
 			sb.Append((data[i]?(1):(0)) + ((i < (data.Length-1))?(" "):(string.Empty)));
 		}
-		ret = sb.ToString();
 		
-		return ret;
+		return sb.ToString();
 	}
 
 	public static string convertFromVector2Array(Vector2[] data)
@@ -595,9 +592,7 @@ public class WbExportUtility
 		
 		for (int i = 0; i < parts.Length; i++)
 		{
-			Color colorInVector = convertToColor(parts[i]);
-			
-			ret.Add(colorInVector);
+			ret.Add(convertToColor(parts[i]));
 		}
 		
 		return ret.ToArray();
@@ -632,8 +627,7 @@ public class WbExportUtility
 		
 		foreach (char c in text.ToCharArray())
 		{
-			int i = (int) c;
-			sb.Append(i);
+			sb.Append((int) c);
 			sb.Append('#');
 		}
 		
