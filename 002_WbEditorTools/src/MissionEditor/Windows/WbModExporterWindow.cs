@@ -277,19 +277,19 @@ public class WbModExporterWindow : EditorWindow
                         byte[] byteArray = File.ReadAllBytes(previewPath);
                         Texture2D texture = new Texture2D(1, 1);
                         texture.LoadImage(byteArray);
-                        float tmp1 = (float)texture.width;
-                        float tmp2 = (float)texture.height;
-                        float ratio = 610f / tmp1;
-                        texture = ScaleTexture(texture, 610, (int)(tmp2 * ratio));
+                        float width = texture.width;
+                        float height = texture.height;
+                        float ratio = 610f / width;
+                        texture = ScaleTexture(texture, 610, (int)(height * ratio));
                         byte[] pngBytes = texture.EncodeToPNG();
                         File.WriteAllBytes(filePath1, pngBytes);
 
                         Texture2D texture2 = new Texture2D(1, 1);
                         texture2.LoadImage(byteArray);
-                        float tmp3 = (float)texture2.width;
-                        float tmp4 = (float)texture2.height;
-                        float ratio2 = 98 / tmp3;
-                        texture2 = ScaleTexture(texture2, 98, (int)(tmp4 * ratio2));
+                        float thumbWidth = texture2.width;
+                        float thumbHeight = texture2.height;
+                        float ratio2 = 98 / thumbWidth;
+                        texture2 = ScaleTexture(texture2, 98, (int)(thumbHeight * ratio2));
                         byte[] pngBytes2 = texture2.EncodeToPNG();
                         File.WriteAllBytes(filePath2, pngBytes2);
 
@@ -482,19 +482,19 @@ public class WbModExporterWindow : EditorWindow
                         byte[] byteArray = File.ReadAllBytes(previewPath);
                         Texture2D texture = new Texture2D(1, 1);
                         texture.LoadImage(byteArray);
-                        float tmp1 = (float)texture.width;
-                        float tmp2 = (float)texture.height;
-                        float ratio = 610f / tmp1;
-                        texture = ScaleTexture(texture, 610, (int)(tmp2 * ratio));
+                        float width = texture.width;
+                        float height = texture.height;
+                        float ratio = 610f / width;
+                        texture = ScaleTexture(texture, 610, (int)(height * ratio));
                         byte[] pngBytes = texture.EncodeToPNG();
                         File.WriteAllBytes(filePath1, pngBytes);
 
                         Texture2D texture2 = new Texture2D(1, 1);
                         texture2.LoadImage(byteArray);
-                        float tmp3 = (float)texture2.width;
-                        float tmp4 = (float)texture2.height;
-                        float ratio2 = 98 / tmp3;
-                        texture2 = ScaleTexture(texture2, 98, (int)(tmp4 * ratio2));
+                        float thumbWidth = texture2.width;
+                        float thumbHeight = texture2.height;
+                        float ratio2 = 98 / thumbWidth;
+                        texture2 = ScaleTexture(texture2, 98, (int)(thumbHeight * ratio2));
                         byte[] pngBytes2 = texture2.EncodeToPNG();
                         File.WriteAllBytes(filePath2, pngBytes2);
 
@@ -610,11 +610,11 @@ public class WbModExporterWindow : EditorWindow
         if (Application.platform == RuntimePlatform.WindowsEditor)
         {
             System.Diagnostics.Process externalProcess = new System.Diagnostics.Process();
-            System.Diagnostics.ProcessStartInfo FProcessStartInfo = new System.Diagnostics.ProcessStartInfo();
-            FProcessStartInfo.UseShellExecute = true;
-            FProcessStartInfo.FileName = "cmd.exe";
-            FProcessStartInfo.Arguments = @"/C TASKKILL /F /IM ""SteamUpload.exe""";
-            externalProcess.StartInfo = FProcessStartInfo;
+            System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo();
+            startInfo.UseShellExecute = true;
+            startInfo.FileName = "cmd.exe";
+            startInfo.Arguments = @"/C TASKKILL /F /IM ""SteamUpload.exe""";
+            externalProcess.StartInfo = startInfo;
             externalProcess.Start();
         }
     }
@@ -699,9 +699,9 @@ public class WbModExporterWindow : EditorWindow
 
                                 // check if available
                                 bool availableFile = false;
-                                foreach (var item1 in userPublishedFiles)
+                                foreach (var listedFile in userPublishedFiles)
                                 {
-                                    if (item1.publishedFileId == file.publishedFileId)
+                                    if (listedFile.publishedFileId == file.publishedFileId)
                                     {
                                         availableFile = true;
                                     }
