@@ -157,13 +157,13 @@ public class WbMissionEditorActionWindow : EditorWindow
             {
                 Description descAttribute = (Description)attributes[0];
                 GUILayout.FlexibleSpace();
-                Rect tmp = EditorGUILayout.BeginVertical();
-                tmp.width = 20;
+                Rect helpRect = EditorGUILayout.BeginVertical();
+                helpRect.width = 20;
                 GUILayout.Space(10);
                 GUILayout.Button(string.Empty, WbEditorStyles.QuestionMarkStyle);
                 EditorGUILayout.EndVertical();
 
-                if (currentEvent.type == EventType.Repaint && tmp.Contains(Event.current.mousePosition))
+                if (currentEvent.type == EventType.Repaint && helpRect.Contains(Event.current.mousePosition))
                     WbEditorGUI.Tooltip(descAttribute.text);
                 else if (currentEvent.type != EventType.Layout)
                     WbEditorGUI.TooltipClose(descAttribute.text);

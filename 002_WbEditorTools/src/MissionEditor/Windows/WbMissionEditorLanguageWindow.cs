@@ -59,9 +59,9 @@ public class WbMissionEditorLanguageWindow : EditorWindow {
     }
 
 
-    bool search, entry;
+    bool showSearch, showNewEntry;
     private string newId = string.Empty, newDe = string.Empty, newEn = string.Empty, newSection = string.Empty;
-    private bool id = true;
+    private bool showSections = true;
 
     //is called once for each event made by input/changing focus of different windows
     void OnGUI() {
@@ -91,8 +91,8 @@ public class WbMissionEditorLanguageWindow : EditorWindow {
         EditorGUILayout.LabelField("Current ID: " + currentId, largeWhiteLabel);
 
         //choose an id by its section
-        id = EditorGUILayout.Foldout(id, "Sections");
-        if (id) {
+        showSections = EditorGUILayout.Foldout(showSections, "Sections");
+        if (showSections) {
             selectedSection = EditorGUILayout.Popup("Section", selectedSection, textData.sections.ToArray());
             if (selectedSection >= 0 && selectedSection < textData.sections.Count) {
                 List<string> sectionIds = textData.sectionToIDs[textData.sections[selectedSection]];
@@ -104,8 +104,8 @@ public class WbMissionEditorLanguageWindow : EditorWindow {
         }
 
         //search the ids, or the texts of one language
-        search = EditorGUILayout.Foldout(search, "Search");
-        if (search) {
+        showSearch = EditorGUILayout.Foldout(showSearch, "Search");
+        if (showSearch) {
             EditorGUILayout.BeginHorizontal();
             searchString = EditorGUILayout.TextField(searchString, searchField);
             if (GUILayout.Button(string.Empty, searchDelete)) {
@@ -124,8 +124,8 @@ public class WbMissionEditorLanguageWindow : EditorWindow {
         }
 
         //new entry, written back to the localisation file
-        entry = EditorGUILayout.Foldout(entry, "New Entry");
-        if (entry) {
+        showNewEntry = EditorGUILayout.Foldout(showNewEntry, "New Entry");
+        if (showNewEntry) {
             newSection = EditorGUILayout.TextField("Section", newSection);
             newId = EditorGUILayout.TextField("ID", newId);
             newDe = EditorGUILayout.TextField("de", newDe);
