@@ -40,8 +40,7 @@ public class WbEarthLogicParentEditor : Editor
     void OnDisable()
     {
         Tools.current = lastTool;
-        Type type = typeof(Tools);
-        System.Reflection.FieldInfo fieldInfo = type.GetField("s_Hidden", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+        System.Reflection.FieldInfo fieldInfo = typeof(Tools).GetField("s_Hidden", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
         fieldInfo.SetValue(null, false);
 
         if (projector != null) DestroyImmediate(projector.gameObject);
@@ -59,8 +58,7 @@ public class WbEarthLogicParentEditor : Editor
     {
         if (styles == null) styles = new WbEarthLogicEditorStyles();
 
-        int oldSelectedToolMode = (int)selectedToolMode;
-        selectedToolMode = (WbEarthLogicToolMode)GUILayout.Toolbar(oldSelectedToolMode, styles.toolModeIcons);
+        selectedToolMode = (WbEarthLogicToolMode)GUILayout.Toolbar((int)selectedToolMode, styles.toolModeIcons);
 
         Event e = Event.current;
 
@@ -90,9 +88,9 @@ public class WbEarthLogicParentEditor : Editor
 
                 if (WbEditorGUI.ButtonUnexpanded("Correct Normals"))
                 {
-                    foreach (WbEarthLogicGround ident in editorTarget.grounds)
+                    foreach (WbEarthLogicGround ground in editorTarget.grounds)
                     {
-                        ident.updateNormals();
+                        ground.updateNormals();
                     }
                 }
 
@@ -100,11 +98,11 @@ public class WbEarthLogicParentEditor : Editor
                 {
                     if (PrefabUtility.GetPrefabType(editorTarget) == PrefabType.PrefabInstance)
                     {
-                        foreach (WbEarthLogicGround ident in editorTarget.grounds)
+                        foreach (WbEarthLogicGround ground in editorTarget.grounds)
                         {
                             string path = (AssetDatabase.GetAssetPath(PrefabUtility.GetPrefabParent(editorTarget)));
-                            ident.Mesh.name = "groundMesh" + ident.indexOnParent;
-                            AssetDatabase.AddObjectToAsset(ident.Mesh, path);
+                            ground.Mesh.name = "groundMesh" + ground.indexOnParent;
+                            AssetDatabase.AddObjectToAsset(ground.Mesh, path);
                         }
                     }
                 }
@@ -218,8 +216,7 @@ public class WbEarthLogicParentEditor : Editor
 
         if ((selectedToolMode == WbEarthLogicToolMode.Setup))
         {
-            Type type = typeof(Tools);
-            System.Reflection.FieldInfo fieldInfo = type.GetField("s_Hidden", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            System.Reflection.FieldInfo fieldInfo = typeof(Tools).GetField("s_Hidden", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
             fieldInfo.SetValue(null, false);
 
             editorTarget.cuttedMaterial = (Material)EditorGUILayout.ObjectField("Cutted Material", editorTarget.cuttedMaterial, typeof(Material), false);
@@ -231,13 +228,11 @@ public class WbEarthLogicParentEditor : Editor
 
         if (selectedToolMode == WbEarthLogicToolMode.Edit)
         {
-            Type type = typeof(Tools);
-            System.Reflection.FieldInfo fieldInfo = type.GetField("s_Hidden", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            System.Reflection.FieldInfo fieldInfo = typeof(Tools).GetField("s_Hidden", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
             fieldInfo.SetValue(null, true);
 
             EditorGUILayout.LabelField("Edit Tool", EditorStyles.boldLabel);
-            int oldSelectedEditTool = (int)selectedEditTool;
-            selectedEditTool = (WbEarthLogicEditTool)GUILayout.Toolbar(oldSelectedEditTool, Enum.GetNames(typeof(WbEarthLogicEditTool)));
+            selectedEditTool = (WbEarthLogicEditTool)GUILayout.Toolbar((int)selectedEditTool, Enum.GetNames(typeof(WbEarthLogicEditTool)));
             EditorGUILayout.Space();
 
 
@@ -325,7 +320,7 @@ public class WbEarthLogicParentEditor : Editor
 
                 if (GUILayout.Button("Set Height"))
                 {
-                    Vector2[] gwvPoints = new Vector2[editorTarget.polyPoints.Count];
+                    Vector2[] polygon = new Vector2[editorTarget.polyPoints.Count];
                     int i = 0;
                     foreach (Vector3 position in editorTarget.polyPoints)
                     {
@@ -333,11 +328,11 @@ public class WbEarthLogicParentEditor : Editor
                         if (index >= 0)
                         {
                             WbEarthLogicVertex vert = editorTarget.EarthVertices[index];
-                            gwvPoints[i] = new Vector2(vert.worldPosition.x, vert.worldPosition.z);
+                            polygon[i] = new Vector2(vert.worldPosition.x, vert.worldPosition.z);
                         }
                         i++;
                     }
-                    List<int> finalIndices = editorTarget.Kdtree.findNearestInPolygon(gwvPoints);
+                    List<int> finalIndices = editorTarget.Kdtree.findNearestInPolygon(polygon);
 
                     foreach (int foundIndex in finalIndices)
                     {
@@ -349,7 +344,7 @@ public class WbEarthLogicParentEditor : Editor
                 }
                 if (GUILayout.Button("Reset Target Position"))
                 {
-                    Vector2[] gwvPoints = new Vector2[editorTarget.polyPoints.Count];
+                    Vector2[] polygon = new Vector2[editorTarget.polyPoints.Count];
                     int i = 0;
                     foreach (Vector3 position in editorTarget.polyPoints)
                     {
@@ -357,11 +352,11 @@ public class WbEarthLogicParentEditor : Editor
                         if (index >= 0)
                         {
                             WbEarthLogicVertex vert = editorTarget.EarthVertices[index];
-                            gwvPoints[i] = new Vector2(vert.worldPosition.x, vert.worldPosition.z);
+                            polygon[i] = new Vector2(vert.worldPosition.x, vert.worldPosition.z);
                         }
                         i++;
                     }
-                    List<int> finalIndices = editorTarget.Kdtree.findNearestInPolygon(gwvPoints);
+                    List<int> finalIndices = editorTarget.Kdtree.findNearestInPolygon(polygon);
 
                     foreach (int foundIndex in finalIndices)
                     {
@@ -372,7 +367,7 @@ public class WbEarthLogicParentEditor : Editor
                 }
                 if (GUILayout.Button("Set to be compressed"))
                 {
-                    Vector2[] gwvPoints = new Vector2[editorTarget.polyPoints.Count];
+                    Vector2[] polygon = new Vector2[editorTarget.polyPoints.Count];
                     int i = 0;
                     foreach (Vector3 position in editorTarget.polyPoints)
                     {
@@ -380,11 +375,11 @@ public class WbEarthLogicParentEditor : Editor
                         if (index >= 0)
                         {
                             WbEarthLogicVertex vert = editorTarget.EarthVertices[index];
-                            gwvPoints[i] = new Vector2(vert.worldPosition.x, vert.worldPosition.z);
+                            polygon[i] = new Vector2(vert.worldPosition.x, vert.worldPosition.z);
                         }
                         i++;
                     }
-                    List<int> finalIndices = editorTarget.Kdtree.findNearestInPolygon(gwvPoints);
+                    List<int> finalIndices = editorTarget.Kdtree.findNearestInPolygon(polygon);
 
                     foreach (int foundIndex in finalIndices)
                     {
@@ -476,11 +471,11 @@ public class WbEarthLogicParentEditor : Editor
                     {
                         if (projector == null)
                         {
-                            GameObject p = Resources.Load("Projector/DiggingTerrainProjector") as GameObject;
-                            if (p != null)
+                            GameObject projectorPrefab = Resources.Load("Projector/DiggingTerrainProjector") as GameObject;
+                            if (projectorPrefab != null)
                             {
-                                GameObject pp = Instantiate(p) as GameObject;
-                                projector = pp.GetComponent<Projector>();
+                                GameObject projectorObject = Instantiate(projectorPrefab) as GameObject;
+                                projector = projectorObject.GetComponent<Projector>();
                                 projector.gameObject.hideFlags |= HideFlags.HideInHierarchy;
                             }
                         }
@@ -576,7 +571,7 @@ public class WbEarthLogicParentEditor : Editor
                             startForming = false;
                             savedHitPoint = point;
                             hitPointSaved = true;
-                            Vector3 size = (Vector3)(e.mousePosition - lastMousePosition);
+                            Vector3 size = e.mousePosition - lastMousePosition;
 
                             lastMousePosition = e.mousePosition;
                             radius += size.x * 0.01f;
@@ -607,8 +602,7 @@ public class WbEarthLogicParentEditor : Editor
                             {
                                 if (selectedEditTool == WbEarthLogicEditTool.Circle)
                                 {
-                                    float s = strength;
-                                    Vertices[foundIndex].setPosition(Vertices[foundIndex].worldPosition + new Vector3(0, s, 0), null, true, setTargetHeight, true, -1, false, false, doSmoothing);
+                                    Vertices[foundIndex].setPosition(Vertices[foundIndex].worldPosition + new Vector3(0, strength, 0), null, true, setTargetHeight, true, -1, false, false, doSmoothing);
                                 }
                                 else if (selectedEditTool == WbEarthLogicEditTool.Smooth)
                                 {
@@ -696,19 +690,19 @@ public class WbEarthLogicParentEditor : Editor
                     }
 
                     //Get Near Vertex to mouse/screenpos
-                    int indexOld = editorTarget.Kdtree.findNearest(new Vector3(hit.point.x, 0, hit.point.z));
-                    if (indexOld >= 0)
+                    int nearestIndex = editorTarget.Kdtree.findNearest(new Vector3(hit.point.x, 0, hit.point.z));
+                    if (nearestIndex >= 0)
                     {
-                        Vector3 nearestPoint = new Vector3(Vertices[indexOld].worldPosition.x, 0, Vertices[indexOld].worldPosition.z);
+                        Vector3 nearestPoint = new Vector3(Vertices[nearestIndex].worldPosition.x, 0, Vertices[nearestIndex].worldPosition.z);
                         if (Vector3.Distance(new Vector3(hit.point.x, 0, hit.point.z), nearestPoint) < 0.3f)
                         {
                             HandleUtility.AddDefaultControl(GUIUtility.GetControlID(FocusType.Passive));
 
                             Handles.color = Color.cyan;
-                            Handles.CircleCap(0, Vertices[indexOld].worldPosition, Quaternion.LookRotation(Vertices[indexOld].worldPosition - Camera.current.transform.position), 0.1f);
+                            Handles.CircleCap(0, Vertices[nearestIndex].worldPosition, Quaternion.LookRotation(Vertices[nearestIndex].worldPosition - Camera.current.transform.position), 0.1f);
                             if (Event.current.type == EventType.MouseUp && Event.current.button == 0 && !Event.current.alt && !Event.current.control)
                             {
-                                selectedVertex = indexOld;
+                                selectedVertex = nearestIndex;
                                 Repaint();
                             }
                             HandleUtility.Repaint();
@@ -745,7 +739,7 @@ public class WbEarthLogicParentEditor : Editor
 
                     if (showAffectedVertices)
                     {
-                        Vector2[] gwvPoints = new Vector2[editorTarget.polyPoints.Count];
+                        Vector2[] polygon = new Vector2[editorTarget.polyPoints.Count];
                         int i = 0;
                         foreach (Vector3 position in editorTarget.polyPoints)
                         {
@@ -754,11 +748,11 @@ public class WbEarthLogicParentEditor : Editor
                             {
                                 WbEarthLogicVertex vert = editorTarget.EarthVertices[index];
                                 vert.drawInEditor(0.2f, null);
-                                gwvPoints[i] = new Vector2(vert.worldPosition.x, vert.worldPosition.z);
+                                polygon[i] = new Vector2(vert.worldPosition.x, vert.worldPosition.z);
                             }
                             i++;
                         }
-                        List<int> finalIndices = editorTarget.Kdtree.findNearestInPolygon(gwvPoints);
+                        List<int> finalIndices = editorTarget.Kdtree.findNearestInPolygon(polygon);
 
                         foreach (int foundIndex in finalIndices)
                         {

@@ -42,9 +42,8 @@ public class WbEarthLogicParentNewEditor : Editor
     private void OnDisable()
     {
         Tools.current = lastTool;
-        Type type = typeof(Tools);
-        var tools = type.GetField("s_Hidden", BindingFlags.NonPublic | BindingFlags.Static);
-        tools.SetValue(null, false);
+        var hiddenField = typeof(Tools).GetField("s_Hidden", BindingFlags.NonPublic | BindingFlags.Static);
+        hiddenField.SetValue(null, false);
         if (projector != null)
         {
             DestroyImmediate(projector.gameObject);
@@ -438,7 +437,7 @@ public class WbEarthLogicParentNewEditor : Editor
                             startForming = false;
                             savedHitPoint = hitPoint;
                             hitPointSaved = true;
-                            Vector3 delta = (Vector3) (cur.mousePosition - lastMousePosition);
+                            Vector3 delta = cur.mousePosition - lastMousePosition;
                             lastMousePosition = cur.mousePosition;
                             WbEarthLogicParentEditor.radius += delta.x * 0.01f;
                             WbEarthLogicParentEditor.radius = Mathf.Clamp(WbEarthLogicParentEditor.radius, radiusMin, radiusMax);
@@ -463,8 +462,6 @@ public class WbEarthLogicParentNewEditor : Editor
                         {
                             if (selectedEditTool == WbEarthLogicEditTool.Circle)
                             {
-                                float str = WbEarthLogicParentEditor.strength;
-
                                 if (rollingCondition != null)
                                 {
                                     vertices[nearestVertex].setTargetCompressed();
@@ -473,7 +470,7 @@ public class WbEarthLogicParentNewEditor : Editor
                                 else
                                 {
                                     vertices[nearestVertex].setPosition(vertices[nearestVertex].worldPosition + new
-                                                                            Vector3(0f, str, 0f), null, true,
+                                                                            Vector3(0f, WbEarthLogicParentEditor.strength, 0f), null, true,
                                                                         setTargetHeight, true, -1, false, false, WbEarthLogicParentEditor.doSmoothing);
                                 }
                             }
@@ -503,9 +500,9 @@ public class WbEarthLogicParentNewEditor : Editor
                     int nearestVertex = editorTarget.Kdtree.findNearest(new Vector3(hitInfo.point.x, 0f, hitInfo.point.z));
                     if (nearestVertex >= 0)
                     {
-                        Vector3 vec1 = new Vector3(vertices[nearestVertex].worldPosition.x, 0f,
-                                                   vertices[nearestVertex].worldPosition.z);
-                        if (Vector3.Distance(new Vector3(hitInfo.point.x, 0, hitInfo.point.z), vec1) < 0.3f)
+                        Vector3 nearestPoint = new Vector3(vertices[nearestVertex].worldPosition.x, 0f,
+                                                           vertices[nearestVertex].worldPosition.z);
+                        if (Vector3.Distance(new Vector3(hitInfo.point.x, 0, hitInfo.point.z), nearestPoint) < 0.3f)
                         {
                             HandleUtility.AddDefaultControl(GUIUtility.GetControlID(FocusType.Passive));
                             if (Event.current.type == EventType.MouseUp && Event.current.button == 0 &&

@@ -33,12 +33,12 @@ public class WbEarthLogicPreCalculationEditor : Editor
         }
         if (WbEditorGUI.ButtonUnexpanded("Serialize Precalculation"))
         {
-            WbEarthLogicPreInfosData tempData = new WbEarthLogicPreInfosData();
-            tempData.preInfos = editorTarget.preInfos;
+            WbEarthLogicPreInfosData preInfosData = new WbEarthLogicPreInfosData();
+            preInfosData.preInfos = editorTarget.preInfos;
 
             string path = AssetDatabase.GetAssetPath(PrefabUtility.GetPrefabParent(editorTarget));
             path = System.IO.Path.GetDirectoryName(path) + System.IO.Path.DirectorySeparatorChar + System.IO.Path.GetFileNameWithoutExtension(path) + "_PreCalacData.bytes";
-            WbSerializeManager.Serialize(tempData, path, true, true);
+            WbSerializeManager.Serialize(preInfosData, path, true, true);
 
             editorTarget.preInfoDataPath = WbEditorToolsPrefabHelper.getResourcesPath(path, ".bytes");
             editorTarget.preInfos.Clear();
