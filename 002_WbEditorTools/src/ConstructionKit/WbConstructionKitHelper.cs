@@ -15,8 +15,8 @@ public class WbConstructionKitHelper
 			string filepath = AssetDatabase.GetAssetPath(projectWindowItem);
 			string appDataPath = Application.dataPath;
 			string completePath = appDataPath.Substring(0, appDataPath.Length - 6) + filepath;
-			string[] allFbxPaths = Directory.GetFiles(completePath, "*.prefab", SearchOption.AllDirectories);
-			foreach (string fullPath in allFbxPaths)
+			string[] allPrefabPaths = Directory.GetFiles(completePath, "*.prefab", SearchOption.AllDirectories);
+			foreach (string fullPath in allPrefabPaths)
 			{
 				string assetRelativePath = fullPath.Substring(appDataPath.Length - 6);
 				GameObject go = (GameObject)AssetDatabase.LoadAssetAtPath(assetRelativePath, typeof(GameObject));
@@ -27,7 +27,7 @@ public class WbConstructionKitHelper
 					element = go.AddComponent<WbConstructionKitElement>();
 				}
 
-				bool hasTransform = false;
+				bool hasSpecialState = false;
 				
 				foreach (Transform t in go.GetComponentsInChildren<Transform>(true))
 				{
@@ -36,32 +36,32 @@ public class WbConstructionKitHelper
 					if (goName == "ConstructionFinal")
 					{
 						element.constructionFinalState = t.gameObject;
-						hasTransform = true;
+						hasSpecialState = true;
 					}
 					else if (goName == "Construction")
 					{
 						element.constructionState = t.gameObject;
-						hasTransform = true;
+						hasSpecialState = true;
 					}
 					else if (goName == "Final")
 					{
 						element.finalState = t.gameObject;
-						hasTransform = true;
+						hasSpecialState = true;
 					}
 					else if (goName == "Concrete")
 					{
 						element.concretePlaneElement = t.gameObject;
-						hasTransform = true;
+						hasSpecialState = true;
 					}
 					else if (goName == "WallForm")
 					{
 						element.wallFrameElement = t.gameObject;
-						hasTransform = true;
+						hasSpecialState = true;
 					}
 				}
 
 				// if there is not a special state score the rootobject as final
-				if (!hasTransform)
+				if (!hasSpecialState)
 				{
 					element.finalState = element.gameObject;
 				}

@@ -15,8 +15,7 @@ public class WbEditorGUI : Editor
 	{
 		get
 		{
-			float num = (float)EditorGUI.indentLevel * 15f;  
-			return num;
+			return EditorGUI.indentLevel * 15f;
 		}
 	}
 
@@ -293,7 +292,7 @@ public class WbEditorGUI : Editor
 		if( !typeof(T).IsEnum ) { throw new ArgumentException("T must be an enumerated type"); }
 		
 		Rect r = EditorGUILayout.BeginHorizontal();
-		bool hasLabel = String.IsNullOrEmpty(label);
+		bool labelIsEmpty = String.IsNullOrEmpty(label);
 		float labelWidth = EditorGUIUtility.labelWidth - Indent;
 
 		EditorGUILayout.LabelField(label, WbEditorStyles.WrapedLabelStyle, GUILayout.Width(labelWidth));
@@ -301,7 +300,7 @@ public class WbEditorGUI : Editor
 		bool clicked = isMouseDown(l);
 		EditorGUILayout.EndHorizontal();
 
-		if (!hasLabel)
+		if (!labelIsEmpty)
 		{
 			l.x += labelWidth;
 			l.width = r.width - labelWidth;
@@ -350,9 +349,9 @@ public class WbEditorGUI : Editor
 			showValue = WbMath.Round(showValue, roundDecimals);
 		}
 
-		float yourSliderValue = EditorGUI.Slider(l, showValue, minValueToShow, maxValueToShow);
+		float sliderValue = EditorGUI.Slider(l, showValue, minValueToShow, maxValueToShow);
 
-		returnValue = Mathf.Lerp(minValue, maxValue, Mathf.InverseLerp(minValueToShow, maxValueToShow, yourSliderValue));
+		returnValue = Mathf.Lerp(minValue, maxValue, Mathf.InverseLerp(minValueToShow, maxValueToShow, sliderValue));
 
 		if (roundDecimals > -1)
 		{
@@ -429,7 +428,7 @@ public class WbEditorGUI : Editor
 	{
 		Rect r = EditorGUILayout.BeginHorizontal();
 
-		bool hasLabel = String.IsNullOrEmpty(label);
+		bool labelIsEmpty = String.IsNullOrEmpty(label);
 		float labelWidth = EditorGUIUtility.labelWidth - Indent;
 
 		EditorGUILayout.LabelField(label, WbEditorStyles.WrapedLabelStyle, GUILayout.Width(labelWidth));
@@ -438,7 +437,7 @@ public class WbEditorGUI : Editor
 
 		EditorGUILayout.EndHorizontal();
 
-		if (!hasLabel)
+		if (!labelIsEmpty)
 		{
 			l.x += labelWidth;
 			l.width = r.width - labelWidth;
@@ -697,8 +696,7 @@ public class WbEditorGUI : Editor
 		}
 		else
 		{
-			Rect lb = MarginRect(rec, marginLeft, marginRight, marginTop, marginBottom);
-			GUI.Label(lb, text, whiteLabel);
+			GUI.Label(MarginRect(rec, marginLeft, marginRight, marginTop, marginBottom), text, whiteLabel);
 		}
 	}
 	#endregion TextAreas
@@ -709,9 +707,7 @@ public class WbEditorGUI : Editor
 		GUIStyle style = new GUIStyle(EditorStyles.foldout);
 		style.fontStyle = FontStyle.Bold;
 
-		bool retValue = GUILayout.Toggle(value, label, style, GUILayout.ExpandWidth(false));
-
-		return retValue;
+		return GUILayout.Toggle(value, label, style, GUILayout.ExpandWidth(false));
 	}
 	#endregion Foldout
 
@@ -750,7 +746,7 @@ public class WbEditorGUI : Editor
 	public static Enum EnumToolbar(Enum selected, params GUILayoutOption[] options)
 	{
 		string[] list = Enum.GetNames(selected.GetType());
-		Array list1 = Enum.GetValues(selected.GetType());
+		Array values = Enum.GetValues(selected.GetType());
 		
 		for (int i = 0; i < list.Length; i ++)
 		{
@@ -760,9 +756,9 @@ public class WbEditorGUI : Editor
 		}
 		
 		int selectedToolbarIndex = 0;						
-		for (; selectedToolbarIndex < list1.Length; selectedToolbarIndex ++)
+		for (; selectedToolbarIndex < values.Length; selectedToolbarIndex ++)
 		{
-			if (selected.ToString() == list1.GetValue(selectedToolbarIndex).ToString())
+			if (selected.ToString() == values.GetValue(selectedToolbarIndex).ToString())
 			{
 				break;
 			}
@@ -770,7 +766,7 @@ public class WbEditorGUI : Editor
 		
 		selectedToolbarIndex = GUILayout.Toolbar(selectedToolbarIndex, list, options);
 
-		return (Enum) list1.GetValue(selectedToolbarIndex);
+		return (Enum) values.GetValue(selectedToolbarIndex);
 	}
 	
 	public static Enum EnumToolbar(Enum selected, string[] includedValues = null, string[] excludedValues = null, params GUILayoutOption[] options)

@@ -63,10 +63,10 @@ public class WbEditorGUISkinEditor : Editor
             GUIStyle newStyle = new GUIStyle(fromStyle);
             newStyle.name = toStyle.name;
             Undo.RecordObject(skin, "Copy Style");
-            int builtindex = to - builtinGUISkinStyles.Length;
-            if (builtindex >= 0)
+            int customIndex = to - builtinGUISkinStyles.Length;
+            if (customIndex >= 0)
             {
-                skin.customStyles[builtindex] = newStyle;
+                skin.customStyles[customIndex] = newStyle;
             }
             else
             {

@@ -129,12 +129,12 @@ public class WbEditorGUIStepBox
         float originalWitdh = colorBarRect.width;
         colorBarRect.width = 38;
         colorBarRect.height = EditorGUIUtility.singleLineHeight * 2;
-        bool an = colorBarRect.Contains(e.mousePosition);
+        bool mouseOverToggle = colorBarRect.Contains(e.mousePosition);
         colorBarRect.width = originalWitdh;
         colorBarRect.height = EditorGUIUtility.singleLineHeight;
         colorBarRect.y += EditorGUIUtility.singleLineHeight;
-        an |= colorBarRect.Contains(e.mousePosition);
-        if (an && e.type == EventType.MouseDown && e.button == 0)
+        mouseOverToggle |= colorBarRect.Contains(e.mousePosition);
+        if (mouseOverToggle && e.type == EventType.MouseDown && e.button == 0)
         {
             collapsed = !collapsed;
         }

@@ -231,7 +231,7 @@ public class WbEditorStyles : ScriptableObject
                     "WbEditorStyle.guiskin";
                 skin = Resources.LoadAssetAtPath(path, typeof(GUISkin)) as GUISkin;
             }
-            return skin as GUISkin;
+            return skin;
         }
     }
 
