@@ -265,10 +265,10 @@ public static class Selection {
 	public static Object[] objects { get { return (Object[])objs.Clone(); } set { objs = value ?? new Object[0]; } }
 }
 
-public enum Tool { Move, None, Rotate, Scale }
+public enum Tool { None = -1, Move = 1, Rotate = 2, Scale = 3 }
 
 public static class Tools {
-	public static Tool current { get; set; }
+	public static Tool current { get; set; } = Tool.Move;
 	static bool s_Hidden; // Unity's private flag that hides the transform tools; editors set it by reflection
 }
 

@@ -494,7 +494,7 @@ public class WbEarthLogicParentEditor : Editor
                     }
 
                     if (projector != null)
-                        projector.orthoGraphicSize = radius;
+                        projector.orthographicSize = radius;
 
 
 

@@ -31,12 +31,12 @@ public class WbEarthLogicParentNewEditor : Editor
     private float strengthMax = 0.1f;
     private bool startForming;
     private List<WbEarthLogicVertex> polygonPoints = new List<WbEarthLogicVertex>();
-    private Tool lastTool = (Tool)(-1);
+    private Tool lastTool = Tool.None;
 
     private void OnEnable()
     {
         lastTool = Tools.current;
-        Tools.current = (Tool)(-1);
+        Tools.current = Tool.None;
     }
 
     private void OnDisable()
@@ -360,7 +360,7 @@ public class WbEarthLogicParentNewEditor : Editor
                     }
                     if (projector != null)
                     {
-                        projector.orthoGraphicSize = WbEarthLogicParentEditor.radius;
+                        projector.orthographicSize = WbEarthLogicParentEditor.radius;
                     }
 
                     if (editorTarget.polyPoints.Count != polygonPoints.Count || editorTarget.polyPoints.Count != editorTarget.markPointIndices.Count)

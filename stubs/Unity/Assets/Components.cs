@@ -71,8 +71,8 @@ public class LODGroup : Component {
 }
 
 public class Projector : Behaviour {
-	float m_orthoGraphicSize = 10;
-	public float orthoGraphicSize { get { return m_orthoGraphicSize; } set { m_orthoGraphicSize = value; } }
+	float m_orthographicSize = 10;
+	public float orthographicSize { get { return m_orthographicSize; } set { m_orthographicSize = value; } }
 }
 
 public class Light : Behaviour {
