@@ -98,7 +98,7 @@ public partial class WbEarthLogicParent : WbRestorableObject {
 	public List<WbEarthLogicVertex> lastChangedVertices = new List<WbEarthLogicVertex>();
 
 	private bool settingToTargetHeight  = false;
-	private int count = 0;
+	private int verticesSinceYield = 0;
 
 	private bool findingSpikes = false;
 
@@ -195,7 +195,6 @@ public partial class WbEarthLogicParent : WbRestorableObject {
 			points[i] = earthVertices[i].worldPosition;
 		}
 
-		kdtree = new WbKDTree();
 		kdtree = WbKDTree.makeFromPoints(points);
 	}
 
@@ -412,8 +411,7 @@ public partial class WbEarthLogicParent : WbRestorableObject {
 		List<WbEarthLogicVertex> vertices = new List<WbEarthLogicVertex>();
 		List<int> indices = kdtree.findNearestInPolygon(polygon);
 		foreach(int i in indices) {
-			WbEarthLogicVertex vertex = EarthVertices[i];
-			vertices.Add(vertex);
+			vertices.Add(EarthVertices[i]);
 		}
 		return vertices;
 	}
@@ -439,8 +437,7 @@ public partial class WbEarthLogicParent : WbRestorableObject {
 				continue;
 			}
 			Vector3 pos = vertex.startPosition;
-			float targetY = vertex.startPosition.y + vertex.targetHeight;
-			pos.y = targetY;
+			pos.y = vertex.startPosition.y + vertex.targetHeight;
 			vertex.setPosition(pos, null, false, true, true, -1, false, true, false);
 			if (clearMoved) {
 				vertex.isMoved = false;
@@ -566,11 +563,11 @@ public partial class WbEarthLogicParent : WbRestorableObject {
 		while (!isInitialized) {
 			yield return null;
 		}
-		Vector2[] pol = new Vector2[transforms.Count];
+		Vector2[] polygon = new Vector2[transforms.Count];
 		for (int i = 0; i < transforms.Count; i++) {
-			pol[i] = new Vector2(transforms[i].position.x, transforms[i].position.z);
+			polygon[i] = new Vector2(transforms[i].position.x, transforms[i].position.z);
 		}
-		List<int> indices = Kdtree.findNearestInPolygon(pol);
+		List<int> indices = Kdtree.findNearestInPolygon(polygon);
 		foreach(int index in indices) {
 			EarthVertices[index].locked = locked;
 		}
@@ -634,19 +631,19 @@ public partial class WbEarthLogicParent : WbRestorableObject {
 		if (!isInitialized || isLerping) {
 			yield return null;
 		}
-		float dy = 0f;
+		float neighborHeightSum = 0f;
 		foreach (WbEarthLogicVertex vertex in earthVertices) {
 			if(!vertex.isMoved) {
 				continue;
 			}
 			int neighborCount = vertex.neighbors.Count;
 			if (vertex.neighbors.Count > 0) {
-				dy = 0f;
+				neighborHeightSum = 0f;
 				for (int n = 0; n < neighborCount; n++) {
-					dy += vertex.neighbors[n].worldPosition.y;
+					neighborHeightSum += vertex.neighbors[n].worldPosition.y;
 				}
 				Vector3 pos = vertex.worldPosition;
-				pos.y = Mathf.Lerp(dy/neighborCount, vertex.worldPosition.y, 0.5f);
+				pos.y = Mathf.Lerp(neighborHeightSum/neighborCount, vertex.worldPosition.y, 0.5f);
 				vertex.setPosition(pos);
 			}
 			vertex.smoothTimes++;
@@ -655,11 +652,11 @@ public partial class WbEarthLogicParent : WbRestorableObject {
 				vertex.smoothTimes = 0;
 			}
 			if (!smoothNow) {
-				if (count == countToYield) {
+				if (verticesSinceYield == countToYield) {
 					yield return null;
-					count = 0;
+					verticesSinceYield = 0;
 				} else {
-					count++;
+					verticesSinceYield++;
 				}
 			}
 		}
@@ -670,8 +667,8 @@ public partial class WbEarthLogicParent : WbRestorableObject {
 			yield return null;
 		}
 		float time = Time.realtimeSinceStartup;
-		int nbCount = 0;
-		float dy = 0f;
+		int lowerNeighborCount = 0;
+		float neighborHeightSum = 0f;
 		for(var i = 0; i < lastChangedVertices.Count;) {
 			WbEarthLogicVertex vertex = lastChangedVertices[i];
 			if(Time.realtimeSinceStartup - time >= 3f/1000f) {
@@ -689,17 +686,17 @@ public partial class WbEarthLogicParent : WbRestorableObject {
 				foreach(WbEarthLogicVertex neighbor in vertex.neighbors) {
 					int neighborCount = neighbor.neighbors.Count;
 					if (neighborCount > 0) {
-						nbCount = 0;
-						dy = 0f;
+						lowerNeighborCount = 0;
+						neighborHeightSum = 0f;
 						for(int n = 0; n < neighborCount; n++) {
 							if (neighbor.worldPosition.y - neighbor.neighbors[n].worldPosition.y > 0.5) {
-								nbCount++;
+								lowerNeighborCount++;
 							}
-							dy += neighbor.neighbors[n].worldPosition.y;
+							neighborHeightSum += neighbor.neighbors[n].worldPosition.y;
 						}
-						if (neighborCount - nbCount <= 2) {
+						if (neighborCount - lowerNeighborCount <= 2) {
 							Vector3 pos = neighbor.worldPosition;
-							pos.y = dy/neighborCount;
+							pos.y = neighborHeightSum/neighborCount;
 							neighbor.setPosition(pos, null, false, false, true, -1, false, false, true, false);
 							if (lastChangedVertices.Count > i && lastChangedVertices[i] == vertex) {
 								lastChangedVertices.RemoveAt(i);
