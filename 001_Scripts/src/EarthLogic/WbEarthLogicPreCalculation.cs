@@ -19,9 +19,7 @@ public class WbEarthLogicPreCalculation : MonoBehaviour {
     {
         if (preInfoDataPath.Length > 0)
         {
-            TextAsset textAsset = Resources.Load(preInfoDataPath) as TextAsset;
-
-            var preInfosData = WbSerializeManager.Deserialize<WbEarthLogicPreInfosData>(textAsset, true, true);
+            var preInfosData = WbSerializeManager.Deserialize<WbEarthLogicPreInfosData>(Resources.Load(preInfoDataPath) as TextAsset, true, true);
             if (preInfosData != null)
             {
                 preInfos = preInfosData.preInfos;
@@ -33,8 +31,7 @@ public class WbEarthLogicPreCalculation : MonoBehaviour {
     {
         preInfos.Clear();
 
-        MeshFilter meshFilter = GetComponent<MeshFilter>();
-        mesh = meshFilter.sharedMesh;
+        mesh = GetComponent<MeshFilter>().sharedMesh;
 
         Vector3[] vertices = mesh.vertices;
 

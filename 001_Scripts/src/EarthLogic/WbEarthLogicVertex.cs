@@ -303,8 +303,8 @@ public class WbEarthLogicVertex : ISerializationCallbackReceiver {
             var distance = Vector3.Distance(worldPosition, firstSender.worldPosition);
             if (distance <= radius)
             {
-                var mod = 1f - (distance / radius);
-                newPosition = worldPosition + new Vector3(0, mod * height, 0);
+                var percentage = 1f - (distance / radius);
+                newPosition = worldPosition + new Vector3(0, percentage * height, 0);
             }
 
         }
@@ -655,11 +655,11 @@ public class WbEarthLogicVertex : ISerializationCallbackReceiver {
     {
         foreach (var correspondent in correspondents)
         {
-            var corneighbors = correspondent.neighbors;
-            var length = corneighbors.Count;
+            var correspondentNeighbors = correspondent.neighbors;
+            var length = correspondentNeighbors.Count;
             for (int i = 0; i < length; i++)
             {
-                var neighbor = corneighbors[i];
+                var neighbor = correspondentNeighbors[i];
                 if (neighbor.isCorresponded)
                 {
                     for (int j = 0; j < neighbor.correspondents.Count; j++)
@@ -804,7 +804,7 @@ public class WbEarthLogicVertex : ISerializationCallbackReceiver {
     {
         foreach (WbEarthLogicVertex neighbor in neighbors)
         {
-            int connets = 0;
+            int sharedNeighborCount = 0;
             foreach (WbEarthLogicVertex neighborOfNeighbor in neighbor.neighbors)
             {
                 if (neighborOfNeighbor == this)
@@ -813,10 +813,10 @@ public class WbEarthLogicVertex : ISerializationCallbackReceiver {
 
                 if (neighbors.Contains(neighborOfNeighbor))
                 {
-                    connets += 1;
+                    sharedNeighborCount += 1;
                 }
             }
-            if (connets == 1)
+            if (sharedNeighborCount == 1)
             {
                 isOnEdge = true;
                 return true;
@@ -914,7 +914,7 @@ public class WbEarthLogicVertex : ISerializationCallbackReceiver {
                 particleCollissionTransform.localEulerAngles = new Vector3(0, indexOnParent * 0.001f, 0);
                 particleCollissionTransform.parent = this.ground.transform;
                 particleCollissionTransform.localScale = colliderSize  * Vector3.one;
-                particleCollissionGameObject.layer = (int)this.earthCollisionLayer;
+                particleCollissionGameObject.layer = this.earthCollisionLayer;
 
                 particleCollissionGameObject.collider.isTrigger = false;
 
@@ -989,7 +989,7 @@ public class WbEarthLogicVertex : ISerializationCallbackReceiver {
                 transform.parent = this.ground.transform;
                 transform.localScale = colliderSize  * Vector3.one;
                 gameObject.collider.isTrigger = true;
-                gameObject.layer = (int)this.earthLayer;
+                gameObject.layer = this.earthLayer;
                 switch (depth)
                 {
                     case 0:
@@ -1141,9 +1141,9 @@ public class WbEarthLogicVertex : ISerializationCallbackReceiver {
         }
         return WbVehicleFunctionCategory.None;
     }
-    public void drawInEditor(float site = 0.1f, Color? color = null)
+    public void drawInEditor(float size = 0.1f, Color? color = null)
     {
-        WbDebugDraw.Sphere(this.worldPosition, site, color == null ? Color.black : (Color) color);
+        WbDebugDraw.Sphere(this.worldPosition, size, color == null ? Color.black : (Color) color);
 
     }
 }
