@@ -230,23 +230,23 @@ public class WbConcreteLogicParent : WbRestorableObject
         combinedConcretePlaneMesh.RecalculateNormals();
 
         //Uv - TestValues
-        List<Vector3> newConcretePlaneUV = new List<Vector3>();
+        List<Vector3> distinctVertices = new List<Vector3>();
         if (doUVTest)
         {
-            Vector3[] cP = combinedConcretePlaneMesh.vertices;
-            int[] cT = combinedConcretePlaneMesh.triangles;
+            Vector3[] planeVertices = combinedConcretePlaneMesh.vertices;
+            int[] planeTriangles = combinedConcretePlaneMesh.triangles;
 
             Dictionary<int, int> firstCorrepondent = new Dictionary<int, int>();
             Dictionary<int, int> secondCorrepondent = new Dictionary<int, int>();
-            for (int i = 0; i < cP.Length; i++)
+            for (int i = 0; i < planeVertices.Length; i++)
             {
-                for (int j = 0; j < cP.Length; j++)
+                for (int j = 0; j < planeVertices.Length; j++)
                 {
                     if (i == j)
                     {
                         continue;
                     }
-                    if (cP[i] == cP[j] && !secondCorrepondent.ContainsKey(j) && !secondCorrepondent.ContainsKey(i))
+                    if (planeVertices[i] == planeVertices[j] && !secondCorrepondent.ContainsKey(j) && !secondCorrepondent.ContainsKey(i))
                     {
                         secondCorrepondent.Add(j, i);
                     }
@@ -255,31 +255,31 @@ public class WbConcreteLogicParent : WbRestorableObject
                 }
             }
 
-            for (int i = 0; i < cP.Length; i++)
+            for (int i = 0; i < planeVertices.Length; i++)
             {
                 if (!secondCorrepondent.ContainsKey(i))
                 {
-                    int newMesh = newConcretePlaneUV.Count;
-                    firstCorrepondent.Add(i, newMesh);
-                    newConcretePlaneUV.Add(cP[i]);
+                    int newIndex = distinctVertices.Count;
+                    firstCorrepondent.Add(i, newIndex);
+                    distinctVertices.Add(planeVertices[i]);
                 }
 
             }
-            List<int> newCP = new List<int>();
-            for (int i = 0; i < cT.Length; i++)
+            List<int> newTriangles = new List<int>();
+            for (int i = 0; i < planeTriangles.Length; i++)
             {
-                int t = cT[i];
+                int t = planeTriangles[i];
                 if (secondCorrepondent.ContainsKey(t))
                 {
-                    newCP.Add(firstCorrepondent[secondCorrepondent[t]]);
+                    newTriangles.Add(firstCorrepondent[secondCorrepondent[t]]);
                 }
                 else
                 {
-                    newCP.Add(firstCorrepondent[t]);
+                    newTriangles.Add(firstCorrepondent[t]);
                 }
             }
-            combinedConcretePlaneMesh.triangles = newCP.ToArray();
-            combinedConcretePlaneMesh.vertices = newConcretePlaneUV.ToArray();
+            combinedConcretePlaneMesh.triangles = newTriangles.ToArray();
+            combinedConcretePlaneMesh.vertices = distinctVertices.ToArray();
         }
 
 
@@ -315,17 +315,17 @@ public class WbConcreteLogicParent : WbRestorableObject
                         combiendSurround.transform.parent = transform;
                     }
                 }
-                GameObject mgo = new GameObject("BatchedConcreteMeshes" + i);
-                mgo.transform.parent = combiendSurround.transform;
+                GameObject meshObject = new GameObject("BatchedConcreteMeshes" + i);
+                meshObject.transform.parent = combiendSurround.transform;
 
-                MeshFilter surroundingMeshFilter = mgo.GetOrAddComponent<MeshFilter>();
-                MeshRenderer surroundingMeshRenderer = mgo.GetOrAddComponent<MeshRenderer>();
+                MeshFilter surroundingMeshFilter = meshObject.GetOrAddComponent<MeshFilter>();
+                MeshRenderer surroundingMeshRenderer = meshObject.GetOrAddComponent<MeshRenderer>();
 
                 surroundingMeshRenderer.sharedMaterial = mat;
 
                 if (!mat.name.StartsWith("RebarGrid"))
                 {
-                    MeshCollider surroundingMeshCollider = mgo.GetOrAddComponent<MeshCollider>();
+                    MeshCollider surroundingMeshCollider = meshObject.GetOrAddComponent<MeshCollider>();
                     surroundingMeshCollider.sharedMesh = combinedSurroundingMesh;
                 }
                 surroundingMeshFilter.sharedMesh = combinedSurroundingMesh;
@@ -365,15 +365,15 @@ public class WbConcreteLogicParent : WbRestorableObject
                         combinedFinal.transform.parent = transform;
                     }
                 }
-                GameObject mgo = new GameObject("BatchedFinalMesh" + i);
-                mgo.transform.parent = combinedFinal.transform;
+                GameObject meshObject = new GameObject("BatchedFinalMesh" + i);
+                meshObject.transform.parent = combinedFinal.transform;
 
-                MeshFilter surroundingMeshFilter = mgo.GetOrAddComponent<MeshFilter>();
-                MeshRenderer surroundingMeshRenderer = mgo.GetOrAddComponent<MeshRenderer>();
+                MeshFilter surroundingMeshFilter = meshObject.GetOrAddComponent<MeshFilter>();
+                MeshRenderer surroundingMeshRenderer = meshObject.GetOrAddComponent<MeshRenderer>();
 
                 surroundingMeshRenderer.sharedMaterial = mat;
 
-                MeshCollider surroundingMeshCollider = mgo.GetOrAddComponent<MeshCollider>();
+                MeshCollider surroundingMeshCollider = meshObject.GetOrAddComponent<MeshCollider>();
                 surroundingMeshCollider.sharedMesh = combinedSurroundingMesh;
 
                 surroundingMeshFilter.sharedMesh = combinedSurroundingMesh;
@@ -389,13 +389,13 @@ public class WbConcreteLogicParent : WbRestorableObject
 
 
 
-        Vector3[] cPvertices = combinedConcretePlaneMesh.vertices;
-        vertexCount = cPvertices.Length;
+        Vector3[] combinedVertices = combinedConcretePlaneMesh.vertices;
+        vertexCount = combinedVertices.Length;
 
         //look for parallel vertices
         for (int i = 0; i < vertexCount; i++)
         {
-            Vector3 first = cPvertices[i];
+            Vector3 first = combinedVertices[i];
             for (int j = 0; j < vertexCount; j++)
             {
 
@@ -403,7 +403,7 @@ public class WbConcreteLogicParent : WbRestorableObject
                 {
                     continue;
                 }
-                Vector3 second = cPvertices[j];
+                Vector3 second = combinedVertices[j];
                 if (AlmostEquals(first, second, diffMax))
                 {
                     if (!correspondentReversed.ContainsKey(j))
@@ -433,21 +433,20 @@ public class WbConcreteLogicParent : WbRestorableObject
         meshFilter.sharedMesh = combinedConcretePlaneMesh;
 
         Bounds b = meshRenderer.bounds;
-        Vector3 max = b.center - b.extents;
-        Vector3 min = b.center + b.extents;
+        Vector3 min = b.center - b.extents;
+        Vector3 max = b.center + b.extents;
 
         if (doUVTest)
         {
-            List<Vector2> nuvs = new List<Vector2>();
-            for (int i = 0; i < newConcretePlaneUV.Count; i++)
+            List<Vector2> uvs = new List<Vector2>();
+            for (int i = 0; i < distinctVertices.Count; i++)
             {
-                Vector3 v = this.transform.TransformPoint(newConcretePlaneUV[i]);
-                float _x = Mathf.InverseLerp(max.x, min.x, v.x) * 1.5f;
-                float _y = Mathf.InverseLerp(max.z, min.z, v.z) * 1.5f;
-                Vector2 uv = new Vector2(_x, _y);
-                nuvs.Add(uv);
+                Vector3 v = this.transform.TransformPoint(distinctVertices[i]);
+                float _x = Mathf.InverseLerp(min.x, max.x, v.x) * 1.5f;
+                float _y = Mathf.InverseLerp(min.z, max.z, v.z) * 1.5f;
+                uvs.Add(new Vector2(_x, _y));
             }
-            combinedConcretePlaneMesh.uv = nuvs.ToArray();
+            combinedConcretePlaneMesh.uv = uvs.ToArray();
             meshFilter.sharedMesh = combinedConcretePlaneMesh;
         }
 
@@ -488,7 +487,6 @@ public class WbConcreteLogicParent : WbRestorableObject
             return;
         }
         // ------ init kD tree -------
-        kdTree = new WbKDTree();
         kdTree = WbKDTree.makeFromPoints(verticesLocal);
 
         gameObject.layer = LayerMask.NameToLayer("EarthCollision");
@@ -880,14 +878,10 @@ public class WbConcreteLogicParent : WbRestorableObject
     /// </summary>
     public override void onRestore()
     {
-        string currentPositionsString = getParameter<string>("currentPositions");
-
         // decode message
-        string decodedMessage = Encoding.UTF8.GetString(Convert.FromBase64String(currentPositionsString));
+        string decodedMessage = Encoding.UTF8.GetString(Convert.FromBase64String(getParameter<string>("currentPositions")));
 
-        string[] splittedValues = decodedMessage.Split(';');
-
-        foreach (string positionHeightPair in splittedValues)
+        foreach (string positionHeightPair in decodedMessage.Split(';'))
         {
             string[] parts = positionHeightPair.Split(':');
             if (!string.IsNullOrEmpty(parts[0]))
@@ -919,7 +913,6 @@ public class WbConcreteLogicParent : WbRestorableObject
             }
             i++;
         }
-        string encodedString = Convert.ToBase64String(Encoding.UTF8.GetBytes(builder.ToString()));
-        addParameter("currentPositions", encodedString);
+        addParameter("currentPositions", Convert.ToBase64String(Encoding.UTF8.GetBytes(builder.ToString())));
     }
 }
