@@ -18,8 +18,7 @@ public class WbConstructionKitActivator : MonoBehaviour
     {
         if (go == null)
         {
-            string name = stages.Count == 0 ? "Final" : "Stage " + stages.Count;
-            go = new GameObject(name);
+            go = new GameObject(stages.Count == 0 ? "Final" : "Stage " + stages.Count);
         }
         go.transform.parent = this.transform;
         if (stages.Count == 0)
@@ -47,8 +46,7 @@ public class WbConstructionKitActivator : MonoBehaviour
             stages.RemoveAt(index);
             for (int i = 0; i < stages.Count; i++)
             {
-                string name = i == stages.Count - 1 ? "Final" : "Stage " + (i + 1);
-                stages[i].name = name;
+                stages[i].name = i == stages.Count - 1 ? "Final" : "Stage " + (i + 1);
             }
         }
     }
@@ -64,28 +62,28 @@ public class WbConstructionKitActivator : MonoBehaviour
             GameObject stage = stages[i];
             if (stage != null)
             {
-                WbConstructionKitElement[] sub = stage.GetComponentsInChildren<WbConstructionKitElement>(true);
-                foreach (WbConstructionKitElement ve in sub)
+                WbConstructionKitElement[] elements = stage.GetComponentsInChildren<WbConstructionKitElement>(true);
+                foreach (WbConstructionKitElement element in elements)
                 {
                     if (index == -1)
                     {
-                        ve.setState(WbConstructionKitState.Off);
+                        element.setState(WbConstructionKitState.Off);
                     }
                     else if (index == stages.Count - 1)
                     {
-                        ve.setState(WbConstructionKitState.Final);
+                        element.setState(WbConstructionKitState.Final);
                     }
                     else if (i < index)
                     {
-                        ve.setState(WbConstructionKitState.ConstructionFinal);
+                        element.setState(WbConstructionKitState.ConstructionFinal);
                     }
                     else if (i == index)
                     {
-                        ve.setState(WbConstructionKitState.Construction);
+                        element.setState(WbConstructionKitState.Construction);
                     }
                     else
                     {
-                        ve.setState(WbConstructionKitState.Off);
+                        element.setState(WbConstructionKitState.Off);
                     }
                     
                 }

@@ -263,7 +263,7 @@ public class WbConstructionSite : WbRestorableObject
 
 	public override void onStore()
 	{
-		if (state != 0)
+		if (state != WbConstructionSiteState.Pre)
 		{
 			addParameter("state", state);
 		}
