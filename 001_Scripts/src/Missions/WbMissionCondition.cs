@@ -8,165 +8,108 @@ public abstract class WbMissionCondition : WbRestorableObject, IEquatable<WbMiss
 {
 	[Description("Name to show in Mission Editor", "")]
 	[MissionEditorFieldName("Name")]
-	public
-	string
-		name = string.Empty;
+	public string name = string.Empty;
 
 	[Description("If the priority is set to important, the player must fulfill this condition. If it is set to non-important, the condition is optional.", "")]
 	[MissionEditorFieldName("Priority")]
-	public
-	WbMissionConditionPriority
-		priority;
+	public WbMissionConditionPriority priority;
 
 	[Description("If the player can see this condition in the mission overview.", "missionOverview")]
 	[MissionEditorFieldName("Show In Overview")]
-	public
-	WbMissionConditionShowInOverview
-		showInMissionOverview;
+	public WbMissionConditionShowInOverview showInMissionOverview;
 
 	[MissionEditorFieldName("Show In Objective")]
 	[Description("If the player can see this condition in the mission objective.", "missionObjective")]
-	public
-	WbMissionConditionShowInObjective
-		showInMissionObjective;
+	public WbMissionConditionShowInObjective showInMissionObjective;
 
 	[NotSerializedInMission]
 	[HideInMissionEditorInspector]
-	public
-	WbMission
-		mission;
+	public WbMission mission;
 
 	[HideInMissionEditorInspector]
 	[NotSerializedInMission]
-	public
-	WbSubMission
-		subMission;
+	public WbSubMission subMission;
 
 	[HideInMissionEditorInspector]
 	[NotSerializedInMission]
-	public
-	WbMissionConditionState
-		state;
+	public WbMissionConditionState state;
 
 	[HideInMissionEditorInspector]
 	[NotSerializedInMission]
-	private
-	float
-		conditionProgress;
+	private float conditionProgress;
 
 	[HideInMissionEditorInspector]
 	[NotSerializedInMission]
-	public
-	List<WbMissionAction>
-		actions = new List<WbMissionAction>();
+	public List<WbMissionAction> actions = new List<WbMissionAction>();
 
 	[HideInMissionEditorInspector]
 	[NotSerializedInMission]
-	public
-	List<WbMissionCondition>
-		childConditions = new List<WbMissionCondition>();
+	public List<WbMissionCondition> childConditions = new List<WbMissionCondition>();
 
 	[HideInMissionEditorInspector]
 	[NotSerializedInMission]
-	public
-	string
-		conditionId = string.Empty;
+	public string conditionId = string.Empty;
 
 	[HideInMissionEditorInspector]
-	public
-	WbLocationName
-		targetLocationName = WbLocationName.Mission;
+	public WbLocationName targetLocationName = WbLocationName.Mission;
 
 	[HideInMissionEditorInspector]
-	public
-	WbLocationType
-		targetLocationType = WbLocationType.Undefined;
+	public WbLocationType targetLocationType = WbLocationType.Undefined;
 
 	[HideInMissionEditorInspector]
-	public
-	Vector3
-		targetLocationPosition = Vector3.zero;
+	public Vector3 targetLocationPosition = Vector3.zero;
 
 	[HideInMissionEditorInspector]
 	[NotSerializedInMission]
-	public
-	bool
-		resetOnRestore = false;
+	public bool resetOnRestore = false;
 
-	protected
-	bool
-		doClientRestore = false;
+	protected bool doClientRestore = false;
 
-	private
-	float
-		conditionStartTime;
+	private float conditionStartTime;
 
-	private
-	float
-		conditionPlayedTime;
+	private float conditionPlayedTime;
 
 	[HideInMissionEditorInspector]
 	[NotSerializedInMission]
-	private
-		List<WbCargoObject>
-		connectedCargoObjects = new List<WbCargoObject>();
+	private List<WbCargoObject> connectedCargoObjects = new List<WbCargoObject>();
 
 	[HideInMissionEditorInspector]
-	public
-	WbVehicleFunctionCategory
-		requiredVehicleFunctionCategory = WbVehicleFunctionCategory.None;
+	public WbVehicleFunctionCategory requiredVehicleFunctionCategory = WbVehicleFunctionCategory.None;
 
 	[HideInMissionEditorInspector]
-	public
-	WbVehicleFunctionSubCategory
-		requiredVehicleFunctionSubCategory = WbVehicleFunctionSubCategory.Any;
+	public WbVehicleFunctionSubCategory requiredVehicleFunctionSubCategory = WbVehicleFunctionSubCategory.Any;
 
 	[HideInMissionEditorInspector]
-	public
-	string
-		requiredVehicle = string.Empty;
+	public string requiredVehicle = string.Empty;
 
 	[HideInMissionEditorInspector]
-	public
-	float
-		workingHeight;
+	public float workingHeight;
 
 	[OnValueChangedCallback("adjustWorkingHeightChanged")]
 	[MissionEditorFieldName("Adjust Working Height")]
-	public
-	WbMissionConditionWorkingHeight
-		adjustWorkingHeight;
+	public WbMissionConditionWorkingHeight adjustWorkingHeight;
 
 	[MissionEditorFieldName("Custom Working Height")]
 	[ShowIfTrue("showCustomWorkingHeight")]
-	public
-	float
-		customWorkingHeight;
+	public float customWorkingHeight;
 
 	[UnityEngine.HideInInspector]
 	[NotSerializedInMission]
 	[HideInMissionEditorInspector]
-	public
-	bool
-		isActiveInEditor = true;
+	public bool isActiveInEditor = true;
 
 	[HideInMissionEditorInspector]
 	[UnityEngine.HideInInspector]
 	[NotSerializedInMission]
-	public
-	bool
-		isOpendInEditorInspector = false;
+	public bool isOpendInEditorInspector = false;
 
 	[NonSerialized]
 	[HideInMissionEditorInspector]
 	[UnityEngine.HideInInspector]
 	[NotSerializedInMission]
-	public
-	bool
-		initInEditor = false;
+	public bool initInEditor = false;
 
-	protected
-	WbMissionCondition()
+	protected WbMissionCondition()
 	{
 
 	}

@@ -9,144 +9,97 @@ using ProtoBuf;
 [DataFileAttr("wbm", 1, 1, DataListInfo.BOTH)]
 [System.Serializable]
 [ProtoContractAttribute]
-public
-class
-WbMissionData
-	: WbFile
+public class WbMissionData : WbFile
 {
 	[ProtoMemberAttribute(1, IsRequired = true)]
 	[XmlAttributeAttribute("missionType")]
-	public
-	WbMissionType
-		missionType = WbMissionType.Undefined;
+	public WbMissionType missionType = WbMissionType.Undefined;
 
 	[ProtoMemberAttribute(2)]
 	[XmlAttributeAttribute("missionId")]
-	public
-	string
-		missionId = string.Empty;
+	public string missionId = string.Empty;
 
 	[ProtoMemberAttribute(3)]
 	[XmlAttributeAttribute("headline")]
-	public
-	string
-	headline = string.Empty;
+	public string headline = string.Empty;
 
 	[ProtoMemberAttribute(4)]
 	[XmlAttributeAttribute("author")]
-	public
-	string
-		author = string.Empty;
+	public string author = string.Empty;
 
 	[ProtoMemberAttribute(5)]
 	[XmlElementAttribute("subMission")]
-	public
-	List<WbSubMissionData>
-		subMissions = new List<WbSubMissionData>();
+	public List<WbSubMissionData> subMissions = new List<WbSubMissionData>();
 
 	[ProtoMemberAttribute(7)]
 	[XmlElementAttribute("parameter")]
-	public
-	List<WbMissionParameterData>
-		parameter = new List<WbMissionParameterData>();
+	public List<WbMissionParameterData> parameter = new List<WbMissionParameterData>();
 
 	[ProtoMemberAttribute(8, IsRequired = true)]
 	[XmlAttributeAttribute("missionSize")]
-	public
-	WbConstructionSiteSize
-		missionSize;
+	public WbConstructionSiteSize missionSize;
 
 	[ProtoMemberAttribute(9, IsRequired = true)]
 	[XmlAttributeAttribute("missionBuildingType")]
-	public
-	WbBuildingType
-		missionBuildingType;
+	public WbBuildingType missionBuildingType;
 
 	[ProtoMemberAttribute(10, IsRequired = true)]
 	[XmlAttributeAttribute("playableOnlyOnce")]
-	public
-	bool
-		playableOnlyOnce = false;
+	public bool playableOnlyOnce = false;
 
 	[ProtoMemberAttribute(11)]
 	[XmlAttributeAttribute("autoStartMission")]
-	public
-	bool
-		autoStartMission = false;
+	public bool autoStartMission = false;
 
 	[ProtoMemberAttribute(12)]
 	[XmlAttributeAttribute("siteId")]
-	public
-	string
-		siteId = string.Empty;
+	public string siteId = string.Empty;
 
 	[ProtoMemberAttribute(13, IsRequired = true)]
 	[XmlAttributeAttribute("requiredPlayerLevel")]
-	public
-	WbPlayerLevel
-		requiredPlayerLevel = WbPlayerLevel.Level01;
+	public WbPlayerLevel requiredPlayerLevel = WbPlayerLevel.Level01;
 
 	[ProtoMemberAttribute(14, IsRequired = true)]
 	[XmlAttributeAttribute("unlocksBuildingTypes")]
-	public
-	List<WbBuildingType>
-		unlocksBuildingTypes = new List<WbBuildingType> ();
+	public List<WbBuildingType> unlocksBuildingTypes = new List<WbBuildingType> ();
 
 	[ProtoMemberAttribute(15, IsRequired = true)]
 	[XmlAttributeAttribute("needsUnlock")]
-	public
-	bool
-		needsUnlock = false;
+	public bool needsUnlock = false;
 
 	[ProtoMemberAttribute(16)]
 	[XmlAttributeAttribute("unlockedMissionId")]
-	public
-	string
-		unlockedMissionId = string.Empty;
+	public string unlockedMissionId = string.Empty;
 
 	[ProtoMemberAttribute(17, IsRequired = true)]
 	[XmlAttributeAttribute("unlocksHomebaseCity")]
-	public
-	bool
-		unlocksHomebaseCity = false;
+	public bool unlocksHomebaseCity = false;
 
 	[XmlIgnoreAttribute]
-	public
-	string
-		missionFilePath = null;
+	public string missionFilePath = null;
 
 	[ProtoMemberAttribute(18)]
 	[XmlIgnoreAttribute]
-	public
-	List<WbSceneObjectMesh>
-		FinalStageMeshes = null;
+	public List<WbSceneObjectMesh> FinalStageMeshes = null;
 
 	[ProtoMemberAttribute(19)]
 	[XmlAttributeAttribute("missionEditorVersion")]
-	public
-	float
-		missionEditorVersion = 0;
+	public float missionEditorVersion = 0;
 
 
 	[XmlIgnoreAttribute]
-	private
-	bool
-		isInitialized = false;
+	private bool isInitialized = false;
 
 	[XmlIgnoreAttribute]
 	private Dictionary<int, List<WbVehicleFunction>> requiredVehicleFunctions = new Dictionary<int, List<WbVehicleFunction>>();
 
 	[XmlAttributeAttribute("version")]
 	[ProtoMemberAttribute(6)]
-	public
-	float
-		version = 0.0f;
+	public float version = 0.0f;
 
 	[ProtoMemberAttribute(20)]
 	[XmlAttributeAttribute("loadPreOnAbort")]
-	public
-	bool
-		loadPreOnAbort = false;
+	public bool loadPreOnAbort = false;
 
 	public string PathToMissionDataFile;
 
@@ -155,53 +108,23 @@ WbMissionData
 
 	[DataChunkListAttr(0)]
 	[XmlIgnoreAttribute]
-	public
-	WbFinalStateData
-		finalStateData
-	{
-		get;
-		private set;
-	}
+	public WbFinalStateData finalStateData { get; private set; }
 
 	[DataChunkListAttr(1)]
 	[XmlIgnoreAttribute]
-	public
-	WbFile.FileDataList
-		FinalStageMeshData
-	{
-		get;
-		private set;
-	}
+	public WbFile.FileDataList FinalStageMeshData { get; private set; }
 
 	[DataChunkListAttr(2, sublistType = null)]
 	[XmlIgnoreAttribute]
-	public
-	WbFile.FileDataList
-		SubmissionsMeshData
-	{
-		get;
-		private set;
-	}
+	public WbFile.FileDataList SubmissionsMeshData { get; private set; }
 
 	[DataChunkListAttr(3, sublistType = null)]
 	[XmlIgnoreAttribute]
-	public
-	WbFile.FileDataList
-		MissionPreviewChunk
-	{
-		get;
-		private set;
-	}
+	public WbFile.FileDataList MissionPreviewChunk { get; private set; }
 
 	[DataChunkListAttr(4, sublistType = null)]
 	[XmlIgnoreAttribute]
-	public
-	WbFile.FileDataList
-		MissionPreviewThumbChunk
-	{
-		get;
-		private set;
-	}
+	public WbFile.FileDataList MissionPreviewThumbChunk { get; private set; }
 
 	public Texture2D MissionPreview
 	{
@@ -252,11 +175,7 @@ WbMissionData
 		return getImageData(img);
 	}
 
-	public
-	void
-	initOnLoad(
-		string missionId
-	)
+	public void initOnLoad(string missionId)
 	{
 		if (isInitialized)
 		{
@@ -274,16 +193,7 @@ WbMissionData
 		isInitialized = true;
 	}
 
-	public
-	WbMission
-	createMission(
-		Transform parent = null,
-		WbMission missionToOverride = null,
-		string restorableObjectId = "",
-		string connectedSiteId = "",
-		int index = 0,
-		List<int> activeSubmissions = null
-	)
+	public WbMission createMission(Transform parent = null, WbMission missionToOverride = null, string restorableObjectId = "", string connectedSiteId = "", int index = 0, List<int> activeSubmissions = null)
 	{
 		GameObject missionGameObject;
 
