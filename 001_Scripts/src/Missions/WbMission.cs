@@ -281,7 +281,7 @@ public class WbMission : WbRestorableObject
 
             if (activatedSubmissions > 0)
             {
-                return Mathf.Clamp01(totalProgress / (float)(activatedSubmissions));
+                return Mathf.Clamp01(totalProgress / activatedSubmissions);
             }
             return 0.0f;
         }
@@ -305,7 +305,7 @@ public class WbMission : WbRestorableObject
 
             if (subMissions.Count > 0)
             {
-                return Mathf.Clamp01(totalProgress / (float)(subMissions.Count));
+                return Mathf.Clamp01(totalProgress / subMissions.Count);
             }
             return 0.0f;
         }

@@ -200,10 +200,10 @@ public abstract class WbMissionCondition : WbRestorableObject, IEquatable<WbMiss
 
 	public static string getDataDescription(List<string> placeholders, string type)
 	{
-		Type instance = Type.GetType(type);
-		if (instance != null)
+		Type conditionType = Type.GetType(type);
+		if (conditionType != null)
 		{
-			System.Reflection.MethodInfo getDataDescription = instance.GetMethod("getDataDescription", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public);
+			System.Reflection.MethodInfo getDataDescription = conditionType.GetMethod("getDataDescription", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public);
 			if (getDataDescription != null)
 			{
 				return (string) getDataDescription.Invoke(null, new object[] { placeholders });
@@ -527,9 +527,7 @@ public abstract class WbMissionCondition : WbRestorableObject, IEquatable<WbMiss
 
 	public void adjustWorkingHeightChanged(object value)
 	{
-		int intValue = (int)value;
-
-		if (intValue == (int)WbMissionConditionWorkingHeight.Custom)
+		if ((int)value == (int)WbMissionConditionWorkingHeight.Custom)
 			customWorkingHeight = workingHeight;
 	}
 

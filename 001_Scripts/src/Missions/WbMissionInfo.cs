@@ -109,8 +109,7 @@ public class WbMissionRequirements
                         reqString.Append("[ff0000]");
 
                     reqString.Append(" (");
-                    int wh = Mathf.CeilToInt(vehFunction.workingHeight);
-                    reqString.Append(wh);
+                    reqString.Append(Mathf.CeilToInt(vehFunction.workingHeight));
                     reqString.Append(" m)");
 
                     if (isWorkingHeight[index])

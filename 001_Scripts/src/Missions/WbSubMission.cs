@@ -185,16 +185,16 @@ public class WbSubMission : WbRestorableObject, System.IEquatable<WbSubMission> 
     public void LoadCombinedMesh()
     {
         // Delete all Objects that are marked as Delete after submission
-        List<String> _SubmissionLoadedObjects = new List<String>();
+        List<String> deletedObjectIds = new List<String>();
         WbActionDeleteObject[] deleteActions = mission.GetComponentsInChildren<WbActionDeleteObject>(true);
         foreach (WbActionDeleteObject action in deleteActions)
         {
-            _SubmissionLoadedObjects.AddRange(action.uIDs);
+            deletedObjectIds.AddRange(action.uIDs);
         }
 
         // Load all found LoadAction in the Submission
         WbActionLoadObject[] loadActions = GetComponentsInChildren<WbActionLoadObject>();
-        WbConditionConcrete[] concreteActions = GetComponentsInChildren<WbConditionConcrete>();
+        WbConditionConcrete[] concreteConditions = GetComponentsInChildren<WbConditionConcrete>();
 
 
 
@@ -206,19 +206,18 @@ public class WbSubMission : WbRestorableObject, System.IEquatable<WbSubMission> 
             //Ignore already Loaded Prefabs
             for (int i = 0; i < loadAcion.loadedObjects.Count; i++)
             {
-                if (_SubmissionLoadedObjects.Contains(loadAcion.uIDs[i]))
+                if (deletedObjectIds.Contains(loadAcion.uIDs[i]))
                 {
                     continue;
                 }
 
-                GameObject go = loadAcion.loadedObjects[i];
-                DestroyImmediate(go);
+                DestroyImmediate(loadAcion.loadedObjects[i]);
             }
         }
 
-        foreach (WbConditionConcrete concreatAction in concreteActions)
+        foreach (WbConditionConcrete concreteCondition in concreteConditions)
         {
-            foreach (GameObject go in concreatAction.loadedObjects)
+            foreach (GameObject go in concreteCondition.loadedObjects)
             {
                 DestroyImmediate(go);
             }
@@ -341,7 +340,7 @@ public class WbSubMission : WbRestorableObject, System.IEquatable<WbSubMission> 
 
         if (importantConditions > 0)
         {
-            this.subMissionProgress = this.subMissionProgress / (float)importantConditions;
+            this.subMissionProgress = this.subMissionProgress / importantConditions;
         }
     }
 
@@ -498,7 +497,7 @@ public class WbSubMission : WbRestorableObject, System.IEquatable<WbSubMission> 
     }
 
     public void onProfitChanged(object value) {
-        if((int)this.setExperience == (int)WbSubMissionSetExperience.Auto) {
+        if(this.setExperience == WbSubMissionSetExperience.Auto) {
             int cargo = 0;
             int bulk = 0;
             this.experience = Mathf.RoundToInt((((int)value) - this.getOverallPrice(ref cargo,ref bulk))*this.profitToExperience);

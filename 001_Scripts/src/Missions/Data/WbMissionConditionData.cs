@@ -206,8 +206,8 @@ public class WbMissionConditionData
 
         Dictionary<int, string> placeHolders = null;
 
-        Type data = Type.GetType(type);
-        FieldInfo[] fields = data.GetFields(BindingFlags.Instance | BindingFlags.Public);
+        Type conditionType = Type.GetType(type);
+        FieldInfo[] fields = conditionType.GetFields(BindingFlags.Instance | BindingFlags.Public);
 
         //get all parameter with collect the place holder
         foreach (FieldInfo field in fields)

@@ -299,8 +299,7 @@ public class WbMissionData : WbFile
 			int index = 0;
 			foreach (WbSceneObjectMesh mesh in FinalStageMeshes)
 			{
-				string meshName = "Mesh_" + index;
-				GameObject meshGo = new GameObject(meshName);
+				GameObject meshGo = new GameObject("Mesh_" + index);
 				meshGo.transform.parent = finalStage;
 				MeshRenderer meshRenderer = meshGo.AddComponent<MeshRenderer>();
 				MeshFilter meshFilter = meshGo.AddComponent<MeshFilter>();
@@ -363,12 +362,12 @@ public class WbMissionData : WbFile
 		GameObject subMissionStage = new GameObject("SubStage");
 		if (SubmissionsMeshData != null)
 		{
-			FileDataList smd = (SubmissionsMeshData[subMissionIndex] as FileDataList);
+			FileDataList submissionMeshData = (SubmissionsMeshData[subMissionIndex] as FileDataList);
 
 			Transform missionMesh = subMissionStage.transform;
 
-			WbSubmissionData smdd = smd.GetData<WbSubmissionData>();
-			if (smdd.SubStageMeshes == null)
+			WbSubmissionData submissionData = submissionMeshData.GetData<WbSubmissionData>();
+			if (submissionData.SubStageMeshes == null)
 			{
 				Close();
 				return subMissionStage;
@@ -379,16 +378,15 @@ public class WbMissionData : WbFile
 			float minSubMissionHeight = 300;
 
 			int index = 0;
-			foreach (WbSceneObjectMesh mesh in smdd.SubStageMeshes)
+			foreach (WbSceneObjectMesh mesh in submissionData.SubStageMeshes)
 			{
 
-				string meshName = "Mesh_" + index;
-				GameObject meshGo = new GameObject(meshName);
+				GameObject meshGo = new GameObject("Mesh_" + index);
 				meshGo.transform.parent = missionMesh;
 				MeshRenderer meshRenderer = meshGo.AddComponent<MeshRenderer>();
 				MeshFilter meshFilter = meshGo.AddComponent<MeshFilter>();
 
-				meshFilter.sharedMesh = smd[index].GetData<Mesh>() as Mesh;
+				meshFilter.sharedMesh = submissionMeshData[index].GetData<Mesh>() as Mesh;
 				WbMemoryManager.CleanGarbageWithLimit();
 				meshFilter.sharedMesh.Optimize();
 
@@ -410,7 +408,7 @@ public class WbMissionData : WbFile
 
 			MeshCollider meshCol = subMissionStage.AddComponent<MeshCollider>();
 
-			meshCol.sharedMesh = smd[index].GetData<Mesh>() as Mesh;
+			meshCol.sharedMesh = submissionMeshData[index].GetData<Mesh>() as Mesh;
 
 			float meshHeight = meshCol.bounds.size.y;
 
