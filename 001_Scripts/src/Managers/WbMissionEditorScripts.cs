@@ -145,7 +145,7 @@ public class WbTextManager
 		if (Application.isPlaying)
 			path = WbSystemSettings.getLocalisationPath() + LANGUAGE_FILENAME;
 		else
-			path = Application.streamingAssetsPath + Path.DirectorySeparatorChar + "Localisation" + Path.DirectorySeparatorChar + LANGUAGE_FILENAME;
+			path = Application.streamingAssetsPath + Path.DirectorySeparatorChar + WbSystemSettings.LOCALISATION_FOLDERNAME + Path.DirectorySeparatorChar + LANGUAGE_FILENAME;
 
 		if (path != string.Empty)
 		{
@@ -457,9 +457,9 @@ public class WbEventManager : MonoBehaviour
 			parameter = new WbEventParameter ();
 
 		if (eventTrigger.ContainsKey (eventName)) {
-			List<WbOnEventTrigger> liste = new List<WbOnEventTrigger>(eventTrigger [eventName]);
+			List<WbOnEventTrigger> triggers = new List<WbOnEventTrigger>(eventTrigger [eventName]);
 
-			foreach (WbOnEventTrigger trigger in liste) {
+			foreach (WbOnEventTrigger trigger in triggers) {
 				if(trigger != null)
 					trigger (parameter);
 				else

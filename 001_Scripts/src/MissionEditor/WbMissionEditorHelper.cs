@@ -55,20 +55,11 @@ public class WbMissionEditorHelper : MonoBehaviour {
     }
 
     public static string getConditionName (object obj) {
-        string str = string.Empty;
-
-        str = SplitCamelCase (obj.GetType().ToString().Replace ("WbCondition", string.Empty));
- 
-
-        return str;
+        return SplitCamelCase (obj.GetType().ToString().Replace ("WbCondition", string.Empty));
     }
 
     public static string getActionName(UnityEngine.Object obj) {
-        string str = string.Empty;
-
-        str = SplitCamelCase (obj.GetType ().ToString ().Replace ("WbAction", string.Empty));
-
-        return str;
+        return SplitCamelCase (obj.GetType ().ToString ().Replace ("WbAction", string.Empty));
     }
 
     public static string SplitCamelCase(string str) {
@@ -130,10 +121,10 @@ public class WbMissionEditorHelper : MonoBehaviour {
 #if UNITY_EDITOR
         if (SceneView.lastActiveSceneView != null)
         {
-            UnityEngine.Object tempSelection = Selection.activeObject;
+            UnityEngine.Object previousSelection = Selection.activeObject;
             Selection.activeObject = go;
             SceneView.lastActiveSceneView.FrameSelected();
-            Selection.activeObject = tempSelection;
+            Selection.activeObject = previousSelection;
         }
 #endif
     }

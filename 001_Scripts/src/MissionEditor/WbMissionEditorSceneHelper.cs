@@ -16,8 +16,7 @@ public class WbMissionEditorSceneHelper : MonoBehaviour
 			this.locationMananger.Awake();
 		}
 
-		WbSceneManager sceneRoot = GameObject.FindObjectOfType<WbSceneManager>();
-		if(sceneRoot != null) {
+		if(GameObject.FindObjectOfType<WbSceneManager>() != null) {
 			this.directionalLight.enabled = false;
 		} else {
 			this.directionalLight.enabled = true;
