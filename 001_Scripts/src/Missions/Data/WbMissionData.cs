@@ -364,7 +364,7 @@ public class WbMissionData : WbFile
 		{
 			FileDataList submissionMeshData = (SubmissionsMeshData[subMissionIndex] as FileDataList);
 
-			Transform missionMesh = subMissionStage.transform;
+			Transform subMissionStageTransform = subMissionStage.transform;
 
 			WbSubmissionData submissionData = submissionMeshData.GetData<WbSubmissionData>();
 			if (submissionData.SubStageMeshes == null)
@@ -382,7 +382,7 @@ public class WbMissionData : WbFile
 			{
 
 				GameObject meshGo = new GameObject("Mesh_" + index);
-				meshGo.transform.parent = missionMesh;
+				meshGo.transform.parent = subMissionStageTransform;
 				MeshRenderer meshRenderer = meshGo.AddComponent<MeshRenderer>();
 				MeshFilter meshFilter = meshGo.AddComponent<MeshFilter>();
 
