@@ -14,29 +14,29 @@ public class WbConditionUnloadBulk : WbMissionCondition
   public bool useAlternativeEarthLogicParent;
   [Description("Amount the player has to deliver or to move away. Amount can be negative!", "")]
   [MissionEditorFieldName("Target Amount")]
-  [ConditionDescriptionPlaceHolder((byte) 0)]
+  [ConditionDescriptionPlaceHolder(0)]
   public float targetAmount = 1f;
   [Description("Vehicle Function Category to check. This makes sure the player doesn't use e.g. Excavator if he should transport bulk with halfpipe truck and vise versa.", "")]
-  [ConditionDescriptionPlaceHolder((byte) 1)]
+  [ConditionDescriptionPlaceHolder(1)]
   [ShowOnlyEnumValues(true, new string[] {"TransportBulk", "Excavator"})]
   [MissionEditorFieldName("Function Category")]
   [ShowIfTrue("notDeliverToSandbox")]
   public WbVehicleFunctionCategory functionCategory = WbVehicleFunctionCategory.TransportBulk;
   [Description("Deliver the amount to the sandbox.", "")]
-  [ConditionDescriptionPlaceHolder((byte) 2)]
+  [ConditionDescriptionPlaceHolder(2)]
   [MissionEditorFieldName("Deliver to Sandbox")]
   public bool deliverToSandbox = false;
   [Description("Don't use sandbox here if you want to deliver to sandbox. Instead use \"Deliver to Sandbox\" flag above", "")]
   [MissionEditorFieldName("Target Location Name")]
-  [ConditionDescriptionPlaceHolder((byte) 3)]
+  [ConditionDescriptionPlaceHolder(3)]
   public WbLocationName locationName = WbLocationName.Mission;
   [MissionEditorFieldName("Target Location Type")]
-  [ConditionDescriptionPlaceHolder((byte) 4)]
+  [ConditionDescriptionPlaceHolder(4)]
   public WbLocationType locationType = WbLocationType.Custom;
-  [ConditionDescriptionPlaceHolder((byte) 5)]
+  [ConditionDescriptionPlaceHolder(5)]
   [MissionEditorFieldName("Source Location Name")]
   public WbLocationName cargoSourceLocationName = WbLocationName.Sandbox;
-  [ConditionDescriptionPlaceHolder((byte) 6)]
+  [ConditionDescriptionPlaceHolder(6)]
   [MissionEditorFieldName("Source Location Type")]
   public WbLocationType cargoSourceLocationType = WbLocationType.Undefined;
   [HideInMissionEditorInspector]
@@ -79,28 +79,28 @@ public class WbConditionUnloadBulk : WbMissionCondition
     if (this.deliverToSandbox)
     {
       WbEventParameter p = new WbEventParameter();
-      p.addParameter("condition", (object) this);
+      p.addParameter("condition", this);
       WbEventManager.fireEvent("registerUnloadBulkInSandbox", p);
     }
     else
     {
-      if ((Object) this.mission.connectedSite != (Object) null && (Object) this.earthLogicParent == (Object) null)
+      if (this.mission.connectedSite != null && this.earthLogicParent == null)
       {
         if (this.useAlternativeEarthLogicParent && this.alternativeEarthLogicParentPath != string.Empty)
           this.earthLogicParent = this.loadAlternativeEarthLogicParent(this.alternativeEarthLogicParentPath, this.alternativeEarthLogicParentPosition, this.alternativeEarthLogicParentRotation);
         else
           this.earthLogicParent = this.mission.connectedSite.earthLogicParent;
       }
-      if ((Object) this.earthLogicParent != (Object) null)
+      if (this.earthLogicParent != null)
       {
-        this.earthLogicParent.markPointIndices = new List<int>((IEnumerable<int>) this.markPointIndices);
+        this.earthLogicParent.markPointIndices = new List<int>(this.markPointIndices);
         if (this.earthLogicParent.isInitialized)
           this.setAreaMarker();
         else
           this.earthLogicParent.initializedCallbacks.Add(new System.Action(this.setAreaMarker));
       }
-      if ((Object) this.earthLogicParent == (Object) null)
-        Debug.LogError((object) "Digging Terrain for Condition not found.");
+      if (this.earthLogicParent == null)
+        Debug.LogError("Digging Terrain for Condition not found.");
     }
     this.isInitialized = true;
   }
@@ -129,21 +129,21 @@ public class WbConditionUnloadBulk : WbMissionCondition
 
   public override void endCondition(WbMissionOperation operation)
   {
-    if (this.useAlternativeEarthLogicParent && this.deleteAlternativeOn == WbMissionObjectLifespan.OnConditionEnd && (Object) this.earthLogicParent != (Object) null && (Object) this.earthLogicParent.transform.parent == (Object) this.transform)
-      Object.Destroy((Object) this.earthLogicParent.gameObject);
-    if ((Object) this.earthLogicParent == (Object) null && (Object) this.mission.connectedSite != (Object) null && (Object) this.mission.connectedSite.earthLogicParent != (Object) null)
+    if (this.useAlternativeEarthLogicParent && this.deleteAlternativeOn == WbMissionObjectLifespan.OnConditionEnd && this.earthLogicParent != null && this.earthLogicParent.transform.parent == this.transform)
+      Object.Destroy(this.earthLogicParent.gameObject);
+    if (this.earthLogicParent == null && this.mission.connectedSite != null && this.mission.connectedSite.earthLogicParent != null)
       this.earthLogicParent = this.mission.connectedSite.earthLogicParent;
     if (this.isAreaMarked)
     {
       for (int index = 0; index < this.marker.Length; ++index)
-        Object.Destroy((Object) this.marker[index]);
+        Object.Destroy(this.marker[index]);
       this.isAreaMarked = false;
-      this.marker = (GameObject[]) null;
+      this.marker = null;
     }
     if (!this.deliverToSandbox)
       return;
     WbEventParameter p = new WbEventParameter();
-    p.addParameter("condition", (object) this);
+    p.addParameter("condition", this);
     WbEventManager.fireEvent("unregisterUnloadBulkInSandbox", p);
   }
 
@@ -154,9 +154,9 @@ public class WbConditionUnloadBulk : WbMissionCondition
 
   public override void onEndSubMission(WbMissionOperation operation)
   {
-    if (!this.useAlternativeEarthLogicParent || this.deleteAlternativeOn != WbMissionObjectLifespan.OnSubMissionEnd || !((Object) this.earthLogicParent != (Object) null) || (Object) this.earthLogicParent.transform.parent != (Object) this.transform)
+    if (!this.useAlternativeEarthLogicParent || this.deleteAlternativeOn != WbMissionObjectLifespan.OnSubMissionEnd || !(this.earthLogicParent != null) || this.earthLogicParent.transform.parent != this.transform)
       return;
-    Object.Destroy((Object) this.earthLogicParent.gameObject);
+    Object.Destroy(this.earthLogicParent.gameObject);
   }
 
   public override void remoteOnEndSubMission(WbMissionOperation operation)
@@ -166,9 +166,9 @@ public class WbConditionUnloadBulk : WbMissionCondition
 
   public override void onEndMission(WbMissionOperation operation)
   {
-    if (!this.useAlternativeEarthLogicParent || this.deleteAlternativeOn != WbMissionObjectLifespan.OnMissionEnd || !((Object) this.earthLogicParent != (Object) null) || (Object) this.earthLogicParent.transform.parent != (Object) this.transform)
+    if (!this.useAlternativeEarthLogicParent || this.deleteAlternativeOn != WbMissionObjectLifespan.OnMissionEnd || !(this.earthLogicParent != null) || this.earthLogicParent.transform.parent != this.transform)
       return;
-    Object.Destroy((Object) this.earthLogicParent.gameObject);
+    Object.Destroy(this.earthLogicParent.gameObject);
   }
 
   public override void remoteOnEndMission(WbMissionOperation operation)
@@ -215,70 +215,70 @@ public class WbConditionUnloadBulk : WbMissionCondition
   public override void onStore()
   {
     base.onStore();
-    this.addParameter("startAmount", (object) this.startAmount);
+    this.addParameter("startAmount", this.startAmount);
     if (!this.deliverToSandbox)
       return;
-    this.addParameter("sandboxAmountSum", (object) this.sandboxAmountSum);
+    this.addParameter("sandboxAmountSum", this.sandboxAmountSum);
   }
 
   public override string getDescription()
   {
-    string str1 = this.targetAmount.ToString("F1") + " m³";
+    string amountText = this.targetAmount.ToString("F1") + " m³";
     if (this.deliverToSandbox)
     {
       string toLocationDescription = WbLocationManager.getToLocationDescription(WbLocationName.Sandbox, WbLocationType.Sandbox);
       string text = WbTextManager.getText("deliverBulkDescriptionE", false);
-      return string.Format(text, (object) str1, (object) toLocationDescription);
+      return string.Format(text, amountText, toLocationDescription);
     }
     string format = string.Empty;
-    if (this.functionCategory == WbVehicleFunctionCategory.TransportBulk && (double) this.targetAmount >= 0.0)
+    if (this.functionCategory == WbVehicleFunctionCategory.TransportBulk && this.targetAmount >= 0.0)
     {
       format = WbTextManager.getText("unloadBulkDescriptionWithSource", false);
       string text = WbTextManager.getText(WbVehicleBulkType.Earth.ToString(), false);
       string fromLocationDescription = WbLocationManager.getFromLocationDescription(this.cargoSourceLocationName, this.cargoSourceLocationType);
       string toLocationDescription = WbLocationManager.getToLocationDescription(this.locationName, this.locationType);
-      return string.Format(format, (object) str1, (object) text, (object) fromLocationDescription, (object) toLocationDescription);
+      return string.Format(format, amountText, text, fromLocationDescription, toLocationDescription);
     }
-    if (this.functionCategory == WbVehicleFunctionCategory.TransportBulk && (double) this.targetAmount < 0.0)
+    if (this.functionCategory == WbVehicleFunctionCategory.TransportBulk && this.targetAmount < 0.0)
       format = WbTextManager.getText("deliverBulkDescriptionB", false);
-    else if (this.functionCategory == WbVehicleFunctionCategory.Excavator && (double) this.targetAmount >= 0.0)
+    else if (this.functionCategory == WbVehicleFunctionCategory.Excavator && this.targetAmount >= 0.0)
       format = WbTextManager.getText("deliverBulkDescriptionC", false);
     else
       format = WbTextManager.getText("deliverBulkDescriptionD", false);
-    return string.Format(format, (object) str1);
+    return string.Format(format, amountText);
   }
 
   public static string getDataDescription(List<string> placeholder)
   {
-    float num = (float) WbUtility.getValue(placeholder[0], typeof (float));
-    string str1 = num.ToString("F1") + " m³";
+    float targetAmount = (float) WbUtility.getValue(placeholder[0], typeof (float));
+    string amountText = targetAmount.ToString("F1") + " m³";
     if ((bool) WbUtility.getValue(placeholder[2], typeof (bool)))
     {
       string toLocationDescription = WbLocationManager.getToLocationDescription(WbLocationName.Sandbox, WbLocationType.Sandbox);
-      string str2 = WbTextManager.getText("deliverBulkDescriptionE", false);
-      return string.Format(str2, (object) str1, (object) toLocationDescription);
+      string text = WbTextManager.getText("deliverBulkDescriptionE", false);
+      return string.Format(text, amountText, toLocationDescription);
     }
-    WbVehicleFunctionCategory functionCategory = (WbVehicleFunctionCategory) (int) WbUtility.getValue(placeholder[1], typeof (WbVehicleFunctionCategory));
-    string empty = string.Empty;
-    if (functionCategory == WbVehicleFunctionCategory.TransportBulk && (double) num >= 0.0)
+    WbVehicleFunctionCategory functionCategory = (WbVehicleFunctionCategory) WbUtility.getValue(placeholder[1], typeof (WbVehicleFunctionCategory));
+    string descriptionFormat = string.Empty;
+    if (functionCategory == WbVehicleFunctionCategory.TransportBulk && targetAmount >= 0.0)
     {
       string format = WbTextManager.getText("unloadBulkDescriptionWithSource", false);
       string text = WbTextManager.getText(WbVehicleBulkType.Earth.ToString(), false);
-      WbLocationName sourceLocationName = (WbLocationName) (int) WbUtility.getValue(placeholder[5], typeof (WbLocationName));
-      WbLocationType sourceLocationType = (WbLocationType) (int) WbUtility.getValue(placeholder[6], typeof (WbLocationType));
+      WbLocationName sourceLocationName = (WbLocationName) WbUtility.getValue(placeholder[5], typeof (WbLocationName));
+      WbLocationType sourceLocationType = (WbLocationType) WbUtility.getValue(placeholder[6], typeof (WbLocationType));
       string fromLocationDescription = WbLocationManager.getFromLocationDescription(sourceLocationName, sourceLocationType);
-      sourceLocationName = (WbLocationName) (int) WbUtility.getValue(placeholder[3], typeof (WbLocationName));
-      sourceLocationType = (WbLocationType) (int) WbUtility.getValue(placeholder[4], typeof (WbLocationType));
+      sourceLocationName = (WbLocationName) WbUtility.getValue(placeholder[3], typeof (WbLocationName));
+      sourceLocationType = (WbLocationType) WbUtility.getValue(placeholder[4], typeof (WbLocationType));
       string toLocationDescription = WbLocationManager.getToLocationDescription(sourceLocationName, sourceLocationType);
-      return string.Format(format, (object) str1, (object) text, (object) fromLocationDescription, (object) toLocationDescription);
+      return string.Format(format, amountText, text, fromLocationDescription, toLocationDescription);
     }
-    if (functionCategory == WbVehicleFunctionCategory.TransportBulk && (double) num < 0.0)
-      empty = WbTextManager.getText("deliverBulkDescriptionB", false);
-    else if (functionCategory == WbVehicleFunctionCategory.Excavator && (double) num >= 0.0)
-      empty = WbTextManager.getText("deliverBulkDescriptionC", false);
+    if (functionCategory == WbVehicleFunctionCategory.TransportBulk && targetAmount < 0.0)
+      descriptionFormat = WbTextManager.getText("deliverBulkDescriptionB", false);
+    else if (functionCategory == WbVehicleFunctionCategory.Excavator && targetAmount >= 0.0)
+      descriptionFormat = WbTextManager.getText("deliverBulkDescriptionC", false);
     else
-      empty = WbTextManager.getText("deliverBulkDescriptionD", false);
-    return string.Format(empty, (object) str1);
+      descriptionFormat = WbTextManager.getText("deliverBulkDescriptionD", false);
+    return string.Format(descriptionFormat, amountText);
   }
 
   public override void initOnEditorMissionCreate()
@@ -293,28 +293,28 @@ public class WbConditionUnloadBulk : WbMissionCondition
 
   public override void onEditorUpdate()
   {
-    if ((Object) this.alternativeEarthLogicParent != (Object) null)
+    if (this.alternativeEarthLogicParent != null)
     {
       this.earthLogicParent = this.alternativeEarthLogicParent;
       this.useAlternativeEarthLogicParent = true;
       this.alternativeEarthLogicParent.transform.parent = this.transform;
       this.alternativeEarthLogicParentPosition = this.alternativeEarthLogicParent.transform.localPosition;
       this.alternativeEarthLogicParentRotation = this.alternativeEarthLogicParent.transform.localRotation;
-      this.alternativeEarthLogicParentPath = WbEditorToolsPrefabHelper.getResourcesPath((Object) this.alternativeEarthLogicParent, false, true);
-      this.alternativeEarthLogicParent = (WbEarthLogicParent) null;
-      Debug.Log((object) "Alternative Digging Terrain added.");
+      this.alternativeEarthLogicParentPath = WbEditorToolsPrefabHelper.getResourcesPath(this.alternativeEarthLogicParent, false, true);
+      this.alternativeEarthLogicParent = null;
+      Debug.Log("Alternative Digging Terrain added.");
     }
     if (this.pullPolygon)
     {
-      if ((Object) this.earthLogicParent != (Object) null)
-        this.markPointIndices = new List<int>((IEnumerable<int>) this.earthLogicParent.markPointIndices);
+      if (this.earthLogicParent != null)
+        this.markPointIndices = new List<int>(this.earthLogicParent.markPointIndices);
       this.pullPolygon = false;
     }
     if (!this.restorePolygon)
       return;
-    if ((Object) this.earthLogicParent != (Object) null)
+    if (this.earthLogicParent != null)
     {
-      this.earthLogicParent.markPointIndices = new List<int>((IEnumerable<int>) this.markPointIndices);
+      this.earthLogicParent.markPointIndices = new List<int>(this.markPointIndices);
       this.earthLogicParent.polyPoints.Clear();
       using (List<int>.Enumerator enumerator = this.earthLogicParent.markPointIndices.GetEnumerator())
       {
