@@ -5,25 +5,25 @@ using System.Collections.Generic;
 [MissionEditorSceneGUI("OnSceneGUI")]
 public class WbConditionVehicleTrigger : WbMissionCondition
 {
-  [ConditionDescriptionPlaceHolder((byte) 3)]
+  [ConditionDescriptionPlaceHolder(3)]
   [Description("Decides if the condition checks for any vehicle with a specific function or a specific vehicle defined by the ID.\n\nNote: You should almost always check for VehicleFunction, since you can't guarantee that players own a specific vehicle!", "")]
   public WbConditionVehicleTrigger.WbVehicleCheckType checkType;
   [Description("Location to drive to.\nChoose 'Mission' to use construction site of this mission as target.", "")]
-  [ConditionDescriptionPlaceHolder((byte) 1)]
+  [ConditionDescriptionPlaceHolder(1)]
   public WbLocationName locationName = WbLocationName.Undefined;
-  [ConditionDescriptionPlaceHolder((byte) 2)]
+  [ConditionDescriptionPlaceHolder(2)]
   public WbLocationType locationType = WbLocationType.Undefined;
   [MissionEditorFieldName("Trigger Direction")]
-  [ConditionDescriptionPlaceHolder((byte) 0)]
+  [ConditionDescriptionPlaceHolder(0)]
   public WbTriggerDirection triggerDirection;
-  [ConditionDescriptionPlaceHolder((byte) 5)]
+  [ConditionDescriptionPlaceHolder(5)]
   [ShowIfTrue("checkVehicleFunction")]
   public WbVehicleFunctionCategory vehicleFunctionCategory;
-  [ConditionDescriptionPlaceHolder((byte) 6)]
+  [ConditionDescriptionPlaceHolder(6)]
   [ShowIfTrue("checkVehicleFunction")]
   public WbVehicleFunctionSubCategory vehicleFunctionSubCategory = WbVehicleFunctionSubCategory.Any;
   [ShowIfTrue("checkVehicleId")]
-  [ConditionDescriptionPlaceHolder((byte) 4)]
+  [ConditionDescriptionPlaceHolder(4)]
   public string vehicleId = string.Empty;
   [ShowIfTrue("checkCustom")]
   public Vector3 customPosition = Vector3.zero;
@@ -66,10 +66,10 @@ public class WbConditionVehicleTrigger : WbMissionCondition
     foreach (WbLocationEventVehicle locationEvent in this.locationEvents)
       locationEvent.unregisterEvent();
     this.locationEvents.Clear();
-    if ((Object) this.customLocation != (Object) null)
+    if (this.customLocation != null)
     {
       WbLocationManager.removeCustomLocation(this.customLocation.LocationId);
-      this.customLocation = (WbLocation) null;
+      this.customLocation = null;
     }
   }
 
@@ -88,50 +88,50 @@ public class WbConditionVehicleTrigger : WbMissionCondition
 
   public override string getDescription()
   {
-    bool flag = true;
+    bool onEnter = true;
     if (this.triggerDirection == WbTriggerDirection.OnExit)
-      flag = false;
-    string locationDescription = !flag ? WbLocationManager.getFromLocationDescription(this.locationName, this.locationType) : WbLocationManager.getToLocationDescription(this.locationName, this.locationType);
+      onEnter = false;
+    string locationDescription = !onEnter ? WbLocationManager.getFromLocationDescription(this.locationName, this.locationType) : WbLocationManager.getToLocationDescription(this.locationName, this.locationType);
     string text = WbTextManager.getText("vehicleTriggerDescription", false);
-    string str;
+    string vehicleDescription;
     if (this.checkType == WbConditionVehicleTrigger.WbVehicleCheckType.VehicleId)
     {
-      str = WbTextManager.getText(this.vehicleId, false);
+      vehicleDescription = WbTextManager.getText(this.vehicleId, false);
     }
     else
     {
       if (this.vehicleFunctionCategory == WbVehicleFunctionCategory.None)
-        return string.Format(text, (object) locationDescription, (object) string.Empty);
-      str = WbVehicleFunction.getVehicleFunctionDescription(this.vehicleFunctionCategory, this.vehicleFunctionSubCategory);
+        return string.Format(text, locationDescription, string.Empty);
+      vehicleDescription = WbVehicleFunction.getVehicleFunctionDescription(this.vehicleFunctionCategory, this.vehicleFunctionSubCategory);
     }
-    return string.Format(text, (object) str, (object) locationDescription);
+    return string.Format(text, vehicleDescription, locationDescription);
   }
 
   public static string getDataDescription(List<string> placeholder)
   {
-    WbTriggerDirection triggerDirection = (WbTriggerDirection) (int) WbUtility.getValue(placeholder[0], typeof (WbTriggerDirection));
-    bool flag = true;
+    WbTriggerDirection triggerDirection = (WbTriggerDirection) WbUtility.getValue(placeholder[0], typeof (WbTriggerDirection));
+    bool onEnter = true;
     if (triggerDirection == WbTriggerDirection.OnExit)
-      flag = false;
-    WbLocationName locationName = (WbLocationName) (int) WbUtility.getValue(placeholder[1], typeof (WbLocationName));
-    WbLocationType locationType = (WbLocationType) (int) WbUtility.getValue(placeholder[2], typeof (WbLocationType));
-    string locationDescription = !flag ? WbLocationManager.getFromLocationDescription(locationName, locationType) : WbLocationManager.getToLocationDescription(locationName, locationType);
+      onEnter = false;
+    WbLocationName locationName = (WbLocationName) WbUtility.getValue(placeholder[1], typeof (WbLocationName));
+    WbLocationType locationType = (WbLocationType) WbUtility.getValue(placeholder[2], typeof (WbLocationType));
+    string locationDescription = !onEnter ? WbLocationManager.getFromLocationDescription(locationName, locationType) : WbLocationManager.getToLocationDescription(locationName, locationType);
     string text = WbTextManager.getText("vehicleTriggerDescription", false);
-    string str;
-    WbConditionVehicleTrigger.WbVehicleCheckType wbVehicleCheckType = (WbConditionVehicleTrigger.WbVehicleCheckType) (int) WbUtility.getValue(placeholder[3], typeof (WbConditionVehicleTrigger.WbVehicleCheckType));
+    string vehicleDescription;
+    WbConditionVehicleTrigger.WbVehicleCheckType wbVehicleCheckType = (WbConditionVehicleTrigger.WbVehicleCheckType) WbUtility.getValue(placeholder[3], typeof (WbConditionVehicleTrigger.WbVehicleCheckType));
     if (wbVehicleCheckType == WbConditionVehicleTrigger.WbVehicleCheckType.VehicleId)
     {
-      str = WbTextManager.getText(placeholder[4], false);
+      vehicleDescription = WbTextManager.getText(placeholder[4], false);
     }
     else
     {
-      WbVehicleFunctionCategory category = (WbVehicleFunctionCategory) (int) WbUtility.getValue(placeholder[5], typeof (WbVehicleFunctionCategory));
-      WbVehicleFunctionSubCategory subCategory = (WbVehicleFunctionSubCategory) (int) WbUtility.getValue(placeholder[6], typeof (WbVehicleFunctionSubCategory));
+      WbVehicleFunctionCategory category = (WbVehicleFunctionCategory) WbUtility.getValue(placeholder[5], typeof (WbVehicleFunctionCategory));
+      WbVehicleFunctionSubCategory subCategory = (WbVehicleFunctionSubCategory) WbUtility.getValue(placeholder[6], typeof (WbVehicleFunctionSubCategory));
       if (category == WbVehicleFunctionCategory.None)
-        return string.Format(text, (object) locationDescription, (object) string.Empty);
-      str = WbVehicleFunction.getVehicleFunctionDescription(category, subCategory);
+        return string.Format(text, locationDescription, string.Empty);
+      vehicleDescription = WbVehicleFunction.getVehicleFunctionDescription(category, subCategory);
     }
-    return string.Format(text, (object) str, (object) locationDescription);
+    return string.Format(text, vehicleDescription, locationDescription);
   }
 
   public void onVehicleEnter(WbEventParameter para)
@@ -199,15 +199,15 @@ public class WbConditionVehicleTrigger : WbMissionCondition
   {
     if (!this.isOpendInEditorInspector)
     {
-      if ((Object) this.editorBoxCollier != (Object) null)
-        Object.DestroyImmediate((Object) this.editorBoxCollier.gameObject);
+      if (this.editorBoxCollier != null)
+        Object.DestroyImmediate(this.editorBoxCollier.gameObject);
       this.boxColliderCreated = false;
     }
     else
     {
       if (this.getValuesFromBoxCollider)
       {
-        if ((Object) this.editorBoxCollier != (Object) null)
+        if (this.editorBoxCollier != null)
         {
           this.customScale = this.editorBoxCollier.size;
           this.customPosition = this.editorBoxCollier.transform.localPosition;
@@ -217,7 +217,7 @@ public class WbConditionVehicleTrigger : WbMissionCondition
       }
       if (!this.setValuesToBoxCollider)
         return;
-      if ((Object) this.editorBoxCollier != (Object) null)
+      if (this.editorBoxCollier != null)
       {
         this.editorBoxCollier.center = this.customPosition;
         this.editorBoxCollier.size = this.customScale;
@@ -225,7 +225,7 @@ public class WbConditionVehicleTrigger : WbMissionCondition
         this.editorBoxCollier.transform.localRotation = Quaternion.Euler(this.customRotation);
       }
       this.setValuesToBoxCollider = false;
-      WbMissionEditorHelper.setDirty((Object) this.editorBoxCollier);
+      WbMissionEditorHelper.setDirty(this.editorBoxCollier);
       WbMissionEditorHelper.repaintSceneView();
     }
   }
@@ -236,20 +236,20 @@ public class WbConditionVehicleTrigger : WbMissionCondition
       return;
     if (this.locationType == WbLocationType.Custom && this.locationName == WbLocationName.Mission)
     {
-      if ((Object) this.editorBoxCollier == (Object) null)
+      if (this.editorBoxCollier == null)
       {
         this.boxColliderCreated = true;
-        Transform transform = this.transform.FindChild("VehicleTrigger");
-        if ((Object) transform == (Object) null)
+        Transform trigger = this.transform.FindChild("VehicleTrigger");
+        if (trigger == null)
         {
-          GameObject gameObject = new GameObject("VehicleTrigger");
-          gameObject.transform.parent = this.transform;
-          gameObject.transform.ResetLocal();
-          this.editorBoxCollier = gameObject.GetOrAddComponent<BoxCollider>();
+          GameObject sceneTrigger = new GameObject("VehicleTrigger");
+          sceneTrigger.transform.parent = this.transform;
+          sceneTrigger.transform.ResetLocal();
+          this.editorBoxCollier = sceneTrigger.GetOrAddComponent<BoxCollider>();
           this.editorBoxCollier.isTrigger = true;
         }
         else
-          this.editorBoxCollier = transform.gameObject.GetOrAddComponent<BoxCollider>();
+          this.editorBoxCollier = trigger.gameObject.GetOrAddComponent<BoxCollider>();
         this.editorBoxCollier.center = this.customPosition;
         this.editorBoxCollier.size = this.customScale;
         this.editorBoxCollier.transform.localPosition = this.customPosition;
@@ -267,15 +267,15 @@ public class WbConditionVehicleTrigger : WbMissionCondition
       }
       else
       {
-        Object.DestroyImmediate((Object) this.editorBoxCollier.gameObject);
-        WbMissionEditorHelper.selectObject((GameObject) null);
+        Object.DestroyImmediate(this.editorBoxCollier.gameObject);
+        WbMissionEditorHelper.selectObject(null);
       }
     }
     else
     {
-      if (!((Object) this.editorBoxCollier != (Object) null))
+      if (!(this.editorBoxCollier != null))
         return;
-      Object.DestroyImmediate((Object) this.editorBoxCollier.gameObject);
+      Object.DestroyImmediate(this.editorBoxCollier.gameObject);
     }
   }
 
