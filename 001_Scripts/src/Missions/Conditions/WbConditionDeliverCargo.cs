@@ -173,25 +173,25 @@ public class WbConditionDeliverCargo : WbMissionCondition
 
     public override string getDescription()
     {
-        bool cargoEnter = true;
+        bool onEnter = true;
         if (triggerDirection == WbTriggerDirection.OnExit)
         {
-            cargoEnter = false;
+            onEnter = false;
         }
 
-        string numberString = cargoEnter ? (cargoAmount - Mathf.Max(0, currentCargoAmount)).ToString() : cargoAmount.ToString();
+        string numberString = onEnter ? (cargoAmount - Mathf.Max(0, currentCargoAmount)).ToString() : cargoAmount.ToString();
 
         string sourceString = string.Empty;
         string deliverString = string.Empty;
-        bool cargoSource = false;
+        bool withSource = false;
         if (this.cargoSource == WbMissionConditionCargoSource.Hide)
         {
             deliverString = WbTextManager.getText("deliverCargoDescription");
-            cargoSource = false;
+            withSource = false;
         }
         else
         {
-            cargoSource = true;
+            withSource = true;
             deliverString = WbTextManager.getText("deliverCargoDescriptionWithSource");
             
             if (this.cargoSource == WbMissionConditionCargoSource.Auto)
@@ -203,9 +203,9 @@ public class WbConditionDeliverCargo : WbMissionCondition
             sourceString = WbLocationManager.getFromLocationDescription(this.cargoSourceLocationName, this.cargoSourceLocationType);
         }
 
-        string loadString = cargoEnter ? WbLocationManager.getToLocationDescription(locationName, locationType) : WbLocationManager.getFromLocationDescription(locationName, locationType);
+        string loadString = onEnter ? WbLocationManager.getToLocationDescription(locationName, locationType) : WbLocationManager.getFromLocationDescription(locationName, locationType);
 
-        if (!cargoSource)
+        if (!withSource)
         {
             return string.Format(deliverString, numberString, WbTextManager.getText(cargoId), loadString);
         }
@@ -215,33 +215,33 @@ public class WbConditionDeliverCargo : WbMissionCondition
 
     public static string getDataDescription(List<string> placeholder)
     {
-        WbTriggerDirection triggerDirection = (WbTriggerDirection)(int)WbUtility.getValue(placeholder[0], typeof(WbTriggerDirection));
-        bool cargoEnter = true;
+        WbTriggerDirection triggerDirection = (WbTriggerDirection)WbUtility.getValue(placeholder[0], typeof(WbTriggerDirection));
+        bool onEnter = true;
         if (triggerDirection == WbTriggerDirection.OnExit)
         {
-            cargoEnter = false;
+            onEnter = false;
         }
 
         string number = ((int)WbUtility.getValue(placeholder[1], typeof(int))).ToString();
 
-        WbLocationName locationName = (WbLocationName)(int)WbUtility.getValue(placeholder[2], typeof(WbLocationName));
-        WbLocationType locationType = (WbLocationType)(int)WbUtility.getValue(placeholder[3], typeof(WbLocationType));
-        string loadString = cargoEnter ? WbLocationManager.getToLocationDescription(locationName, locationType) : WbLocationManager.getFromLocationDescription(locationName, locationType);
+        WbLocationName locationName = (WbLocationName)WbUtility.getValue(placeholder[2], typeof(WbLocationName));
+        WbLocationType locationType = (WbLocationType)WbUtility.getValue(placeholder[3], typeof(WbLocationType));
+        string loadString = onEnter ? WbLocationManager.getToLocationDescription(locationName, locationType) : WbLocationManager.getFromLocationDescription(locationName, locationType);
 
         string sourceString = string.Empty;
         string deliverString = string.Empty;
-        bool cargoSource = false;
-        WbMissionConditionCargoSource cargoSourceBehaviour = (WbMissionConditionCargoSource)(int)WbUtility.getValue(placeholder[5], typeof(WbMissionConditionCargoSource));
-        WbLocationName cargoSourceLocationName = (WbLocationName)(int)WbUtility.getValue(placeholder[6], typeof(WbLocationName));
-        WbLocationType cargoSourceLocationType = (WbLocationType)(int)WbUtility.getValue(placeholder[7], typeof(WbLocationType));
+        bool withSource = false;
+        WbMissionConditionCargoSource cargoSourceBehaviour = (WbMissionConditionCargoSource)WbUtility.getValue(placeholder[5], typeof(WbMissionConditionCargoSource));
+        WbLocationName cargoSourceLocationName = (WbLocationName)WbUtility.getValue(placeholder[6], typeof(WbLocationName));
+        WbLocationType cargoSourceLocationType = (WbLocationType)WbUtility.getValue(placeholder[7], typeof(WbLocationType));
         if (cargoSourceBehaviour == WbMissionConditionCargoSource.Hide)
         {
             deliverString = WbTextManager.getText("deliverCargoDescription");
-            cargoSource = false;
+            withSource = false;
         }
         else
         {
-            cargoSource = true;
+            withSource = true;
             deliverString = WbTextManager.getText("deliverCargoDescriptionWithSource");
             
             if (cargoSourceBehaviour == WbMissionConditionCargoSource.Auto)
@@ -253,7 +253,7 @@ public class WbConditionDeliverCargo : WbMissionCondition
             sourceString = WbLocationManager.getFromLocationDescription(cargoSourceLocationName, cargoSourceLocationType);
         }
 
-        if (!cargoSource)
+        if (!withSource)
         {
             return string.Format(deliverString, number, WbTextManager.getText(placeholder[4]), loadString);
         }
@@ -378,20 +378,19 @@ public class WbConditionDeliverCargo : WbMissionCondition
             if (editorBoxCollier == null)
             {
                 boxColliderCreated = true;
-                Transform earth = transform.FindChild("DeliverCargo");
-                if (earth == null)
+                Transform trigger = transform.FindChild("DeliverCargo");
+                if (trigger == null)
                 {
-                    var clone = new GameObject("DeliverCargo");
-                    earth = clone.transform;
-                    earth.parent = transform;
-                    earth.ResetLocal();
-                    editorBoxCollier = earth.gameObject.GetOrAddComponent<BoxCollider>();
+                    trigger = new GameObject("DeliverCargo").transform;
+                    trigger.parent = transform;
+                    trigger.ResetLocal();
+                    editorBoxCollier = trigger.gameObject.GetOrAddComponent<BoxCollider>();
                     editorBoxCollier.isTrigger = true;
 
                 }
                 else
                 {
-                    editorBoxCollier = earth.gameObject.GetOrAddComponent<BoxCollider>();
+                    editorBoxCollier = trigger.gameObject.GetOrAddComponent<BoxCollider>();
                 }
 
 
