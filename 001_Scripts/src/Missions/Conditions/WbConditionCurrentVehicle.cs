@@ -68,9 +68,9 @@ public class WbConditionCurrentVehicle : WbMissionCondition
 
     public static string getDataDescription(List<string> placeholder)
     {
-        WbConditionCurrentVehicle.WbVehicleCheckType checkType = (WbConditionCurrentVehicle.WbVehicleCheckType)(int)WbUtility.getValue(placeholder[0], typeof(WbConditionCurrentVehicle.WbVehicleCheckType));
-        WbVehicleFunctionCategory vehicleFunctionCategory = (WbVehicleFunctionCategory)(int)WbUtility.getValue(placeholder[2], typeof(WbVehicleFunctionCategory));
-        WbVehicleFunctionSubCategory vehicleFunctionSubCategory = (WbVehicleFunctionSubCategory)(int)WbUtility.getValue(placeholder[3], typeof(WbVehicleFunctionSubCategory));
+        WbConditionCurrentVehicle.WbVehicleCheckType checkType = (WbConditionCurrentVehicle.WbVehicleCheckType)WbUtility.getValue(placeholder[0], typeof(WbConditionCurrentVehicle.WbVehicleCheckType));
+        WbVehicleFunctionCategory vehicleFunctionCategory = (WbVehicleFunctionCategory)WbUtility.getValue(placeholder[2], typeof(WbVehicleFunctionCategory));
+        WbVehicleFunctionSubCategory vehicleFunctionSubCategory = (WbVehicleFunctionSubCategory)WbUtility.getValue(placeholder[3], typeof(WbVehicleFunctionSubCategory));
         if (checkType == WbConditionCurrentVehicle.WbVehicleCheckType.VehicleId)
         {
             string vehicleName = WbTextManager.getText(placeholder[1], false);

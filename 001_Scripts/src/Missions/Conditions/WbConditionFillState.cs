@@ -64,7 +64,7 @@ public class WbConditionFillState : WbMissionCondition
 
     public override string getDescription()
     {
-        string fillString = (int)direction == (int)WbConditionFillStateDirection.FillUp ? WbTextManager.getText("fillStateUpDescription") : WbTextManager.getText("fillStateDownDescription");
+        string fillString = direction == WbConditionFillStateDirection.FillUp ? WbTextManager.getText("fillStateUpDescription") : WbTextManager.getText("fillStateDownDescription");
         string vehicleFunctionString = WbVehicleFunction.getVehicleFunctionDescription(this.vehicleFunctionCategory, this.vehicleFunctionSubCategory);
 
         return string.Format(fillString, vehicleFunctionString, WbUtility.getPercentageString(this.fillState));
@@ -72,12 +72,12 @@ public class WbConditionFillState : WbMissionCondition
 
     public static string getDataDescription(List<string> placeholder)
     {
-        WbVehicleFunctionCategory vehicleFunctionCategory = (WbVehicleFunctionCategory)(int)WbUtility.getValue(placeholder[0], typeof(WbVehicleFunctionCategory));
-        WbVehicleFunctionSubCategory vehicleFunctionSubCategory = (WbVehicleFunctionSubCategory)(int)WbUtility.getValue(placeholder[1], typeof(WbVehicleFunctionSubCategory));
-        WbConditionFillStateDirection fillStateDirection = (WbConditionFillStateDirection)(int)WbUtility.getValue(placeholder[2], typeof(WbConditionFillStateDirection));
+        WbVehicleFunctionCategory vehicleFunctionCategory = (WbVehicleFunctionCategory)WbUtility.getValue(placeholder[0], typeof(WbVehicleFunctionCategory));
+        WbVehicleFunctionSubCategory vehicleFunctionSubCategory = (WbVehicleFunctionSubCategory)WbUtility.getValue(placeholder[1], typeof(WbVehicleFunctionSubCategory));
+        WbConditionFillStateDirection fillStateDirection = (WbConditionFillStateDirection)WbUtility.getValue(placeholder[2], typeof(WbConditionFillStateDirection));
         float fillState = (float)WbUtility.getValue(placeholder[3], typeof(float));
 
-        string fillString = (int)fillStateDirection == (int)WbConditionFillStateDirection.FillUp ? WbTextManager.getText("fillStateUpDescription") : WbTextManager.getText("fillStateDownDescription");
+        string fillString = fillStateDirection == WbConditionFillStateDirection.FillUp ? WbTextManager.getText("fillStateUpDescription") : WbTextManager.getText("fillStateDownDescription");
         string vehicleFunctionString = WbVehicleFunction.getVehicleFunctionDescription(vehicleFunctionCategory, vehicleFunctionSubCategory);
 
         return string.Format(fillString, vehicleFunctionString, WbUtility.getPercentageString(fillState));
