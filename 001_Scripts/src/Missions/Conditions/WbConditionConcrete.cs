@@ -583,13 +583,12 @@ public class WbConditionConcrete : WbMissionCondition
         requiredVehicleFunctionSubCategory = WbVehicleFunctionSubCategory.Any;
 
         float height = 0;
-        foreach (var go in cElements)
+        foreach (var element in cElements)
         {
-            GameObject g = go.gameObject;
-            Transform transf = g.transform;
+            Transform transf = element.gameObject.transform;
 
-            float globalHigh = mission.transform.InverseTransformPoint(transf.position).y;
-            height = Mathf.Max(height, globalHigh);
+            float missionHeight = mission.transform.InverseTransformPoint(transf.position).y;
+            height = Mathf.Max(height, missionHeight);
 
         }
 
