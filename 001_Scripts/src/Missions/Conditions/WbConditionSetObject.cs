@@ -189,8 +189,8 @@ public class WbConditionSetObject : WbMissionCondition {
                 return string.Format(resultText, objectCount.ToString(), cargo);
             }
             else {
-              string location = WbLocationManager.getFromLocationDescription(cargoSourceLocationName, cargoSourceLocationType);
-              return string.Format(resultText, objectCount.ToString(), cargo, location);
+              string sourceDescription = WbLocationManager.getFromLocationDescription(cargoSourceLocationName, cargoSourceLocationType);
+              return string.Format(resultText, objectCount.ToString(), cargo, sourceDescription);
             }
         }
         return string.Empty;
@@ -233,8 +233,8 @@ public class WbConditionSetObject : WbMissionCondition {
                 return string.Format(resultText, objectCount.ToString(), cargo);
             }
             else {
-              string location = WbLocationManager.getFromLocationDescription(cargoSourceLocationName, cargoSourceLocationType);
-              return string.Format(resultText, objectCount.ToString(), cargo, location);
+              string sourceDescription = WbLocationManager.getFromLocationDescription(cargoSourceLocationName, cargoSourceLocationType);
+              return string.Format(resultText, objectCount.ToString(), cargo, sourceDescription);
             }
         }
         return string.Empty;
@@ -289,9 +289,9 @@ public class WbConditionSetObject : WbMissionCondition {
 
     public void addCombinedCargoObject(GameObject[] selectedObjects, int index = -1) {
         List<GameObject> usedObjects = new List<GameObject>();
-        foreach (GameObject tmpGo in selectedObjects) {
-            if (tmpGo.GetComponent<WbCargoObject>() != null) {
-                usedObjects.AddIfNotContained(tmpGo);
+        foreach (GameObject selectedObject in selectedObjects) {
+            if (selectedObject.GetComponent<WbCargoObject>() != null) {
+                usedObjects.AddIfNotContained(selectedObject);
             }
         }
 
@@ -398,9 +398,9 @@ public class WbConditionSetObject : WbMissionCondition {
 
     public void OnSceneGUI() {
         int index = 0;
-        foreach (GameObject gameObject in loadedObjects) {
-            if(gameObject != null && generatedCargoObjects[index] != null) {
-                WbDebugDraw.Text(index.ToString(), gameObject.transform.position + new Vector3(0.0f, generatedCargoObjects[index].boundsSize.y * 0.5f, 0.0f));
+        foreach (GameObject loadedObject in loadedObjects) {
+            if(loadedObject != null && generatedCargoObjects[index] != null) {
+                WbDebugDraw.Text(index.ToString(), loadedObject.transform.position + new Vector3(0.0f, generatedCargoObjects[index].boundsSize.y * 0.5f, 0.0f));
                 index += 1;
             }
         }
@@ -457,17 +457,17 @@ public class WbConditionSetObject : WbMissionCondition {
 
     public override int getPriceSum(ref int cargo, ref int bulk) {
         int price = 0;
-        foreach (WbCombinedCargoObject tmpObject in generatedCargoObjects) {
-            if (tmpObject.transportType == WbCargoTransportType.Trailer || tmpObject.transportType == WbCargoTransportType.TrailerFrame) {
-                price += WbLocationManager.getFactoryObjectPrice(tmpObject);
+        foreach (WbCombinedCargoObject cargoObject in generatedCargoObjects) {
+            if (cargoObject.transportType == WbCargoTransportType.Trailer || cargoObject.transportType == WbCargoTransportType.TrailerFrame) {
+                price += WbLocationManager.getFactoryObjectPrice(cargoObject);
             }
-            else if (tmpObject.prefabNames.Count == 1) {
-                price += WbLocationManager.getPriceForCargoID(tmpObject.firstPrefabName);
+            else if (cargoObject.prefabNames.Count == 1) {
+                price += WbLocationManager.getPriceForCargoID(cargoObject.firstPrefabName);
             }
         }
         cargo += price;
-        foreach (WbMissionCondition tmpCondition in this.childConditions) {
-            price += tmpCondition.getPriceSum(ref cargo, ref bulk);
+        foreach (WbMissionCondition childCondition in this.childConditions) {
+            price += childCondition.getPriceSum(ref cargo, ref bulk);
         }
         return price;
     }
