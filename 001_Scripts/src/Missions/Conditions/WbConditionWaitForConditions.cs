@@ -94,11 +94,11 @@ public class WbConditionWaitForConditions : WbMissionCondition
 			{
 				oneRemaining = true;
 				//Add all other conditions for disabling
-				foreach(WbMissionCondition conditionTwo in conditionsToWaitFor)
+				foreach(WbMissionCondition otherCondition in conditionsToWaitFor)
 				{
-					if(conditionTwo != condition && conditionTwo.state != WbMissionConditionState.Done)
+					if(otherCondition != condition && otherCondition.state != WbMissionConditionState.Done)
 					{
-						conditionsToDisable.AddIfNotContained(conditionTwo);
+						conditionsToDisable.AddIfNotContained(otherCondition);
 					}
 				}
 			}
@@ -205,8 +205,7 @@ public class WbConditionWaitForConditions : WbMissionCondition
 		}
 		for (int i = 0; i < waitConditions.Count; )
 		{
-			WbMissionCondition wbMissionCondition = waitConditions[i];
-			if (wbMissionCondition == null)
+			if (waitConditions[i] == null)
 			{
 				deleteObject(i);
 			}
