@@ -65,16 +65,16 @@ public class WbCargoManager : WbRestorableObject
 
 	public static bool fitsInFrame(Vector3 size, WbCargoFrameType frameType)
 	{
-		Vector3 zero = Vector3.zero;
+		Vector3 maxSize = Vector3.zero;
 		switch (frameType)
 		{
 		case WbCargoFrameType.Walls:
-			zero.x = 0.35f;
-			zero.y = 2.85f;
-			zero.z = 5.1f;
+			maxSize.x = 0.35f;
+			maxSize.y = 2.85f;
+			maxSize.z = 5.1f;
 			break;
 		}
-		if (size.x > zero.x || size.y > zero.y || size.z > zero.z)
+		if (size.x > maxSize.x || size.y > maxSize.y || size.z > maxSize.z)
 		{
 			return false;
 		}
@@ -83,11 +83,11 @@ public class WbCargoManager : WbRestorableObject
 
 	public static bool fitsInTrailer(Vector3 size)
 	{
-		Vector3 zero = Vector3.zero;
-		zero.x = 2.1f;
-		zero.y = 2.85f;
-		zero.z = 12.2f;
-		if (size.x > zero.x || size.y > zero.y || size.z > zero.z)
+		Vector3 maxSize = Vector3.zero;
+		maxSize.x = 2.1f;
+		maxSize.y = 2.85f;
+		maxSize.z = 12.2f;
+		if (size.x > maxSize.x || size.y > maxSize.y || size.z > maxSize.z)
 		{
 			return false;
 		}
@@ -96,8 +96,8 @@ public class WbCargoManager : WbRestorableObject
 
 	public static List<int> getFrameIndices(List<WbCombinedCargoObject> cObjects, WbCargoFrameType frameType, bool setIndices = true)
 	{
-		int[] array = new int[cObjects.Count];
-		List<WbCargoFrame> list = new List<WbCargoFrame>();
+		int[] frameIndices = new int[cObjects.Count];
+		List<WbCargoFrame> frames = new List<WbCargoFrame>();
 		string path;
 		switch (frameType)
 		{
@@ -108,59 +108,59 @@ public class WbCargoManager : WbRestorableObject
 			path = "Undefined";
 			break;
 		}
-		GameObject original = Resources.Load(path) as GameObject;
-		if (original == null)
+		GameObject framePrefab = Resources.Load(path) as GameObject;
+		if (framePrefab == null)
 		{
 			Debug.LogError("Frame not found! - " + path);
 			return null;
 		}
-		int num = 0;
-		bool flag = false;
+		int objectIndex = 0;
+		bool placed = false;
 		foreach (WbCombinedCargoObject cObject in cObjects)
 		{
-			flag = false;
-			foreach (WbCargoFrame item in list)
+			placed = false;
+			foreach (WbCargoFrame frame in frames)
 			{
-				if (item.spawnArea.getFreeSpawnPosition(cObject.boundsSize, cObject.boundsCenter, true) != null)
+				if (frame.spawnArea.getFreeSpawnPosition(cObject.boundsSize, cObject.boundsCenter, true) != null)
 				{
-					array[num] = list.IndexOf(item);
+					frameIndices[objectIndex] = frames.IndexOf(frame);
 					if (setIndices)
 					{
-						cObject.frameGroupIndex = list.IndexOf(item);
+						cObject.frameGroupIndex = frames.IndexOf(frame);
 					}
-					flag = true;
+					placed = true;
 					break;
 				}
 			}
-			if (flag)
+			if (placed)
 			{
-				num++;
+				objectIndex++;
 				continue;
 			}
-			GameObject gameObject = UnityEngine.Object.Instantiate(original, new Vector3(100 + 10 * list.Count, 200f, 0f), Quaternion.identity) as GameObject;
-			WbCargoFrame component = gameObject.GetComponentInChildren<WbCargoFrame>();
-			gameObject.transform.parent = instance.editorParent;
-			gameObject.transform.localScale = Vector3.one;
-			list.Add(component);
-			if (component.spawnArea.getFreeSpawnPosition(cObject.boundsSize, cObject.boundsCenter, true) != null)
+			GameObject frameObject = UnityEngine.Object.Instantiate(framePrefab, new Vector3(100 + 10 * frames.Count, 200f, 0f), Quaternion.identity) as GameObject;
+			WbCargoFrame newFrame = frameObject.GetComponentInChildren<WbCargoFrame>();
+			frameObject.transform.parent = instance.editorParent;
+			frameObject.transform.localScale = Vector3.one;
+			frames.Add(newFrame);
+			if (newFrame.spawnArea.getFreeSpawnPosition(cObject.boundsSize, cObject.boundsCenter, true) != null)
 			{
-				array[num] = list.IndexOf(component);
+				frameIndices[objectIndex] = frames.IndexOf(newFrame);
 				if (setIndices)
 				{
-					cObject.frameGroupIndex = list.IndexOf(component);
+					cObject.frameGroupIndex = frames.IndexOf(newFrame);
 				}
 			}
 			else
 			{
 				Debug.LogError("Couldn't get free position in empty frame! Something is wrong! - " + path);
 			}
-			num++;
+			objectIndex++;
 		}
-		foreach (WbCargoFrame item2 in list)
+		foreach (WbCargoFrame frame in frames)
 		{
-			UnityEngine.Object.DestroyImmediate(item2.transform.parent.gameObject);
+			UnityEngine.Object.DestroyImmediate(frame.transform.parent.gameObject);
 		}
-		return array.ToList();
+		return frameIndices.ToList();
 	}
 
 	public static WbCargoFrameType getFrameType(WbCargoObjectType objectType)
@@ -183,63 +183,63 @@ public class WbCargoManager : WbRestorableObject
 
 	public static List<int> getTrailerIndices(List<WbCombinedCargoObject> cObjects, string trailerName, bool setIndices = true)
 	{
-		int[] array = new int[cObjects.Count];
-		List<WbCargoLoadingComponent> list = new List<WbCargoLoadingComponent>();
-		List<GameObject> list2 = new List<GameObject>();
+		int[] trailerIndices = new int[cObjects.Count];
+		List<WbCargoLoadingComponent> loadingComponents = new List<WbCargoLoadingComponent>();
+		List<GameObject> trailerObjects = new List<GameObject>();
 		trailerName = "WbVehicles/" + trailerName;
-		GameObject original = Resources.Load(trailerName) as GameObject;
-		if (original == null)
+		GameObject trailerPrefab = Resources.Load(trailerName) as GameObject;
+		if (trailerPrefab == null)
 		{
 			Debug.LogError("Trailer not found! - " + trailerName);
 			return null;
 		}
-		int num = 0;
-		bool flag = false;
+		int objectIndex = 0;
+		bool placed = false;
 		foreach (WbCombinedCargoObject cObject in cObjects)
 		{
-			flag = false;
-			foreach (WbCargoLoadingComponent item in list)
+			placed = false;
+			foreach (WbCargoLoadingComponent loadingComponent in loadingComponents)
 			{
-				if (item.spawnArea.getFreeSpawnPosition(cObject.boundsSize, cObject.boundsCenter, 3.4f, 3.2f, true) != null)
+				if (loadingComponent.spawnArea.getFreeSpawnPosition(cObject.boundsSize, cObject.boundsCenter, 3.4f, 3.2f, true) != null)
 				{
-					array[num] = list.IndexOf(item);
+					trailerIndices[objectIndex] = loadingComponents.IndexOf(loadingComponent);
 					if (setIndices)
 					{
-						cObject.frameGroupIndex = list.IndexOf(item);
+						cObject.frameGroupIndex = loadingComponents.IndexOf(loadingComponent);
 					}
-					flag = true;
+					placed = true;
 					break;
 				}
 			}
-			if (flag)
+			if (placed)
 			{
-				num++;
+				objectIndex++;
 				continue;
 			}
-			GameObject gameObject = UnityEngine.Object.Instantiate(original, new Vector3(100 + 10 * list.Count, 200f, 0f), Quaternion.identity) as GameObject;
-			WbCargoLoadingComponent component = gameObject.GetComponentInChildren<WbCargoLoadingComponent>();
-			gameObject.transform.parent = instance.editorParent;
-			gameObject.transform.localScale = Vector3.one;
-			list2.Add(gameObject);
-			list.Add(component);
-			if (component.spawnArea.getFreeSpawnPosition(cObject.boundsSize, cObject.boundsCenter, 3.4f, 3.2f, true) != null)
+			GameObject trailerObject = UnityEngine.Object.Instantiate(trailerPrefab, new Vector3(100 + 10 * loadingComponents.Count, 200f, 0f), Quaternion.identity) as GameObject;
+			WbCargoLoadingComponent newLoadingComponent = trailerObject.GetComponentInChildren<WbCargoLoadingComponent>();
+			trailerObject.transform.parent = instance.editorParent;
+			trailerObject.transform.localScale = Vector3.one;
+			trailerObjects.Add(trailerObject);
+			loadingComponents.Add(newLoadingComponent);
+			if (newLoadingComponent.spawnArea.getFreeSpawnPosition(cObject.boundsSize, cObject.boundsCenter, 3.4f, 3.2f, true) != null)
 			{
-				array[num] = list.IndexOf(component);
+				trailerIndices[objectIndex] = loadingComponents.IndexOf(newLoadingComponent);
 				if (setIndices)
 				{
-					cObject.frameGroupIndex = list.IndexOf(component);
+					cObject.frameGroupIndex = loadingComponents.IndexOf(newLoadingComponent);
 				}
 			}
 			else
 			{
 				Debug.LogError("Couldn't get free position in empty frame! Something is wrong! - " + trailerName);
 			}
-			num++;
+			objectIndex++;
 		}
-		foreach (GameObject item2 in list2)
+		foreach (GameObject trailerObject in trailerObjects)
 		{
-			UnityEngine.Object.DestroyImmediate(item2);
+			UnityEngine.Object.DestroyImmediate(trailerObject);
 		}
-		return array.ToList();
+		return trailerIndices.ToList();
 	}
 }
