@@ -43,16 +43,16 @@ public class WbCargoCombine : MonoBehaviour
         float minZValue = float.MaxValue;
         foreach (GameObject cargoGameobject in cargoObjects)
         {
-            WbCargoObject cargoObjectl = cargoGameobject.GetComponent<WbCargoObject>();
+            WbCargoObject cargoObject = cargoGameobject.GetComponent<WbCargoObject>();
 
-            if (cargoObjectl != null)
+            if (cargoObject != null)
             {
                 //check for startObject
 
                 if (cargoGameobject.transform.position.z < minZValue)
                 {
                     minZValue = cargoGameobject.transform.position.z;
-                    startTransformL = cargoObjectl.transform;
+                    startTransformL = cargoObject.transform;
                 }
 
             }
@@ -145,22 +145,22 @@ public class WbCargoCombine : MonoBehaviour
                 }
 
 
-                var tmpBounds = mf.sharedMesh.bounds;
+                var meshBounds = mf.sharedMesh.bounds;
 
                 if (!valueset)
                 {
                     //adapt extents.z for all objects
                     parentTransform = mf.transform;
-                    startBoundsExtentsZ = tmpBounds.extents.z;
-                    tmpBounds.center = Vector3.zero;
-                    combinedBounds = tmpBounds;
+                    startBoundsExtentsZ = meshBounds.extents.z;
+                    meshBounds.center = Vector3.zero;
+                    combinedBounds = meshBounds;
                     valueset = true;
 
                 }
                 else
                 {
-                    tmpBounds.center = parentTransform.InverseTransformPoint(mf.transform.position);
-                    combinedBounds.Encapsulate(tmpBounds);
+                    meshBounds.center = parentTransform.InverseTransformPoint(mf.transform.position);
+                    combinedBounds.Encapsulate(meshBounds);
                 }
             }
         }
@@ -192,10 +192,10 @@ public class WbCargoCombine : MonoBehaviour
 
 
         bool cargoObjectCreated = false;
-        WbCargoObject cargoObject1 = null;
+        WbCargoObject combinedCargoObject = null;
 
         //rigidbody of combined object
-        Rigidbody rigidbody1 = null;
+        Rigidbody combinedRigidbody = null;
 
         //local nodes
         GameObject snapGameObject = new GameObject("SnapPoint");
@@ -253,11 +253,11 @@ public class WbCargoCombine : MonoBehaviour
                     go.layer = LayerMask.NameToLayer("CargoTrigger");
 
                     //create a new cargo script where the combined properties are stored
-                    cargoObject1 = go.AddComponent<WbCargoObject>();
-                    cargoObject1.CargoID = "CombinedCargo_" + Guid.NewGuid().ToString();
+                    combinedCargoObject = go.AddComponent<WbCargoObject>();
+                    combinedCargoObject.CargoID = "CombinedCargo_" + Guid.NewGuid().ToString();
 
                     //create a new rigidbody
-                    rigidbody1 = go.AddComponent<Rigidbody>();
+                    combinedRigidbody = go.AddComponent<Rigidbody>();
 
                     //create a Boxcollider
                     BoxCollider go_boxCollider = go.AddComponent<BoxCollider>();
@@ -265,7 +265,7 @@ public class WbCargoCombine : MonoBehaviour
                     go_boxCollider.center = new Vector3(0, combinedBounds.extents.y, 0);
                     go_boxCollider.isTrigger = true;
 
-                    cargoObject1.cargoTrigger = go_boxCollider;
+                    combinedCargoObject.cargoTrigger = go_boxCollider;
 
 
                     //create a new collider Object
@@ -276,7 +276,7 @@ public class WbCargoCombine : MonoBehaviour
                     colliderObject.transform.ResetLocal();
 
                     //link collider with script
-                    cargoObject1.groupCollider = colliderObject;
+                    combinedCargoObject.groupCollider = colliderObject;
 
                     if (hasSpecialCollider)
                     {
@@ -286,7 +286,7 @@ public class WbCargoCombine : MonoBehaviour
                     }
 
                     //adjust snappoint to new gameobject
-                    cargoObject1.snapPoint = snapGameObject.transform;
+                    combinedCargoObject.snapPoint = snapGameObject.transform;
 
 
                     //create a new hook trigger that corresponds with the new transform
@@ -295,9 +295,9 @@ public class WbCargoCombine : MonoBehaviour
                     hookCollider.size = new Vector3(0.5f, 0.5f, 0.5f);
                     hookCollider.isTrigger = true;
                     hookTrigger.layer = LayerMask.NameToLayer("HookTrigger");
-                    cargoObject1.hookTrigger = hookCollider;
+                    combinedCargoObject.hookTrigger = hookCollider;
 
-                    cargoObject1.cargoObjectType = cargoScript.cargoObjectType;
+                    combinedCargoObject.cargoObjectType = cargoScript.cargoObjectType;
                     cargoObjectCreated = true;
                 }
 
@@ -519,15 +519,15 @@ public class WbCargoCombine : MonoBehaviour
         //check if combined element is comp
         if (!incompatibleWithRank2)
         {
-            cargoObject1.compatibleHooks.Add(WbVehicleFunctionSubCategory.Hook_Rank2);
+            combinedCargoObject.compatibleHooks.Add(WbVehicleFunctionSubCategory.Hook_Rank2);
         }
 
         if (!incompatibleWithRank3)
         {
-            cargoObject1.compatibleHooks.Add(WbVehicleFunctionSubCategory.Hook_Rank3);
+            combinedCargoObject.compatibleHooks.Add(WbVehicleFunctionSubCategory.Hook_Rank3);
         }
 
-        cargoObject1.compatibleHooks.Add(WbVehicleFunctionSubCategory.Hook_Rank4);
+        combinedCargoObject.compatibleHooks.Add(WbVehicleFunctionSubCategory.Hook_Rank4);
 
 
 
@@ -537,7 +537,7 @@ public class WbCargoCombine : MonoBehaviour
 
         if (positions.Count > 4)
         {
-            if (cargoObject1.cargoObjectType == WbCargoObjectType.Wall)
+            if (combinedCargoObject.cargoObjectType == WbCargoObjectType.Wall)
             {
                 //take the lowermost ( z) ones
                 positions.Sort(delegate (Vector3 first, Vector3 second) { return first.z.CompareTo(second.z); });
@@ -548,7 +548,7 @@ public class WbCargoCombine : MonoBehaviour
                 finalConnectionPoints.Add(positions[positions.Count - 2]);
                 finalConnectionPoints.Add(positions[positions.Count - 1]);
             }
-            else if (cargoObject1.cargoObjectType == WbCargoObjectType.SteelRoof || cargoObject1.cargoObjectType == WbCargoObjectType.WoodRoof)
+            else if (combinedCargoObject.cargoObjectType == WbCargoObjectType.SteelRoof || combinedCargoObject.cargoObjectType == WbCargoObjectType.WoodRoof)
             {
                 //take the uppermost ones
                 positions.Sort(delegate (Vector3 first, Vector3 second) { return first.y.CompareTo(second.y); });
@@ -567,31 +567,31 @@ public class WbCargoCombine : MonoBehaviour
 
         if (finalConnectionPoints.Count > 0)
         {
-            WbCargoConnectionPoints ccp = null;
+            WbCargoConnectionPoints cargoConnectionPoints = null;
 
             //Add connection points gameobject
             if (Application.isPlaying)
             {
                 //if we create go over prefab then it doesn't work as the order of function calls gets messed up ...
-                GameObject tempGo = new GameObject("ConnectionPoints");
-                tempGo.transform.parent = go.transform;
-                tempGo.transform.ResetLocal();
-                ccp = tempGo.AddComponent<WbCargoConnectionPoints>();
+                GameObject connectionPointsObject = new GameObject("ConnectionPoints");
+                connectionPointsObject.transform.parent = go.transform;
+                connectionPointsObject.transform.ResetLocal();
+                cargoConnectionPoints = connectionPointsObject.AddComponent<WbCargoConnectionPoints>();
             }
             else
             {
-                ccp = cargoObject1.gameObject.AddComponent<WbCargoConnectionPoints>();
+                cargoConnectionPoints = combinedCargoObject.gameObject.AddComponent<WbCargoConnectionPoints>();
             }
 
             //collection of local positions
-            ccp.connectionPoints = finalConnectionPoints;
-            cargoObject1.connectionPoints = ccp;
+            cargoConnectionPoints.connectionPoints = finalConnectionPoints;
+            combinedCargoObject.connectionPoints = cargoConnectionPoints;
 
             if (Application.isPlaying)
             {
-                ccp.ropeMaterial = Resources.Load("Chains", typeof(Material)) as Material;
-                ccp.ropeWidth = 0.06f;
-                cargoObject1.connectionPoints.initConnectionPoints();
+                cargoConnectionPoints.ropeMaterial = Resources.Load("Chains", typeof(Material)) as Material;
+                cargoConnectionPoints.ropeWidth = 0.06f;
+                combinedCargoObject.connectionPoints.initConnectionPoints();
             }
         }
 
@@ -599,12 +599,12 @@ public class WbCargoCombine : MonoBehaviour
 
 
         //adapt physics values
-        rigidbody1.mass = (massValueSum) / cargoObjectsCount;
-        rigidbody1.drag = (dragValueSum) / cargoObjectsCount;
-        rigidbody1.angularDrag = (angularDragValueSum) / cargoObjectsCount;
+        combinedRigidbody.mass = (massValueSum) / cargoObjectsCount;
+        combinedRigidbody.drag = (dragValueSum) / cargoObjectsCount;
+        combinedRigidbody.angularDrag = (angularDragValueSum) / cargoObjectsCount;
 
 
-        rigidbody1.interpolation = RigidbodyInterpolation.Interpolate;
+        combinedRigidbody.interpolation = RigidbodyInterpolation.Interpolate;
         //adapt hookTrigger to new Position
         hookCollider.transform.parent = go.transform;
         hookCollider.transform.ResetLocal();
@@ -619,7 +619,7 @@ public class WbCargoCombine : MonoBehaviour
 
         go.SetStaticRecursively(isStatic);
 
-        return cargoObject1;
+        return combinedCargoObject;
 
     }
 
@@ -672,19 +672,19 @@ public class WbCargoCombine : MonoBehaviour
         int materialIndex = 0;
         foreach (string path in generatedCargoObject.prefabNames)
         {
-            GameObject temporaryGameobject = Resources.Load(path) as GameObject;
+            GameObject loadedPrefab = Resources.Load(path) as GameObject;
 
-            if (temporaryGameobject == null)
+            if (loadedPrefab == null)
             {
                 Debug.Log("Object To Load is null");
                 materialIndex++;
                 continue;
             }
-            WbCargoObject tempCargoObject = temporaryGameobject.GetComponent<WbCargoObject>();
+            WbCargoObject prefabCargoObject = loadedPrefab.GetComponent<WbCargoObject>();
 
-            if (tempCargoObject != null)
+            if (prefabCargoObject != null)
             {
-                WbCargoObject instantiatedCargoObject = ((GameObject)Instantiate(temporaryGameobject, new Vector3(UnityEngine.Random.Range(-100, 100), -20.0f, UnityEngine.Random.Range(-100, 100)), Quaternion.identity)).GetComponent<WbCargoObject>();
+                WbCargoObject instantiatedCargoObject = ((GameObject)Instantiate(loadedPrefab, new Vector3(UnityEngine.Random.Range(-100, 100), -20.0f, UnityEngine.Random.Range(-100, 100)), Quaternion.identity)).GetComponent<WbCargoObject>();
                 GameObject cargoObject = instantiatedCargoObject.gameObject;
 
 
@@ -766,8 +766,7 @@ public class WbCargoCombine : MonoBehaviour
         {
             finalCargoObject.hideFlags |= HideFlags.NotEditable;
 
-            Rigidbody fcrRigidbody = finalCargoObject.gameObject.rigidbody;
-            fcrRigidbody.hideFlags |= HideFlags.NotEditable;
+            finalCargoObject.gameObject.rigidbody.hideFlags |= HideFlags.NotEditable;
 
             GameObject groupCollider = finalCargoObject.groupCollider;
 
@@ -825,9 +824,9 @@ public class WbCargoCombine : MonoBehaviour
         }
 
 
-        foreach (GameObject hookTrigger in objects)
+        foreach (GameObject go in objects)
         {
-            foreach (WbCargoObject cargoObject in hookTrigger.GetComponentsInChildren<WbCargoObject>())
+            foreach (WbCargoObject cargoObject in go.GetComponentsInChildren<WbCargoObject>())
             {
                 //check if all have same CargoObjectType and are combinable
                 if (globalCargoObjectType == WbCargoObjectType.Undefined)
@@ -956,26 +955,26 @@ public class WbCargoCombine : MonoBehaviour
         WbCargoObject startCargoObject = null;
         Transform startObjectTranform = null;
 
-        float zMaxOffset = float.MaxValue;
+        float minZValue = float.MaxValue;
 
 
         foreach (WbCargoObject cargoObject in cargoObjects)
         {
-            if (cargoObject.transform.position.z < zMaxOffset)
+            if (cargoObject.transform.position.z < minZValue)
             {
-                zMaxOffset = cargoObject.transform.position.z;
+                minZValue = cargoObject.transform.position.z;
                 startObjectTranform = cargoObject.transform;
                 startCargoObject = cargoObject;
             }
         }
 
         //set parent and store transforms
-        int newCounter = 0;
+        int cargoIndex = 0;
 
         foreach (WbCargoObject cargoObject in cargoObjects)
         {
-            cargoObject.transform.position = cargoPositions[newCounter];
-            cargoObject.transform.rotation = cargoRotations[newCounter];
+            cargoObject.transform.position = cargoPositions[cargoIndex];
+            cargoObject.transform.rotation = cargoRotations[cargoIndex];
 
 
 
@@ -1015,7 +1014,7 @@ public class WbCargoCombine : MonoBehaviour
                 generatedCargoObject.materials.Add(materialPath);
             }
 
-            newCounter++;
+            cargoIndex++;
         }
 
         //check if combined element is comp
@@ -1072,11 +1071,11 @@ public class WbCargoCombine : MonoBehaviour
 
             generatedCargoObject.includedInFinalStage.Add(isInFinalStage);
 
-            Transform newOldParent = cargoObject.transform.parent;
+            Transform oldParent = cargoObject.transform.parent;
             cargoObject.transform.parent = startObjectTranform;
             generatedCargoObject.positions.Add(cargoObject.transform.localPosition);
             generatedCargoObject.rotations.Add(cargoObject.transform.localRotation);
-            cargoObject.transform.parent = newOldParent;
+            cargoObject.transform.parent = oldParent;
 
             generatedCargoObject.prefabNames.Add(WbMissionPrefabHelper.getPrefabPath(cargoObject.gameObject));
             cargoTranslationCount++;
@@ -1289,9 +1288,7 @@ public class WbCargoCombine : MonoBehaviour
                 startObject = prefab.transform;
                 startObject.parent = instance.transform;
 
-                Vector3 position = new Vector3(0, 0, -(generatedCargoObject.boundsSize.z * 0.5f) + generatedCargoObject.startBoundsZExtent);
-
-                startObject.localPosition = position;
+                startObject.localPosition = new Vector3(0, 0, -(generatedCargoObject.boundsSize.z * 0.5f) + generatedCargoObject.startBoundsZExtent);
                 startObject.rotation = generatedCargoObject.rotation;
                 startObject.parent = oldParent;
             }
