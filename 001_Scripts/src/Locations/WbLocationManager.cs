@@ -26,12 +26,12 @@ public class WbLocationManager : WbRestorableObject
 			Debug.LogError("Custom Location with this ID (" + locationId + ") already exists!");
 			return null;
 		}
-		GameObject gameObject = new GameObject("CustomLocation - " + locationId);
-		gameObject.transform.parent = instance.transform;
-		gameObject.transform.localPosition = position;
-		gameObject.transform.localEulerAngles = rotation;
-		WbLocation wbLocation = gameObject.AddComponent<WbLocation>();
-		Rigidbody rigidbody = gameObject.AddComponent<Rigidbody>();
+		GameObject locationObject = new GameObject("CustomLocation - " + locationId);
+		locationObject.transform.parent = instance.transform;
+		locationObject.transform.localPosition = position;
+		locationObject.transform.localEulerAngles = rotation;
+		WbLocation wbLocation = locationObject.AddComponent<WbLocation>();
+		Rigidbody rigidbody = locationObject.AddComponent<Rigidbody>();
 		rigidbody.isKinematic = true;
 		rigidbody.useGravity = false;
 		wbLocation.initCustomLocation(locationId, scale);
@@ -46,9 +46,9 @@ public class WbLocationManager : WbRestorableObject
 			Debug.LogError("Custom Location with this ID (" + locationId + ") doesn't exist!");
 			return;
 		}
-		WbLocation original = customLocations[locationId];
+		WbLocation customLocation = customLocations[locationId];
 		customLocations.Remove(locationId);
-		UnityEngine.Object.Destroy(original.gameObject);
+		UnityEngine.Object.Destroy(customLocation.gameObject);
 	}
 
 	public static void registerLocation(WbLocation location)
@@ -138,39 +138,38 @@ public class WbLocationManager : WbRestorableObject
 
 	public static int getFactoryObjectPrice(WbCombinedCargoObject combinedCargoObject)
 	{
-		int num = 200;
+		int pricePerPrefab = 200;
 		switch (combinedCargoObject.cargoObjectType)
 		{
 		case WbCargoObjectType.Undefined:
-			num = 1000;
+			pricePerPrefab = 1000;
 			break;
 		default:
-			num = ((combinedCargoObject.cargoObjectType != WbCargoObjectType.Custom) ? 200 : 1000);
+			pricePerPrefab = ((combinedCargoObject.cargoObjectType != WbCargoObjectType.Custom) ? 200 : 1000);
 			break;
 		}
-		return combinedCargoObject.prefabNames.Count * num;
+		return combinedCargoObject.prefabNames.Count * pricePerPrefab;
 	}
 
 	public static WbLocationType getLocationTypeForCargoID(string cargoID)
 	{
 		if (Application.isPlaying)
 		{
-			foreach (WbLocationRetailer value in locationRetailer.Values)
+			foreach (WbLocationRetailer retailer in locationRetailer.Values)
 			{
-				if (value.checkPortfolioForCargoObject(cargoID))
+				if (retailer.checkPortfolioForCargoObject(cargoID))
 				{
-					return value.location.locationType;
+					return retailer.location.locationType;
 				}
 			}
 		}
 		else
 		{
-			WbLocationRetailer[] componentsInChildren = instance.gameObject.GetComponentsInChildren<WbLocationRetailer>();
-			foreach (WbLocationRetailer wbLocationRetailer in componentsInChildren)
+			foreach (WbLocationRetailer retailer in instance.gameObject.GetComponentsInChildren<WbLocationRetailer>())
 			{
-				if (wbLocationRetailer.checkPortfolioForCargoObject(cargoID))
+				if (retailer.checkPortfolioForCargoObject(cargoID))
 				{
-					return wbLocationRetailer.location.locationType;
+					return retailer.location.locationType;
 				}
 			}
 		}
@@ -181,10 +180,10 @@ public class WbLocationManager : WbRestorableObject
 	{
 		if (Application.isPlaying)
 		{
-			foreach (WbLocationRetailer value in locationRetailer.Values)
+			foreach (WbLocationRetailer retailer in locationRetailer.Values)
 			{
 				WbLocationRetailerItem retailerItem = null;
-				if (value.checkPortfolioForCargoObject(cargoID, out retailerItem))
+				if (retailer.checkPortfolioForCargoObject(cargoID, out retailerItem))
 				{
 					return retailerItem.itemPrice;
 				}
@@ -192,13 +191,12 @@ public class WbLocationManager : WbRestorableObject
 		}
 		else
 		{
-			WbLocationRetailer[] componentsInChildren = instance.gameObject.GetComponentsInChildren<WbLocationRetailer>();
-			foreach (WbLocationRetailer wbLocationRetailer in componentsInChildren)
+			foreach (WbLocationRetailer retailer in instance.gameObject.GetComponentsInChildren<WbLocationRetailer>())
 			{
-				WbLocationRetailerItem retailerItem2 = null;
-				if (wbLocationRetailer.checkPortfolioForCargoObject(cargoID, out retailerItem2))
+				WbLocationRetailerItem retailerItem = null;
+				if (retailer.checkPortfolioForCargoObject(cargoID, out retailerItem))
 				{
-					return retailerItem2.itemPrice;
+					return retailerItem.itemPrice;
 				}
 			}
 		}
