@@ -66,9 +66,9 @@ public class WbLocation : WbRestorableObject
         activateTriggerCollider();
 
         WbLocationActivity[] activities = GetComponentsInChildren<WbLocationActivity>();
-        foreach (WbLocationActivity wla in activities)
+        foreach (WbLocationActivity activity in activities)
         {
-            wla.setupLocation(this);
+            activity.setupLocation(this);
         }
 
         initialized = true;
@@ -146,8 +146,7 @@ public class WbLocation : WbRestorableObject
             playerSpaceHelperActive = true;
             if (playerSpaceHelper == null)
             {
-                GameObject psh = new GameObject("PlayerSpaceHelper");
-                playerSpaceHelper = psh.transform;
+                playerSpaceHelper = new GameObject("PlayerSpaceHelper").transform;
                 playerSpaceHelper.parent = transform;
                 playerSpaceHelper.localPosition = Vector3.zero;
                 playerSpaceHelper.localRotation = Quaternion.identity;

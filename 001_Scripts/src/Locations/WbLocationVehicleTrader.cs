@@ -12,11 +12,11 @@ public class WbLocationVehicleTrader : WbLocationActivity
 
     public Transform getFreeSpawnLocation(BoxCollider vehicleSize)
     {
-        foreach (Transform transform in spawnLocations)
+        foreach (Transform spawnLocation in spawnLocations)
         {
-            if (WbPositionManager.instance.checkPosition(transform, vehicleSize, true, WbLayer.Default))
+            if (WbPositionManager.instance.checkPosition(spawnLocation, vehicleSize, true, WbLayer.Default))
             {
-                return transform;
+                return spawnLocation;
             }
         }
         return null;
@@ -24,11 +24,11 @@ public class WbLocationVehicleTrader : WbLocationActivity
 
     public Transform getFreeSpawnLocation(Vector3 size, Vector3 center)
     {
-        foreach (Transform transform in spawnLocations)
+        foreach (Transform spawnLocation in spawnLocations)
         {
-            if (WbPositionManager.instance.checkPosition(transform, size, center, true, WbLayer.Default))
+            if (WbPositionManager.instance.checkPosition(spawnLocation, size, center, true, WbLayer.Default))
             {
-                return transform;
+                return spawnLocation;
             }
         }
         return null;

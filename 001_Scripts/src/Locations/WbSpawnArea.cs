@@ -89,11 +89,11 @@ public class WbSpawnArea : MonoBehaviour
 
     Transform checkForFreePosition(List<Transform> allPositions, BoxCollider testCollider, bool blockPosition)
     {
-        foreach (Transform transform in allPositions)
+        foreach (Transform spawnPosition in allPositions)
         {
-            if (WbPositionManager.instance.checkPosition(transform, testCollider, blockPosition, WbLayer.Default))
+            if (WbPositionManager.instance.checkPosition(spawnPosition, testCollider, blockPosition, WbLayer.Default))
             {
-                return transform;
+                return spawnPosition;
             }
         }
         return null;
@@ -101,11 +101,11 @@ public class WbSpawnArea : MonoBehaviour
 
     Transform checkForFreePosition(List<Transform> allPositions, Vector3 size, Vector3 center, bool blockPosition)
     {
-        foreach (Transform transform in allPositions)
+        foreach (Transform spawnPosition in allPositions)
         {
-            if (WbPositionManager.instance.checkPosition(transform, size, center, blockPosition, WbLayer.Default))
+            if (WbPositionManager.instance.checkPosition(spawnPosition, size, center, blockPosition, WbLayer.Default))
             {
-                return transform;
+                return spawnPosition;
             }
         }
         return null;
@@ -113,11 +113,11 @@ public class WbSpawnArea : MonoBehaviour
 
     Transform checkForFreePosition(List<Transform> allPositions, Vector3 size, Vector3 center, float testStartHeight, float testDistance, bool blockPosition)
     {
-        foreach (Transform transform in allPositions)
+        foreach (Transform spawnPosition in allPositions)
         {
-            if (WbPositionManager.instance.checkPosition(transform, size, center, testStartHeight, testDistance, blockPosition, WbLayer.Default))
+            if (WbPositionManager.instance.checkPosition(spawnPosition, size, center, testStartHeight, testDistance, blockPosition, WbLayer.Default))
             {
-                return transform;
+                return spawnPosition;
             }
         }
         return null;
@@ -131,11 +131,11 @@ public class WbSpawnArea : MonoBehaviour
     {
         List<Transform> freePositions = new List<Transform>();
 
-        foreach (Transform transform in allPositions)
+        foreach (Transform spawnPosition in allPositions)
         {
-            if (WbPositionManager.instance.checkPosition(transform, testCollider, blockPositions, WbLayer.Default))
+            if (WbPositionManager.instance.checkPosition(spawnPosition, testCollider, blockPositions, WbLayer.Default))
             {
-                freePositions.Add(transform);
+                freePositions.Add(spawnPosition);
             }
         }
         return freePositions;
@@ -145,11 +145,11 @@ public class WbSpawnArea : MonoBehaviour
     {
         List<Transform> freePositions = new List<Transform>();
 
-        foreach (Transform transform in allPositions)
+        foreach (Transform spawnPosition in allPositions)
         {
-            if (WbPositionManager.instance.checkPosition(transform, size, center, blockPositions, WbLayer.Default))
+            if (WbPositionManager.instance.checkPosition(spawnPosition, size, center, blockPositions, WbLayer.Default))
             {
-                freePositions.Add(transform);
+                freePositions.Add(spawnPosition);
             }
         }
         return freePositions;
