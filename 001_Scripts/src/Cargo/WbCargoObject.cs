@@ -100,8 +100,8 @@ public class WbCargoObject : MonoBehaviour
         set { cargoObjectUID = value; }
     }
 
-    public bool isCompatible(WbVehicleFunctionSubCategory hookSubRank)
+    public bool isCompatible(WbVehicleFunctionSubCategory hookSubCategory)
     {
-        return hookSubRank == WbVehicleFunctionSubCategory.Any || compatibleHooks.Contains(hookSubRank);
+        return hookSubCategory == WbVehicleFunctionSubCategory.Any || compatibleHooks.Contains(hookSubCategory);
     }    
 }

@@ -167,7 +167,7 @@ public class WbCargoLoadingComponent:WbVehicleComponent
             vehicleFixPoints = new Vector3[endPoints.Length + startPoints.Length];
 
             lengthDistance = loadingLength / stepsLength;
-            heightDistance = loadingHeight / (float)stepsHeight;
+            heightDistance = loadingHeight / stepsHeight;
 
             for (int i = 0; i <= stepsLength; i++)
             {
@@ -310,8 +310,8 @@ public class WbCargoLoadingComponent:WbVehicleComponent
         if (Application.isPlaying) return;
         if (fixpointRoot == null) return;
 
-        lengthDistance = loadingLength / (float)stepsLength;
-        heightDistance = loadingHeight / (float)stepsHeight;
+        lengthDistance = loadingLength / stepsLength;
+        heightDistance = loadingHeight / stepsHeight;
 
         
         Gizmos.color = gizmoColor;
