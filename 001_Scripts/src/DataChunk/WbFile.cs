@@ -709,14 +709,14 @@ public class WbFile : IDisposable
 			}
 
 			dataListInfo = (DataListInfo)Sig[1];
-			if (((int)dataListInfo & (int)DataListInfo.PROTO) > 0)
+			if (dataListInfo.Contains(DataListInfo.PROTO))
 			{
 				FileDataChunk protoData = new FileDataChunk(file, ChunkPositions[0], true, false);
 				protoData.Read();
 				ChunkList.Add(protoData);
 				internalChunkOffset++;
 			}
-			if (((int)dataListInfo & (int)DataListInfo.XML) > 0)
+			if (dataListInfo.Contains(DataListInfo.XML))
 			{
 				FileDataChunk xmlData = new FileDataChunk(file, ChunkPositions[0 + internalChunkOffset], false, true);
 				xmlData.Read();
@@ -860,7 +860,7 @@ public class WbFile : IDisposable
 			{
 				DataListInfo info = chunkInfo.dataListInfo;
 				dataListInfo = DataListInfo.None;
-				if (((int)info & (int)DataListInfo.PROTO) > 0)
+				if (info.Contains(DataListInfo.PROTO))
 				{
 					if (protoCheck != null)
 					{
@@ -871,7 +871,7 @@ public class WbFile : IDisposable
 					}
 
 				}
-				if (((int)info & (int)DataListInfo.XML) > 0)
+				if (info.Contains(DataListInfo.XML))
 				{
 					if (xmlCheck != null || xmlType != null)
 					{
@@ -973,11 +973,11 @@ public class WbFile : IDisposable
 		public T GetData<T>()
 		{
 
-			if (((int)dataListInfo & (int)DataListInfo.PROTO) > 0)
+			if (dataListInfo.Contains(DataListInfo.PROTO))
 			{
 				return (T)WbSerializeManager.Deserialize<T>(((FileDataChunk)ChunkList[0]).GetSubStream(), true, false);
 			}
-			else if (((int)dataListInfo & (int)DataListInfo.XML) > 0)
+			else if (dataListInfo.Contains(DataListInfo.XML))
 			{
 				return (T)WbSerializeManager.Deserialize<T>(((FileDataChunk)ChunkList[0]).GetSubStream(), false, false);
 			}
@@ -993,7 +993,7 @@ public class WbFile : IDisposable
 		public T GetProtoData<T>()
 		{
 
-			if (((int)dataListInfo & (int)DataListInfo.PROTO) > 0)
+			if (dataListInfo.Contains(DataListInfo.PROTO))
 			{
 				return (T)WbSerializeManager.Deserialize<T>(((FileDataChunk)ChunkList[0]).GetSubStream(), true, false);
 			}
@@ -1003,11 +1003,11 @@ public class WbFile : IDisposable
 		public T GetXMLData<T>()
 		{
 			int subIndex = 0;
-			if (((int)dataListInfo & (int)DataListInfo.PROTO) > 0)
+			if (dataListInfo.Contains(DataListInfo.PROTO))
 			{
 				subIndex++;
 			}
-			if (((int)dataListInfo & (int)DataListInfo.XML) > 0)
+			if (dataListInfo.Contains(DataListInfo.XML))
 			{
 				return (T)WbSerializeManager.Deserialize<T>(((FileDataChunk)ChunkList[subIndex]).GetSubStream(), false, false);
 			}
@@ -1049,11 +1049,11 @@ public class WbFile : IDisposable
 
 		public bool HasProtoData()
 		{
-			return ((int)dataListInfo & (int)DataListInfo.PROTO) > 0;
+			return dataListInfo.Contains(DataListInfo.PROTO);
 		}
 		public bool HasXMLDate()
 		{
-			return ((int)dataListInfo & (int)DataListInfo.XML) > 0;
+			return dataListInfo.Contains(DataListInfo.XML);
 		}
 		#endregion
 
